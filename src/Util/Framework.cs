@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Util
+{
+    /// <summary>
+    /// Base type for subsystems created and looked up by FrameworkManager.
+    /// </summary>
+    public abstract class Framework : MonoBehaviour
+    {
+    }
+}
