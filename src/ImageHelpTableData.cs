@@ -1,7 +1,6 @@
 using Util;
 using System;
 using System.Collections.Generic;
-using ZalviMexError;
 using ZalviMex;
 using LitJson;
 using UGui;

@@ -2,7 +2,6 @@ using UGui;
 using Util;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.Purchasing;
 
 /// <summary>
 /// Has no behaviour; the empty Start and Update only make the engine call them every frame.

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ZalviMex.Util;
 
 namespace ZalviMex
 {

@@ -2,9 +2,7 @@ using UnityEngine;
 
 using System;
 using System.Collections.Generic;
-using JsonFx.Json;
 
-using Json;
 
 using Util;
 

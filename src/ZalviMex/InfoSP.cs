@@ -1,4 +1,3 @@
-using Buff;
 
 namespace ZalviMex
 {
