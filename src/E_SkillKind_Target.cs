@@ -1,0 +1,10 @@
+/// <summary>
+/// The stat or state a skill acts on; the number is also the row of the SkillSetting table.
+/// </summary>
+public enum E_SkillKind_Target
+{
+    None = 0,
+    HP = 1,
+    TotalHP = 2,
+    Confusion = 3,
+}

@@ -1,0 +1,180 @@
+// Stand-in for DOTween's static API, shortcut extensions (Transform, CanvasGroup, Graphic, Outline) and tween settings/controls.
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace DG.Tweening.Core
+{
+    public delegate T DOGetter<out T>();
+
+    public delegate void DOSetter<in T>(T pNewValue);
+}
+
+namespace DG.Tweening
+{
+    using DG.Tweening.Core;
+
+    public static class DOTween
+    {
+        public static Tweener ToAlpha(DOGetter<Color> getter, DOSetter<Color> setter, float endValue, float duration)
+        {
+            return Tweens.Alpha(null, () => getter(), c => setter(c), endValue, duration);
+        }
+
+        /// <summary>Kills the tweens whose target or id is the given object; returns how many.</summary>
+        public static int Kill(object targetOrId, bool complete = false)
+        {
+            int n = 0;
+            foreach (Tween t in TweenManager.All())
+                if (t.active && (Equals(t.target, targetOrId) || Equals(t.id, targetOrId))) { t.Kill(complete); n++; }
+            return n;
+        }
+    }
+
+    // Builders shared by the shortcuts.
+    internal static class Tweens
+    {
+        internal static Tweener Float(object target, Func<float> get, Action<float> set, float end, float duration)
+        {
+            return new TweenerCore<float>(target, get, set, end, duration, (a, b, p) => a + (b - a) * p, (s, e, rel) => rel ? s + e : e);
+        }
+
+        internal static Tweener Alpha(object target, Func<Color> get, Action<Color> set, float end, float duration)
+        {
+            return Float(target, () => get().a, a => { Color c = get(); c.a = a; set(c); }, end, duration);
+        }
+
+        // axis: -1 all three components, else only x (0), y (1) or z (2) moves.
+        internal static Tweener Vector(object target, Func<Vector3> get, Action<Vector3> set, Vector3 end, float duration, int axis, bool snapping)
+        {
+            return new TweenerCore<Vector3>(target, get, set, end, duration,
+                (a, b, p) => Snap(Vector3.LerpUnclamped(a, b, p), snapping),
+                (s, e, rel) =>
+                {
+                    Vector3 r = rel ? s + e : e;
+                    if (axis == 0) r = new Vector3(r.x, s.y, s.z);
+                    else if (axis == 1) r = new Vector3(s.x, r.y, s.z);
+                    else if (axis == 2) r = new Vector3(s.x, s.y, r.z);
+                    return r;
+                });
+        }
+
+        static Vector3 Snap(Vector3 v, bool snapping)
+        {
+            return snapping ? new Vector3((float)Math.Round(v.x), (float)Math.Round(v.y), (float)Math.Round(v.z)) : v;
+        }
+    }
+
+    public static class ShortcutExtensions
+    {
+        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
+        {
+            return Tweens.Vector(target, () => target.position, v => target.position = v, endValue, duration, -1, snapping);
+        }
+
+        public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
+        {
+            return Tweens.Vector(target, () => target.localPosition, v => target.localPosition = v, endValue, duration, -1, snapping);
+        }
+
+        public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration, bool snapping = false)
+        {
+            return Tweens.Vector(target, () => target.localPosition, v => target.localPosition = v, new Vector3(endValue, 0f, 0f), duration, 0, snapping);
+        }
+
+        public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration, bool snapping = false)
+        {
+            return Tweens.Vector(target, () => target.localPosition, v => target.localPosition = v, new Vector3(0f, endValue, 0f), duration, 1, snapping);
+        }
+
+        public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
+        {
+            return Tweens.Vector(target, () => target.localScale, v => target.localScale = v, endValue, duration, -1, false);
+        }
+
+        public static Tweener DOScale(this Transform target, float endValue, float duration)
+        {
+            return target.DOScale(new Vector3(endValue, endValue, endValue), duration);
+        }
+
+        public static Tweener DOScaleX(this Transform target, float endValue, float duration)
+        {
+            return Tweens.Vector(target, () => target.localScale, v => target.localScale = v, new Vector3(endValue, 0f, 0f), duration, 0, false);
+        }
+
+        /// <summary>Shakes the position by punch and back, vibrato swings that die out over the duration; it ends where it started.</summary>
+        public static Tweener DOPunchPosition(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f, bool snapping = false)
+        {
+            return new TweenerCore<Vector3>(target, () => target.localPosition, v => target.localPosition = v, punch, duration,
+                (s, e, p) =>
+                {
+                    float swing = (float)Math.Sin(p * Math.PI * vibrato) * (1f - p);
+                    if (swing < 0f) swing *= Mathf.Clamp01(elasticity);
+                    Vector3 v = s + (e - s) * swing;
+                    return snapping ? new Vector3((float)Math.Round(v.x), (float)Math.Round(v.y), (float)Math.Round(v.z)) : v;
+                },
+                (s, e, rel) => s + e);
+        }
+    }
+
+    public static class ShortcutExtensions46
+    {
+        public static Tweener DOFade(this CanvasGroup target, float endValue, float duration)
+        {
+            return Tweens.Float(target, () => target.alpha, a => target.alpha = a, endValue, duration);
+        }
+
+        public static Tweener DOFade(this Graphic target, float endValue, float duration)
+        {
+            return Tweens.Alpha(target, () => target.color, c => target.color = c, endValue, duration);
+        }
+
+        public static Tweener DOFade(this Outline target, float endValue, float duration)
+        {
+            return Tweens.Alpha(target, () => target.effectColor, c => target.effectColor = c, endValue, duration);
+        }
+    }
+
+    public static class TweenSettingsExtensions
+    {
+        public static T SetEase<T>(this T t, Ease ease) where T : Tween { t.ease = ease; return t; }
+
+        /// <summary>loops -1 repeats for ever.</summary>
+        public static T SetLoops<T>(this T t, int loops, LoopType loopType) where T : Tween
+        {
+            if (!t.started) { t.loops = loops == 0 ? 1 : loops; t.loopType = loopType; }
+            return t;
+        }
+
+        public static T SetDelay<T>(this T t, float delay) where T : Tween { if (!t.started) t.delay = delay; return t; }
+
+        public static T SetAutoKill<T>(this T t) where T : Tween { return t.SetAutoKill(true); }
+
+        public static T SetAutoKill<T>(this T t, bool autoKillOnCompletion) where T : Tween { t.autoKill = autoKillOnCompletion; return t; }
+
+        public static T SetRelative<T>(this T t) where T : Tween { if (!t.started) t.relative = true; return t; }
+
+        public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
+
+        /// <summary>Sets the value the tween starts from (instead of the target's value at startup) and rewinds to it.</summary>
+        public static T ChangeStartValue<T>(this T t, object newStartValue, float newDuration = -1f) where T : Tweener
+        {
+            if (t is TweenerCore<Vector3> v && newStartValue is Vector3 sv) v.ChangeStart(sv);
+            else if (t is TweenerCore<float> f && newStartValue is float sf) f.ChangeStart(sf);
+            else { Debug.LogError("ChangeStartValue: the start value's type doesn't match the tween's."); return t; }
+            if (newDuration > 0f) t.duration = newDuration;
+            if (t.started) t.Startup();
+            t.Restart();
+            return t;
+        }
+    }
+
+    public static class TweenExtensions
+    {
+        public static void Complete(this Tween t) { t.Complete(); }
+
+        public static void Kill(this Tween t, bool complete = false) { t.Kill(complete); }
+
+        public static T Pause<T>(this T t) where T : Tween { if (t.active) t.playing = false; return t; }
+    }
+}

@@ -1,0 +1,125 @@
+// Stand-in for Unity's Resources and TextAsset: text assets are files under EngineHost.ResourcesPath; prefabs and other assets are blank placeholders.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public class TextAsset : Object
+    {
+        readonly string _text;
+
+        public TextAsset(string text) { _text = text; }
+
+        public string text { get { return _text; } }
+
+        public override string ToString() { return _text; }
+    }
+
+    public static class Resources
+    {
+        const int PlaceholderDepth = 3;
+        static readonly string[] TextExtensions = { ".txt", ".json", ".bytes", ".csv", ".xml" };
+        static readonly Dictionary<(string, Type), Object> cache = new Dictionary<(string, Type), Object>();
+        static Dictionary<string, Type> componentTypes;
+        static int assemblyCount;
+
+        public static Object Load(string path) { return LoadText(path); }
+
+        public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
+
+        public static Object Load(string path, Type type)
+        {
+            if (type == typeof(TextAsset) || type == typeof(Object)) return LoadText(path);
+            string last = path.Substring(path.LastIndexOf('/') + 1);
+            bool prefab = type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type);
+            (string, Type) key = (path, prefab ? typeof(GameObject) : type);
+            if (!cache.TryGetValue(key, out Object asset) || asset == null)
+            {
+                if (prefab) asset = Placeholder(last, FindComponentType(last));
+                else if (typeof(ScriptableObject).IsAssignableFrom(type)) asset = ScriptableObject.CreateInstance(type);
+                else asset = (Object)Serialization.New(type);
+                asset.name = last;
+                cache[key] = asset;
+            }
+            if (type == typeof(GameObject) || !prefab) return asset;
+            GameObject go = (GameObject)asset;
+            if (go.GetComponent(type) == null && !type.IsAbstract) Fill(go.AddComponent(type), go, PlaceholderDepth);
+            return go.GetComponent(type);
+        }
+
+        internal static void Clear() { cache.Clear(); }
+
+        static TextAsset LoadText(string path)
+        {
+            foreach (string ext in TextExtensions)
+            {
+                string file = Path.Combine(EngineHost.ResourcesPath, path + ext);
+                if (File.Exists(file)) return new TextAsset(File.ReadAllText(file)) { name = Path.GetFileNameWithoutExtension(file) };
+            }
+            return null;
+        }
+
+        // A prefab with no file: an object named after the asset, holding the game's component of that name if there is one,
+        // its serialized object fields filled with blank children a few levels deep.
+        internal static GameObject Placeholder(string name, Type componentType) { return Build(name, componentType, PlaceholderDepth); }
+
+        static GameObject Build(string name, Type type, int depth)
+        {
+            GameObject go = new GameObject(name, true, typeof(RectTransform));
+            if (type == null || type.IsAbstract || type.IsInterface || !typeof(Component).IsAssignableFrom(type)) return go;
+            Component c = typeof(Transform).IsAssignableFrom(type) ? go.transform : go.AddComponent(type);
+            if (depth > 0) Fill(c, go, depth);
+            return go;
+        }
+
+        static void Fill(Component c, GameObject go, int depth)
+        {
+            if (!(c is MonoBehaviour)) return;
+            foreach (FieldInfo f in Serialization.Fields(c.GetType(), false))
+            {
+                Type ft = f.FieldType;
+                object current = f.GetValue(c);
+                if (Serialization.IsEngineType(f.DeclaringType) || current is Object set && set != null) continue;
+                if (current == null && !typeof(Object).IsAssignableFrom(ft))
+                {
+                    // As after Unity's deserialization: no null strings, lists, arrays or serializable objects.
+                    if (ft == typeof(string)) f.SetValue(c, "");
+                    else if (ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(ft));
+                    else if (Serialization.IsSerializableClass(ft)) f.SetValue(c, Serialization.New(ft));
+                    continue;
+                }
+                if (ft != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract)) continue;
+                GameObject child = Build(f.Name, ft == typeof(GameObject) ? null : ft, depth - 1);
+                child.transform._parent = go.transform;
+                go.transform.children.Add(child.transform);
+                f.SetValue(c, ft == typeof(GameObject) ? (object)child : child.GetComponent(ft));
+            }
+        }
+
+        // The game's Component class with this simple name (engine and framework types are not considered).
+        static Type FindComponentType(string name)
+        {
+            Assembly[] assemblies = AppDomain.CurrentDomain.GetAssemblies();
+            if (componentTypes == null || assemblies.Length != assemblyCount)
+            {
+                assemblyCount = assemblies.Length;
+                componentTypes = new Dictionary<string, Type>();
+                foreach (Assembly a in assemblies.Where(a => a != typeof(Object).Assembly && !a.IsDynamic).OrderBy(a => a.FullName))
+                {
+                    Type[] types;
+                    try { types = a.GetTypes(); }
+                    catch (ReflectionTypeLoadException e) { types = e.Types.Where(t => t != null).ToArray(); }
+                    foreach (Type t in types.OrderBy(t => t.FullName))
+                        if (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericTypeDefinition && !componentTypes.ContainsKey(t.Name))
+                            componentTypes[t.Name] = t;
+                }
+            }
+            componentTypes.TryGetValue(name, out Type found);
+            return found;
+        }
+    }
+}
