@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using ZalviMex;
 using UGui;
-using UGui.Extension;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using ZalviMex.NetworkData;
 using UGui;
-using UGui.Panel.Message;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -6,7 +6,6 @@ using SimpleJson;
 using ZalviMex.NetworkData;
 
 using UnityEngine;
-using UnityEngine.Networking.NetworkSystem;
 using UGui;
 using Util;
 

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using ZalviMex.NetworkData;
 using Util;
+using Iap;
 
 /// <summary>
 /// Server calls for friends. Three independent throttles stop the friend pages from being refetched

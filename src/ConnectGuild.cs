@@ -1,9 +1,7 @@
-using ExitGames.Client.Photon;
 using ZalviMex.NetworkData;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 
 /// <summary>
 /// Sends guild requests and copies the fields the replies carry into ManagerSave.Player.GuildInfo.

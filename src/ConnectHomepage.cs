@@ -1,4 +1,3 @@
-using ExitGames.Client.Photon;
 using ZalviMex.NetworkData;
 using System;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using System;
-using Event;
 using ZalviMex;
 using ZalviMex.NetworkData;
 using Util;

@@ -1,4 +1,5 @@
 using ZalviMex;
+using NetworkData = ZalviMex.NetworkData;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

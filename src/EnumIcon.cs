@@ -10,6 +10,11 @@ public class EnumIcon : MonoBehaviour
 {
     #region Data Member
 
+    /// <summary>
+    /// Sprite indices of the map hint icon (MapObject), in the order of its sprite list.
+    /// </summary>
+    public const int Warning = 0, Reciprocation = 1, MissionIntroduction = 2;
+
     Image _image;
     /// <summary>
     /// 是否如果使用外部設定

@@ -2,9 +2,9 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
-using Obrivel.Data;
 using System;
 using ZalviMex;
+using UGui;
 
 //系統管理
 public class EventManager : MonoBehaviour

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Spine.Unity;
 using System.Collections;
 using System.Collections.Generic;
 using Util;
@@ -125,7 +124,7 @@ public class EventObj : MonoBehaviour
     /// </summary>
     private GameObject _BubbleTalk;
 
-    private baseConversation _RandomBubbletalkData = null;
+    private baseConversation _RandomBubbletalkData;
 
     private UILabel RandomBubbleTalkLabel;
 
@@ -1136,7 +1135,7 @@ public class EventObj : MonoBehaviour
 
                 CharacterDetailPanel _panel = CanvasControl.Instance.ShowPanel<CharacterDetailPanel>("UGuiPrefabs/CharacterDetailPanel");
 
-                _panel.Refresh(Reward_Char, null);
+                _panel.Refresh(Reward_Char);
             });
         }
 

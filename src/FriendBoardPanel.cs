@@ -6,7 +6,6 @@ using System.Text.RegularExpressions;
 using ZalviMex;
 using ZalviMex.NetworkData;
 using UGui;
-using UniRx;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
@@ -67,7 +66,7 @@ public class FriendBoardPanel : BaseUiPanel
         IsRequesting = false;
         // Item views come from the children of the container; the prefab is passed in, so spare
         // items can be made from it.
-        FriendBoardItems = BoardInfoContainer.gameObject.GetComponentsInChildren<FriendBoardItem>(FriendBoardItemPrefab);
+        FriendBoardItems = BoardInfoContainer.gameObject.GetComponentsInChildren(FriendBoardItemPrefab);
         TextMyInfo.SetText(string.Empty);
         BoardEdit.SetText(string.Empty);
     }

@@ -1,6 +1,4 @@
 using ZalviMex;
-using ZalviMexError;
-using PlayerHaveUI;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -40,6 +40,22 @@ public class LocalizeManager : Util.Framework
         _instance = this;
     }
 
+    /// <summary>The name of the current language, written in that language.</summary>
+    public string CurrentLanageName
+    {
+        get { return GetLanageName(CurrentLanguage); }
+    }
+
+    /// <summary>
+    /// Called by ManagerData once it has read the Message table: the messages are looked up there
+    /// from now on, and every listener redraws its text.
+    /// </summary>
+    public void OnReadLocalMessage()
+    {
+        _messages = ManagerData.dMessageList ?? new Dictionary<string, baseLocalMessage>();
+        NotifyListeners();
+    }
+
     /// <summary>
     /// The name of a language written in that language, as the language list shows it whatever
     /// the current language is.
@@ -80,7 +96,11 @@ public class LocalizeManager : Util.Framework
         CurrentLanguage = inLanguage;
         PlayerPrefs.SetInt(LanguagePrefKey, (int)inLanguage);
         PlayerPrefs.Save();
+        NotifyListeners();
+    }
 
+    private void NotifyListeners()
+    {
         // A copy, so a listener may add or remove listeners while it is told.
         foreach (ILocalizeListener listener in _listeners.ToArray())
         {

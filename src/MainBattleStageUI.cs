@@ -4,7 +4,6 @@ using UnityEngine.UI;
 
 using DG.Tweening;
 using System.Collections.Generic;
-using ObrivelOnmyo;
 /// <summary>
 /// Main battle stage UI.
 /// </summary>
@@ -157,7 +156,7 @@ public class MainBattleStageUI : MonoBehaviour
 		SetDifficultyToggleFocus(inChapterStage.DifficultyType);
 
 
-		StageEntryList = UGui.GameObjectExtensions.GetComponentsInChildren<UGui.StageEntryHandler>(gameObject, StageEntryPrefab, mainBattleEvents.Count);
+		StageEntryList = UGui.Extension.GetComponentsInChildren<UGui.StageEntryHandler>(gameObject, StageEntryPrefab, mainBattleEvents.Count);
 		for (int i = 0; i < StageEntryList.Count; i++)
 		{
 			// StagePositionList is indexed per entry, so it must hold at least as many positions

@@ -53,7 +53,12 @@ public enum E_BundleKind
 
 	Voice_Share,
 
-	IapPicture
+	IapPicture,
+
+	CharacterAnime_Image,
+	CharacterIcon,
+	CosplayShopIcon,
+	CosplayShopPic
 }
 
 /// <summary>
@@ -904,7 +909,7 @@ public class ManagerBundle : MonoBehaviour
 		for( int i = 0; i < spriteList.Count; i++ )
 		{
 			bSuccess = false;
-			StartCoroutine( BundleSetSprite( spriteList[i], inKind, (outSprite) => { bSuccess = true; } ) );
+			StartCoroutine( BundleSetSprite( spriteList[i], inKind, (Sprite outSprite) => { bSuccess = true; } ) );
 			
 			while( !bSuccess )
 				yield return new WaitForEndOfFrame();

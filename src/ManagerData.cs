@@ -6,7 +6,7 @@ using System.Linq;
 using System.Diagnostics;
 using AssetBundles;
 using UGui;
-using ManagerBundle;
+using static ManagerBundle;
 using Util;
 
 /// <summary>

@@ -3,7 +3,6 @@ using System.Text;
 using UnityEngine;
 
 using ZalviMex;
-using ZalviMex.GameData;
 using ZalviMex.NetworkData;
 using Util;
 
@@ -39,7 +38,7 @@ public class ManagerInfo
 	public const string VoiceSharePath = "voice_share/";
 
 	static public string[] _dataLang = {"Zhtw", "Ja"};
-	static public E_Language NowLanguage = E_Language.Zhtw;
+	static public ELanguage NowLanguage = ELanguage.Zhtw;
 	static public string[] _tempZhNum = { "一", "二", "三", "四", "五", "六", "七", "八", "九", "十"};
 
 	public enum LogType
@@ -170,6 +169,7 @@ public class ManagerInfo
 	static public void BuhoLog(object _title, object _msg, LogType _type = 0)
 	{
 	}
+	static public void ValvatecLog(object _title, object _msg, LogType _type = 0) { BuhoLog(_title, _msg, _type); } // the other name of BuhoLog, used by some callers
 
 	/// <summary>
 	/// Turns a raw server reply into a JSON object whose "hasError" field is always set. On error
@@ -221,7 +221,7 @@ public class ManagerInfo
 					_msg = result;
 				}
 
-				if (ZalviMex.baseConnect.ReloadCodeList.Contains(code))
+				if (baseConnect.ReloadCodeList.Contains(code))
 				{
 					errorGoToMainMenu = true;
 				}

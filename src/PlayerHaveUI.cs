@@ -1,4 +1,3 @@
-using GameCollections;
 using ZalviMex.NetworkData;
 using UGui;
 using UnityEngine;

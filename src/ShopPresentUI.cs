@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Purchasing;
 using Util;
-using ManagerConnect;
+using static ManagerConnect;
 using UGui;
 
 /// <summary>

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Util;
+using Iap;
 
 [Serializable]
 public class ShopProduct

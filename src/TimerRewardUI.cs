@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Prirero;
-using Prirero.Mobile.iOS3.NetworkData;
 using UnityEngine;
 using UnityEngine.UI;
 using Util;

@@ -40,6 +40,23 @@ public class TutorialManager : Util.Framework
         return "Tutorial_" + inFlag;
     }
 
+    /// <summary>
+    /// Whether a tutorial is running now.
+    /// </summary>
+    public bool IsTutorialExist()
+    {
+        return _running;
+    }
+
+    /// <summary>
+    /// The head button opens the character screens once MainPart2 is done: the EditTeam
+    /// tutorial that follows starts there.
+    /// </summary>
+    public static bool CanShowCharacterInfo()
+    {
+        return Util.FrameworkManager.GetFramework<TutorialManager>().IsTutorialFinished(E_TutorialFlag.MainPart2);
+    }
+
     public bool IsTutorialFinished(E_TutorialFlag inFlag)
     {
         if (PlayerPrefs.GetInt(AllTutorialByPassKey, 0) == 1)

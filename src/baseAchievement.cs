@@ -12,6 +12,9 @@ public struct baseAchievement
 	public const string LocalizeKeyName = "{0}_Name";
 	public const string LocalizeKeyDescription = "{0}_Description";
 
+	/// <summary>Achievement status (unitAchievement.Status): 1 reached, gift claimable; 2 gift claimed.</summary>
+	public enum eStatus { None = 0, Completed = 1, Closed = 2 }
+
 	public baseLocalMessage LocalizeName;
 	public baseLocalMessage LocalizeDescription;
 

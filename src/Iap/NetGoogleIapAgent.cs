@@ -1,6 +1,5 @@
 using Iap;
 using ZalviMex;
-using ZalviMexError;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -8,8 +7,6 @@ using UnityEngine.Events;
 using UnityEngine.Purchasing;
 using UGui;
 using Util;
-using Shared.Sound;
-using PlayerHaveUI;
 using Obrivel;
 
 namespace Iap

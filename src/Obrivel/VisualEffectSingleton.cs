@@ -27,5 +27,39 @@ namespace Obrivel
             }
             return effect;
         }
+
+        /// <summary>
+        /// The effect prefab unturned at inPosition.
+        /// </summary>
+        public GameObject Play(GameObject inPrefab, Vector3 inPosition)
+        {
+            return Play(inPrefab, inPosition, Vector3.zero);
+        }
+
+        /// <summary>
+        /// The effect prefab Resources/inName at inPosition. With inUsePool the copy comes from
+        /// (and goes back to) ObjectPoolManager; a positive inLifeTime replaces the particles'
+        /// duration as the time before it is removed.
+        /// </summary>
+        public GameObject Play(string inName, Vector3 inPosition, Vector3 inEulerAngles, bool inUsePool, float inLifeTime)
+        {
+            GameObject prefab = Resources.Load<GameObject>(inName);
+            if (prefab == null)
+            {
+                return null;
+            }
+
+            GameObject effect = inUsePool ? ObjectPoolManager.CreatePooled(prefab, inPosition, Quaternion.Euler(inEulerAngles)) : Play(prefab, inPosition, inEulerAngles);
+            PlayVfxObject player = effect.GetComponent<PlayVfxObject>();
+            if (player == null)
+            {
+                player = effect.AddComponent<PlayVfxObject>();
+            }
+            if (inLifeTime > 0f)
+            {
+                player.SetLifeTime(inLifeTime);
+            }
+            return effect;
+        }
     }
 }

@@ -6,7 +6,6 @@ using System.Linq;
 
 using DG.Tweening;
 
-using ZalviMex.ConstSettiing;
 using ZalviMex.NetworkData;
 
 using UnityEngine;

@@ -2,12 +2,9 @@ using System;
 
 using DG.Tweening;
 
-using ZalviMex.ConstSettiing;
 using ZalviMex.NetworkData;
 
-using ProductData;
 
-using UGui.Sort;
 
 using UnityEngine;
 using UnityEngine.EventSystems;

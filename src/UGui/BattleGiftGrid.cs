@@ -31,7 +31,7 @@ namespace UGui
         /// 刷新關卡的獎勵
         /// </summary>
         /// <param name="inGift"></param>
-        public void Refresh(List<ZalviMex.baseGift> inGift, bool bHideImage = false)
+        public void Refresh(List<baseGift> inGift, bool bHideImage = false)
         {
             this.HideImage = bHideImage;
 
@@ -46,10 +46,10 @@ namespace UGui
 
                 for (int i = 0; i < inGift.Count; i++)
                 {
-                    ZalviMex.baseGift gift = inGift[i];
+                    baseGift gift = inGift[i];
 
                     // Rewards with no chance, no kind or no count are neither counted nor shown.
-                    if (gift.Chances <= 0 || gift.GiftKind == ZalviMex.E_GiftKind.NoGift || gift.GiftCount <= 0)
+                    if (gift.Chances <= 0 || gift.GiftKind == E_OwnerKind.None || gift.GiftCount <= 0)
                     {
                         continue;
                     }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -16,6 +17,26 @@ namespace UGui
         private const int PanelSortStep = 10;
 
         private static CanvasControl _instance;
+
+        /// <summary>
+        /// The root canvas the panels are drawn on; its own Canvas when the scene leaves it unset.
+        /// </summary>
+        public Canvas Canvas;
+
+        /// <summary>
+        /// The root canvas's rect, in which canvas positions are measured.
+        /// </summary>
+        public RectTransform CanvasRect;
+
+        /// <summary>
+        /// The sorting order of the top panel after the last ResortingPanel.
+        /// </summary>
+        public int LastSortOrder { get; private set; }
+
+        /// <summary>
+        /// Told the prefab name of each panel that ShowPanel shows.
+        /// </summary>
+        private Action<string> mOnShowPanel;
 
         /// <summary>
         /// The scene's CanvasControl; one is made when the scene has none. It is not kept across
@@ -39,6 +60,18 @@ namespace UGui
             {
                 _instance = this;
             }
+            if (Canvas == null)
+            {
+                Canvas = GetComponent<Canvas>();
+                if (Canvas == null)
+                {
+                    Canvas = gameObject.AddComponent<Canvas>();
+                }
+            }
+            if (CanvasRect == null)
+            {
+                CanvasRect = transform as RectTransform;
+            }
         }
 
         void OnDestroy()
@@ -51,13 +84,15 @@ namespace UGui
 
         /// <summary>
         /// Opens the panel of type T: the one already open, or a new one made from the prefab at
-        /// inPrefabPath. It is brought to the top, and the other open panels are told.
-        /// Returns null when the prefab is missing or has no T.
+        /// inPrefabPath. It is brought to the top, the other open panels and the show-panel
+        /// listeners are told, then inOnShown gets the panel. Returns null when the prefab is
+        /// missing or has no T.
         /// </summary>
-        public T ShowPanel<T>(string inPrefabPath) where T : BaseUiPanel
+        public T ShowPanel<T>(string inPrefabPath, Action<T> inOnShown = null) where T : BaseUiPanel
         {
             T panel = FindPanel<T>();
-            if (panel == null)
+            bool isNew = panel == null;
+            if (isNew)
             {
                 GameObject prefab = Resources.Load<GameObject>(inPrefabPath);
                 if (prefab == null)
@@ -79,10 +114,7 @@ namespace UGui
                 }
 
                 // Each panel draws on its own canvas so that ResortingPanel can order it.
-                if (panelObject.GetComponent<Canvas>() == null)
-                {
-                    panelObject.AddComponent<Canvas>();
-                }
+                panel.GetPanelCanvas();
             }
 
             panel.BeforeOpen();
@@ -90,6 +122,7 @@ namespace UGui
             panel.transform.SetAsLastSibling();
             ResortingPanel();
             panel.AfterOpen();
+            panel.OnTop(isNew);
 
             // A copy, since a panel may move itself in the hierarchy when told.
             foreach (BaseUiPanel other in GetOpenPanels())
@@ -98,6 +131,15 @@ namespace UGui
                 {
                     other.AfterOtherPanelShow();
                 }
+            }
+
+            if (mOnShowPanel != null)
+            {
+                mOnShowPanel(panel.name);
+            }
+            if (inOnShown != null)
+            {
+                inOnShown(panel);
             }
 
             return panel;
@@ -125,34 +167,76 @@ namespace UGui
         }
 
         /// <summary>
-        /// Closes the open panel of type T, if there is one.
+        /// Closes the open panel of type T, if there is one; inCallback runs after it closed.
         /// </summary>
-        public void HidePanel<T>() where T : BaseUiPanel
+        public void HidePanel<T>(Action inCallback = null) where T : BaseUiPanel
         {
             T panel = FindPanel<T>();
             if (panel != null)
             {
-                panel.ClosePanel();
+                panel.ClosePanel(inCallback);
             }
         }
 
         /// <summary>
+        /// The open panel drawn on top, or null.
+        /// </summary>
+        public BaseUiPanel GetTopPanel()
+        {
+            List<BaseUiPanel> panels = GetOpenPanels();
+            return panels.Count > 0 ? panels[panels.Count - 1] : null;
+        }
+
+        /// <summary>
         /// Gives the open panels rising sorting orders in their child order, so the last child
-        /// draws on top.
+        /// draws on top: each panel sorts itself after the orders the one below it used.
         /// </summary>
         public void ResortingPanel()
         {
             int order = 0;
             foreach (BaseUiPanel panel in GetOpenPanels())
             {
-                order += PanelSortStep;
-                Canvas canvas = panel.GetComponent<Canvas>();
-                if (canvas != null)
-                {
-                    canvas.overrideSorting = true;
-                    canvas.sortingOrder = order;
-                }
+                order = panel.Resort(order + PanelSortStep);
             }
+            LastSortOrder = order;
+        }
+
+        /// <summary>
+        /// inCallback is told the name of each panel shown from now on.
+        /// </summary>
+        public void RegisterOnShowPanelNotify(Action<string> inCallback)
+        {
+            mOnShowPanel -= inCallback;
+            mOnShowPanel += inCallback;
+        }
+
+        public void UnRegisterOnShowPanelNotify(Action<string> inCallback)
+        {
+            mOnShowPanel -= inCallback;
+        }
+
+        /// <summary>
+        /// Before a scene change: hides the open panels, so that none of them reacts while the
+        /// scene goes (the panels go with the scene).
+        /// </summary>
+        public void DoPanelCache()
+        {
+            foreach (BaseUiPanel panel in GetOpenPanels())
+            {
+                panel.gameObject.SetActive(false);
+            }
+            LastSortOrder = 0;
+        }
+
+        /// <summary>
+        /// A world position seen by inCamera, as a position in the root canvas's rect.
+        /// </summary>
+        public Vector2 WorldToCanvasPoint(Camera inCamera, Vector3 inWorldPosition)
+        {
+            Vector3 screenPoint = inCamera.WorldToScreenPoint(inWorldPosition);
+            Vector2 localPoint;
+            RectTransformUtility.ScreenPointToLocalPointInRectangle(CanvasRect, screenPoint, inCamera, out localPoint);
+            return localPoint;
         }
 
         /// <summary>
@@ -161,7 +245,20 @@ namespace UGui
         /// </summary>
         public static void ParticleRendererResort(GameObject inObject, Canvas inCanvas, int inOrderOffset = 1)
         {
-            if (inObject == null || inCanvas == null)
+            if (inCanvas == null)
+            {
+                return;
+            }
+            ParticleRendererResort(inObject, inCanvas.gameObject.layer, inCanvas.sortingLayerName, inCanvas.sortingOrder + inOrderOffset);
+        }
+
+        /// <summary>
+        /// Puts the particle renderers under inObject on layer inLayer and sorting layer
+        /// inSortingLayerName at order inSortingOrder.
+        /// </summary>
+        public static void ParticleRendererResort(GameObject inObject, int inLayer, string inSortingLayerName, int inSortingOrder)
+        {
+            if (inObject == null)
             {
                 return;
             }
@@ -173,9 +270,9 @@ namespace UGui
                 {
                     continue;
                 }
-                renderer.gameObject.layer = inCanvas.gameObject.layer;
-                renderer.sortingLayerName = inCanvas.sortingLayerName;
-                renderer.sortingOrder = inCanvas.sortingOrder + inOrderOffset;
+                renderer.gameObject.layer = inLayer;
+                renderer.sortingLayerName = inSortingLayerName;
+                renderer.sortingOrder = inSortingOrder;
             }
         }
 

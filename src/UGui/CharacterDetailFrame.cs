@@ -92,7 +92,7 @@ namespace UGui
             else                //  Skill
             {
                 baseSkill skill = Character.TalentsAllInfo[inIndex];
-                EnumTextSkillStartUp.SetEnum((int)skill.SkillStartup);
+                EnumTextSkillStartUp.SetText((int)skill.SkillStartup);
                 TextSkillDesc.SetText(skill.LevelDesc);
                 TextSkillName.SetText(skill.Name);
             }

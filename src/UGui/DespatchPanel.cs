@@ -5,15 +5,9 @@ namespace UGui
 	using UnityEngine;
 	using UnityEngine.UI;
 	using Util;
-	using Obrivel.Localization;
-	using Brilalin;
-	using Brilalin.Networking;
 	using ZalviMex;
-	using ZalviMex.Data;
 	using ZalviMex.NetworkData;
 	using Obrivel;
-	using Obrivel.Sort;
-	using ZalviMex.NetworkData.DataType;
 
 	public class DespatchPanel : BaseUiPanel
 	{

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using DG.Tweening;
-using Prirero;
-using Prirero.Mobile.iOS3.NetworkData;
 using ZalviMex;
 using ZalviMex.NetworkData;
 using UnityEngine;
@@ -452,7 +450,7 @@ namespace UGui
         {
             UIAudioHelper.Play(eAudioType.Enter);
             FriendInfoPanel friendInfo = CanvasControl.Instance.ShowPanel<FriendInfoPanel>("UGuiPrefabs/FriendInfoPanel");
-            friendInfo.SetDefaultPage(FriendInfoPanel.eFriendInfoPage.IncreasingFriend);
+            friendInfo.SetDefaultPage((int)FriendInfoPanel.eFriendInfoPage.SearchFriend);
         }
 
         public void OnButtonAnnouncementClicked()

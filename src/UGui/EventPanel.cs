@@ -32,7 +32,7 @@ namespace UGui
         private System.Collections.Generic.List<UGui.GeneralEventHintInfo> LeftHintInfos;
         private System.Collections.Generic.List<UGui.EventHintData> eventhintdatas;
         private float fUpdateDelta;
-        private UGui.EventManager EManager;
+        private EventManager EManager;
         
         public EventPanel()
         {
@@ -48,7 +48,7 @@ namespace UGui
         {
             // Found by scene object name; every handler below checks EManager for null, so the
             // panel still opens without an EventManager.
-            this.EManager = UnityEngine.GameObject.Find("EventManager").GetComponent< UGui.EventManager >();
+            this.EManager = UnityEngine.GameObject.Find("EventManager").GetComponent< EventManager >();
             // Starts fully transparent so the fade-in below has a starting point.
             this.canvasGroup.alpha = 0f;
             this.EventPanelFadeIn();
@@ -230,7 +230,7 @@ namespace UGui
                 if(this.EManager != null)
                 {
                     this.eventhintdatas = this.EManager.GetOutofRangeScreenEventObject();
-                    Util.SortOption inOption = new Util.SortOption();
+                    SortOption inOption = new SortOption();
                     inOption.FieldNames = new string[]
                     {
                     "fdist"};
@@ -238,7 +238,7 @@ namespace UGui
                     System.Collections.Generic.List< UGui.EventHintData > list_Left = new System.Collections.Generic.List< UGui.EventHintData >();
                     // This ascending sort of the whole list is redone per side below, so it does
                     // not decide the final order.
-                    this.eventhintdatas = Util.SortHelper.Sort< UGui.EventHintData >(this.eventhintdatas, inOption, Util.ESortDirection.Asc);
+                    this.eventhintdatas = SortHelper.Sort< UGui.EventHintData >(this.eventhintdatas, inOption, ESortDirection.Asc);
                     System.Collections.Generic.List< UGui.EventHintData >.Enumerator enumerator = this.eventhintdatas.GetEnumerator();
                     while(enumerator.MoveNext() != false)
                     {
@@ -256,13 +256,13 @@ namespace UGui
                     }
                     // Right is sorted by descending distance and left by ascending; with the
                     // layout grids this puts the nearest hint at each container's matching end.
-                    list_Right = Util.SortHelper.Sort< UGui.EventHintData >(list_Right, inOption, Util.ESortDirection.Desc);
-                    list_Left = Util.SortHelper.Sort< UGui.EventHintData >(list_Left, inOption, Util.ESortDirection.Asc);
+                    list_Right = SortHelper.Sort< UGui.EventHintData >(list_Right, inOption, ESortDirection.Desc);
+                    list_Left = SortHelper.Sort< UGui.EventHintData >(list_Left, inOption, ESortDirection.Asc);
                     int num_Right = list_Right.Count;
                     int num_Left = list_Left.Count;
                     // Called with the needed count so the container ends up holding num_Right
                     // widgets; the loop indexes up to num_Right, so that count must be met.
-                    this.RightHintInfos = GameObjectExtensions.GetComponentsInChildren< UGui.GeneralEventHintInfo >(this.RightHintContainer.gameObject, this.RightHintInfoPrefab, num_Right);
+                    this.RightHintInfos = Extension.GetComponentsInChildren< UGui.GeneralEventHintInfo >(this.RightHintContainer.gameObject, this.RightHintInfoPrefab, num_Right);
                     if(this.RightHintInfos.Count > 0)
                     {
                         for(int i = 0;
@@ -272,7 +272,7 @@ namespace UGui
                             this.RightHintInfos[i].RefreshGeneralEventHintInfo(list_Right[i].hintkind, list_Right[i].EventObjTrans);
                         }
                     }
-                    this.LeftHintInfos = GameObjectExtensions.GetComponentsInChildren< UGui.GeneralEventHintInfo >(this.LeftHintContainer.gameObject, this.LeftHintInfoPrefab, num_Left);
+                    this.LeftHintInfos = Extension.GetComponentsInChildren< UGui.GeneralEventHintInfo >(this.LeftHintContainer.gameObject, this.LeftHintInfoPrefab, num_Left);
                     if(this.LeftHintInfos.Count > 0)
                     {
                         for(int j = 0;
@@ -297,8 +297,8 @@ namespace UGui
             {
                 return;
             }
-            UGui.EventScrollController.Controller.RollToTarget(hintinfo.EventObjectPos);
-            UGui.CanvasControl.Instance.ShowPanel< UGui.NavigationPanel >("UGuiPrefabs/NavigationPanel", null);
+            EventScrollController.Controller.RollToTarget(hintinfo.EventObjectPos);
+            UGui.CanvasControl.Instance.ShowPanel< NavigationPanel >("UGuiPrefabs/NavigationPanel", null);
         }
         
         /// <summary>

@@ -13,9 +13,9 @@ namespace UGui
         /// <summary>
         /// Makes inParent hold inCount active items of type T as direct children: the T children
         /// it has are reused, more are made from inPrefab, and the ones past inCount are hidden.
-        /// Returns the inCount active items in child order.
+        /// Returns the inCount active items in child order; one item when no count is given.
         /// </summary>
-        public static List<T> GetComponentsInChildren<T>(this GameObject inParent, T inPrefab, int inCount) where T : Component
+        public static List<T> GetComponentsInChildren<T>(this GameObject inParent, T inPrefab, int inCount = 1) where T : Component
         {
             List<T> items = new List<T>();
             Transform parent = inParent.transform;
@@ -45,12 +45,49 @@ namespace UGui
         }
 
         /// <summary>
+        /// Hides the T children of inParent (leaving the prefab as it is).
+        /// </summary>
+        public static void HideComponentsInChildren<T>(this GameObject inParent, T inPrefab) where T : Component
+        {
+            inParent.GetComponentsInChildren(inPrefab, 0);
+        }
+
+        /// <summary>
+        /// Makes a new T from inPrefab as a child of inParent and returns it.
+        /// </summary>
+        public static T AddComponentInChildren<T>(this GameObject inParent, T inPrefab) where T : Component
+        {
+            T item = Object.Instantiate(inPrefab);
+            item.transform.SetParent(inParent.transform, false);
+            item.gameObject.SetActive(true);
+            return item;
+        }
+
+        /// <summary>
+        /// Splits the list into lists of inSize items in order, the last one holding the rest;
+        /// null for a size below 1.
+        /// </summary>
+        public static List<List<T>> Split<T>(this List<T> inList, int inSize)
+        {
+            if (inSize < 1)
+            {
+                return null;
+            }
+            List<List<T>> parts = new List<List<T>>();
+            for (int i = 0; i < inList.Count; i += inSize)
+            {
+                parts.Add(inList.GetRange(i, System.Math.Min(inSize, inList.Count - i)));
+            }
+            return parts;
+        }
+
+        /// <summary>
         /// Orders the TIcon items under inParent by the members of their TData data named in
         /// inOption (the first name first, the others breaking ties; a property is taken before
         /// a field of the same name, unknown names are skipped), moves them in the hierarchy to
         /// that order and returns them in it.
         /// </summary>
-        public static List<TIcon> SortChilds<TIcon, TData>(this GameObject inParent, SortOption inOption, ESortDirection inDir, bool inIncludeInactive) where TIcon : BaseChildComponent
+        public static List<TIcon> SortChilds<TIcon, TData>(this GameObject inParent, SortOption inOption, ESortDirection inDir, bool inIncludeInactive = false) where TIcon : BaseChildComponent
         {
             TIcon[] icons = inParent.GetComponentsInChildren<TIcon>(inIncludeInactive);
 

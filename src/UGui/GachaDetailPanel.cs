@@ -80,7 +80,7 @@ namespace UGui
             // Highest quality comes first, so the first icon, which gets the focus, is the best
             // prize.
             SortOption option = new SortOption { FieldNames = new string[] { "Quality" } };
-            list = list.Sort(option, ESortDirection.Desc);
+            list = SortHelper.Sort(list, option, ESortDirection.Desc);
 
             // Reuses or creates icons under the container from the prefab, one per prize.
             GachaDetailItems = GachaDetailContainer.gameObject.GetComponentsInChildren<GeneralIcon>(GachaDetailPrefab, list.Count);

@@ -2,10 +2,8 @@ using System;
 using UnityEngine;
 using UnityEngine.Events;
 
-using UI.Message;
 using ZalviMex.NetworkData;
 using Util;
-using Stores;
 using UGui;
 using MessageBox = UGui.MessageBox;
 using MessageBoxHelper = UGui.MessageBoxHelper;

@@ -1,22 +1,108 @@
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace UGui
 {
     /// <summary>
-    /// Icon of one item of a GeneralIconListUI grid, with its selected and focused marks.
+    /// Icon of one thing the player can own (an OwnerKindData, or an owned item), with its
+    /// selected and focused marks. Used in GeneralIconListUI grids and alone.
     /// </summary>
     public class GeneralIcon : BaseChildComponent
     {
+        /// <summary>
+        /// How much the icon shows: Full adds the name.
+        /// </summary>
+        public enum EUseCase
+        {
+            None,
+            Full,
+        }
+
+        /// <summary>
+        /// Scales of an owner-kind background: a recipe (MixList) is drawn larger than the
+        /// others.
+        /// </summary>
+        public static readonly Vector3 KindBgOrigiScale = Vector3.one;
+        public static readonly Vector3 KindBgRecipeScale = new Vector3(1.2f, 1.2f, 1f);
+
+        public Text TextName;
+        public Image ImageBar;
+        public EUseCase UseCase;
+
+        /// <summary>
+        /// The background that marks the icon's owner kind.
+        /// </summary>
+        public EnumIcon EnumKindBg;
+
         public bool Selected { get; set; }
 
         public bool Focus { get; set; }
 
         /// <summary>
-        /// Shows inData on the icon.
+        /// Kind and table ID of what the icon shows.
+        /// </summary>
+        public E_OwnerKind Kind { get; private set; }
+        public int DataId { get; private set; }
+
+        /// <summary>
+        /// Star rank of an item, join type of a character; defaults for other kinds.
+        /// </summary>
+        public int Star { get; private set; }
+        public eJoinType JoinType { get; private set; }
+
+        /// <summary>
+        /// Shows inData on the icon; given another icon, shows what that icon shows.
         /// </summary>
         public void Refresh(object inData)
         {
-            SetData(inData);
+            GeneralIcon other = inData as GeneralIcon;
+            SetData(other != null ? other.Data : inData);
+        }
+
+        public override void OnRefresh()
+        {
+            Kind = E_OwnerKind.None;
+            DataId = 0;
+            Star = 0;
+            JoinType = default(eJoinType);
+            string name = string.Empty;
+
+            OwnerKindData ownerData = Data as OwnerKindData;
+            unitItem item = Data as unitItem;
+            if (ownerData != null)
+            {
+                Kind = ownerData.Kind;
+                DataId = ownerData.Id;
+                if (Kind == E_OwnerKind.Character || Kind == E_OwnerKind.CharacterFragment)
+                {
+                    // GetCharacter gives an empty row (ID 0) for an unknown ID.
+                    baseCharacter character = ManagerData.GameData.GetCharacter(DataId);
+                    if (character.ID == DataId)
+                    {
+                        JoinType = character.JoinType;
+                        name = character.Name;
+                    }
+                }
+                else if (Kind == E_OwnerKind.Item)
+                {
+                    baseItem itemData = ManagerData.GameData.GetItem(DataId);
+                    if (itemData != null)
+                    {
+                        Star = itemData.Star;
+                        name = itemData.Name;
+                    }
+                }
+            }
+            else if (item != null)
+            {
+                Kind = E_OwnerKind.Item;
+                DataId = item.DataID;
+                Star = item.Star;
+                name = item.Name;
+            }
+
+            UIHelper.SetText(TextName, name);
+            UIHelper.SetActive(TextName, UseCase == EUseCase.Full);
         }
 
         /// <summary>

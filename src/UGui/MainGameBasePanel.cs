@@ -6,7 +6,6 @@ using System.Text;
 using UnityEngine.UI;
 using Util;
 using DG.Tweening;
-using TNetSdk;
 using BestHTTP.SocketIO;
 using BestHTTP.WebSocket;
 

@@ -1,4 +1,3 @@
-using ObrivelHelper;
 using ZalviMex;
 using ZalviMex.NetworkData;
 using System;

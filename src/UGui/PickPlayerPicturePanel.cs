@@ -1,12 +1,10 @@
 using System;
 using DG.Tweening;
-using GameCollections;
 using ZalviMex;
 using ZalviMex.NetworkData;
 using System.Collections.Generic;
 using System.Linq;
 using UGui;
-using UGui.PanelMgr;
 using Util;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,3 @@
-using GameCollections;
 using UGui;
 using UnityEngine.UI;
 using UnityEngine;

@@ -201,7 +201,7 @@ namespace UGui
 
             if (tmpPage != null)
             {
-                tmpPage.Refresh(inIcon.Character, null);
+                tmpPage.Refresh(inIcon.Character);
             }
         }
     }

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using App.Util;
 using ZalviMex;
 using ZalviMex.NetworkData;
 using Util;

@@ -1,6 +1,5 @@
 using System;
 using Util;
-using ManagerConnect;
 using Iap;
 
 namespace UGui

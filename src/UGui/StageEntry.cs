@@ -2,7 +2,6 @@ using ZalviMex;
 using UGui;
 using UnityEngine;
 using UnityEngine.UI;
-using Game.UI;
 
 namespace UGui
 {

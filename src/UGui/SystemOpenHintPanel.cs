@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using ZalviMex;
-using ZalviMex.SendConnectData;
-using ZalviMex.UserData;
 using ZalviMex.NetworkData;
 using Action = System.Action;
 using DG.Tweening;

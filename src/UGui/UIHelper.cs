@@ -46,6 +46,106 @@ namespace UGui
             }
         }
 
+        public static void SetText(this InputField inTarget, string inText)
+        {
+            if (inTarget != null)
+            {
+                inTarget.text = inText;
+            }
+        }
+
+        /// <summary>
+        /// The text shown; empty for a missing target.
+        /// </summary>
+        public static string GetText(Text inTarget)
+        {
+            return inTarget != null ? inTarget.text : string.Empty;
+        }
+
+        /// <summary>
+        /// What the player typed; empty for a missing target.
+        /// </summary>
+        public static string GetText(InputField inTarget)
+        {
+            return inTarget != null ? inTarget.text : string.Empty;
+        }
+
+        /// <summary>
+        /// Turns the component itself on or off, leaving its GameObject as it is.
+        /// </summary>
+        public static void SetEnable(Behaviour inTarget, bool inEnable)
+        {
+            if (inTarget != null)
+            {
+                inTarget.enabled = inEnable;
+            }
+        }
+
+        /// <summary>
+        /// Sets the alpha of the graphic's colour, keeping its RGB.
+        /// </summary>
+        public static void SetAlpha(Graphic inTarget, float inAlpha)
+        {
+            if (inTarget != null)
+            {
+                Color color = inTarget.color;
+                color.a = inAlpha;
+                inTarget.color = color;
+            }
+        }
+
+        /// <summary>
+        /// Sets the alpha of an EnumIcon's image.
+        /// </summary>
+        public static void SetAlpha(EnumIcon inTarget, float inAlpha)
+        {
+            if (inTarget != null)
+            {
+                SetAlpha(inTarget.MyImage, inAlpha);
+            }
+        }
+
+        /// <summary>
+        /// Sets the local scale of the component's transform.
+        /// </summary>
+        public static void SetScale(Component inTarget, Vector3 inScale)
+        {
+            if (inTarget != null)
+            {
+                inTarget.transform.localScale = inScale;
+            }
+        }
+
+        public static void SetFillAmount(Image inTarget, float inAmount)
+        {
+            if (inTarget != null)
+            {
+                inTarget.fillAmount = inAmount;
+            }
+        }
+
+        /// <summary>
+        /// Shows level inLevel of inMaxLevel on a LevelUI.
+        /// </summary>
+        public static void SetLevel(LevelUI inTarget, int inLevel, int inMaxLevel)
+        {
+            if (inTarget != null)
+            {
+                inTarget.Refresh(inLevel, inMaxLevel);
+            }
+        }
+
+        /// <summary>
+        /// Draws a particle effect on inCanvas's layer and sorting layer at order inSortOrder.
+        /// </summary>
+        public static void SetSort(ParticleSystem inTarget, Canvas inCanvas, int inSortOrder)
+        {
+            if (inTarget != null && inCanvas != null)
+            {
+                CanvasControl.ParticleRendererResort(inTarget.gameObject, inCanvas.gameObject.layer, inCanvas.sortingLayerName, inSortOrder);
+            }
+        }
+
         public static void SetColor(this Graphic inTarget, Color inColor)
         {
             if (inTarget != null)
@@ -81,7 +181,7 @@ namespace UGui
         /// <summary>
         /// Shows sprite inIndex of an EnumIcon.
         /// </summary>
-        public static void SetEnum(EnumIcon inTarget, int inIndex)
+        public static void SetEnum(this EnumIcon inTarget, int inIndex)
         {
             if (inTarget != null)
             {
@@ -92,11 +192,33 @@ namespace UGui
         /// <summary>
         /// Applies colour inIndex of an EnumColor.
         /// </summary>
-        public static void SetEnum(EnumColor inTarget, int inIndex)
+        public static void SetEnum(this EnumColor inTarget, int inIndex)
         {
             if (inTarget != null)
             {
                 inTarget.SetColor(inIndex);
+            }
+        }
+
+        /// <summary>
+        /// Shows text inIndex of an EnumText.
+        /// </summary>
+        public static void SetEnum(this EnumText inTarget, int inIndex)
+        {
+            if (inTarget != null)
+            {
+                inTarget.SetText(inIndex);
+            }
+        }
+
+        /// <summary>
+        /// Gives a button the sprites of entry inIndex of an EnumButtonSprites.
+        /// </summary>
+        public static void SetEnum(this EnumButtonSprites inTarget, int inIndex)
+        {
+            if (inTarget != null)
+            {
+                inTarget.SetSprites(inIndex);
             }
         }
 

@@ -5,7 +5,6 @@ using System.Linq;
 using Obrivel;
 using ZalviMex;
 using ZalviMex.NetworkData;
-using mobaBuho;
 using Util;
 using CanvasControl = UGui.CanvasControl;
 using GALog = Obrivel.GoogleAnalyticsSingleton;

@@ -5,13 +5,18 @@ namespace ZalviMex
 {
     /// <summary>
     /// The shared UI colours, kept on the prefab Resources/ColorSetting: text colours picked by
-    /// index (see TextColorMenuAttribute) and one colour per element property.
+    /// index (see TextColorMenuAttribute) or by name, and one colour per element property.
     /// </summary>
     public class ColorSetting : MonoBehaviour
     {
         private const string PrefabPath = "ColorSetting";
 
         public List<Color> TextColors = new List<Color>();
+
+        /// <summary>
+        /// The name of each text colour ("TextRed", "TextGreen"...), at the colour's index.
+        /// </summary>
+        public List<string> TextColorNames = new List<string>();
 
         /// <summary>
         /// Indexed by the E_Property value.
@@ -52,6 +57,14 @@ namespace ZalviMex
         public Color GetTextColor(int inIndex)
         {
             return GetColor(TextColors, inIndex);
+        }
+
+        /// <summary>
+        /// The text colour named inName; white when there is no such colour.
+        /// </summary>
+        public Color GetTextColor(string inName)
+        {
+            return GetColor(TextColors, TextColorNames.IndexOf(inName));
         }
 
         /// <summary>

@@ -535,7 +535,7 @@ namespace ZalviMex
         /// 時間計時器出現
         /// </summary>
         /// <param name="bShow"></param>
-        public void ShowTimeBar(bool bShow)
+        public void ShowTimeBar(bool bShow = true)
         {
             if (NewTimeCg != null)
             {
@@ -554,7 +554,7 @@ namespace ZalviMex
         /// 進度條出現
         /// </summary>
         /// <param name="bShow"></param>
-        public void ShowProgressBar(bool bShow)
+        public void ShowProgressBar(bool bShow = true)
         {
             if (ProgressCg != null)
             {
@@ -578,7 +578,7 @@ namespace ZalviMex
             UIHelper.SetFillAmount(ProgressImage, Mathf.Clamp01(inAmount));
         }
 
-        public void SetProgressActive(bool bActive)
+        public void SetProgressActive(bool bActive = true)
         {
             UIHelper.SetActive(ProgressCg, bActive);
         }
@@ -592,7 +592,7 @@ namespace ZalviMex
             UIHelper.SetText(HintText, GetGameHintMessage(inType));
         }
 
-        public void ShowHintMessage(bool bShow)
+        public void ShowHintMessage(bool bShow = true)
         {
             UIHelper.SetActive(HintText, bShow);
         }
@@ -841,7 +841,7 @@ namespace ZalviMex
         /// </summary>
         /// <param name="inFrom"></param>
         /// <param name="bPlay"></param>
-        public void TapScalePlay(bool bPlay, Vector3 inFrom, float inDuration)
+        public void TapScalePlay(bool bPlay, Vector3 inFrom, float inDuration = 0.3f)
         {
             UIHelper.SetEnable(TapScaleTween, bPlay);
             if (bPlay && TapScaleTween != null)

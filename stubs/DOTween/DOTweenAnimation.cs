@@ -1,5 +1,5 @@
 // Stand-in for DOTween Pro's animation components: a tween set up on the object (move, scale or fade), made in Awake,
-// played by DOPlay/DORestart and paused by DOPause.
+// played by DOPlay/DORestart/DOPlayForward, run back to its start by DOPlayBackwards and paused by DOPause.
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -16,6 +16,13 @@ namespace DG.Tweening
         public abstract void DOPause();
 
         public abstract void DORestart();
+
+        /// <summary>fromHere: the tween starts again from the target's current value rather than from its first start.</summary>
+        public abstract void DORestart(bool fromHere);
+
+        public abstract void DOPlayForward();
+
+        public abstract void DOPlayBackwards();
     }
 
     public class DOTweenAnimation : ABSAnimationComponent
@@ -57,6 +64,17 @@ namespace DG.Tweening
 
         public override void DOPause() { if (tween != null) tween.Pause(); }
 
-        public override void DORestart() { if (tween != null) tween.Restart(); }
+        public override void DORestart() { DORestart(false); }
+
+        public override void DORestart(bool fromHere)
+        {
+            if (tween == null) return;
+            if (fromHere) tween.started = false;   // the start value is read again at startup
+            tween.Restart();
+        }
+
+        public override void DOPlayForward() { if (tween != null) tween.PlayForward(); }
+
+        public override void DOPlayBackwards() { if (tween != null) tween.PlayBackwards(); }
     }
 }

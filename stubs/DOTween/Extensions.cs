@@ -1,4 +1,5 @@
-// Stand-in for DOTween's static API, shortcut extensions (Transform, CanvasGroup, Graphic, Outline) and tween settings/controls.
+// Stand-in for DOTween's static API, shortcut extensions (Transform move/rotate/scale/shake, CanvasGroup, Graphic, Outline) and
+// tween settings/controls.
 using System;
 using UnityEngine;
 using UnityEngine.UI;
@@ -16,6 +17,11 @@ namespace DG.Tweening
 
     public static class DOTween
     {
+        public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
+        {
+            return Tweens.Float(null, () => getter(), v => setter(v), endValue, duration);
+        }
+
         public static Tweener ToAlpha(DOGetter<Color> getter, DOSetter<Color> setter, float endValue, float duration)
         {
             return Tweens.Alpha(null, () => getter(), c => setter(c), endValue, duration);
@@ -65,8 +71,57 @@ namespace DG.Tweening
         }
     }
 
+    public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
+
     public static class ShortcutExtensions
     {
+        /// <summary>Rotates the local Euler angles to endValue: Fast takes the shorter way round on each axis, FastBeyond360
+        /// goes the whole way to the value as given (more than a full turn if it says so).</summary>
+        public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
+        {
+            return new TweenerCore<Vector3>(target, () => target.localEulerAngles, v => target.localEulerAngles = v, endValue, duration,
+                (a, b, p) => Vector3.LerpUnclamped(a, b, p),
+                (s, e, rel) =>
+                {
+                    Vector3 r = rel ? s + e : e;
+                    if (mode == RotateMode.FastBeyond360) return r;
+                    return new Vector3(Shortest(s.x, r.x), Shortest(s.y, r.y), Shortest(s.z, r.z));
+                });
+        }
+
+        static float Shortest(float from, float to)
+        {
+            float d = (to - from) % 360f;
+            if (d > 180f) d -= 360f;
+            else if (d < -180f) d += 360f;
+            return from + d;
+        }
+
+        /// <summary>Shakes the local position in random directions, vibrato changes per duration, the swing fading out;
+        /// it ends where it started.</summary>
+        public static Tweener DOShakePosition(this Transform target, float duration, float strength = 1f, int vibrato = 10, float randomness = 90f, bool snapping = false)
+        {
+            int n = Math.Max(1, vibrato);
+            Vector3[] offsets = new Vector3[n];
+            float angle = UnityEngine.Random.Range(0f, 360f);
+            for (int i = 0; i < n; i++)
+            {
+                // Each swing turns away from the last by about half a turn, give or take the randomness.
+                if (i > 0) angle += 180f + UnityEngine.Random.Range(-randomness, randomness);
+                float len = strength * (1f - (float)i / n);
+                offsets[i] = new Vector3(len * Mathf.Cos(angle * Mathf.Deg2Rad), len * Mathf.Sin(angle * Mathf.Deg2Rad), 0f);
+            }
+            Tweener t = new TweenerCore<Vector3>(target, () => target.localPosition, v => target.localPosition = v, Vector3.zero, duration,
+                (s, e, p) =>
+                {
+                    Vector3 v = p >= 1f ? s : s + offsets[Math.Min(n - 1, (int)(p * n))];
+                    return snapping ? new Vector3((float)Math.Round(v.x), (float)Math.Round(v.y), (float)Math.Round(v.z)) : v;
+                },
+                (s, e, rel) => s);
+            t.ease = Ease.Linear;
+            return t;
+        }
+
         public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
         {
             return Tweens.Vector(target, () => target.position, v => target.position = v, endValue, duration, -1, snapping);
@@ -152,7 +207,9 @@ namespace DG.Tweening
 
         public static T SetAutoKill<T>(this T t, bool autoKillOnCompletion) where T : Tween { t.autoKill = autoKillOnCompletion; return t; }
 
-        public static T SetRelative<T>(this T t) where T : Tween { if (!t.started) t.relative = true; return t; }
+        public static T SetRelative<T>(this T t) where T : Tween { return t.SetRelative(true); }
+
+        public static T SetRelative<T>(this T t, bool isRelative) where T : Tween { if (!t.started) t.relative = isRelative; return t; }
 
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
 
@@ -176,5 +233,9 @@ namespace DG.Tweening
         public static void Kill(this Tween t, bool complete = false) { t.Kill(complete); }
 
         public static T Pause<T>(this T t) where T : Tween { if (t.active) t.playing = false; return t; }
+
+        public static T Play<T>(this T t) where T : Tween { if (t.active && !t.completed) t.playing = true; return t; }
+
+        public static bool IsPlaying(this Tween t) { return t.active && t.playing && !t.completed; }
     }
 }

@@ -27,7 +27,7 @@ namespace DG.Tweening
         internal bool relative, autoKill = true;
         internal TweenCallback onComplete;
 
-        internal bool active = true, playing = true, started, completed;
+        internal bool active = true, playing = true, started, completed, backwards;
         float delayElapsed, elapsed;
 
         internal Tween() { TweenManager.Add(this); }
@@ -47,9 +47,32 @@ namespace DG.Tweening
                 dt = delayElapsed - delay;
             }
             if (!started) { started = true; Startup(); }
+            if (backwards)
+            {
+                // Played backwards it runs to the start and stops there, paused.
+                elapsed = Math.Max(0f, elapsed - dt);
+                Goto(elapsed);
+                if (elapsed <= 0f) playing = false;
+                return;
+            }
             elapsed += dt;
             if (loops >= 0 && elapsed >= duration * loops) Complete();
             else Goto(elapsed);
+        }
+
+        internal void PlayBackwards()
+        {
+            if (!active || !started || elapsed <= 0f) return;
+            backwards = true;
+            completed = false;
+            playing = true;
+        }
+
+        internal void PlayForward()
+        {
+            if (!active) return;
+            backwards = false;
+            if (!completed) playing = true;
         }
 
         // A Yoyo loop with an odd index runs backwards, easing included.
@@ -85,7 +108,7 @@ namespace DG.Tweening
         {
             if (!active) return;
             elapsed = delayElapsed = 0f;
-            completed = false;
+            completed = backwards = false;
             playing = true;
             if (started) SetAt(0f);
         }

@@ -30,7 +30,7 @@ public class GoogleAnalyticsV4 : MonoBehaviour
 
 	public void LogEvent(EventHitBuilder builder)
 	{
-		LogHit("event (builder)");
+		LogHit(builder.ToString());
 	}
 
 	public void LogEvent(string eventCategory, string eventAction, string eventLabel, long value)
@@ -50,7 +50,7 @@ public class GoogleAnalyticsV4 : MonoBehaviour
 
 	public void LogTransaction(TransactionHitBuilder builder)
 	{
-		LogHit("transaction (builder)");
+		LogHit(builder.ToString());
 	}
 
 	public void LogTransaction(string transID, string affiliation, double revenue, double tax, double shipping, string currencyCode)
@@ -60,7 +60,7 @@ public class GoogleAnalyticsV4 : MonoBehaviour
 
 	public void LogItem(ItemHitBuilder builder)
 	{
-		LogHit("item (builder)");
+		LogHit(builder.ToString());
 	}
 
 	public void LogItem(string transID, string name, string sku, string category, double price, long quantity)

@@ -1,4 +1,4 @@
-// Replacement for the Unity "JSONObject" class (customised in this game with IntNum): a JSON tree that parses with System.Text.Json's JsonDocument and writes with Utf8JsonWriter.
+// Replacement for the Unity "JSONObject" class (customised in this game with IntNum and LongNum): a JSON tree that parses with System.Text.Json's JsonDocument and writes with Utf8JsonWriter.
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
@@ -11,19 +11,20 @@ public class JSONObject
 	public enum Type { NULL, STRING, NUMBER, OBJECT, ARRAY, BOOL }
 
 	private Type type = Type.NULL;
-	// Values of an array, or of an object (then keys[i] names list[i]).
-	private List<JSONObject> list;
-	private List<string> keys;
-	private bool b;
-	// A number is kept both as a float (n) and, when it is whole, as a long, so that ids and
-	// counts above float precision still come back and are written exactly.
-	private long i;
+	/// <summary>Values of an array, or of an object (then keys[i] names list[i]).</summary>
+	public List<JSONObject> list;
+	public List<string> keys;
+	public bool b;
+	// A number is kept both as a float (n) and, when it is whole, as a long (LongNum), so that ids
+	// and counts above float precision still come back and are written exactly.
 	private bool useInt;
 
 	public string str;
 	public float n;
 	/// <summary>The number as an int (whole part of a fractional number).</summary>
 	public int IntNum;
+	/// <summary>The number as a long (whole part of a fractional number).</summary>
+	public long LongNum;
 
 	public JSONObject()
 	{
@@ -38,15 +39,20 @@ public class JSONObject
 			keys = new List<string>();
 	}
 
-	/// <summary>Parses JSON text; empty or malformed text gives a NULL object.</summary>
-	public JSONObject(string json)
+	/// <summary>
+	/// Parses JSON text; empty or malformed text gives a NULL object. maxDepth (the library's
+	/// argument) limits how many levels of objects and arrays are read (negative, as -2, = no limit); a deeper
+	/// container becomes its JSON text as a string when storeExcessLevels, else a NULL value. The
+	/// text is always read as strict JSON, whatever strict says.
+	/// </summary>
+	public JSONObject(string json, int maxDepth = -2, bool storeExcessLevels = false, bool strict = false)
 	{
 		if (string.IsNullOrEmpty(json))
 			return;
 		try
 		{
 			using (JsonDocument doc = JsonDocument.Parse(json))
-				SetFrom(doc.RootElement);
+				SetFrom(doc.RootElement, maxDepth, storeExcessLevels);
 		}
 		catch (JsonException e)
 		{
@@ -57,9 +63,9 @@ public class JSONObject
 		}
 	}
 
-	private JSONObject(JsonElement e)
+	private JSONObject(JsonElement e, int depthLeft, bool storeExcessLevels)
 	{
-		SetFrom(e);
+		SetFrom(e, depthLeft, storeExcessLevels);
 	}
 
 	private JSONObject(bool value)
@@ -73,17 +79,41 @@ public class JSONObject
 		SetNumber(value, value, true);
 	}
 
+	private JSONObject(float value)
+	{
+		SetNumber(value, 0, false);
+	}
+
+	public static JSONObject CreateStringObject(string val)
+	{
+		JSONObject obj = new JSONObject(Type.STRING);
+		obj.str = val;
+		return obj;
+	}
+
 	private void SetNumber(double value, long whole, bool isWhole)
 	{
 		type = Type.NUMBER;
 		n = (float)value;
 		useInt = isWhole;
-		i = isWhole ? whole : (long)value;
-		IntNum = unchecked((int)i);
+		LongNum = isWhole ? whole : (long)value;
+		IntNum = unchecked((int)LongNum);
 	}
 
-	private void SetFrom(JsonElement e)
+	// depthLeft: container levels still to read (below 0 when there is no limit).
+	private void SetFrom(JsonElement e, int depthLeft, bool storeExcessLevels)
 	{
+		bool container = e.ValueKind == JsonValueKind.Object || e.ValueKind == JsonValueKind.Array;
+		if (container && depthLeft == 0)
+		{
+			if (storeExcessLevels)
+			{
+				type = Type.STRING;
+				str = e.GetRawText();
+			}
+			return;
+		}
+		int childDepth = depthLeft > 0 ? depthLeft - 1 : depthLeft;
 		switch (e.ValueKind)
 		{
 			case JsonValueKind.Object:
@@ -93,14 +123,14 @@ public class JSONObject
 				foreach (JsonProperty p in e.EnumerateObject())
 				{
 					keys.Add(p.Name);
-					list.Add(new JSONObject(p.Value));
+					list.Add(new JSONObject(p.Value, childDepth, storeExcessLevels));
 				}
 				break;
 			case JsonValueKind.Array:
 				type = Type.ARRAY;
 				list = new List<JSONObject>();
 				foreach (JsonElement item in e.EnumerateArray())
-					list.Add(new JSONObject(item));
+					list.Add(new JSONObject(item, childDepth, storeExcessLevels));
 				break;
 			case JsonValueKind.String:
 				type = Type.STRING;
@@ -120,6 +150,17 @@ public class JSONObject
 				type = Type.NULL;
 				break;
 		}
+	}
+
+	public bool IsNull
+	{
+		get { return type == Type.NULL; }
+	}
+
+	/// <summary>The number as a float.</summary>
+	public float f
+	{
+		get { return n; }
 	}
 
 	/// <summary>Number of items of an array or fields of an object; -1 for any other value.</summary>
@@ -149,6 +190,16 @@ public class JSONObject
 	public bool HasField(string name)
 	{
 		return keys != null && keys.Contains(name);
+	}
+
+	/// <summary>Replaces the field's value, or adds the field when there is none.</summary>
+	public void SetField(string name, JSONObject obj)
+	{
+		int index = keys == null ? -1 : keys.IndexOf(name);
+		if (index < 0)
+			AddField(name, obj);
+		else
+			list[index] = obj ?? new JSONObject();
 	}
 
 	/// <summary>Appends an item; a NULL value becomes an array, an object names the item by its index.</summary>
@@ -196,6 +247,41 @@ public class JSONObject
 		AddField(name, new JSONObject((long)val));
 	}
 
+	public void AddField(string name, long val)
+	{
+		AddField(name, new JSONObject(val));
+	}
+
+	public void AddField(string name, float val)
+	{
+		AddField(name, new JSONObject(val));
+	}
+
+	public void AddField(string name, string val)
+	{
+		AddField(name, CreateStringObject(val));
+	}
+
+	public void Add(int val)
+	{
+		Add(new JSONObject((long)val));
+	}
+
+	public void Add(long val)
+	{
+		Add(new JSONObject(val));
+	}
+
+	public void Add(float val)
+	{
+		Add(new JSONObject(val));
+	}
+
+	public void Add(string val)
+	{
+		Add(CreateStringObject(val));
+	}
+
 	/// <summary>Compact JSON text of the value ("null" for a NULL value).</summary>
 	public override string ToString()
 	{
@@ -231,7 +317,7 @@ public class JSONObject
 				break;
 			case Type.NUMBER:
 				if (useInt)
-					writer.WriteNumberValue(i);
+					writer.WriteNumberValue(LongNum);
 				else if (float.IsFinite(n))
 					writer.WriteNumberValue(n);
 				else

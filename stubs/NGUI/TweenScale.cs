@@ -1,15 +1,14 @@
-// Stand-in for NGUI's TweenScale (no animation): Play jumps the scale to the end of the chosen direction.
+// Stand-in for NGUI's TweenScale (no animation): moves the local scale between from and to as UITweener says.
 using UnityEngine;
 
-public class TweenScale : MonoBehaviour
+public class TweenScale : UITweener
 {
-	// NGUI's serialized start and end scales, with NGUI's defaults.
-	private Vector3 from = Vector3.one;
-	private Vector3 to = Vector3.one;
+	// NGUI's start and end scales, with NGUI's defaults.
+	public Vector3 from = Vector3.one;
+	public Vector3 to = Vector3.one;
 
-	/// <summary>Forward ends at "to", backward at "from"; the stand-in applies the end at once.</summary>
-	public void Play(bool forward)
+	protected override void Sample(float factor)
 	{
-		transform.localScale = forward ? to : from;
+		transform.localScale = Vector3.Lerp(from, to, factor);
 	}
 }

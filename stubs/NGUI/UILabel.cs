@@ -1,6 +1,7 @@
-// Stand-in for NGUI's UILabel (no rendering): a component that the game only declares so far.
+// Stand-in for NGUI's UILabel (no rendering): holds the text it would draw.
 using UnityEngine;
 
 public class UILabel : MonoBehaviour
 {
+	public string text;
 }

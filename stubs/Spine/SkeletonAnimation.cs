@@ -1,8 +1,10 @@
-// Stand-in for old spine-unity's SkeletonAnimation (global namespace, no rendering): holds the current animation, skin, speed and loop settings.
+// Stand-in for old spine-unity's SkeletonAnimation (global namespace, no rendering): holds its skeleton data asset and the current animation, skin, speed and loop settings.
 using UnityEngine;
 
 public class SkeletonAnimation : MonoBehaviour
 {
+	/// <summary>The skeleton, skins and animations this component shows.</summary>
+	public SkeletonDataAsset skeletonDataAsset;
 	/// <summary>Name of the animation playing on track 0 (null or empty when none).</summary>
 	public string AnimationName;
 	/// <summary>Skin set when the skeleton is built.</summary>

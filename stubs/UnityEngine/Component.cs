@@ -24,6 +24,14 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>() { return _gameObject.GetComponentInChildren<T>(); }
 
+        /// <summary>The first T on this object or a parent (active objects only, as in Unity).</summary>
+        public T GetComponentInParent<T>()
+        {
+            for (Transform t = transform; t != null; t = t.parent)
+                if (t.gameObject.activeInHierarchy && t.gameObject.GetComponent(typeof(T)) is T found) return found;
+            return default(T);
+        }
+
         public T[] GetComponentsInChildren<T>() { return _gameObject.GetComponentsInChildren<T>(); }
 
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return _gameObject.GetComponentsInChildren<T>(includeInactive); }
@@ -49,7 +57,7 @@ namespace UnityEngine
             }
         }
 
-        internal bool isActiveAndEnabled { get { return m_Enabled && _gameObject != null && _gameObject.activeInHierarchy; } }
+        public bool isActiveAndEnabled { get { return m_Enabled && _gameObject != null && _gameObject.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour
@@ -67,6 +75,8 @@ namespace UnityEngine
 
         public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, c => c == routine); }
 
+        public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
+
         public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1f); }
 
         public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
@@ -74,6 +84,8 @@ namespace UnityEngine
         public void CancelInvoke() { Engine.CancelInvoke(this, null); }
 
         public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
+
+        public bool IsInvoking() { return Engine.IsInvoking(this, null); }
 
         public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
     }

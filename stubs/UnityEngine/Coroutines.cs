@@ -1,4 +1,4 @@
-// Stand-in for Unity's coroutine handles and yield instructions (resumed by the Engine frame loop on simulated time).
+// Stand-in for Unity's coroutine handles, yield instructions and AsyncOperation (resumed by the Engine frame loop on simulated time).
 using System.Collections;
 using System.Collections.Generic;
 
@@ -35,4 +35,24 @@ namespace UnityEngine
     public sealed class WaitForEndOfFrame : YieldInstruction { }
 
     public sealed class WaitForFixedUpdate : YieldInstruction { }
+
+    /// <summary>A wait written as a class: as in Unity it is an enumerator that a coroutine runs as a nested one, going on
+    /// a frame at a time while keepWaiting.</summary>
+    public abstract class CustomYieldInstruction : IEnumerator
+    {
+        public abstract bool keepWaiting { get; }
+
+        public object Current { get { return null; } }
+
+        public bool MoveNext() { return keepWaiting; }
+
+        public virtual void Reset() { }
+    }
+
+    /// <summary>A background job (a scene load); a coroutine that yields it resumes in the frame after it is done.</summary>
+    public class AsyncOperation : YieldInstruction
+    {
+        public bool isDone { get; internal set; }
+        public float progress { get; internal set; }
+    }
 }

@@ -50,6 +50,9 @@ namespace UnityEngine
             set { _persistentDataPath = value; PlayerPrefs.Unload(); }
         }
 
+        /// <summary>Set by Application.Quit: the host ends its frame loop when it sees it (Reset clears it).</summary>
+        public static bool QuitRequested { get; set; }
+
         /// <summary>Runs one frame: Starts, FixedUpdate, Update, coroutines and Invokes, OnFrame, LateUpdate, end-of-frame coroutines, destroys.</summary>
         public static void Step() { Engine.Step(); }
 
@@ -72,6 +75,26 @@ namespace UnityEngine
             GameObject go = (GameObject)Cloner.Instantiate(blank, null, root => root.name = name);
             Engine.Destroy(blank, true);
             return go;
+        }
+
+        /// <summary>The screen as text: one line per active GameObject, indented by depth, in sibling order, with the text
+        /// of each UI Text on it (root objects in creation order).</summary>
+        public static string DumpHierarchy()
+        {
+            System.Text.StringBuilder sb = new System.Text.StringBuilder();
+            foreach (GameObject go in Engine.SceneObjects())
+                if (go.transform.parent == null) Dump(sb, go, 0);
+            return sb.ToString();
+        }
+
+        static void Dump(System.Text.StringBuilder sb, GameObject go, int depth)
+        {
+            if (!go.activeInHierarchy) return;
+            sb.Append(' ', depth * 2).Append(go.name);
+            foreach (Component c in go.components)
+                if (c is UI.Text t && !t.destroyed) sb.Append(" \"").Append(t.text.Replace("\n", "\\n")).Append('"');
+            sb.Append('\n');
+            foreach (Transform child in go.transform.children) Dump(sb, child.gameObject, depth + 1);
         }
 
         static string FindResources()
@@ -97,11 +120,15 @@ namespace UnityEngine
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<InvokeCall> invokes = new List<InvokeCall>();
         static readonly List<Object> pendingDestroy = new List<Object>();
+        static readonly List<Action> later = new List<Action>();
         static bool pastEndOfFrame = true;
 
         internal static int frame;
 
         internal static void Register(GameObject go) { scene.Add(go); }
+
+        /// <summary>Runs the action at the start of the next frame (answers that Unity gives asynchronously).</summary>
+        internal static void Later(Action action) { later.Add(action); }
 
         internal static GameObject[] SceneObjects() { return scene.FindAll(g => !g.destroyed).ToArray(); }
 
@@ -296,6 +323,7 @@ namespace UnityEngine
                 object w = c.wait;
                 if (w is WaitForSeconds && Time.time < c.resumeTime) continue;
                 if (w is Coroutine other && !other.done) continue;
+                if (w is AsyncOperation op && !op.isDone) continue;
                 Advance(c);
             }
         }
@@ -358,6 +386,14 @@ namespace UnityEngine
             Time.Advance(EngineHost.FrameTime);
             SceneManagement.SceneManager.LoadPending();
 
+            Action[] due = later.ToArray();
+            later.Clear();
+            foreach (Action a in due)
+            {
+                try { a(); }
+                catch (Exception e) { Report(e); }
+            }
+
             while (pendingStart.Count > 0)
             {
                 Behaviour b = pendingStart[0];
@@ -402,6 +438,8 @@ namespace UnityEngine
             coroutines.Clear();
             invokes.Clear();
             pendingDestroy.Clear();
+            later.Clear();
+            EngineHost.QuitRequested = false;
             frame = 0;
             pastEndOfFrame = true;
             Time.ResetClock();

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.EventSystems: the UI base class, the current EventSystem and the pointer handler interfaces (no input is read).
+// Stand-in for UnityEngine.EventSystems: the UI base class, the current EventSystem and the pointer and drag handler interfaces (no input is read).
 namespace UnityEngine.EventSystems
 {
     public abstract class UIBehaviour : MonoBehaviour
@@ -40,4 +40,13 @@ namespace UnityEngine.EventSystems
     public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
 
     public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
+
+    public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
+
+    public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
+
+    public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
+
+    /// <summary>Finds what a pointer is over; no pointer reaches the UI here.</summary>
+    public abstract class BaseRaycaster : UIBehaviour { }
 }

@@ -18,6 +18,12 @@ namespace UnityEngine
 
         public GameObject(string name) : this(name, false, typeof(Transform)) { }
 
+        /// <summary>A new object with these components added (Awake and OnEnable run for each, as AddComponent does).</summary>
+        public GameObject(string name, params Type[] components) : this(name, false, typeof(Transform))
+        {
+            foreach (Type t in components) AddComponent(t);
+        }
+
         internal GameObject(string name, bool asset, Type transformType)
         {
             this.name = name;

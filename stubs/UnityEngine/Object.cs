@@ -41,6 +41,8 @@ namespace UnityEngine
 
         public static void Destroy(Object obj) { Engine.Destroy(obj, false); }
 
+        public static void DestroyImmediate(Object obj) { Engine.Destroy(obj, true); }
+
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -50,6 +52,18 @@ namespace UnityEngine
         public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Instantiate(original, null); }
 
         public static Object Instantiate(Object original) { return Cloner.Instantiate(original, null); }
+
+        public static T Instantiate<T>(T original, Transform parent) where T : Object { return Instantiate(original, parent, false); }
+
+        /// <summary>A copy under parent: it keeps its local place, or its world place when instantiateInWorldSpace.</summary>
+        public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object
+        {
+            Transform src = (original as GameObject)?.transform ?? (original as Component)?.transform;
+            if (!instantiateInWorldSpace || src == null) return (T)Cloner.Instantiate(original, parent);
+            Vector3 position = src.position;
+            Quaternion rotation = src.rotation;
+            return (T)Cloner.Instantiate(original, parent, go => { go.transform.position = position; go.transform.rotation = rotation; });
+        }
 
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {

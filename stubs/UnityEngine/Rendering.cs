@@ -1,7 +1,9 @@
-// Stand-in for Unity's rendering-side components and assets (Camera, Canvas, Renderer, Material, Sprite, ParticleSystem, audio):
-// they hold their values; nothing is drawn or played.
+// Stand-in for Unity's rendering-side components and assets (Camera, Canvas, Renderer, Material, Shader, Texture, Sprite, Mesh,
+// colliders, ParticleSystem, audio): they hold their values; nothing is drawn or played.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
 
 namespace UnityEngine
 {
@@ -9,6 +11,18 @@ namespace UnityEngine
     {
         public float orthographicSize { get; set; } = 5f;
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
+
+        /// <summary>Unity gives the enabled camera tagged MainCamera; there are no tags here, so it is the first enabled
+        /// camera on an active object.</summary>
+        public static Camera main
+        {
+            get
+            {
+                foreach (Object o in Engine.FindObjects(typeof(Camera)))
+                    if (((Camera)o).enabled) return (Camera)o;
+                return null;
+            }
+        }
 
         // Orthographic projection through the camera's viewport rect (camera rotation is not modelled).
         public Vector3 ScreenToWorldPoint(Vector3 p)
@@ -18,6 +32,15 @@ namespace UnityEngine
             Vector3 c = transform.position;
             return new Vector3(c.x + nx * orthographicSize * (w / h), c.y + ny * orthographicSize, c.z + p.z);
         }
+
+        // The inverse of ScreenToWorldPoint; z is the distance in front of the camera.
+        public Vector3 WorldToScreenPoint(Vector3 p)
+        {
+            float w = rect.width * Screen.width, h = rect.height * Screen.height;
+            Vector3 c = transform.position;
+            float nx = (p.x - c.x) / (orthographicSize * (w / h)), ny = (p.y - c.y) / orthographicSize;
+            return new Vector3(rect.x * Screen.width + (nx + 1f) / 2f * w, rect.y * Screen.height + (ny + 1f) / 2f * h, p.z - c.z);
+        }
     }
 
     public sealed class Canvas : Behaviour
@@ -25,6 +48,7 @@ namespace UnityEngine
         public bool overrideSorting { get; set; }
         public int sortingLayerID { get; set; }
         public int sortingOrder { get; set; }
+        public Camera worldCamera { get; set; }
 
         public string sortingLayerName
         {
@@ -86,9 +110,12 @@ namespace UnityEngine
 
         internal Material() { }
 
+        public Shader shader { get; set; }
+
         public Material(Material source)
         {
             name = source.name;
+            shader = source.shader;
             properties = new Dictionary<string, object>(source.properties);
         }
 
@@ -101,11 +128,161 @@ namespace UnityEngine
         public void SetTextureOffset(string name, Vector2 value) { properties[name + "_ST_offset"] = value; }
     }
 
-    public class Texture : Object { }
+    /// <summary>Shaders are not compiled here: Find gives a shader object of that name.</summary>
+    public sealed class Shader : Object
+    {
+        public static Shader Find(string name) { return new Shader { name = name }; }
+    }
+
+    public class Texture : Object
+    {
+        public virtual int width { get; internal set; }
+        public virtual int height { get; internal set; }
+    }
+
+    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+
+    /// <summary>Holds its pixels (RGBA bytes, bottom row first); nothing is drawn, so ReadPixels reads a black screen.</summary>
+    public sealed class Texture2D : Texture
+    {
+        [NonSerialized] byte[] pixels;
+
+        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
+
+        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
+        {
+            this.width = width;
+            this.height = height;
+            pixels = new byte[width * height * 4];
+        }
+
+        public void ReadPixels(Rect source, int destX, int destY)
+        {
+            if (pixels == null) pixels = new byte[width * height * 4];   // a blank texture loaded from Resources
+            for (int y = 0; y < (int)source.height; y++)
+                for (int x = 0; x < (int)source.width; x++)
+                {
+                    int tx = destX + x, ty = destY + y;
+                    if (tx < 0 || ty < 0 || tx >= width || ty >= height) continue;
+                    int i = (ty * width + tx) * 4;
+                    pixels[i] = pixels[i + 1] = pixels[i + 2] = 0;
+                    pixels[i + 3] = 255;
+                }
+        }
+
+        /// <summary>Uploads to the graphics card in Unity; there is none here.</summary>
+        public void Apply() { }
+
+        public byte[] EncodeToPNG() { return Png.Encode(width, height, pixels ?? new byte[width * height * 4]); }
+    }
+
+    // A plain PNG writer: 8-bit RGBA, no filtering, zlib-compressed rows (top row first, as PNG stores them).
+    internal static class Png
+    {
+        static uint[] crcTable;
+
+        internal static byte[] Encode(int width, int height, byte[] rgba)
+        {
+            MemoryStream raw = new MemoryStream();
+            for (int y = height - 1; y >= 0; y--)
+            {
+                raw.WriteByte(0);
+                raw.Write(rgba, y * width * 4, width * 4);
+            }
+            MemoryStream packed = new MemoryStream();
+            using (ZLibStream z = new ZLibStream(packed, CompressionLevel.Optimal, true)) raw.WriteTo(z);
+
+            MemoryStream png = new MemoryStream();
+            png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
+            byte[] header = new byte[13];
+            BigEndian(header, 0, (uint)width);
+            BigEndian(header, 4, (uint)height);
+            header[8] = 8;   // bit depth
+            header[9] = 6;   // colour type RGBA
+            Chunk(png, "IHDR", header);
+            Chunk(png, "IDAT", packed.ToArray());
+            Chunk(png, "IEND", new byte[0]);
+            return png.ToArray();
+        }
+
+        static void Chunk(Stream s, string type, byte[] data)
+        {
+            byte[] b = new byte[4];
+            BigEndian(b, 0, (uint)data.Length);
+            s.Write(b, 0, 4);
+            byte[] body = new byte[4 + data.Length];
+            for (int i = 0; i < 4; i++) body[i] = (byte)type[i];
+            Array.Copy(data, 0, body, 4, data.Length);
+            s.Write(body, 0, body.Length);
+            BigEndian(b, 0, Crc(body));
+            s.Write(b, 0, 4);
+        }
+
+        static void BigEndian(byte[] b, int at, uint v)
+        {
+            b[at] = (byte)(v >> 24); b[at + 1] = (byte)(v >> 16); b[at + 2] = (byte)(v >> 8); b[at + 3] = (byte)v;
+        }
+
+        static uint Crc(byte[] data)
+        {
+            if (crcTable == null)
+            {
+                uint[] t = new uint[256];
+                for (uint n = 0; n < 256; n++)
+                {
+                    uint c = n;
+                    for (int k = 0; k < 8; k++) c = (c & 1) != 0 ? 0xEDB88320u ^ (c >> 1) : c >> 1;
+                    t[n] = c;
+                }
+                crcTable = t;
+            }
+            uint crc = 0xFFFFFFFFu;
+            foreach (byte x in data) crc = crcTable[(crc ^ x) & 0xFF] ^ (crc >> 8);
+            return crc ^ 0xFFFFFFFFu;
+        }
+    }
 
     public sealed class Sprite : Object
     {
+        [NonSerialized] Texture2D _texture;
+
         public Bounds bounds { get; internal set; }
+
+        /// <summary>The sprite's texture; a blank sprite (loaded with no file) has a blank 1x1 texture named after it.</summary>
+        public Texture2D texture
+        {
+            get { return _texture ?? (_texture = new Texture2D(1, 1) { name = name }); }
+        }
+
+        // Bounds in world units at Unity's default 100 pixels per unit, centred on the pivot (0..1 of the rect).
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
+        {
+            const float pixelsPerUnit = 100f;
+            Vector3 size = new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0f);
+            Vector3 center = new Vector3((0.5f - pivot.x) * size.x, (0.5f - pivot.y) * size.y, 0f);
+            return new Sprite { _texture = texture, name = texture != null ? texture.name : "", bounds = new Bounds(center, size) };
+        }
+    }
+
+    public sealed class Mesh : Object
+    {
+        public Bounds bounds { get; set; }
+    }
+
+    public sealed class MeshFilter : Component
+    {
+        public Mesh sharedMesh { get; set; }
+    }
+
+    public class Collider : Component
+    {
+        public bool enabled { get; set; } = true;
+    }
+
+    public class BoxCollider : Collider
+    {
+        public Vector3 center { get; set; }
+        public Vector3 size { get; set; } = Vector3.one;
     }
 
     public sealed class ParticleSystem : Component
@@ -115,6 +292,7 @@ namespace UnityEngine
         internal float time;
 
         public void Play() { isPlaying = true; }
+        public void Pause() { isPlaying = false; }
         public void Stop() { isPlaying = false; time = 0f; }
 
         /// <summary>Moves the system's clock forward by t seconds (and restarts it first if asked); it is left paused, as in Unity.</summary>

@@ -28,6 +28,9 @@ namespace UnityEngine
 
         public static Object Load(string path) { return LoadText(path); }
 
+        /// <summary>Loaded assets are plain objects that the garbage collector frees when nothing holds them: nothing to do.</summary>
+        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true, progress = 1f }; }
+
         public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 
         public static Object Load(string path, Type type)

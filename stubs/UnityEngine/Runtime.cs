@@ -1,4 +1,4 @@
-// Stand-in for Unity's Time, Application, Screen, Debug and SortingLayer: simulated clock, fixed screen, log to the console.
+// Stand-in for Unity's Time, Application (platform Android; Quit asks the host to stop), Screen, Debug and SortingLayer: simulated clock, fixed screen, log to the console.
 using System;
 
 namespace UnityEngine
@@ -31,6 +31,16 @@ namespace UnityEngine
         public static string persistentDataPath { get { return EngineHost.PersistentDataPath; } }
 
         public static int targetFrameRate { get; set; } = -1;
+
+        /// <summary>Android: the branch the game takes on its main platform (and in the Windows editor).</summary>
+        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
+
+        /// <summary>Asks the host to stop its frame loop (EngineHost.QuitRequested).</summary>
+        public static void Quit()
+        {
+            Debug.Log("Application.Quit");
+            EngineHost.QuitRequested = true;
+        }
     }
 
     public static class Screen

@@ -12,6 +12,12 @@ namespace UnityEngine
 
         public Vector3 localPosition { get; set; } = Vector3.zero;
         public Quaternion localRotation { get; set; } = Quaternion.identity;
+
+        public Vector3 localEulerAngles
+        {
+            get { return localRotation.eulerAngles; }
+            set { localRotation = Quaternion.Euler(value); }
+        }
         public Vector3 localScale { get; set; } = Vector3.one;
 
         public Transform parent
@@ -48,7 +54,7 @@ namespace UnityEngine
 
         internal Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
 
-        internal Vector3 InverseTransformPoint(Vector3 p)
+        public Vector3 InverseTransformPoint(Vector3 p)
         {
             Vector3 s = lossyScale, local = Quaternion.Inverse(rotation) * (p - position);
             return new Vector3(s.x == 0 ? 0 : local.x / s.x, s.y == 0 ? 0 : local.y / s.y, s.z == 0 ? 0 : local.z / s.z);
@@ -84,6 +90,9 @@ namespace UnityEngine
         }
 
         // Looks among the children by name; a name with '/' is a path down the hierarchy. Inactive children are found too.
+        /// <summary>The old name of Find.</summary>
+        public Transform FindChild(string n) { return Find(n); }
+
         public Transform Find(string n)
         {
             Transform t = this;
@@ -95,7 +104,9 @@ namespace UnityEngine
             return t;
         }
 
-        void SetSiblingIndex(int index)
+        public int GetSiblingIndex() { return _parent == null ? 0 : _parent.children.IndexOf(this); }
+
+        public void SetSiblingIndex(int index)
         {
             if (_parent == null) return;
             _parent.children.Remove(this);
@@ -142,5 +153,17 @@ namespace UnityEngine
         }
 
         public Rect rect { get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); } }
+    }
+
+    public static class RectTransformUtility
+    {
+        /// <summary>A screen point in the rect's local space: through the camera's (orthographic) projection, or taken as a
+        /// world point when there is no camera (an overlay canvas).</summary>
+        public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
+        {
+            Vector3 world = cam != null ? cam.ScreenToWorldPoint(new Vector3(screenPoint.x, screenPoint.y, rect.position.z - cam.transform.position.z)) : (Vector3)screenPoint;
+            localPoint = rect.InverseTransformPoint(world);
+            return true;
+        }
     }
 }

@@ -12,6 +12,8 @@ namespace UnityEngine.UI
 
         public RectTransform rectTransform { get { return transform as RectTransform; } }
 
+        public virtual Material material { get; set; }
+
         /// <summary>Sizes the graphic to its content; blank sprites and text have no size of their own, so this changes nothing here.</summary>
         public virtual void SetNativeSize() { }
     }
@@ -137,6 +139,36 @@ namespace UnityEngine.UI
         /// <summary>Gives the field the keyboard focus; there is no keyboard here.</summary>
         public void ActivateInputField() { }
     }
+
+    public class Toggle : Selectable
+    {
+        public bool isOn { get; set; }
+    }
+
+    // Range 0..1, Unity's default (minValue and maxValue are not set by the game).
+    public class Slider : Selectable
+    {
+        float _value;
+
+        public float value
+        {
+            get { return _value; }
+            set { _value = Mathf.Clamp01(value); }
+        }
+    }
+
+    public class Scrollbar : Selectable
+    {
+        float _value;
+
+        public float value
+        {
+            get { return _value; }
+            set { _value = Mathf.Clamp01(value); }
+        }
+    }
+
+    public class GraphicRaycaster : BaseRaycaster { }
 
     public class ScrollRect : UIBehaviour
     {

@@ -1,0 +1,6 @@
+/// <summary>
+/// Kind of a decoration row (baseDecoration.Type).
+/// </summary>
+public enum EDecoration
+{
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Crystal product an activity is tied to (Activity table).
+/// </summary>
+public enum ETTCrystalType
+{
+    None = 0,
+}

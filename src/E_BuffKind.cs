@@ -1,0 +1,7 @@
+/// <summary>
+/// Kind of a toy buff (BuffData.buff_kind).
+/// </summary>
+public enum E_BuffKind
+{
+    UnlockActivity = 1,
+}

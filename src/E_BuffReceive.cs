@@ -1,0 +1,6 @@
+/// <summary>
+/// How a buff is received.
+/// </summary>
+public enum E_BuffReceive
+{
+}

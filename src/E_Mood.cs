@@ -1,0 +1,7 @@
+/// <summary>
+/// Mood mark over a speaker in a conversation.
+/// </summary>
+public enum E_Mood
+{
+    None = 0,
+}

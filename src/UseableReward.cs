@@ -1,0 +1,7 @@
+/// <summary>
+/// Kind of a despatch reward entry (first number of a reward info list).
+/// </summary>
+public enum UseableReward
+{
+    Expadd = 1,
+}

@@ -1,0 +1,12 @@
+using System;
+
+/// <summary>
+/// One decoration of the Decoration table.
+/// </summary>
+[Serializable]
+public class baseDecoration
+{
+    public int Id;
+    public EDecoration Type;
+    public string PictureId = string.Empty;
+}

@@ -1,0 +1,10 @@
+using System;
+
+/// <summary>
+/// One despatch of the Despatch table.
+/// </summary>
+[Serializable]
+public class baseDespatch
+{
+    public int Id;
+}

@@ -1,0 +1,18 @@
+using System;
+
+/// <summary>
+/// One recipe of the Mix table: the item it makes.
+/// </summary>
+[Serializable]
+public class baseMix
+{
+    public const string LocalizeKeyName = "{0}_Name";
+
+    public baseLocalMessage LocalizeName;
+
+    public int ID;
+    public int ItemId;
+
+    public string KeyName { get { return string.Format(LocalizeKeyName, ID); } }
+    public string Name { get { return LocalizeName == null ? string.Empty : LocalizeName.GetMessage(); } }
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Camera shake of a skill.
+/// </summary>
+public enum eCameraShakeType
+{
+    None = 0,
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Body size of a character.
+/// </summary>
+public enum eCharacterSize
+{
+    Normal = 0,
+}

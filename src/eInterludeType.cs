@@ -1,0 +1,7 @@
+/// <summary>
+/// Transition before a talk.
+/// </summary>
+public enum eInterludeType
+{
+    None = 0,
+}

@@ -1,0 +1,11 @@
+/// <summary>
+/// Hint shown in a little game.
+/// </summary>
+public enum eLittleHintType
+{
+    FastClick = 0,
+    PerfectClick = 1,
+    GreatClick = 2,
+    GoodClick = 3,
+    FastQuiz = 4,
+}

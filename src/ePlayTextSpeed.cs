@@ -1,0 +1,7 @@
+/// <summary>
+/// Speed the talk text is typed at.
+/// </summary>
+public enum ePlayTextSpeed
+{
+    Normal = 0,
+}

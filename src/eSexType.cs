@@ -1,0 +1,7 @@
+/// <summary>
+/// Sex of a character.
+/// </summary>
+public enum eSexType
+{
+    UnDefine = 0,
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Screen effect of a talk.
+/// </summary>
+public enum eTalkEffect
+{
+    None = 0,
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Voice packs; the name (lower case) is part of the voice bundle path, the number is kept in PlayerPrefs.
+/// </summary>
+public enum eVoiceKind
+{
+    TW = 0,
+}
