@@ -68,11 +68,11 @@ namespace UnityEngine
         /// <summary>Says how to build a scene: SceneManager.LoadScene(name) destroys the old scene's objects (not DontDestroyOnLoad ones) and runs this.</summary>
         public static void RegisterScene(string name, Action build) { SceneManagement.SceneManager.builders[name] = build; }
 
-        /// <summary>A blank object made the way Resources makes a prefab with no file, placed in the scene (Awake and OnEnable run).</summary>
-        public static GameObject CreatePlaceholder(string name, Type componentType)
+        /// <summary>A blank object made the way Resources makes a prefab with no file, placed in the scene; setup runs before Awake and OnEnable (the fields a scene would set).</summary>
+        public static GameObject CreatePlaceholder(string name, Type componentType, Action<GameObject> setup = null)
         {
             GameObject blank = Resources.Placeholder(name, componentType);
-            GameObject go = (GameObject)Cloner.Instantiate(blank, null, root => root.name = name);
+            GameObject go = (GameObject)Cloner.Instantiate(blank, null, root => { root.name = name; setup?.Invoke(root); });
             Engine.Destroy(blank, true);
             return go;
         }

@@ -41,7 +41,7 @@ namespace UnityEngine
             (string, Type) key = (path, prefab ? typeof(GameObject) : type);
             if (!cache.TryGetValue(key, out Object asset) || asset == null)
             {
-                if (prefab) asset = Placeholder(last, FindComponentType(last));
+                if (prefab) asset = Described(path, Placeholder(last, FindComponentType(last)));
                 else if (typeof(ScriptableObject).IsAssignableFrom(type)) asset = ScriptableObject.CreateInstance(type);
                 else asset = (Object)Serialization.New(type);
                 asset.name = last;
@@ -101,6 +101,25 @@ namespace UnityEngine
                 go.transform.children.Add(child.transform);
                 f.SetValue(c, ft == typeof(GameObject) ? (object)child : child.GetComponent(ft));
             }
+        }
+
+        // A prefab's description, when Resources has one: <path>.prefab, or _folder.prefab beside it for every prefab of
+        // that folder; one component type name a line (an engine type or the game's), added blank. An AudioSource gets a
+        // blank clip named after the prefab.
+        static GameObject Described(string path, GameObject go)
+        {
+            string file = Path.Combine(EngineHost.ResourcesPath, path + ".prefab");
+            if (!File.Exists(file)) file = Path.Combine(Path.GetDirectoryName(Path.Combine(EngineHost.ResourcesPath, path)), "_folder.prefab");
+            if (!File.Exists(file)) return go;
+            foreach (string line in File.ReadAllLines(file))
+            {
+                string name = line.Trim();
+                Type type = name.Length == 0 ? null : typeof(Object).Assembly.GetType("UnityEngine." + name) ?? FindComponentType(name);
+                if (type == null || go.GetComponent(type) != null) continue;
+                Component c = go.AddComponent(type);
+                if (c is AudioSource source) source.clip = new AudioClip { name = go.name };
+            }
+            return go;
         }
 
         // The game's Component class with this simple name (engine and framework types are not considered).
