@@ -12,7 +12,7 @@ public class ConnectSyncEnterMap :MonoBehaviour
     {
         serverConnect = this.gameObject.GetComponent<baseConnect>();
     }
-    public void SyncMapInfo(string mapid, System.Action<bool> _callback)
+    public void SyncMapInfo(string mapid, System.Action<bool> _callback = null)
     {
         JSONObject _json = new JSONObject();
         _json.AddField("id", mapid);

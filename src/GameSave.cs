@@ -1,14 +1,185 @@
 using System;
 using System.Collections.Generic;
+using Util;
 using ZalviMex.NetworkData;
 
 /// <summary>
-/// Applies blocks of server data to the saved player (ManagerSave.GameSave): mails, items or
-/// materials taken by an event, items given away, equipment sold.
+/// Applies blocks of server data to the saved player (ManagerSave.GameSave): the whole save of the
+/// sign-in reply (Set*), mails, items or materials taken by an event, items given away, equipment
+/// sold.
 /// </summary>
 public class GameSave
 {
     static unitPlayer Player { get { return ManagerSave.Player; } }
+
+    #region Sign-in reply
+    // The reply of Login_Signin and Login_Create is the whole save: ManagerSignIn.SyncPlayerData
+    // hands it to each Set* in turn, SetPlayerInfo first. A block that is missing leaves that part
+    // empty.
+
+    /// <summary>
+    /// Starts a new player record: "playerId", and "playerinfo" {player_name, gender, avatar,
+    /// friend_code, leader (the support character), coin, crystal, buy_crystal, cp, friend_coin,
+    /// biscuit, biscuit_time, equip_slot, friend_slot, tutorial (the finished tutorial flags),
+    /// daily_date (the login-reward day), last_time_reward, battle_sweep_time, battle_sweep_count}.
+    /// </summary>
+    public void SetPlayerInfo(JSONObject inJson)
+    {
+        ManagerSave.Player = new unitPlayer();
+        Player.PlayerID = inJson.GetStrValue("playerId");
+        if (!inJson.HasField("playerinfo"))
+            return;
+        JSONObject info = inJson["playerinfo"];
+        Player.PlayerName = info.GetStrValue("player_name");
+        Player.Gender = info.GetIntValue("gender");
+        Player.PictureCode = info.GetIntValue("avatar");
+        Player.FriendCode = info.GetStrValue("friend_code");
+        Player.SupportId = info.GetIntValue("leader");
+        Player.UpdatePlayerValues(info);
+        if (info.HasField("biscuit_time"))
+        {
+            Player.PlayerBiscuitTime = Util.DateTimeHelper.GetDateTime(info.GetStrValue("biscuit_time"));
+            ManagerMain.GameMain.BiscuitTime = Player.PlayerBiscuitTime;
+        }
+        Player.EquipSlot = info.GetIntValue("equip_slot");
+        Player.FriendSlot = info.GetIntValue("friend_slot");
+        Player.TutorialData.TutorialFlags = info.GetIntValue("tutorial");
+        if (info.HasField("daily_date"))
+            Player.DailyDate = Util.DateTimeHelper.GetDateTime(info.GetStrValue("daily_date"));
+        if (info.HasField("last_time_reward"))
+            Player.LastTimerReward = Util.DateTimeHelper.GetDateTime(info.GetStrValue("last_time_reward"));
+        if (info.HasField("battle_sweep_time"))
+            Player.BattleSweepTime = Util.DateTimeHelper.GetDateTime(info.GetStrValue("battle_sweep_time"));
+        Player.BattleSweepCount = info.GetIntValue("battle_sweep_count");
+    }
+
+    /// <summary>"characters": the characters owned, each as unitCharacter.SetData(JSONObject) reads it.</summary>
+    public void SetCharacters(JSONObject inJson)
+    {
+        Player.Characters.Clear();
+        foreach (JSONObject node in ReadNodes(inJson, "characters"))
+        {
+            unitCharacter character = new unitCharacter();
+            character.SetData(node);
+            Player.Characters.Add(character);
+        }
+    }
+
+    /// <summary>"character_fragment": {character_id, character_count} per character.</summary>
+    public void SetCharacterFragments(JSONObject inJson)
+    {
+        Player.CharacterFragments = ReadList<CharacterFragmentData>(inJson, CharacterFragmentData.CharFragmentKey);
+    }
+
+    /// <summary>"equips": EquipData per equipment.</summary>
+    public void SetEquips(JSONObject inJson)
+    {
+        Player.Equips = ReadList<EquipData>(inJson, "equips").ConvertAll(x => { unitEquip equip = new unitEquip(); equip.SetData(x); return equip; });
+    }
+
+    /// <summary>"items": ItemData per item.</summary>
+    public void SetItems(JSONObject inJson)
+    {
+        Player.Items = ReadList<ItemData>(inJson, "items").ConvertAll(x => { unitItem item = new unitItem(); item.SetData(x); return item; });
+    }
+
+    /// <summary>"materials": MaterialData per material.</summary>
+    public void SetMaterials(JSONObject inJson)
+    {
+        Player.Materials = ReadList<MaterialData>(inJson, "materials").ConvertAll(x => { unitMaterial material = new unitMaterial(); material.SetData(x); return material; });
+    }
+
+    /// <summary>"shopitems": ShopItemData per shop item.</summary>
+    public void SetShopItems(JSONObject inJson)
+    {
+        Player.ShopItems = ReadList<ShopItemData>(inJson, "shopitems").ConvertAll(x => { unitShopItem shopItem = new unitShopItem(); shopItem.SetData(x); return shopItem; });
+    }
+
+    /// <summary>"teams": the battle teams, as revision/teamup answers them (TeamsData).</summary>
+    public void SetTeams(JSONObject inJson)
+    {
+        if (inJson.HasField("teams"))
+            Player.PlayerTeams = JsonHelper.JSONObjectToObject<TeamsData>(inJson["teams"]) ?? new TeamsData();
+    }
+
+    /// <summary>"pvp_teams": the PvP teams (TeamsData).</summary>
+    public void SetPvpTeams(JSONObject inJson)
+    {
+        if (inJson.HasField("pvp_teams"))
+            Player.PvpTeams = JsonHelper.JSONObjectToObject<TeamsData>(inJson["pvp_teams"]) ?? new TeamsData();
+    }
+
+    /// <summary>"useitems": the item ids in the battle item slots ("" for an empty slot), as Revision_UseItem sends them.</summary>
+    public void SetUseItem(JSONObject inJson)
+    {
+        List<JSONObject> slots = ReadNodes(inJson, "useitems");
+        for (int i = 0; i < Player.UsingItems.Length; i++)
+            Player.UsingItems[i] = i < slots.Count && slots[i].str != null ? slots[i].str : string.Empty;
+        Player.IsUsingItemDirty = false;
+    }
+
+    /// <summary>"ticket": TicketData per ticket.</summary>
+    public void SetTickets(JSONObject inJson)
+    {
+        Player.Tickets.Clear();
+        Player.UpdateTickets(ReadList<TicketData>(inJson, TicketData.TicketKey));
+    }
+
+    /// <summary>"mails": the mails held, each as AddMail reads it.</summary>
+    public void SetMail(JSONObject inJson)
+    {
+        Player.Mails.Clear();
+        Player.LastMailID = 0;
+        if (!inJson.HasField("mails"))
+            return;
+        JSONObject mails = new JSONObject();
+        mails.AddField("list", inJson["mails"]);
+        AddMail(mails);
+    }
+
+    /// <summary>"default_map": the map the player is on (empty for none).</summary>
+    public void SetServerDefaultMap(JSONObject inJson)
+    {
+        Player.ServerDefaultMap = inJson.GetStrValue("default_map");
+    }
+
+    /// <summary>"cosplay": {id} per cosplay owned.</summary>
+    public void SetCosplay(JSONObject inJson)
+    {
+        Player.Cosplays = ReadList<CosplayData>(inJson, "cosplay").ConvertAll(x => x.id);
+    }
+
+    /// <summary>"friends": the friends, each as an Info_Friends list entry (FriendInfoData.SetData).</summary>
+    public void SetPlayerFriends(JSONObject inJson)
+    {
+        List<UGui.FriendInfoData> friends = new List<UGui.FriendInfoData>();
+        foreach (JSONObject node in ReadNodes(inJson, UGui.FriendInfoData.JsonKey))
+        {
+            UGui.FriendInfoData friend = new UGui.FriendInfoData();
+            friend.AddIndex = friends.Count;
+            friend.SetData(node);
+            friend.IsFriend = 1;
+            friends.Add(friend);
+        }
+        Player.SetPlayerFriends(friends);
+    }
+
+    static List<JSONObject> ReadNodes(JSONObject inJson, string inKey)
+    {
+        List<JSONObject> nodes = new List<JSONObject>();
+        if (inJson == null || !inJson.HasField(inKey))
+            return nodes;
+        JSONObject list = inJson[inKey];
+        for (int i = 0; i < list.Count; i++)
+            nodes.Add(list[i]);
+        return nodes;
+    }
+
+    static List<T> ReadList<T>(JSONObject inJson, string inKey)
+    {
+        return ReadNodes(inJson, inKey).ConvertAll(x => JsonHelper.JSONObjectToObject<T>(x));
+    }
+    #endregion
 
     #region Mails
     /// <summary>

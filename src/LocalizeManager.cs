@@ -99,6 +99,34 @@ public class LocalizeManager : Util.Framework
         NotifyListeners();
     }
 
+    /// <summary>
+    /// Takes the languages that the login config offers ("language", ELanguage values) and picks
+    /// the current one: the player's saved choice when it is offered, else the first offered.
+    /// </summary>
+    public void ReadLanguageSetting(List<int> inLanguages)
+    {
+        List<ELanguage> languages = new List<ELanguage>();
+        foreach (int language in inLanguages)
+        {
+            if (System.Enum.IsDefined(typeof(ELanguage), language) && !languages.Contains((ELanguage)language))
+                languages.Add((ELanguage)language);
+        }
+        if (languages.Count > 0)
+            Languages = languages;
+        ReadLanguageSettingLocal();
+    }
+
+    /// <summary>
+    /// Without a login config: the player's saved choice when it is one of Languages, else the
+    /// first of Languages.
+    /// </summary>
+    public void ReadLanguageSettingLocal()
+    {
+        ELanguage saved = (ELanguage)PlayerPrefs.GetInt(LanguagePrefKey, (int)Languages[0]);
+        CurrentLanguage = Languages.Contains(saved) ? saved : Languages[0];
+        NotifyListeners();
+    }
+
     private void NotifyListeners()
     {
         // A copy, so a listener may add or remove listeners while it is told.

@@ -11,6 +11,19 @@ public class MainGameRemind : MonoBehaviour
     public Text TextRemind;
     public float ShowSeconds = 5f;
 
+    /// <summary>The banner of an activity running now (its name), or none.</summary>
+    public GameObject ExpObject;
+    public Text TextExp;
+
+    /// <summary>Shows the banner of the running activity, or hides it (inShow false, no activity).</summary>
+    public void SetExp(bool inShow, unitActivity inActivity)
+    {
+        if (ExpObject != null)
+            ExpObject.SetActive(inShow);
+        if (inShow && TextExp != null && inActivity != null && inActivity.LocalizeName != null)
+            TextExp.text = inActivity.Name;
+    }
+
     public void ShowRemind(string inMessage)
     {
         StopAllCoroutines();

@@ -258,7 +258,7 @@ public class ManagerSignIn : MonoBehaviour
     {
         // Only the Google Android store setting opens the store link; every other setting opens
         // WebUrl.
-        if (Iap.IapSetting.Instance.AndoridIapType == Iap.SettingType.Android_Google)
+        if (Iap.IapSetting.Instance.AndoridIapType == Iap.EAndroidIapType.Google)
         {
             Application.OpenURL(AndroidUrl);
         }

@@ -60,9 +60,20 @@ public class NewBattleCache
     public PvpOpponent PvpData = new PvpOpponent();
     public FriendCacheData FriendCache = new FriendCacheData();
 
+    /// <summary>
+    /// Set while a battle is cached to be resumed (the sign-in reply's "state"); the home screen
+    /// then shows no daily reward or announcement.
+    /// </summary>
+    public bool IsExist;
+
+    /// <summary>Set by a PvP battle: the home screen opens the PvP panel again after it.</summary>
+    public bool IsLastGamePvp;
+
     /// <summary>Back to no battle.</summary>
     public void Init()
     {
+        IsExist = false;
+        IsLastGamePvp = false;
         EventID = 0;
         BattleID = 0;
         Difficulty = eBattleDifficulty.Easy;
@@ -75,6 +86,7 @@ public class NewBattleCache
     /// <summary>Removes the copy kept in PlayerPrefs.</summary>
     public void Clear()
     {
+        IsExist = false;
         PlayerPrefs.DeleteKey(PrefKey);
         PlayerPrefs.Save();
     }
@@ -132,6 +144,35 @@ public class NewBattleCache
         string friendId = inReply != null && inReply.HasField("friend_id") ? inReply["friend_id"].str : string.Empty;
         if (friendId != FriendCache.PlayerID)
             FriendCache = new FriendCacheData { PlayerID = friendId ?? string.Empty };
+    }
+
+    /// <summary>
+    /// Takes the unfinished battle of the sign-in reply's "state": {"state": 0, "event_id",
+    /// "battle_id", "difficulty"}.
+    /// </summary>
+    public void SetCache(JSONObject inState)
+    {
+        EventID = inState.GetIntValue("event_id");
+        BattleID = inState.GetIntValue("battle_id");
+        Difficulty = (eBattleDifficulty)inState.GetIntValue("difficulty");
+        IsExist = true;
+    }
+
+    /// <summary>
+    /// Puts back what BattleBeginLocalCache kept of the same battle (the event scene around it);
+    /// nothing kept, or another battle's copy, leaves the scene data empty.
+    /// </summary>
+    public void LoadLocalCache()
+    {
+        string text = PlayerPrefs.GetString(PrefKey, string.Empty);
+        SavedCache saved = string.IsNullOrEmpty(text) ? null : JsonUtility.FromJson<SavedCache>(text);
+        if (saved == null || saved.BattleID != BattleID)
+        {
+            LocalData = new LocalCacheData();
+            return;
+        }
+        IsEventBattle = saved.IsEventBattle;
+        LocalData = saved.LocalData ?? new LocalCacheData();
     }
 
     /// <summary>The cached battle sent with Battle_NewBegin: the difficulty chosen.</summary>

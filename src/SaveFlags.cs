@@ -16,6 +16,35 @@ public class SaveFlags
     public List<MixData> MixFlags = new List<MixData>();
     public Dictionary<eAlbumType, List<int>> AlbumFlags = new Dictionary<eAlbumType, List<int>>();
 
+    /// <summary>
+    /// All the flags of the sign-in reply's "flags": "event", "mission", "achievement" and
+    /// "mixtable", each a list as the Refresh* replies give it, "battle" {id, difficulty, star: three
+    /// 0/1} per battle fought and "album" {type, id} per album reward taken. A missing list is empty.
+    /// </summary>
+    public void SetAllFlag(JSONObject inJson)
+    {
+        JSONObject flags = inJson != null && inJson.HasField("flags") ? inJson["flags"] : new JSONObject();
+        ReadEventFlags(flags["event"]);
+        ReadMissionFlags(flags["mission"]);
+        ReadAchiFlags(flags["achievement"]);
+        ReadMixtableFlags(flags["mixtable"]);
+        BattleFlags.Clear();
+        JSONObject battles = flags["battle"];
+        for (int i = 0; battles != null && i < battles.Count; i++)
+        {
+            BattleFlag flag = new BattleFlag { BattleID = battles[i].GetIntValue("id"), Difficulty = (eBattleDifficulty)battles[i].GetIntValue("difficulty") };
+            flag.Init();
+            JSONObject stars = battles[i]["star"];
+            for (int s = 0; stars != null && s < stars.Count && s < BattleFlag.StarCount; s++)
+                flag.BattleStarArray[s] = stars[s].IntNum > 0;
+            BattleFlags.Add(flag);
+        }
+        AlbumFlags.Clear();
+        JSONObject albums = flags["album"];
+        for (int i = 0; albums != null && i < albums.Count; i++)
+            AddAlbumFlag((eAlbumType)albums[i].GetIntValue("type"), albums[i].GetIntValue("id"));
+    }
+
     #region Events
     /// <summary>True when the event has been done.</summary>
     public bool ChcekEvent(int inEventId)
@@ -29,15 +58,18 @@ public class SaveFlags
         ManagerConnect.Info.GetFlagsEvent((JSONObject inJson) =>
         {
             if (inJson != null && inJson.HasField("list"))
-            {
-                EventFlags.Clear();
-                JSONObject list = inJson["list"];
-                for (int i = 0; i < list.Count; i++)
-                    EventFlags.Add(new EventFlag { EventID = list[i].IntNum });
-            }
+                ReadEventFlags(inJson["list"]);
             if (inCallback != null)
                 inCallback();
         });
+    }
+
+    /// <summary>The ids of the events done.</summary>
+    void ReadEventFlags(JSONObject inList)
+    {
+        EventFlags.Clear();
+        for (int i = 0; inList != null && i < inList.Count; i++)
+            EventFlags.Add(new EventFlag { EventID = inList[i].IntNum });
     }
 
     /// <summary>The highest chapter of the main story with a stage done; 1 when none is.</summary>
@@ -79,22 +111,24 @@ public class SaveFlags
         ManagerConnect.Info.GetFlagsMission((JSONObject inJson) =>
         {
             if (inJson != null && inJson.HasField("list"))
-            {
-                MissionFlags.Clear();
-                JSONObject list = inJson["list"];
-                for (int i = 0; i < list.Count; i++)
-                {
-                    MissionFlags.Add(new unitMission
-                    {
-                        ID = list[i].GetIntValue("id"),
-                        Step = list[i].GetIntValue("step"),
-                        MissionCount = list[i].GetIntValue("count")
-                    });
-                }
-            }
+                ReadMissionFlags(inJson["list"]);
             if (inCallback != null)
                 inCallback();
         });
+    }
+
+    void ReadMissionFlags(JSONObject inList)
+    {
+        MissionFlags.Clear();
+        for (int i = 0; inList != null && i < inList.Count; i++)
+        {
+            MissionFlags.Add(new unitMission
+            {
+                ID = inList[i].GetIntValue("id"),
+                Step = inList[i].GetIntValue("step"),
+                MissionCount = inList[i].GetIntValue("count")
+            });
+        }
     }
     #endregion
 
@@ -105,19 +139,21 @@ public class SaveFlags
         ManagerConnect.Info.GetFlagsAchievement((JSONObject inJson) =>
         {
             if (inJson != null && inJson.HasField("list"))
-            {
-                AchievementFlags.Clear();
-                JSONObject list = inJson["list"];
-                for (int i = 0; i < list.Count; i++)
-                {
-                    unitAchievement achievement = new unitAchievement();
-                    achievement.SetInfo(list[i]);
-                    AchievementFlags.Add(achievement);
-                }
-            }
+                ReadAchiFlags(inJson["list"]);
             if (inCallback != null)
                 inCallback();
         });
+    }
+
+    void ReadAchiFlags(JSONObject inList)
+    {
+        AchievementFlags.Clear();
+        for (int i = 0; inList != null && i < inList.Count; i++)
+        {
+            unitAchievement achievement = new unitAchievement();
+            achievement.SetInfo(inList[i]);
+            AchievementFlags.Add(achievement);
+        }
     }
 
     public unitAchievement GetAchievement(int inId)
@@ -198,15 +234,17 @@ public class SaveFlags
         ManagerConnect.Info.GetFlagsMixTable((JSONObject inJson) =>
         {
             if (inJson != null && inJson.HasField("list"))
-            {
-                MixFlags.Clear();
-                JSONObject list = inJson["list"];
-                for (int i = 0; i < list.Count; i++)
-                    SetMixData(new MixData { flags_mixtable_id = list[i].GetIntValue("flags_mixtable_id"), lv = list[i].GetIntValue("lv") });
-            }
+                ReadMixtableFlags(inJson["list"]);
             if (inCallback != null)
                 inCallback();
         });
+    }
+
+    void ReadMixtableFlags(JSONObject inList)
+    {
+        MixFlags.Clear();
+        for (int i = 0; inList != null && i < inList.Count; i++)
+            SetMixData(new MixData { flags_mixtable_id = inList[i].GetIntValue("flags_mixtable_id"), lv = inList[i].GetIntValue("lv") });
     }
     #endregion
 }

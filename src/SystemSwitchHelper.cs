@@ -8,11 +8,21 @@ using UGui;
 public static class SystemSwitchHelper
 {
     /// <summary>
+    /// Set by the sign-in scene's SkipSystemLock switch (a development switch): every system is
+    /// open.
+    /// </summary>
+    public static bool ByPassLock;
+
+    /// <summary>
     /// A system is locked while the system switch table turns it off, or while the event that
     /// unlocks it (EventLockerTableData, keyed by the system's name) is not done.
     /// </summary>
     public static bool IsLock(eSystemSwitchType inType)
     {
+        if (ByPassLock)
+        {
+            return false;
+        }
         if (SystemSwitchTableData.IsSwitchOff(inType))
         {
             return true;

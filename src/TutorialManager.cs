@@ -57,6 +57,15 @@ public class TutorialManager : Util.Framework
         return Util.FrameworkManager.GetFramework<TutorialManager>().IsTutorialFinished(E_TutorialFlag.MainPart2);
     }
 
+    /// <summary>
+    /// The saved progress of a flag: the step id reached, 0 before the first saved step, FinishedId
+    /// once done.
+    /// </summary>
+    public int GetTutorialId(E_TutorialFlag inFlag)
+    {
+        return PlayerPrefs.GetInt(GetTutorialKey(inFlag), 0);
+    }
+
     public bool IsTutorialFinished(E_TutorialFlag inFlag)
     {
         if (PlayerPrefs.GetInt(AllTutorialByPassKey, 0) == 1)

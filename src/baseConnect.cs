@@ -137,14 +137,14 @@ public class baseConnect : MonoBehaviour
 		headers[TokenHeader] = ManagerMain.GameMain.Token ?? string.Empty;
 		headers[PlayerIdHeader] = ManagerMain.GameMain.PlayerID ?? string.Empty;
 
+		if (isShowWaiting)
+			ShowWaiting();
+
 		WWW www;
 		if (inType == E_ConnectType.Get)
 			www = new WWW(inUrl + "?" + GetQueryKey + "=" + Uri.EscapeDataString(inBody), null, headers);
 		else
 			www = new WWW(inUrl, Encoding.UTF8.GetBytes(inBody), headers);
-
-		if (isShowWaiting)
-			ShowWaiting();
 
 		yield return www;
 

@@ -767,6 +767,52 @@ public class unitPlayer
     }
     #endregion
 
+    #region Marks kept on this device
+    // What the player marked as new or favourite is kept in PlayerPrefs per player
+    // ("<list>_<PlayerID>"); sign-in loads it after the save (ManagerSignIn.LoadPlayerPrefs).
+    public List<string> NewEquips = new List<string>();
+    public List<int> NewItems = new List<int>();
+    public List<int> NewMaterials = new List<int>();
+    public List<string> NewShopItems = new List<string>();
+    public List<string> FavoriteEquips = new List<string>();
+    public List<int> FavoriteItems = new List<int>();
+    public List<int> FavoriteMixes = new List<int>();
+
+    public void LoadNewEquips() { NewEquips = LoadPrefList<string>("NewEquips"); }
+    public void SaveNewEquips() { SavePrefList("NewEquips", NewEquips); }
+    public void LoadNewItems() { NewItems = LoadPrefList<int>("NewItems"); }
+    public void LoadNewMaterials() { NewMaterials = LoadPrefList<int>("NewMaterials"); }
+    public void LoadNewShopItems() { NewShopItems = LoadPrefList<string>("NewShopItems"); }
+    public void LoadNewCharacter() { NewCharacters = LoadPrefList<int>("NewCharacters"); }
+    public void LoadFavoriteCharacter() { FavoriteCharacters = LoadPrefList<int>("FavoriteCharacters"); }
+    public void LoadFavoriteEquip() { FavoriteEquips = LoadPrefList<string>("FavoriteEquips"); }
+    public void LoadFavoriteItem() { FavoriteItems = LoadPrefList<int>("FavoriteItems"); }
+    public void LoadFavoriteMix() { FavoriteMixes = LoadPrefList<int>("FavoriteMixes"); }
+
+    List<T> LoadPrefList<T>(string inName)
+    {
+        string text = PlayerPrefs.GetString(inName + "_" + PlayerID, string.Empty);
+        ListData<T> data = string.IsNullOrEmpty(text) ? null : JsonUtility.FromJson<ListData<T>>(text);
+        return data != null && data.Datas != null ? data.Datas : new List<T>();
+    }
+
+    void SavePrefList<T>(string inName, List<T> inList)
+    {
+        PlayerPrefs.SetString(inName + "_" + PlayerID, JsonUtility.ToJson(new ListData<T> { Datas = inList }));
+        PlayerPrefs.Save();
+    }
+
+    /// <summary>
+    /// Forgets the tutorial progress kept on this device, when another player signs in on it.
+    /// </summary>
+    public void ClearTutorialPlayerPrefs()
+    {
+        foreach (E_TutorialFlag flag in Enum.GetValues(typeof(E_TutorialFlag)))
+            PlayerPrefs.DeleteKey(TutorialManager.GetTutorialKey(flag));
+        PlayerPrefs.Save();
+    }
+    #endregion
+
     /// <summary>The count of a notify tip (a function name from the server, e.g. "friend_ask").</summary>
     public void SetNotifyTipInfo(string inFunctionName, int inCount)
     {

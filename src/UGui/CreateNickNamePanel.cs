@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
 using Util;
-using App.Util;
 
 namespace UGui
 {

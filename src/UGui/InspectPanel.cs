@@ -61,6 +61,11 @@ namespace UGui
             // 不做事情
         }
 
+        public override void AfterOpen()
+        {
+            Refresh(false);
+        }
+
         /// <summary>
         /// When inUpdateCount is true the coin and crystal counters animate and play a sound; when
         /// false they jump straight to the saved values.

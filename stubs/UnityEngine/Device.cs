@@ -18,6 +18,7 @@ namespace UnityEngine
     {
         public static Vector3 mousePosition { get { return Vector3.zero; } }
         public static Touch[] touches { get { return new Touch[0]; } }
+        public static bool multiTouchEnabled { get; set; } = true;
     }
 
     public static class SystemInfo

@@ -95,6 +95,11 @@ namespace UnityEngine
                     else if (Serialization.IsSerializableClass(ft)) f.SetValue(c, Serialization.New(ft));
                     continue;
                 }
+                if (current == null && (ft == typeof(Sprite) || ft == typeof(Texture) || ft == typeof(Texture2D) || ft == typeof(AudioClip) || ft == typeof(Material)))
+                {
+                    f.SetValue(c, Load(f.Name, ft)); // art the prefab refers to: a blank placeholder
+                    continue;
+                }
                 if (ft != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract)) continue;
                 GameObject child = Build(f.Name, ft == typeof(GameObject) ? null : ft, depth - 1);
                 child.transform._parent = go.transform;

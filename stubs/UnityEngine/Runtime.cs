@@ -35,6 +35,12 @@ namespace UnityEngine
         /// <summary>Android: the branch the game takes on its main platform (and in the Windows editor).</summary>
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 
+        /// <summary>No browser or store app here: the address is only logged.</summary>
+        public static void OpenURL(string url)
+        {
+            Debug.Log("Application.OpenURL " + url);
+        }
+
         /// <summary>Asks the host to stop its frame loop (EngineHost.QuitRequested).</summary>
         public static void Quit()
         {

@@ -9,6 +9,9 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name { get; internal set; }
+
+        /// <summary>A scene is built in one go here, so the active scene is loaded once it has a name.</summary>
+        public bool isLoaded { get { return !string.IsNullOrEmpty(name); } }
     }
 
     public static class SceneManager

@@ -15,11 +15,19 @@ namespace UnityEngine
 
         readonly Task<(byte[] body, string error)> reply;
 
+        /// <summary>A GET of url.</summary>
+        public WWW(string url) : this(url, null, null)
+        {
+        }
+
         /// <summary>A GET when postData is null, else a POST of postData; headers go with the request (Content-Type on its body).</summary>
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
+            this.url = url;
             reply = Send(url, postData, headers);
         }
+
+        public string url { get; private set; }
 
         public bool isDone { get { return reply.IsCompleted; } }
 

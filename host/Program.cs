@@ -1,0 +1,91 @@
+// The start: registers the scene builders, loads tsSignIn and runs the frame loop at real time
+// until the game quits. The game's server address comes from the first argument or GAME_SERVER
+// (default: the server stand-in on 127.0.0.1:8080).
+// The player's part comes from standard input, one line at a time (see Input):
+//   (empty line)                          print the active screen
+//   Type.Method [arg ...]                  call a handler on the active component of that type,
+//                                          e.g. ManagerSignIn.OnButtonTapToStartClicked
+//   Type.Field.Member = value              set a value, e.g. CreateNickNamePanel.InputFieldTeam.text = Momo
+using System;
+using System.Collections.Concurrent;
+using System.Diagnostics;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using UnityEngine;
+
+public static class Program
+{
+    public static void Main(string[] args)
+    {
+        string server = args.Length > 0 ? args[0] : Environment.GetEnvironmentVariable("GAME_SERVER") ?? "http://127.0.0.1:8080";
+        Scenes.Register(server);
+        Scenes.Start();
+
+        ConcurrentQueue<string> lines = new ConcurrentQueue<string>();
+        new Thread(() => { string line; while ((line = Console.ReadLine()) != null) lines.Enqueue(line); }) { IsBackground = true }.Start();
+
+        Stopwatch clock = Stopwatch.StartNew();
+        double next = 0;
+        while (!EngineHost.QuitRequested)
+        {
+            EngineHost.Step();
+            while (lines.TryDequeue(out string line))
+                Input(line.Trim());
+            next += EngineHost.FrameTime;
+            int wait = (int)((next - clock.Elapsed.TotalSeconds) * 1000);
+            if (wait > 0)
+                Thread.Sleep(wait);
+        }
+    }
+
+    /// <summary>One line of the player's input: a screen print, a handler call or a value set.</summary>
+    static void Input(string inLine)
+    {
+        if (inLine.Length == 0)
+        {
+            Console.WriteLine(EngineHost.DumpHierarchy());
+            return;
+        }
+        try
+        {
+            int equals = inLine.IndexOf('=');
+            string[] words = (equals < 0 ? inLine : inLine.Substring(0, equals)).Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            string[] path = words[0].Split('.');
+            object target = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().First(c => c.GetType().Name == path[0]);
+            for (int i = 1; i < path.Length - 1; i++)
+                target = Get(target, path[i]);
+            string last = path[path.Length - 1];
+            if (equals >= 0)
+            {
+                Set(target, last, inLine.Substring(equals + 1).Trim());
+                return;
+            }
+            MethodInfo method = target.GetType().GetMethods().First(m => m.Name == last && m.GetParameters().Length >= words.Length - 1);
+            object[] values = method.GetParameters().Select((p, i) => i + 1 < words.Length ? Convert.ChangeType(words[i + 1], p.ParameterType) : p.DefaultValue).ToArray();
+            method.Invoke(target, values);
+        }
+        catch (Exception e)
+        {
+            Console.WriteLine("Input not understood: " + inLine + " (" + (e.InnerException ?? e).Message + ")");
+        }
+    }
+
+    static object Get(object inTarget, string inName)
+    {
+        FieldInfo field = inTarget.GetType().GetField(inName);
+        return field != null ? field.GetValue(inTarget) : inTarget.GetType().GetProperty(inName).GetValue(inTarget);
+    }
+
+    static void Set(object inTarget, string inName, string inValue)
+    {
+        FieldInfo field = inTarget.GetType().GetField(inName);
+        if (field != null)
+            field.SetValue(inTarget, Convert.ChangeType(inValue, field.FieldType));
+        else
+        {
+            PropertyInfo property = inTarget.GetType().GetProperty(inName);
+            property.SetValue(inTarget, Convert.ChangeType(inValue, property.PropertyType));
+        }
+    }
+}

@@ -1,0 +1,96 @@
+// The scenes' part of the start: scenes are not written, so each builder says which entry objects
+// a scene holds, made the way a blank prefab is made (serialized fields filled with placeholders),
+// plus the fields a scene would set.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public static class Scenes
+{
+    /// <summary>
+    /// Registers the builders of the game's scenes. inServer is the address of the game's server
+    /// (the login config, the account server and the game server are all there).
+    /// </summary>
+    /// <summary>The version the build carries (ManagerMain.GameVersion), compared with the login config's.</summary>
+    public const string GameVersion = "1.0.1";
+
+    public static void Register(string inServer)
+    {
+        string server = inServer.TrimEnd('/') + "/";
+        EngineHost.RegisterScene("tsSignIn", () =>
+        {
+            // The managers live across scenes on ManagerMain's object (the one kept by
+            // DontDestroyOnLoad); a reload to sign-in destroys it and this makes it again.
+            if (ManagerMain.GameMain == null)
+            {
+                Create<ManagerMain>(main =>
+                {
+                    int servers = Enum.GetValues(typeof(E_ServerIdx)).Length;
+                    main.AccountServerIpList = Fill(servers, server);
+                    main.SwapUrlEntryHttpPosition = Fill(servers, server);
+                    main.GameServerIp = server;
+                    main.GameVersion = GameVersion;
+                    main.gameObject.AddComponent<ManagerConnect>();
+                    main.gameObject.AddComponent<ManagerData>();
+                    main.gameObject.AddComponent<ManagerSystem>();
+                    main.gameObject.AddComponent<ManagerTempInfo>();
+                    ManagerBundle bundle = main.gameObject.AddComponent<ManagerBundle>();
+                    bundle.GameDataNoBundle = true; // the game data comes from Resources/
+                    bundle.TableBundleList = new List<string>();
+                });
+            }
+            Create<SignInEntry>(entry => entry.AudioObject.AddComponent<AudioSource>().clip = Resources.Load<AudioClip>("SignInSound"));
+            Create<ManagerSignIn>();
+        });
+        EngineHost.RegisterScene("tsMainGame", () =>
+        {
+            Create<UGui.MainGameBasePanel>(home => home.DecorationManager.DefaultPartIds = new List<int>(new int[DecorationManager.TypeCount]));
+            // The header (name, coin, crystal) and the dock stand open on the home screen.
+            UGui.CanvasControl.Instance.ShowPanel<UGui.InspectPanel>(UGui.InspectPanel.Name);
+            Create<UGui.DockPanel>(dock =>
+            {
+                // The badge images and counts of the dock's buttons.
+                dock.NotifyImages = Children<UnityEngine.UI.Image>(dock.gameObject, 4);
+                dock.NotifyTextCounts = Children<UnityEngine.UI.Text>(dock.gameObject, 4);
+            }).transform.SetParent(UGui.CanvasControl.Instance.transform, false);
+            UGui.CanvasControl.Instance.ShowPanel<UGui.DockPanel>(UGui.DockPanel.Name);
+            Create<ZalviMex.MainGameEntry>();
+        });
+        EngineHost.RegisterScene("tsMainEvent", () => Create<EventManager>());
+        EngineHost.RegisterScene("EmptyScene", () => { });
+    }
+
+    /// <summary>Loads the first scene, as the player does at launch.</summary>
+    public static void Start()
+    {
+        SceneManager.LoadScene("tsSignIn");
+    }
+
+    static T Create<T>(Action<T> inSetup = null) where T : Component
+    {
+        GameObject go = EngineHost.CreatePlaceholder(typeof(T).Name, typeof(T),
+            root => { if (inSetup != null) inSetup(root.GetComponent<T>()); });
+        return go.GetComponent<T>();
+    }
+
+    static List<T> Children<T>(GameObject inParent, int inCount) where T : Component
+    {
+        List<T> children = new List<T>();
+        for (int i = 0; i < inCount; i++)
+        {
+            GameObject child = new GameObject(typeof(T).Name + i);
+            child.transform.SetParent(inParent.transform, false);
+            children.Add(child.AddComponent<T>());
+        }
+        return children;
+    }
+
+    static string[] Fill(int inCount, string inValue)
+    {
+        string[] values = new string[inCount];
+        for (int i = 0; i < inCount; i++)
+            values[i] = inValue;
+        return values;
+    }
+}

@@ -1,0 +1,313 @@
+// Stands in for one player's record in the game server's database: values, characters, teams, tutorial progress, map lotteries; and the save (the sign-in reply) built from it.
+using System;
+using System.Collections.Generic;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+    public class Player
+    {
+        #region Rules of this stand-in
+        /// <summary>What a new team starts with.</summary>
+        public const int StartCoin = 5000;
+        public const int StartCrystal = 100;
+        /// <summary>The first character of a new team (the one BattleTeamData.Reset puts in the first slot).</summary>
+        public const int StartCharacter = 11001;
+        public const int StartEquipSlot = 100;
+        public const int StartFriendSlot = 30;
+        /// <summary>Biscuits (stamina): the most that refill by themselves, one every BiscuitMinutes.</summary>
+        public const int BiscuitMax = 30;
+        public const int BiscuitMinutes = 5;
+        /// <summary>Map-event lotteries a map gives each day (counted again after midnight UTC).</summary>
+        public const int LotteryChancePerMap = 3;
+        #endregion
+
+        public readonly string PlayerId;
+        public string Name;
+        public int Gender;
+        public int Avatar;
+        public readonly string FriendCode;
+        public readonly DateTime Created;
+
+        public int Coin = StartCoin;
+        public int Crystal = StartCrystal;
+        /// <summary>Of Crystal, how many were bought (none: the store stays unpaid).</summary>
+        public int BuyCrystal;
+        public int Creative;
+        public int FriendCoin;
+        public int Biscuit = BiscuitMax;
+        /// <summary>When the last biscuit refill was counted.</summary>
+        public DateTime BiscuitCounted;
+        public int EquipSlot = StartEquipSlot;
+        public int FriendSlot = StartFriendSlot;
+        /// <summary>The day (UTC) of the last sign-in: the login-reward day (daily_date).</summary>
+        public DateTime LoginDay;
+
+        /// <summary>The main tutorial's flags, as revision/teaching sends them ("main").</summary>
+        public int Tutorial;
+        /// <summary>The map the player was last in (SyncMapInfo id); empty before the first.</summary>
+        public string DefaultMap = string.Empty;
+        /// <summary>Map id -> lotteries used today; LotteryDay is the day they count for.</summary>
+        public readonly Dictionary<int, int> LotteryUsed = new Dictionary<int, int>();
+        public DateTime LotteryDay;
+
+        /// <summary>The ids of the characters owned.</summary>
+        public readonly List<int> Characters = new List<int>();
+        public int Leader = StartCharacter;
+        /// <summary>Three battle teams of four character ids (0 empty), and the one in use.</summary>
+        public readonly int[][] Teams = { new[] { StartCharacter, 0, 0, 0 }, new[] { 0, 0, 0, 0 }, new[] { 0, 0, 0, 0 } };
+        public int TeamIndex;
+        public readonly List<string> Friends = new List<string>();
+        public readonly List<string> FriendAsks = new List<string>();
+        /// <summary>When the player last signed in (friend lists show it as player_logintime).</summary>
+        public DateTime LastLogin;
+
+        /// <summary>The achievements under way or done (none for a new team).</summary>
+        public readonly List<AchievementFlag> Achievements = new List<AchievementFlag>();
+        /// <summary>The despatch missions the player has (none for a new team); the relists and skips used.</summary>
+        public readonly List<DespatchMission> Despatches = new List<DespatchMission>();
+        public int DespatchReCount;
+        public int DespatchSkipCount;
+        /// <summary>Null without a guild; GuildRank is the client's eGuildMemberClass (1 member, 2 vice leader, 3 leader).</summary>
+        public Guild Guild;
+        public int GuildRank;
+
+        public Player(string inPlayerId, string inName, int inGender, int inAvatar, string inFriendCode, DateTime inNow)
+        {
+            PlayerId = inPlayerId;
+            Name = inName;
+            Gender = inGender;
+            Avatar = inAvatar;
+            FriendCode = inFriendCode;
+            Created = inNow;
+            BiscuitCounted = inNow;
+            LotteryDay = inNow.Date;
+            LoginDay = inNow.Date;
+            LastLogin = inNow;
+            Characters.Add(StartCharacter);
+        }
+
+        /// <summary>Counts the biscuits that came back since the last count (up to BiscuitMax).</summary>
+        public void RefillBiscuits(DateTime inNow)
+        {
+            if (Biscuit >= BiscuitMax)
+            {
+                BiscuitCounted = inNow;
+                return;
+            }
+            int back = (int)((inNow - BiscuitCounted).TotalMinutes / BiscuitMinutes);
+            if (back <= 0)
+                return;
+            Biscuit = Math.Min(BiscuitMax, Biscuit + back);
+            BiscuitCounted = Biscuit >= BiscuitMax ? inNow : BiscuitCounted.AddMinutes(back * BiscuitMinutes);
+        }
+
+        /// <summary>When the next biscuit comes back (now when full).</summary>
+        public DateTime NextBiscuit(DateTime inNow)
+        {
+            return Biscuit >= BiscuitMax ? inNow : BiscuitCounted.AddMinutes(BiscuitMinutes);
+        }
+
+        /// <summary>Starts a new lottery day after midnight UTC.</summary>
+        public void ResetLotteries(DateTime inNow)
+        {
+            if (inNow.Date == LotteryDay)
+                return;
+            LotteryDay = inNow.Date;
+            LotteryUsed.Clear();
+        }
+
+        public int LotteriesUsed(int inMapId)
+        {
+            int used;
+            return LotteryUsed.TryGetValue(inMapId, out used) ? used : 0;
+        }
+
+        /// <summary>The map lotteries as the client's UpdateMapInfo reads them: {id, used, chance} per map entered today.</summary>
+        public JsonArray MapInfoJson()
+        {
+            JsonArray list = new JsonArray();
+            foreach (KeyValuePair<int, int> map in LotteryUsed)
+                list.Add(new JsonObject { ["id"] = map.Key, ["used"] = map.Value, ["chance"] = LotteryChancePerMap });
+            return list;
+        }
+
+        /// <summary>How others see the player (ResponsePlayerAvatar).</summary>
+        public JsonObject AvatarJson()
+        {
+            return new JsonObject { ["leader"] = Leader, ["gender"] = Gender, ["avatar"] = Avatar, ["platform_id"] = string.Empty };
+        }
+
+        /// <summary>The achievement flags as unitAchievement.SetInfo reads them: {id, count, status} each.</summary>
+        public JsonArray AchievementsJson()
+        {
+            JsonArray list = new JsonArray();
+            foreach (AchievementFlag flag in Achievements)
+                list.Add(new JsonObject { ["id"] = flag.Id, ["count"] = flag.Count, ["status"] = flag.Status });
+            return list;
+        }
+
+        /// <summary>
+        /// The player as a row of the friend lists (FriendInfoData.SetData): the support character
+        /// {character_id, character_level, character_mood}, its equip {equip_id, equip_level} (0: none),
+        /// playerinfo {player_name, player_logintime, gender, avatar, platform_id}, and the guild when in one.
+        /// </summary>
+        public JsonObject FriendJson()
+        {
+            JsonObject json = new JsonObject
+            {
+                ["friend_id"] = PlayerId,
+                ["character"] = new JsonObject { ["character_id"] = Leader, ["character_level"] = 1, ["character_mood"] = 0 },
+                ["equip"] = new JsonObject { ["equip_id"] = 0, ["equip_level"] = 0 },
+                ["playerinfo"] = new JsonObject
+                {
+                    ["player_name"] = Name,
+                    ["player_logintime"] = Time(LastLogin),
+                    ["gender"] = Gender,
+                    ["avatar"] = Avatar,
+                    ["platform_id"] = string.Empty,
+                },
+            };
+            if (Guild != null)
+                json["guild"] = new JsonObject { ["name"] = Guild.Name, ["flag_type"] = Guild.FlagType, ["flag_color"] = Guild.FlagColor };
+            return json;
+        }
+
+        public JsonObject TeamsJson()
+        {
+            JsonArray teams = new JsonArray();
+            foreach (int[] team in Teams)
+                teams.Add(new JsonObject { ["leader"] = 0, ["members"] = new JsonArray(Array.ConvertAll(team, x => (JsonNode)x)) });
+            return new JsonObject { ["team_index"] = TeamIndex, ["battle_teams"] = teams };
+        }
+
+        /// <summary>
+        /// The whole save that sign-in loads (ManagerSignIn.SyncPlayerData: GameSave.Set*, Flags.SetAllFlag),
+        /// without the envelope's token, playerId and server_time. Blocks the player has nothing of are empty.
+        /// </summary>
+        public JsonObject SaveJson(DateTime inNow)
+        {
+            JsonArray characters = new JsonArray();
+            foreach (int id in Characters)
+            {
+                characters.Add(new JsonObject
+                {
+                    ["character_id"] = id,
+                    ["character_level"] = 1,
+                    ["character_exp"] = 0,
+                    ["character_allexp"] = 0,
+                    ["character_equip"] = string.Empty,
+                    ["character_appetite"] = 0,
+                    ["character_mood"] = 0,
+                    ["character_rank_lv"] = 0,
+                    ["character_rank_skill"] = new JsonArray(0, 0, 0),
+                    ["cosplay"] = 0,
+                    ["createtime"] = Time(Created),
+                    ["custom_name"] = string.Empty,
+                });
+            }
+
+            return new JsonObject
+            {
+                ["playerinfo"] = new JsonObject
+                {
+                    ["player_name"] = Name,
+                    ["gender"] = Gender,
+                    ["avatar"] = Avatar,
+                    ["friend_code"] = FriendCode,
+                    ["leader"] = Leader,
+                    ["coin"] = Coin,
+                    ["crystal"] = Crystal,
+                    ["buy_crystal"] = BuyCrystal,
+                    ["cp"] = Creative,
+                    ["friend_coin"] = FriendCoin,
+                    ["biscuit"] = Biscuit,
+                    ["biscuit_time"] = Time(NextBiscuit(inNow)),
+                    ["equip_slot"] = EquipSlot,
+                    ["friend_slot"] = FriendSlot,
+                    ["tutorial"] = Tutorial,
+                    ["daily_date"] = Time(LoginDay),
+                },
+                ["characters"] = characters,
+                ["character_fragment"] = new JsonArray(),
+                ["equips"] = new JsonArray(),
+                ["items"] = new JsonArray(),
+                ["materials"] = new JsonArray(),
+                ["shopitems"] = new JsonArray(),
+                ["teams"] = TeamsJson(),
+                ["pvp_teams"] = TeamsJson(),
+                ["useitems"] = new JsonArray(string.Empty, string.Empty, string.Empty, string.Empty, string.Empty),
+                ["ticket"] = new JsonArray(),
+                ["mails"] = new JsonArray(),
+                ["default_map"] = DefaultMap,
+                ["cosplay"] = new JsonArray(),
+                ["friends"] = new JsonArray(),
+                ["flags"] = new JsonObject
+                {
+                    ["event"] = new JsonArray(),
+                    ["mission"] = new JsonArray(),
+                    ["achievement"] = AchievementsJson(),
+                    ["mixtable"] = new JsonArray(),
+                    ["battle"] = new JsonArray(),
+                    ["album"] = new JsonArray(),
+                },
+            };
+        }
+
+        static string Time(DateTime inUtc)
+        {
+            return inUtc.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
+        }
+    }
+
+    /// <summary>One achievement of the player: how far it is counted, and its status (0 under way, 1 done, 2 done and its gift taken).</summary>
+    public class AchievementFlag
+    {
+        public int Id;
+        public int Count;
+        public int Status;
+    }
+
+    /// <summary>
+    /// One despatch mission of the player (a row of the Despatch table): its place in the list, the
+    /// difficulty, whether the reward is doubled, status (0 waiting, 1 under way), when it ends,
+    /// how long it takes, the bonus conditions [type, value] and the characters sent (0 empty).
+    /// </summary>
+    public class DespatchMission
+    {
+        public int Id;
+        public int Index;
+        public string Name = string.Empty;
+        public int Level;
+        public int Double;
+        public int Status;
+        public DateTime Finish;
+        public int Seconds;
+        public readonly List<int[]> Fits = new List<int[]>();
+        public readonly List<int> Pets = new List<int>();
+
+        /// <summary>As unitDespatch.SetData reads it.</summary>
+        public JsonObject ToJson()
+        {
+            JsonArray fits = new JsonArray();
+            foreach (int[] fit in Fits)
+                fits.Add(new JsonArray(fit[0], fit[1]));
+            JsonArray pets = new JsonArray();
+            foreach (int pet in Pets)
+                pets.Add(pet);
+            return new JsonObject
+            {
+                ["id"] = Id,
+                ["index"] = Index,
+                ["name"] = Name,
+                ["level"] = Level,
+                ["double"] = Double,
+                ["status"] = Status,
+                ["finish_time"] = Finish.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture),
+                ["time"] = Seconds,
+                ["fits"] = fits,
+                ["pets"] = pets,
+            };
+        }
+    }
+}
