@@ -57,7 +57,29 @@ public static class Scenes
             UGui.CanvasControl.Instance.ShowPanel<UGui.DockPanel>(UGui.DockPanel.Name);
             Create<ZalviMex.MainGameEntry>();
         });
-        EngineHost.RegisterScene("tsMainEvent", () => Create<EventManager>());
+        EngineHost.RegisterScene("tsMainEvent", () =>
+        {
+            // The story map: its camera scrolls, the player's characters walk it.
+            Create<Camera>("Main Camera").gameObject.AddComponent<EventScrollController>();
+            Create<ManagerUI>();
+            Create<EventCharacter>("EventCharacter");
+            Create<EventCharacter>("EventCharacterChoko");
+            Create<EventManager>();
+            Create<EventEntry>();
+        });
+        EngineHost.RegisterScene("tsMainBattle", () =>
+        {
+            Create<BattleEntry>();
+            Create<Camera>("Main Camera").gameObject.AddComponent<ZalviMex.BattleCamera>();
+            // The battle mode comes with its CTB and view systems (RequireComponent); the scene
+            // also gives it the score keeper, the spawn points and the wave info.
+            Create<ZalviMex.GameBattleMode>(mode =>
+            {
+                mode.gameObject.AddComponent<ZalviMex.ScoreKeeper>();
+                mode.SpawnPositionInfo = new FighterPositionData();
+                mode.BattleInfo = new BattleInfo();
+            });
+        });
         EngineHost.RegisterScene("EmptyScene", () => { });
     }
 
@@ -69,7 +91,12 @@ public static class Scenes
 
     static T Create<T>(Action<T> inSetup = null) where T : Component
     {
-        GameObject go = EngineHost.CreatePlaceholder(typeof(T).Name, typeof(T),
+        return Create(typeof(T).Name, inSetup);
+    }
+
+    static T Create<T>(string inName, Action<T> inSetup = null) where T : Component
+    {
+        GameObject go = EngineHost.CreatePlaceholder(inName, typeof(T),
             root => { if (inSetup != null) inSetup(root.GetComponent<T>()); });
         return go.GetComponent<T>();
     }

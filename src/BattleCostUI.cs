@@ -1,6 +1,5 @@
 using ZalviMex;
 using UGui;
-using UGui.Extension;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -16,6 +16,12 @@ public class BattleFlag
         BattleStarArray = new bool[StarCount];
     }
 
+    /// <summary>A copy of BattleStarArray as a list (empty when not set).</summary>
+    public System.Collections.Generic.List<bool> BattleStarList
+    {
+        get { return BattleStarArray == null ? new System.Collections.Generic.List<bool>() : new System.Collections.Generic.List<bool>(BattleStarArray); }
+    }
+
     public bool IsFullStar
     {
         get { return BattleStarArray != null && System.Array.TrueForAll(BattleStarArray, x => x); }

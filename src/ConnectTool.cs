@@ -15,4 +15,13 @@ public class ConnectTool : MonoBehaviour
 	{
 		serverConnect = gameObject.GetComponent<baseConnect>();
 	}
+
+	/// <summary>
+	/// Marks a story event done for the player (debug menu): "cindex" the chapter, "sindex" the
+	/// stage. The callback gets the whole reply.
+	/// </summary>
+	public void AddEvent(JSONObject _json, System.Action<JSONObject> _callback)
+	{
+		serverConnect.JsonConnect(E_ConnectKind.Tool, E_ConnectChoose.Tool_AddEvent, E_ConnectType.Post, _json, _callback);
+	}
 }

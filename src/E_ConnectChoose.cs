@@ -89,4 +89,6 @@ public enum E_ConnectChoose
     Despatch_Report,
 
     Guild_Reward,
+
+    Tool_AddEvent,
 }

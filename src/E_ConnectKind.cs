@@ -18,4 +18,6 @@ public enum E_ConnectKind
     Album = 12,
     Despatch = 13,
     Guild = 14,
+    /// <summary>Game-master (debug) requests of ConnectTool.</summary>
+    Tool = 15,
 }

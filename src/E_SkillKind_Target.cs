@@ -7,4 +7,9 @@ public enum E_SkillKind_Target
     HP = 1,
     TotalHP = 2,
     Confusion = 3,
+    // The property targets: a Condition skill on one switches its targets' property.
+    Earth = 4,
+    Fire = 5,
+    Ice = 6,
+    Thunder = 7,
 }

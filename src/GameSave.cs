@@ -292,6 +292,118 @@ public class GameSave
         Player.Items.RemoveAll(x => x.DataID == inDataId);
     }
 
+    /// <summary>
+    /// Applies the "characters" of the battle-end reply (level, exp, total exp and friendship of
+    /// each character that fought) to the characters held; one not held (a friend's helper) is
+    /// skipped.
+    /// </summary>
+    public void UpdateCharacter(JSONObject inJson)
+    {
+        List<ZalviMex.BattleEndCharacterData> list = ZalviMex.BattleEndCharacterData.DecodeBattleEndData(inJson);
+        for (int i = 0; i < list.Count; i++)
+        {
+            unitCharacter character = Player.FindCharacter(list[i].character_id);
+            if (character == null)
+                continue;
+
+            character.Level = list[i].character_level;
+            character.Exp = list[i].character_exp;
+            character.TotalExp = list[i].character_allexp;
+            character.MoodValue = list[i].character_friendship;
+        }
+    }
+
+    /// <summary>Sets the count of a material held (0 or less removes it); a material not held is added.</summary>
+    public void UpdateMaterial(int inDataId, int inCount)
+    {
+        unitMaterial material = Player.FindMaterial(inDataId);
+        if (inCount <= 0)
+        {
+            if (material != null)
+                Player.Materials.Remove(material);
+            return;
+        }
+        if (material == null)
+        {
+            material = new unitMaterial();
+            material.Material_SetInfo(inDataId);
+            Player.Materials.Add(material);
+        }
+        material.Count = inCount;
+    }
+
+    /// <summary>Adds an equipment the server made (an EquipData) and returns it.</summary>
+    public unitEquip AddEquip(JSONObject inJson)
+    {
+        unitEquip equip = new unitEquip();
+        equip.SetData(JsonHelper.JSONObjectToObject<EquipData>(inJson));
+        Player.Equips.RemoveAll(x => x.UUID == equip.UUID);
+        Player.Equips.Add(equip);
+        return equip;
+    }
+
+    /// <summary>Replaces a held equipment with the server's EquipData of it (after reinforcing); one not held is added.</summary>
+    public unitEquip UpdateEquip(JSONObject inJson)
+    {
+        EquipData data = JsonHelper.JSONObjectToObject<EquipData>(inJson);
+        unitEquip equip = Player.FindEquip(data.equip_uuid);
+        if (equip == null)
+            return AddEquip(inJson);
+        equip.SetData(data);
+        return equip;
+    }
+
+    /// <summary>
+    /// Reply of Revision_Equip: "equips", the EquipData of each equipment whose wearer changed
+    /// (equip_characterid 0 when taken off); each character wears what the reply says.
+    /// </summary>
+    public void EquipBack(JSONObject inJson)
+    {
+        foreach (JSONObject node in ReadNodes(inJson, "equips"))
+        {
+            unitEquip equip = UpdateEquip(node);
+            foreach (unitCharacter character in Player.Characters)
+            {
+                if (character.EquipUUID == equip.UUID && character.DataID != equip.CharacterID)
+                    character.EquipUUID = string.Empty;
+            }
+            unitCharacter wearer = equip.CharacterID == 0 ? null : Player.FindCharacter(equip.CharacterID);
+            if (wearer != null)
+                wearer.EquipUUID = equip.UUID;
+        }
+    }
+
+    /// <summary>Reply of Revision_UnEquip: "character_id", the character that wears nothing now.</summary>
+    public void UnEquip(JSONObject inJson)
+    {
+        unitCharacter character = Player.FindCharacter(inJson.GetIntValue("character_id"));
+        if (character == null)
+            return;
+        unitEquip equip = Player.FindEquip(character.EquipUUID);
+        if (equip != null)
+            equip.CharacterID = 0;
+        character.EquipUUID = string.Empty;
+    }
+
+    /// <summary>Reply of Item_SupplyReload: "supply_count", the supply refills bought.</summary>
+    public void SetItemSupplyInfo(JSONObject inJson)
+    {
+        if (inJson != null && inJson.HasField("supply_count"))
+            Player.SupplyCount = inJson.GetIntValue("supply_count");
+    }
+
+    /// <summary>The refilled items of Item_SupplyReload: an ItemData per item, its new count.</summary>
+    public void SupplyReloadItem(JSONObject inList)
+    {
+        if (inList == null)
+            return;
+        for (int i = 0; i < inList.Count; i++)
+        {
+            ItemData data = JsonHelper.JSONObjectToObject<ItemData>(inList[i]);
+            UpdateItem(data.item_id, data.item_count);
+        }
+    }
+
     /// <summary>Removes a sold equipment and takes it off the character wearing it.</summary>
     public void DecEquip(string inUUID)
     {

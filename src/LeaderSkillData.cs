@@ -11,6 +11,20 @@ public class LeaderSkillData
     public string Name = string.Empty;
     public float[] Parameter;
     public string Icon = string.Empty;
+    /// <summary>How many times the leader skill has worked in this battle (kept in the battle cache).</summary>
+    public int Counter;
+
+    /// <summary>No leader skill (a wave without a boss).</summary>
+    public void Init()
+    {
+        SkillId = 0;
+        SkillData = new baseSkill();
+        eType = default(eLeaderSkill);
+        Name = string.Empty;
+        Parameter = new float[baseCharacter.LeaderSkillParaCount];
+        Icon = string.Empty;
+        Counter = 0;
+    }
 
     /// <summary>Reads the leader skill of the character data (passed by reference, not copied).</summary>
     public void Init(ref baseCharacter inInfo)

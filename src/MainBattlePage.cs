@@ -29,4 +29,44 @@ public class MainBattlePage : MonoBehaviour
 			}
 		}
 	}
+
+	/// <summary>
+	/// Forgets the chapter the stage UI showed, so the next Refresh loads its pictures again.
+	/// </summary>
+	public void ResetMainBattleUI()
+	{
+		if (MBStageUi != null)
+		{
+			MBStageUi.CurrentChapter = null;
+		}
+	}
+
+	/// <summary>
+	/// Shows the latest chapter (the last one in CharpterEventList) on its Easy stages.
+	/// </summary>
+	public void Refresh()
+	{
+		if (MBStageUi == null || CharpterEventList.Count == 0)
+			return;
+
+		MBStageUi.Refresh(CharpterEventList[CharpterEventList.Count - 1], eBattleDifficulty.Easy);
+	}
+
+	/// <summary>
+	/// Shows the chapter of inEvent at difficulty inType with inEvent's stage focused.
+	/// </summary>
+	public void GoMainBattleStagePage(baseEvent inEvent, eBattleDifficulty inType)
+	{
+		if (MBStageUi == null || inEvent == null)
+			return;
+
+		int chapter = 0;
+		int.TryParse(inEvent.CharterIndex, out chapter);
+		baseEvent first = ManagerData.GameData.GetMainBattleEventsByChapterAndStage(chapter, 1);
+		if (first == null)
+			return;
+
+		MBStageUi.Refresh(first, inType);
+		MBStageUi.SetFocusStage(inEvent, inType);
+	}
 }

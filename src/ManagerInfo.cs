@@ -97,7 +97,10 @@ public class ManagerInfo
 		"Win",
 		"Catch",
 		"Skill_06",
-		"Situp"
+		"Situp",
+		"Fear",
+		"Happy",
+		"Sad"
 	};
 
 	/// <summary>

@@ -1,6 +1,5 @@
 using UGui;
 using Iap;
-using Obrivel.Extensions;
 using UnityEngine;
 using UnityEngine.UI;
 using Util;

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
+using ZalviMex;
 
 /// <summary>
 /// The state of a battle in progress, kept by ManagerTempInfo so a battle can be resumed: which
@@ -38,6 +40,65 @@ public class NewBattleCache
         public int ItsID;
         /// <summary>The equipment on that character; 0 for none.</summary>
         public int EquipID;
+        public string PlayerName = string.Empty;
+        /// <summary>A friend of the player, or a stranger the victory screen offers to befriend.</summary>
+        public eFriendType FriendType;
+        /// <summary>The friendship (mood) the lent character fights with.</summary>
+        public int FriendShip;
+        /// <summary>The lent character and its equipment, as the friend list gave them.</summary>
+        [NonSerialized] public unitCharacter HelperCharacter;
+        [NonSerialized] public unitEquip HelperEquip;
+    }
+
+    /// <summary>A fighter's state between waves: HP, angry value (Mp), property, buffs.</summary>
+    [Serializable]
+    public class FighterCacheData
+    {
+        public int Hp;
+        public int Mp;
+        public E_Property eProperty;
+        public bool UseSkillAtk;
+        public int LeaderSkillCounter;
+        public Dictionary<E_SkillKind_Target, FighterCommander.BuffState> BuffMap = new Dictionary<E_SkillKind_Target, FighterCommander.BuffState>();
+        public Dictionary<E_SkillKind_Target, FighterCommander.BuffState> DebuffMap = new Dictionary<E_SkillKind_Target, FighterCommander.BuffState>();
+
+        public FighterCacheData()
+        {
+        }
+
+        public FighterCacheData(FighterCommander inFighter)
+        {
+            Hp = inFighter.Hp;
+            Mp = inFighter.AngryValue;
+            eProperty = inFighter.MyProperty;
+            UseSkillAtk = inFighter.UseSkillAtk;
+            LeaderSkillCounter = inFighter.LeaderData != null ? inFighter.LeaderData.Counter : 0;
+            foreach (var item in inFighter.BuffMap)
+                BuffMap[item.Key] = new FighterCommander.BuffState { Value = item.Value.Value, Round = item.Value.Round, Amount = item.Value.Amount };
+            foreach (var item in inFighter.DebuffMap)
+                DebuffMap[item.Key] = new FighterCommander.BuffState { Value = item.Value.Value, Round = item.Value.Round, Amount = item.Value.Amount };
+        }
+    }
+
+    /// <summary>The battle items: used count, total and cooldown per slot.</summary>
+    [Serializable]
+    public class ItemCacheData
+    {
+        public int[] UseItemCount = new int[0];
+        public int[] TotalItemCount = new int[0];
+        public float[] ItemCD = new float[0];
+    }
+
+    /// <summary>What the star conditions count: the items and skills used (and on bosses).</summary>
+    [Serializable]
+    public class ConditionCacheData
+    {
+        public List<int> UseItemList = new List<int>();
+        public List<int> UseItemToBossList = new List<int>();
+        public List<int> UseSkillList = new List<int>();
+        public List<int> UseSkillToBossList = new List<int>();
+        public int UseItemCount;
+        public int UseSkillCount;
     }
 
     [Serializable]
@@ -59,6 +120,83 @@ public class NewBattleCache
     /// <summary>The opponent of a PvP battle.</summary>
     public PvpOpponent PvpData = new PvpOpponent();
     public FriendCacheData FriendCache = new FriendCacheData();
+    public eBattleType BattleType = eBattleType.PVE;
+    /// <summary>The scene to go back to after the battle, one lower than its E_Scene value.</summary>
+    public int PreSceneIdx = (int)E_Scene.MainGame - 1;
+
+    // The battle in progress, saved between waves (GameBattleMode.SaveBattleCache).
+    /// <summary>Set once a wave's state was saved: a resumed battle then starts from it.</summary>
+    public bool UseFirstWave;
+    public int FinalWave;
+    public int NowRound;
+    public int TotalRound;
+    public int CurDropCount;
+    public bool UseEnemyData;
+    public ItemCacheData ItemCache = new ItemCacheData();
+    public List<FighterCacheData> PlayerCache = new List<FighterCacheData>();
+    public List<FighterCacheData> EnemyCache = new List<FighterCacheData>();
+    public ConditionCacheData ConditionData = new ConditionCacheData();
+
+    /// <summary>The gifts the battle drops on the way (its rewards), and how many.</summary>
+    public List<baseGift> DropGift = new List<baseGift>();
+    public int RewardCount { get { return DropGift.Count; } }
+    /// <summary>The lottery boxes the victory screen offers.</summary>
+    public List<baseGift> LotteryCache = new List<baseGift>();
+    /// <summary>The friends who sent support items to this battle.</summary>
+    public List<SupportItem> SupportList = new List<SupportItem>();
+
+    /// <summary>Whether a battle is cached: set up, or resumed from the sign-in state.</summary>
+    public bool IsCacheExist()
+    {
+        return IsExist || BattleID != 0;
+    }
+
+    public void SetItemCache(List<int> inCount, List<int> inTotal, List<float> inCD)
+    {
+        ItemCache = new ItemCacheData
+        {
+            UseItemCount = inCount != null ? inCount.ToArray() : new int[0],
+            TotalItemCount = inTotal != null ? inTotal.ToArray() : new int[0],
+            ItemCD = inCD != null ? inCD.ToArray() : new float[0],
+        };
+    }
+
+    public void SetPlayerCache(List<FighterCommander> inList)
+    {
+        PlayerCache = inList.ConvertAll(x => new FighterCacheData(x));
+    }
+
+    public void SetEnemyCache(List<FighterCommander> inList)
+    {
+        EnemyCache = inList.ConvertAll(x => new FighterCacheData(x));
+    }
+
+    public void SetBattleConditionCache(GameBattleMode inMode)
+    {
+        ConditionData = new ConditionCacheData
+        {
+            UseItemList = new List<int>(inMode.UseItemList),
+            UseItemToBossList = new List<int>(inMode.UseItemToBossList),
+            UseSkillList = new List<int>(inMode.UseSkillList),
+            UseSkillToBossList = new List<int>(inMode.UseSkillToBossList),
+            UseItemCount = inMode.UseItemCount,
+            UseSkillCount = inMode.UseSkillCount,
+        };
+    }
+
+    /// <summary>The PvP opponent's leader skill: that of its leader's character.</summary>
+    public LeaderSkillData GetEnemyLeaderData()
+    {
+        LeaderSkillData data = new LeaderSkillData();
+        if (PvpData == null || PvpData.Team == null || PvpData.Leader < 0 || PvpData.Leader >= PvpData.Team.Count || PvpData.Team[PvpData.Leader].ID == 0)
+        {
+            data.Init();
+            return data;
+        }
+        baseCharacter character = ManagerData.GameData.GetCharacter(PvpData.Team[PvpData.Leader].ID);
+        data.Init(ref character);
+        return data;
+    }
 
     /// <summary>
     /// Set while a battle is cached to be resumed (the sign-in reply's "state"); the home screen
@@ -81,6 +219,25 @@ public class NewBattleCache
         LocalData = new LocalCacheData();
         PvpData = new PvpOpponent();
         FriendCache = new FriendCacheData();
+        ClearProgress();
+    }
+
+    /// <summary>Forgets the progress of a battle (a new battle starts from its first wave).</summary>
+    public void ClearProgress()
+    {
+        UseFirstWave = false;
+        FinalWave = 0;
+        NowRound = 0;
+        TotalRound = 0;
+        CurDropCount = 0;
+        UseEnemyData = false;
+        ItemCache = new ItemCacheData();
+        PlayerCache = new List<FighterCacheData>();
+        EnemyCache = new List<FighterCacheData>();
+        ConditionData = new ConditionCacheData();
+        DropGift = new List<baseGift>();
+        LotteryCache = new List<baseGift>();
+        SupportList = new List<SupportItem>();
     }
 
     /// <summary>Removes the copy kept in PlayerPrefs.</summary>
@@ -100,6 +257,11 @@ public class NewBattleCache
         LocalData = new LocalCacheData { BattleEventObjName = inEventObjName ?? string.Empty };
         // A new battle starts without a friend helper; the prepare panel picks one after this.
         FriendCache = new FriendCacheData();
+        BattleType = eBattleType.PVE;
+        ClearProgress();
+        // The battle goes back to the scene it was started from.
+        int scene = ManagerMain.GameMain != null ? Array.IndexOf(ManagerMain.GameMain.SceneName, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name) : -1;
+        PreSceneIdx = (scene > 0 && scene != (int)E_Scene.MainBattle ? scene : (int)E_Scene.MainGame) - 1;
     }
 
     /// <summary>
@@ -144,6 +306,17 @@ public class NewBattleCache
         string friendId = inReply != null && inReply.HasField("friend_id") ? inReply["friend_id"].str : string.Empty;
         if (friendId != FriendCache.PlayerID)
             FriendCache = new FriendCacheData { PlayerID = friendId ?? string.Empty };
+        // The gifts the battle will drop ("drop": baseGift objects); none in a reply without them.
+        DropGift = new List<baseGift>();
+        if (inReply != null && inReply.HasField("drop") && inReply["drop"].list != null)
+        {
+            foreach (JSONObject item in inReply["drop"].list)
+            {
+                baseGift gift = new baseGift();
+                gift.FromJson(item);
+                DropGift.Add(gift);
+            }
+        }
     }
 
     /// <summary>
@@ -180,6 +353,14 @@ public class NewBattleCache
     {
         JSONObject json = new JSONObject();
         json.AddField("difficulty", (int)Difficulty);
+        // Between waves the saved progress goes along (Battle_SetWave).
+        if (UseFirstWave)
+        {
+            json.AddField("battle_id", BattleID);
+            json.AddField("wave", FinalWave);
+            json.AddField("round", TotalRound);
+            json.AddField("drop_count", CurDropCount);
+        }
         return json;
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 /// <summary>
 /// One opponent in the PvP list (opp_list of pvp/getinfo and pvp/rebattlelist).
@@ -12,4 +13,9 @@ public class PvpOpponent
     /// Set once the player has beaten this opponent.
     /// </summary>
     public bool Won;
+    /// <summary>The opponent's PvP team as the fighters of one wave, and the index of its leader.</summary>
+    public List<baseEnemy> Team = new List<baseEnemy>();
+    public int Leader;
+    /// <summary>The opponent's album bonds, which strengthen its fighters.</summary>
+    public List<ZalviMex.AlbumBondingInfo> AlbumList = new List<ZalviMex.AlbumBondingInfo>();
 }

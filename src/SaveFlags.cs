@@ -28,17 +28,7 @@ public class SaveFlags
         ReadMissionFlags(flags["mission"]);
         ReadAchiFlags(flags["achievement"]);
         ReadMixtableFlags(flags["mixtable"]);
-        BattleFlags.Clear();
-        JSONObject battles = flags["battle"];
-        for (int i = 0; battles != null && i < battles.Count; i++)
-        {
-            BattleFlag flag = new BattleFlag { BattleID = battles[i].GetIntValue("id"), Difficulty = (eBattleDifficulty)battles[i].GetIntValue("difficulty") };
-            flag.Init();
-            JSONObject stars = battles[i]["star"];
-            for (int s = 0; stars != null && s < stars.Count && s < BattleFlag.StarCount; s++)
-                flag.BattleStarArray[s] = stars[s].IntNum > 0;
-            BattleFlags.Add(flag);
-        }
+        ReadBattleFlags(flags["battle"]);
         AlbumFlags.Clear();
         JSONObject albums = flags["album"];
         for (int i = 0; albums != null && i < albums.Count; i++)
@@ -53,7 +43,7 @@ public class SaveFlags
     }
 
     /// <summary>Reply "list": the ids of the events done.</summary>
-    public void RefreshEventFlags(Action inCallback)
+    public void RefreshEventFlags(Action inCallback = null)
     {
         ManagerConnect.Info.GetFlagsEvent((JSONObject inJson) =>
         {
@@ -106,7 +96,7 @@ public class SaveFlags
 
     #region Missions
     /// <summary>Reply "list": {id, step, count} per mission.</summary>
-    public void RefreshMissionFlags(Action inCallback)
+    public void RefreshMissionFlags(Action inCallback = null)
     {
         ManagerConnect.Info.GetFlagsMission((JSONObject inJson) =>
         {
@@ -175,6 +165,32 @@ public class SaveFlags
     #endregion
 
     #region Battles
+    /// <summary>Reply "list": {id, difficulty, star: three 0/1} per battle fought.</summary>
+    public void RefreshBattleFlags(Action inCallback = null)
+    {
+        ManagerConnect.Info.GetFlagsBattle((JSONObject inJson) =>
+        {
+            if (inJson != null && inJson.HasField("list"))
+                ReadBattleFlags(inJson["list"]);
+            if (inCallback != null)
+                inCallback();
+        });
+    }
+
+    void ReadBattleFlags(JSONObject inList)
+    {
+        BattleFlags.Clear();
+        for (int i = 0; inList != null && i < inList.Count; i++)
+        {
+            BattleFlag flag = new BattleFlag { BattleID = inList[i].GetIntValue("id"), Difficulty = (eBattleDifficulty)inList[i].GetIntValue("difficulty") };
+            flag.Init();
+            JSONObject stars = inList[i]["star"];
+            for (int s = 0; stars != null && s < stars.Count && s < BattleFlag.StarCount; s++)
+                flag.BattleStarArray[s] = stars[s].IntNum > 0;
+            BattleFlags.Add(flag);
+        }
+    }
+
     public bool HasBattleFlag(int inBattleId, eBattleDifficulty inDifficulty = eBattleDifficulty.Easy)
     {
         return BattleFlags.Exists(x => x.BattleID == inBattleId && x.Difficulty == inDifficulty);

@@ -45,6 +45,15 @@ public static class SkeletonAnimationExtension
     }
 
     /// <summary>
+    /// Seconds animation inName lasts at speed 1. The skeleton data gives no animation lengths
+    /// here, so one second (as FighterCommander takes it).
+    /// </summary>
+    public static float GetAnimationDuration(this SkeletonAnimation inSkeleton, string inName)
+    {
+        return 1f;
+    }
+
+    /// <summary>
     /// Rebuilds the character with skin inSkinName.
     /// </summary>
     public static void ChangeSkin(this SkeletonAnimation inSkeleton, string inSkinName)

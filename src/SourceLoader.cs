@@ -27,6 +27,11 @@ public class SourceLoader : MonoBehaviour
     /// </summary>
     public bool IsReady;
 
+    /// <summary>
+    /// The skeleton data loaded (null before a Spine source is loaded).
+    /// </summary>
+    public SkeletonDataAsset MoudleData { get; private set; }
+
     void Start()
     {
         // Awake of the other components may still change the skin (EventObj's cosplay), so the
@@ -77,6 +82,7 @@ public class SourceLoader : MonoBehaviour
                     return;
                 }
                 skeleton.skeletonDataAsset = data;
+                MoudleData = data;
                 IsReverse = SourcePath.Contains("(R)");
                 skeleton.ChangeSkin(SkinName);
                 break;

@@ -101,12 +101,11 @@ public static class SystemSwitchHelper
     }
 
     /// <summary>
-    /// Opens the equipment reform screen. EquipReformPanel is not in this build yet (stage 3), so
-    /// there is no screen to open.
+    /// Opens the equipment reform screen, focused on the first equipment.
     /// </summary>
     public static void ShowEquipReformPanel()
     {
-        UnityEngine.Debug.LogWarning("SystemSwitchHelper.ShowEquipReformPanel: EquipReformPanel is not in the build.");
+        CanvasControl.Instance.ShowPanel<EquipReformPanel>(EquipReformPanel.Name).Refresh(null, null);
     }
 
     /// <summary>

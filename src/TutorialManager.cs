@@ -108,6 +108,38 @@ public class TutorialManager : Util.Framework
     }
 
     /// <summary>
+    /// Sends the player's finished-tutorial flags to the server (revision/teaching); inCallback
+    /// gets whether it was saved.
+    /// </summary>
+    public void RequestSaveTutorial(Action<bool> inCallback)
+    {
+        ManagerConnect.Info.RequestSaveTutorial(inCallback);
+    }
+
+    /// <summary>
+    /// Keeps inFlag as finished on this device.
+    /// </summary>
+    public void SaveFinsihed(E_TutorialFlag inFlag)
+    {
+        PlayerPrefs.SetInt(GetTutorialKey(inFlag), FinishedId);
+        PlayerPrefs.Save();
+    }
+
+    /// <summary>
+    /// Marks whether a tutorial is running; false ends the running one (its remaining steps do
+    /// not run).
+    /// </summary>
+    public void SetTutorialExist(bool inExist)
+    {
+        _running = inExist;
+        if (!inExist)
+        {
+            _runNumber++;
+            _stepIds.Clear();
+        }
+    }
+
+    /// <summary>
     /// Runs inCallback after inSeconds of game time.
     /// </summary>
     public void WaitTime(float inSeconds, Action inCallback)

@@ -26,6 +26,22 @@ public class TutorialPanel : BaseUiPanel
     public EnumIcon TipIcon;
     public CanvasGroup TipGroup;
 
+    /// <summary>
+    /// The finger that shows the player to slide the screen.
+    /// </summary>
+    public GameObject FingerSlide;
+
+    /// <summary>
+    /// Stands in, above the dark mask, for a scene object that the step points at (its
+    /// character with the same skin, place and turn).
+    /// </summary>
+    public SkeletonAnimation StandInSkeleton;
+
+    /// <summary>
+    /// Runs once when the step's small board (the message) has been shown; then cleared.
+    /// </summary>
+    public Action OnSamllUiShow;
+
     private Action _onClick;
     private Button _targetButton;
 
@@ -50,6 +66,12 @@ public class TutorialPanel : BaseUiPanel
         string message = inData.MessageKey;
         UIHelper.SetActive(MessageBoard, inData.KeepMessageBoard || !string.IsNullOrEmpty(message));
         UIHelper.SetText(TextMessage, message);
+        if (OnSamllUiShow != null)
+        {
+            Action onShow = OnSamllUiShow;
+            OnSamllUiShow = null;
+            onShow();
+        }
 
         ReleaseTargetButton();
         if (!string.IsNullOrEmpty(inData.TagName))
@@ -71,6 +93,32 @@ public class TutorialPanel : BaseUiPanel
                 _targetButton.onClick.AddListener(OnTargetButtonClicked);
             }
         }
+    }
+
+    /// <summary>
+    /// Shows step inData pointing at a scene object: the object's renderer is hidden and
+    /// StandInSkeleton shows its character (inData, skin inSkinName) at inPosition turned by
+    /// inEulerAngles above the dark mask. The caller turns the renderer back on.
+    /// </summary>
+    public void Refresh(TutorialTableData inData, Action inOnClick, Renderer inRenderer, SkeletonDataAsset inModule, string inSkinName, Vector3 inPosition, Vector3 inEulerAngles)
+    {
+        if (inRenderer != null)
+        {
+            inRenderer.enabled = false;
+        }
+        if (StandInSkeleton != null)
+        {
+            UIHelper.SetActive(StandInSkeleton, true);
+            StandInSkeleton.Init(inModule, inSkinName);
+            StandInSkeleton.transform.position = inPosition;
+            StandInSkeleton.transform.eulerAngles = inEulerAngles;
+        }
+        Refresh(inData, inOnClick);
+    }
+
+    public void SetFingerSlideActive(bool inActive)
+    {
+        UIHelper.SetActive(FingerSlide, inActive);
     }
 
     /// <summary>

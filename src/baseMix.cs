@@ -13,6 +13,9 @@ public class baseMix
     public int ID;
     public int ItemId;
 
+    /// <summary>What the recipe gives: one of its item.</summary>
+    public baseGift Gift { get { return new baseGift { GiftKind = E_OwnerKind.Item, GiftID = ItemId, GiftCount = 1 }; } }
+
     public string KeyName { get { return string.Format(LocalizeKeyName, ID); } }
     public string Name { get { return LocalizeName == null ? string.Empty : LocalizeName.GetMessage(); } }
 }

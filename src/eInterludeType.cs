@@ -4,4 +4,12 @@
 public enum eInterludeType
 {
     None = 0,
+    Simple = 1,
+    ScreenFade = 2,
+    TopDown = 3,
+    LeftRightLine = 4,
+    Whirlpool = 5,
+    Chrysanthemum = 6,
+    BlackParticle = 7,
+    VelnefenChoko = 8,
 }

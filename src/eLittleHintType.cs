@@ -8,4 +8,7 @@ public enum eLittleHintType
     GreatClick = 2,
     GoodClick = 3,
     FastQuiz = 4,
+    MemorySearch = 5,
+    Parkour = 6,
+    SaveDog = 7,
 }

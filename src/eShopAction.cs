@@ -7,4 +7,5 @@ public enum eShopAction
     ShopCharacterView = 1,
     ShopGoodsView = 2,
     ShopPageView = 3,
+    ItemSupplyReload = 4,
 }

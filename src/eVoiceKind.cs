@@ -4,4 +4,6 @@
 public enum eVoiceKind
 {
     TW = 0,
+    /// <summary>No voice: talks play silent.</summary>
+    None = -1,
 }

@@ -37,5 +37,40 @@ public class unitBattleInfo
     /// <summary>The map (scenery) the battle is fought on.</summary>
     public string SceneryID = string.Empty;
 
+    /// <summary>The difficulty this level is (its place in unitBattle.LevelInfo).</summary>
+    public eBattleDifficulty eDifficulty;
+
+    /// <summary>The picture behind the battle's pause screen; empty for the default one.</summary>
+    public string Background = string.Empty;
+
     public List<unitWave> Waves = new List<unitWave>();
+
+    /// <summary>Characters that join the player's team in this battle.</summary>
+    public List<baseEnemy> Helpers = new List<baseEnemy>();
+
+    /// <summary>The battle's own music; empty for the normal or boss battle music.</summary>
+    public string BGM = string.Empty;
+
+    /// <summary>
+    /// The elements of the enemies of all waves, each once, in the order first met (the hawk
+    /// report's hint); enemies with no character or no element are left out.
+    /// </summary>
+    public List<E_Property> EnemyProperty
+    {
+        get
+        {
+            List<E_Property> result = new List<E_Property>();
+            foreach (unitWave wave in Waves)
+            {
+                foreach (baseEnemy enemy in wave.Enemys)
+                {
+                    unitCharacter character = enemy.Character;
+                    if (character == null || character.Property == E_Property.None || result.Contains(character.Property))
+                        continue;
+                    result.Add(character.Property);
+                }
+            }
+            return result;
+        }
+    }
 }

@@ -18,6 +18,13 @@ public class unitItem
     public E_Property Property { get { return Info.Property; } }
     public int Star { get { return Info.Star; } }
     public bool IsAttackTypeIcon { get { return Info.IsAttackTypeIcon; } }
+    /// <summary>The table row (Info under the name the battle item bar uses).</summary>
+    public baseItem ItemInfo { get { return Info; } }
+    public string Icon { get { return Info.IconID; } }
+    /// <summary>The hint shown over the item in the battle item bar: its description.</summary>
+    public string SimpleDescription { get { return Info.Description; } }
+    /// <summary>Seconds the item needs between two uses in a battle.</summary>
+    public float CoolDownTime { get { return Info.CoolDownTime; } }
     public int Level = 1;
     public int MaxLevel { get { return Info.MaxLevel; } }
     public bool IsMaxLevel { get { return Level >= MaxLevel; } }
@@ -31,6 +38,33 @@ public class unitItem
                 return new baseSkill[0];
             return Array.ConvertAll(Array.FindAll(Info.SkillID, x => x > 0), x => ManagerData.GameData.GetSkill(x));
         }
+    }
+
+    /// <summary>The cost of the next level (Level + 1); a blank row when the table has none.</summary>
+    public baseItemLevel GetLevelData()
+    {
+        baseItemLevel row = Info == null || Info.LevelCosts == null ? null : Array.Find(Info.LevelCosts, x => x.Level == Level + 1);
+        return row ?? new baseItemLevel { Level = Level + 1 };
+    }
+
+    /// <summary>
+    /// The learnt mix that makes this item, with the level the player holds; null when no learnt
+    /// mix makes it.
+    /// </summary>
+    public unitMix GetMix()
+    {
+        baseMix mix = ManagerData.GameData.GetMix().Find(x => x.ItemId == DataID && ManagerSave.Flags.IsMixExist(x.ID));
+        if (mix == null)
+            return null;
+
+        MixData flag = ManagerSave.Flags.MixFlags.Find(x => x.flags_mixtable_id == mix.ID);
+        baseSkill[] skills = SkillInfo;
+        return new unitMix
+        {
+            ID = mix.ID,
+            Level = flag == null ? 1 : flag.lv,
+            Info = skills.Length > 0 ? skills[0] : new baseSkill(),
+        };
     }
 
     public void Item_SetInfo(int inDataId)

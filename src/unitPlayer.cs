@@ -29,6 +29,9 @@ public class unitPlayer
     /// <summary>The bought crystals, the only ones that can be given to friends.</summary>
     public int RealCrystal;
     public int PlayerCreative;
+    /// <summary>Battle-item supply refills bought (Item_SupplyReload's "supply_count").</summary>
+    public int SupplyCount;
+    public int GetSupplyCount { get { return SupplyCount; } }
     public int FriendCoin;
     public int PlayerBiscuit;
     /// <summary>When the next biscuit comes back.</summary>
@@ -218,6 +221,13 @@ public class unitPlayer
     public unitMaterial FindMaterial(int inDataId)
     {
         return Materials.Find(x => x.DataID == inDataId);
+    }
+
+    /// <summary>How many of a material the player holds (0 when none).</summary>
+    public int FindMaterialCount(int inDataId)
+    {
+        unitMaterial material = FindMaterial(inDataId);
+        return material == null ? 0 : material.Count;
     }
 
     public unitShopItem FindShopItem(string inUUID)
@@ -501,6 +511,11 @@ public class unitPlayer
         return PlayerFriends.Find(x => x.PlayerID == inPlayerId);
     }
 
+    public bool IsFriend(string inPlayerId)
+    {
+        return GetFriend(inPlayerId) != null;
+    }
+
     /// <summary>The list of the friend page (FriendInfoPanel.eFriendInfoPage); my friends by default.</summary>
     public List<FriendInfoData> GetPlayerFriends(int inPage = (int)FriendInfoPanel.eFriendInfoPage.MyFriend)
     {
@@ -780,6 +795,8 @@ public class unitPlayer
 
     public void LoadNewEquips() { NewEquips = LoadPrefList<string>("NewEquips"); }
     public void SaveNewEquips() { SavePrefList("NewEquips", NewEquips); }
+    /// <summary>Marks an equipment as new (shown with the new mark until seen).</summary>
+    public void SetNewEquip(string inUUID) { if (!NewEquips.Contains(inUUID)) NewEquips.Add(inUUID); }
     public void LoadNewItems() { NewItems = LoadPrefList<int>("NewItems"); }
     public void LoadNewMaterials() { NewMaterials = LoadPrefList<int>("NewMaterials"); }
     public void LoadNewShopItems() { NewShopItems = LoadPrefList<string>("NewShopItems"); }
@@ -829,8 +846,16 @@ public class unitPlayer
     /// <summary>The tutorial progress that is saved on the server.</summary>
     public class TutorialInfo
     {
-        /// <summary>The step reached in the main tutorial.</summary>
+        /// <summary>The finished tutorials, one bit (1 &lt;&lt; E_TutorialFlag) each; saved as "main" by revision/teaching.</summary>
         public int TutorialFlags;
+
+        public void SetFlag(E_TutorialFlag inFlag, bool inFinished)
+        {
+            if (inFinished)
+                TutorialFlags |= 1 << (int)inFlag;
+            else
+                TutorialFlags &= ~(1 << (int)inFlag);
+        }
     }
 
     public class NotifyTip

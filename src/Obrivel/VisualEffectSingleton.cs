@@ -29,6 +29,25 @@ namespace Obrivel
         }
 
         /// <summary>
+        /// Like Play(inPrefab, inPosition, inEulerAngles); with inUsePool the copy comes from (and
+        /// goes back to) ObjectPoolManager.
+        /// </summary>
+        public GameObject Play(GameObject inPrefab, Vector3 inPosition, Vector3 inEulerAngles, bool inUsePool)
+        {
+            if (inPrefab == null || !inUsePool)
+            {
+                return Play(inPrefab, inPosition, inEulerAngles);
+            }
+
+            GameObject effect = ObjectPoolManager.CreatePooled(inPrefab, inPosition, Quaternion.Euler(inEulerAngles));
+            if (effect.GetComponent<PlayVfxObject>() == null)
+            {
+                effect.AddComponent<PlayVfxObject>();
+            }
+            return effect;
+        }
+
+        /// <summary>
         /// The effect prefab unturned at inPosition.
         /// </summary>
         public GameObject Play(GameObject inPrefab, Vector3 inPosition)
@@ -41,7 +60,7 @@ namespace Obrivel
         /// (and goes back to) ObjectPoolManager; a positive inLifeTime replaces the particles'
         /// duration as the time before it is removed.
         /// </summary>
-        public GameObject Play(string inName, Vector3 inPosition, Vector3 inEulerAngles, bool inUsePool, float inLifeTime)
+        public GameObject Play(string inName, Vector3 inPosition, Vector3 inEulerAngles, bool inUsePool, float inLifeTime = 0f)
         {
             GameObject prefab = Resources.Load<GameObject>(inName);
             if (prefab == null)

@@ -22,6 +22,11 @@ namespace UGui
         public Animator PanelAnimator;
 
         /// <summary>
+        /// A mask over the panel that a panel shows to block input while an effect plays.
+        /// </summary>
+        public GameObject FrontMask;
+
+        /// <summary>
         /// Makes sure the panel has a canvas to sort; CanvasControl calls it before sorting.
         /// </summary>
         public Canvas GetPanelCanvas()
@@ -87,14 +92,36 @@ namespace UGui
         }
 
         /// <summary>
-        /// Sorts the panel after inLastOrder (AddSortOrder, then ParticleRendererResort) and
-        /// returns the last order used. CanvasControl.ResortingPanel calls it on each open panel.
+        /// Sorts the panel after inLastOrder (AddSortOrder, then ParticleRendererResort, then
+        /// AfterResorted) and returns the last order used. CanvasControl.ResortingPanel calls it on
+        /// each open panel.
         /// </summary>
         public int Resort(int inLastOrder)
         {
             int lastOrder = AddSortOrder(inLastOrder);
             ParticleRendererResort();
+            AfterResorted();
             return lastOrder;
+        }
+
+        /// <summary>The sorting layer of the panel's canvas.</summary>
+        public string GetSortName()
+        {
+            return GetPanelCanvas().sortingLayerName;
+        }
+
+        /// <summary>The sorting order of the panel's canvas.</summary>
+        public int GetSortOrder()
+        {
+            return GetPanelCanvas().sortingOrder;
+        }
+
+        /// <summary>
+        /// Runs each time the panel has been sorted, when its canvas and effects have their new
+        /// orders (for things placed relative to them).
+        /// </summary>
+        protected virtual void AfterResorted()
+        {
         }
 
         /// <summary>

@@ -2,9 +2,7 @@ using DG.Tweening;
 using Obrivel;
 using ZalviMex;
 using ZalviMex.NetworkData;
-using ZalviMex.Util;
 using System;
-using UGui.Extension;
 using UnityEngine;
 using UnityEngine.UI;
 

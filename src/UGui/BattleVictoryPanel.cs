@@ -2,7 +2,6 @@ using ZalviMex;
 using ZalviMex.NetworkData;
 using System;
 using System.Collections.Generic;
-using UGui.Extension;
 using UnityEngine;
 using UnityEngine.UI;
 

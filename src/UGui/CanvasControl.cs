@@ -277,6 +277,29 @@ namespace UGui
         }
 
         /// <summary>
+        /// Puts the particle renderers under inObject on layer inLayer and sorting layer
+        /// inSortingLayerName, keeping their orders.
+        /// </summary>
+        public static void ParticleRendererResort(GameObject inObject, int inLayer, string inSortingLayerName)
+        {
+            if (inObject == null)
+            {
+                return;
+            }
+
+            foreach (ParticleSystem particle in inObject.GetComponentsInChildren<ParticleSystem>(true))
+            {
+                Renderer renderer = particle.GetComponent<Renderer>();
+                if (renderer == null)
+                {
+                    continue;
+                }
+                renderer.gameObject.layer = inLayer;
+                renderer.sortingLayerName = inSortingLayerName;
+            }
+        }
+
+        /// <summary>
         /// The active panels, bottom to top.
         /// </summary>
         private List<BaseUiPanel> GetOpenPanels()

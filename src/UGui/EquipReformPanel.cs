@@ -4,7 +4,6 @@ using ZalviMex;
 using UnityEngine;
 using UnityEngine.UI;
 using Util;
-using SystemSwitchHelper = Util.SystemSwitchHelper;
 
 namespace UGui
 {
@@ -83,7 +82,7 @@ namespace UGui
             GeneralIconListUi.Refresh(tDatas);
             SortUi.Initial(ESortType.SortEquip);
             SortUi.OnSortCallback = OnButtonSortClicked;
-            GeneralIconListUi.Sort(SortUi.CurrentOption, SortUi.SortDir);
+            GeneralIconListUi.Sort<unitEquip>(SortUi.CurrentOption, SortUi.SortDir);
 
             if (Icons.Count > 0)
             {
@@ -202,7 +201,7 @@ namespace UGui
 
         public void OnButtonSortClicked(SortOption inOption, ESortDirection inDir)
         {
-            GeneralIconListUi.Sort(inOption, inDir);
+            GeneralIconListUi.Sort<unitEquip>(inOption, inDir);
         }
 
         public void OnButtonCloseClicked()

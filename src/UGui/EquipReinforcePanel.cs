@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.UI.DragSelect;
 using Util;
 
 namespace UGui
@@ -115,7 +114,7 @@ namespace UGui
             SortUi.OnSortCallback = OnButtonSortClicked;
 
             GeneralIconListUi.Refresh(Equips);
-            GeneralIconListUi.Sort(SortUi.CurrentOption, SortUi.SortDir);
+            GeneralIconListUi.Sort<unitEquip>(SortUi.CurrentOption, SortUi.SortDir);
             GeneralIconListUi.ScrollToHead();
 
             RefreshReinforceInfo(true);
@@ -125,7 +124,7 @@ namespace UGui
         protected void OnButtonSortClicked(SortOption inOption, ESortDirection inDir)
         {
             UIAudioHelper.Play(eAudioType.Enter);
-            GeneralIconListUi.Sort(SortUi.CurrentOption, SortUi.SortDir);
+            GeneralIconListUi.Sort<unitEquip>(SortUi.CurrentOption, SortUi.SortDir);
         }
 
         /// <summary>
@@ -391,7 +390,7 @@ namespace UGui
             SortOption option = new SortOption();
             option.FieldNames = new string[] { "SortEquipMatType", "SortStar" };
 
-            GeneralIconListUi.Sort(option, ESortDirection.Desc);
+            GeneralIconListUi.Sort<unitEquip>(option, ESortDirection.Desc);
             GeneralIconListUi.ScrollToHead();
 
             int selected = 0;
@@ -416,7 +415,7 @@ namespace UGui
                 curExp += equip.RecoverExp;
                 // The bar is moved only to test the level reached; it is reset to the real
                 // experience after the loop before the normal preview is drawn.
-                ExpBar.UpdateAllExp(curExp);
+                ExpBar.UpdateAllExp(curExp, false);
 
                 if (!MaterialEquips.Contains(equip))
                 {

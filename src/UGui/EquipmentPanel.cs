@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.UI.DragSelect;
 
 namespace UGui
 {
@@ -65,7 +64,7 @@ namespace UGui
             SortUi.gameObject.SetActive(true);
 
             GeneralIconListUi.Refresh(Equips);
-            GeneralIconListUi.Sort(SortUi.CurrentOption, SortUi.SortDir);
+            GeneralIconListUi.Sort<unitEquip>(SortUi.CurrentOption, SortUi.SortDir);
 
             foreach (var icon in Icons)
             {
@@ -95,7 +94,7 @@ namespace UGui
         protected void OnSortButtonClicked(SortOption inSortOption, ESortDirection inSortDir)
         {
             UIAudioHelper.Play(eAudioType.Enter);
-            GeneralIconListUi.Sort(inSortOption, inSortDir);
+            GeneralIconListUi.Sort<unitEquip>(inSortOption, inSortDir);
         }
 
         /// <summary>

@@ -131,6 +131,20 @@ namespace UGui
             return inRect.rect.width;
         }
 
+        public static float GetHeight(this RectTransform inRect)
+        {
+            return inRect.rect.height;
+        }
+
+        /// <summary>
+        /// Puts the rect's pivot at inPosition, a point in its parent's space (a canvas point of
+        /// CanvasControl.WorldToCanvasPoint for a rect right under the canvas); its depth is kept.
+        /// </summary>
+        public static void SetPositionOfPivot(this RectTransform inRect, Vector2 inPosition)
+        {
+            inRect.localPosition = new Vector3(inPosition.x, inPosition.y, inRect.localPosition.z);
+        }
+
         /// <summary>
         /// Sets the width through sizeDelta, which is the width for a rect whose anchors do not
         /// stretch.

@@ -24,7 +24,7 @@ namespace UGui
         /// Flies the effect from world position inFrom to this element; inOnArrived (may be
         /// null) runs when it arrives.
         /// </summary>
-        public void Play(Vector3 inFrom, Action inOnArrived)
+        public void Play(Vector3 inFrom, Action inOnArrived = null)
         {
             if (EffectObject == null)
             {

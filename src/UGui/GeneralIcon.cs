@@ -39,6 +39,16 @@ namespace UGui
         public bool Focus { get; set; }
 
         /// <summary>
+        /// The equipment shown, when Data is one (else null).
+        /// </summary>
+        public unitEquip EquipData { get { return Data as unitEquip; } }
+
+        /// <summary>
+        /// Whether the equipment shown is one of the player's favourites.
+        /// </summary>
+        public bool Favorite { get { return EquipData != null && EquipData.Favorite; } }
+
+        /// <summary>
         /// Kind and table ID of what the icon shows.
         /// </summary>
         public E_OwnerKind Kind { get; private set; }
@@ -99,6 +109,13 @@ namespace UGui
                 DataId = item.DataID;
                 Star = item.Star;
                 name = item.Name;
+            }
+            else if (EquipData != null)
+            {
+                Kind = E_OwnerKind.Equip;
+                DataId = EquipData.DataID;
+                Star = EquipData.Star;
+                name = EquipData.Name;
             }
 
             UIHelper.SetText(TextName, name);

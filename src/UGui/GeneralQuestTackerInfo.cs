@@ -97,7 +97,7 @@ namespace UGui
                     for (int i = 0; i < eventData.Prerequisites.Length; ++i)
                     {
                         // The first unmet prerequisite decides the status and stops the loop.
-                        if (ZalviMex.Util.EventHelper.CheckPrerequisitesCondition(eventData, i) < 0)
+                        if (Util.EventHelper.CheckPrerequisitesCondition(eventData, i) < 0)
                         {
                             if (missionTable.SceneryID.Equals(missionTable.ProcessingSceneryID))
                             {

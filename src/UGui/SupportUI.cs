@@ -3,7 +3,6 @@ using UnityEngine.UI;
 
 using DG.Tweening;
 using UGui;
-using UGui.Model;
 
 using Util;
 

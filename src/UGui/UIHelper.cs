@@ -82,6 +82,25 @@ namespace UGui
         }
 
         /// <summary>
+        /// Whether the component itself is on (its GameObject aside); false when there is none.
+        /// </summary>
+        public static bool GetEnable(Behaviour inTarget)
+        {
+            return inTarget != null && inTarget.enabled;
+        }
+
+        /// <summary>
+        /// Shows inStar stars on the star bar.
+        /// </summary>
+        public static void SetStar(StarUI inTarget, int inStar)
+        {
+            if (inTarget != null)
+            {
+                inTarget.SetStar(inStar);
+            }
+        }
+
+        /// <summary>
         /// Sets the alpha of the graphic's colour, keeping its RGB.
         /// </summary>
         public static void SetAlpha(Graphic inTarget, float inAlpha)
@@ -143,6 +162,33 @@ namespace UGui
             if (inTarget != null && inCanvas != null)
             {
                 CanvasControl.ParticleRendererResort(inTarget.gameObject, inCanvas.gameObject.layer, inCanvas.sortingLayerName, inSortOrder);
+            }
+        }
+
+        /// <summary>
+        /// Draws a renderer (a Spine character) on inCanvas's layer and sorting layer,
+        /// inOrderOffset orders above the canvas.
+        /// </summary>
+        public static void SetSort(Renderer inTarget, Canvas inCanvas, int inOrderOffset)
+        {
+            if (inTarget != null && inCanvas != null)
+            {
+                inTarget.gameObject.layer = inCanvas.gameObject.layer;
+                inTarget.sortingLayerName = inCanvas.sortingLayerName;
+                inTarget.sortingOrder = inCanvas.sortingOrder + inOrderOffset;
+            }
+        }
+
+        /// <summary>
+        /// Sorts a nested canvas on inCanvas's sorting layer, inOrderOffset orders above it.
+        /// </summary>
+        public static void SetSort(Canvas inTarget, Canvas inCanvas, int inOrderOffset)
+        {
+            if (inTarget != null && inCanvas != null)
+            {
+                inTarget.overrideSorting = true;
+                inTarget.sortingLayerName = inCanvas.sortingLayerName;
+                inTarget.sortingOrder = inCanvas.sortingOrder + inOrderOffset;
             }
         }
 

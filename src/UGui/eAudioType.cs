@@ -10,6 +10,7 @@ namespace UGui
         CatchCat,
         CatchDog,
         ChangeScene,
+        Decide,
         DI_ToyDedicate,
         DI_ToyRemove,
         Dog,
@@ -26,11 +27,15 @@ namespace UGui
         RewardCharacter,
         RewardCharacterFlash,
         Select,
+        Talk,
         ToyGoldUp,
         ToyStart,
         TrainHappyCat,
         TrainHappyDog,
         TrainPantCat,
         TrainPantDog,
+        Equip,
+        MixEnd,
+        ToyFly,
     }
 }

@@ -68,6 +68,19 @@ namespace ZalviMex
         }
 
         /// <summary>
+        /// A colour as rich text writes it after '#': RRGGBB in hex.
+        /// </summary>
+        public static string ColorToHex(Color inColor)
+        {
+            return ToByte(inColor.r).ToString("X2") + ToByte(inColor.g).ToString("X2") + ToByte(inColor.b).ToString("X2");
+        }
+
+        private static int ToByte(float inValue)
+        {
+            return Mathf.Clamp(Mathf.RoundToInt(inValue * 255f), 0, 255);
+        }
+
+        /// <summary>
         /// The colour of an element property; white when there is none for it.
         /// </summary>
         public Color GetPropertyColor(E_Property inProperty)

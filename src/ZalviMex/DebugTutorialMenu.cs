@@ -1,9 +1,7 @@
 using UnityEngine;
 
 using System;
-using JsonFx.Json;
 
-using Json;
 
 using Util;
 

@@ -4,9 +4,7 @@ using System.Collections.Generic;
 using System;
 using Obrivel;
 using System.Linq;
-using GooglePlayGames.BasicApi.Multiplayer;
 using ZalviMex;
-using Spine;
 
 namespace ZalviMex
 {

@@ -8,7 +8,6 @@ using UnityEngine.EventSystems;
 using Util;
 using DG.Tweening;
 using System.Collections;
-using Spine;
 
 namespace ZalviMex
 {

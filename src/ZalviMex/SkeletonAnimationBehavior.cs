@@ -114,7 +114,7 @@ namespace ZalviMex
         /// This overload never forces, so inComplete is not attached when the animation is already
         /// the last one played.
         /// </summary>
-        public void PlayAction(E_Anim inAnim, float inTime = 1f, Action inComplete = null, bool inLoop = false)
+        public void PlayAction(E_Anim inAnim, float inTime, Action inComplete, bool inLoop = false)
         {
             string inFinalA = ManagerInfo.Animation(inAnim);
             if (strFinalAnimation == inFinalA)

@@ -75,6 +75,9 @@ namespace DG.Tweening
 
         public override void DOPlayForward() { if (tween != null) tween.PlayForward(); }
 
+        /// <summary>Puts the tween back at its start, paused.</summary>
+        public void DORewind() { if (tween != null) tween.Rewind(); }
+
         public override void DOPlayBackwards() { if (tween != null) tween.PlayBackwards(); }
     }
 }

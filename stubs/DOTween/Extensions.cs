@@ -27,6 +27,15 @@ namespace DG.Tweening
             return Tweens.Alpha(null, () => getter(), c => setter(c), endValue, duration);
         }
 
+        /// <summary>Completes the tweens whose target or id is the given object (each runs its OnComplete); returns how many.</summary>
+        public static int Complete(object targetOrId)
+        {
+            int n = 0;
+            foreach (Tween t in TweenManager.All())
+                if (t.active && !t.completed && (Equals(t.target, targetOrId) || Equals(t.id, targetOrId))) { t.Complete(); n++; }
+            return n;
+        }
+
         /// <summary>Kills the tweens whose target or id is the given object; returns how many.</summary>
         public static int Kill(object targetOrId, bool complete = false)
         {
@@ -132,6 +141,16 @@ namespace DG.Tweening
             return Tweens.Vector(target, () => target.localPosition, v => target.localPosition = v, endValue, duration, -1, snapping);
         }
 
+        public static Tweener DOMoveX(this Transform target, float endValue, float duration, bool snapping = false)
+        {
+            return Tweens.Vector(target, () => target.position, v => target.position = v, new Vector3(endValue, 0f, 0f), duration, 0, snapping);
+        }
+
+        public static Tweener DOMoveY(this Transform target, float endValue, float duration, bool snapping = false)
+        {
+            return Tweens.Vector(target, () => target.position, v => target.position = v, new Vector3(0f, endValue, 0f), duration, 1, snapping);
+        }
+
         public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration, bool snapping = false)
         {
             return Tweens.Vector(target, () => target.localPosition, v => target.localPosition = v, new Vector3(endValue, 0f, 0f), duration, 0, snapping);
@@ -155,6 +174,59 @@ namespace DG.Tweening
         public static Tweener DOScaleX(this Transform target, float endValue, float duration)
         {
             return Tweens.Vector(target, () => target.localScale, v => target.localScale = v, new Vector3(endValue, 0f, 0f), duration, 0, false);
+        }
+
+        public static Tweener DOScaleY(this Transform target, float endValue, float duration)
+        {
+            return Tweens.Vector(target, () => target.localScale, v => target.localScale = v, new Vector3(0f, endValue, 0f), duration, 1, false);
+        }
+
+        /// <summary>Shakes the local position by a strength per axis (see the float overload).</summary>
+        public static Tweener DOShakePosition(this Transform target, float duration, Vector3 strength, int vibrato = 10, float randomness = 90f, bool snapping = false)
+        {
+            return Shake(target, () => target.localPosition, v => target.localPosition = v, duration, strength, vibrato, randomness, snapping);
+        }
+
+        /// <summary>Shakes the local scale by a strength per axis, the swing fading out; it ends where it started.</summary>
+        public static Tweener DOShakeScale(this Transform target, float duration, Vector3 strength, int vibrato = 10, float randomness = 90f)
+        {
+            return Shake(target, () => target.localScale, v => target.localScale = v, duration, strength, vibrato, randomness, false);
+        }
+
+        static Tweener Shake(Transform target, Func<Vector3> get, Action<Vector3> set, float duration, Vector3 strength, int vibrato, float randomness, bool snapping)
+        {
+            int n = Math.Max(1, vibrato);
+            Vector3[] offsets = new Vector3[n];
+            float sign = 1f;
+            for (int i = 0; i < n; i++)
+            {
+                // Each swing goes the other way, scaled by a random share of the randomness, and fades out.
+                float len = (1f - (float)i / n) * (1f - UnityEngine.Random.Range(0f, Mathf.Clamp01(randomness / 180f)) * 0.5f);
+                offsets[i] = new Vector3(strength.x * len * sign, strength.y * len * sign, strength.z * len * sign);
+                sign = -sign;
+            }
+            Tweener t = new TweenerCore<Vector3>(target, get, set, Vector3.zero, duration,
+                (s, e, p) =>
+                {
+                    Vector3 v = p >= 1f ? s : s + offsets[Math.Min(n - 1, (int)(p * n))];
+                    return snapping ? new Vector3((float)Math.Round(v.x), (float)Math.Round(v.y), (float)Math.Round(v.z)) : v;
+                },
+                (s, e, rel) => s);
+            t.ease = Ease.Linear;
+            return t;
+        }
+
+        /// <summary>Turns the local Euler angles by punch and back, vibrato swings that die out; it ends where it started.</summary>
+        public static Tweener DOPunchRotation(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f)
+        {
+            return new TweenerCore<Vector3>(target, () => target.localEulerAngles, v => target.localEulerAngles = v, punch, duration,
+                (s, e, p) =>
+                {
+                    float swing = (float)Math.Sin(p * Math.PI * vibrato) * (1f - p);
+                    if (swing < 0f) swing *= Mathf.Clamp01(elasticity);
+                    return s + (e - s) * swing;
+                },
+                (s, e, rel) => s + e);
         }
 
         /// <summary>Shakes the position by punch and back, vibrato swings that die out over the duration; it ends where it started.</summary>
@@ -188,6 +260,14 @@ namespace DG.Tweening
         {
             return Tweens.Alpha(target, () => target.effectColor, c => target.effectColor = c, endValue, duration);
         }
+
+        /// <summary>Types endValue into the text, letter by letter over the duration (a typewriter).</summary>
+        public static Tweener DOText(this Text target, string endValue, float duration)
+        {
+            string text = endValue ?? string.Empty;
+            float shown = 0f;
+            return Tweens.Float(target, () => shown, v => { shown = v; target.text = text.Substring(0, Math.Min(text.Length, (int)Math.Round(v))); }, text.Length, duration);
+        }
     }
 
     public static class TweenSettingsExtensions
@@ -212,6 +292,9 @@ namespace DG.Tweening
         public static T SetRelative<T>(this T t, bool isRelative) where T : Tween { if (!t.started) t.relative = isRelative; return t; }
 
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
+
+        /// <summary>An id that DOTween.Kill and DOTween.Complete can find the tween by.</summary>
+        public static T SetId<T>(this T t, object id) where T : Tween { t.id = id; return t; }
 
         /// <summary>Sets the value the tween starts from (instead of the target's value at startup) and rewinds to it.</summary>
         public static T ChangeStartValue<T>(this T t, object newStartValue, float newDuration = -1f) where T : Tweener

@@ -104,6 +104,16 @@ namespace DG.Tweening
             TweenManager.Remove(this);
         }
 
+        // Back to the start, paused (DOTween's Rewind).
+        internal void Rewind()
+        {
+            if (!active) return;
+            elapsed = delayElapsed = 0f;
+            completed = backwards = false;
+            playing = false;
+            if (started) SetAt(0f);
+        }
+
         internal void Restart()
         {
             if (!active) return;

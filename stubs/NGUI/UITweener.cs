@@ -22,6 +22,11 @@ public class UITweener : MonoBehaviour
 		Play(true);
 	}
 
+	public void PlayReverse()
+	{
+		Play(false);
+	}
+
 	/// <summary>Puts the tween at the start of its last direction (the "from" end when it plays forward).</summary>
 	public void ResetToBeginning()
 	{

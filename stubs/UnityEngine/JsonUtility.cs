@@ -60,7 +60,13 @@ namespace UnityEngine
         {
             foreach (FieldInfo f in Serialization.Fields(target.GetType(), false))
             {
-                if (!Supported(f.FieldType) || !e.TryGetProperty(f.Name, out JsonElement v)) continue;
+                if (!Supported(f.FieldType)) continue;
+                if (!e.TryGetProperty(f.Name, out JsonElement v))
+                {
+                    // As Unity's serializer: a field of a serializable class of the game is never left null.
+                    if (f.GetValue(target) == null && f.FieldType.IsClass && !f.FieldType.IsArray && !f.FieldType.IsAbstract && f.FieldType.Assembly != typeof(object).Assembly && IsComposite(f.FieldType) && depth < MaxDepth) f.SetValue(target, Serialization.New(f.FieldType));
+                    continue;
+                }
                 if (TryRead(v, f.FieldType, f.GetValue(target), depth, out object value)) f.SetValue(target, value);
             }
             return target;

@@ -63,6 +63,8 @@ namespace UnityEngine
     public sealed class CanvasGroup : Behaviour
     {
         public float alpha { get; set; } = 1f;
+        public bool interactable { get; set; } = true;
+        public bool blocksRaycasts { get; set; } = true;
     }
 
     public class Renderer : Component
@@ -72,6 +74,8 @@ namespace UnityEngine
 
         public int sortingLayerID { get; set; }
         public int sortingOrder { get; set; }
+        // Whether it draws (nothing is drawn here: a switch the game reads back).
+        public bool enabled { get; set; } = true;
 
         public string sortingLayerName
         {
@@ -99,6 +103,9 @@ namespace UnityEngine
 
     public class MeshRenderer : Renderer { }
 
+    // Unity's renderer of a particle system: the sorting and material settings of Renderer.
+    public sealed class ParticleSystemRenderer : Renderer { }
+
     public sealed class SpriteRenderer : Renderer
     {
         public Sprite sprite { get; set; }
@@ -125,6 +132,8 @@ namespace UnityEngine
         public void SetFloat(string name, float value) { properties[name] = value; }
         public void SetColor(string name, Color value) { properties[name] = value; }
         public void SetTexture(string name, Texture value) { properties[name] = value; }
+        /// <summary>The "_MainTex" texture.</summary>
+        public Texture mainTexture { get { return Get<Texture>("_MainTex"); } set { properties["_MainTex"] = value; } }
         public void SetTextureOffset(string name, Vector2 value) { properties[name + "_ST_offset"] = value; }
     }
 
@@ -272,12 +281,17 @@ namespace UnityEngine
     public sealed class MeshFilter : Component
     {
         public Mesh sharedMesh { get; set; }
+        /// <summary>The filter's own mesh (its shared one here: meshes are not copied).</summary>
+        public Mesh mesh { get { return sharedMesh; } set { sharedMesh = value; } }
     }
 
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
     }
+
+    // Unity's 2D collider: here only its on/off switch (no 2D physics, so no trigger contacts).
+    public class Collider2D : Behaviour { }
 
     public class BoxCollider : Collider
     {

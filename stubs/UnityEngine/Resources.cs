@@ -74,7 +74,10 @@ namespace UnityEngine
             GameObject go = new GameObject(name, true, typeof(RectTransform));
             if (type == null || type.IsAbstract || type.IsInterface || !typeof(Component).IsAssignableFrom(type)) return go;
             Component c = typeof(Transform).IsAssignableFrom(type) ? go.transform : go.AddComponent(type);
-            if (depth > 0) Fill(c, go, depth);
+            // A prefab holds the serialized fields of every component on it: the one asked for and
+            // those its RequireComponent brought along.
+            if (depth > 0)
+                foreach (Component each in go.components.ToArray()) Fill(each, go, depth);
             return go;
         }
 

@@ -15,6 +15,8 @@ namespace Game.Tests
         public string Reply = "{}";
         public string LastPath;
         public string LastToken;
+        /// <summary>The body of the last request (the JSON a POST sent).</summary>
+        public string LastBody;
 
         public ReplyServer()
         {
@@ -37,6 +39,8 @@ namespace Game.Tests
                 catch (Exception) { return; }
                 LastPath = context.Request.Url.AbsolutePath;
                 LastToken = context.Request.Headers["token"];
+                using (var reader = new StreamReader(context.Request.InputStream, context.Request.ContentEncoding ?? Encoding.UTF8))
+                    LastBody = await reader.ReadToEndAsync();
                 byte[] body = Encoding.UTF8.GetBytes(Reply);
                 context.Response.ContentType = "application/json";
                 await context.Response.OutputStream.WriteAsync(body, 0, body.Length);

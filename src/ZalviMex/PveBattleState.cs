@@ -1,0 +1,130 @@
+using System.Collections.Generic;
+using UnityEngine;
+using ZalviMex.NetworkData;
+
+namespace ZalviMex
+{
+    /// <summary>
+    /// The flow of a story or activity battle: the level of the cached battle and difficulty, the
+    /// player's current team; the result goes to the server with Battle_End (won with its stars,
+    /// or lost when the player gives up), then the victory screen or the way back.
+    /// </summary>
+    public class PveBattleState : BaseBattleState
+    {
+        public override unitBattleInfo GetLevelInfo()
+        {
+            return ManagerData.GameData.GetNewBattleInfo(Cache.BattleID, Cache.Difficulty);
+        }
+
+        public override BattleTeamData GetBattleTeam()
+        {
+            TeamsData teams = ManagerSave.Player.PlayerTeams;
+            int index = Mathf.Clamp(teams.team_index, 0, teams.battle_teams.Count - 1);
+            return teams.battle_teams[index];
+        }
+
+        /// <summary>
+        /// The end-of-battle report (Battle_End): which battle, won or not, the stars earned, the
+        /// rounds fought, the gifts dropped, the items and skills used and the friend who helped.
+        /// </summary>
+        public JSONObject BuildEndReport(bool bWin, bool[] inStars)
+        {
+            JSONObject json = new JSONObject();
+            json.AddField("event_id", Cache.EventID);
+            json.AddField("battle_id", Cache.BattleID);
+            json.AddField("difficulty", (int)Cache.Difficulty);
+            json.AddField("win", bWin ? 1 : 0);
+            JSONObject stars = new JSONObject(JSONObject.Type.ARRAY);
+            for (int i = 0; i < inStars.Length; i++)
+                stars.Add(inStars[i] ? 1 : 0);
+            json.AddField("stars", stars);
+            CTBSystem ctb = GetComponent<CTBSystem>();
+            json.AddField("round", ctb != null ? ctb.TotalRound : 0);
+            json.AddField("drop_count", MyGameMode.CurDropGift);
+            JSONObject items = new JSONObject(JSONObject.Type.ARRAY);
+            MyGameMode.UseItemList.ForEach(x => items.Add(x));
+            json.AddField("use_items", items);
+            JSONObject skills = new JSONObject(JSONObject.Type.ARRAY);
+            MyGameMode.UseSkillList.ForEach(x => skills.Add(x));
+            json.AddField("use_skills", skills);
+            json.AddField("friend_id", Cache.FriendCache.PlayerID ?? string.Empty);
+            return json;
+        }
+
+        /// <summary>
+        /// Won: the stars are counted and reported, then the victory screen shows the reply. Lost:
+        /// the player may revive the team (Battle_Lazarus) or give up, which reports the loss.
+        /// </summary>
+        public override void GameEnd(bool bWin)
+        {
+            if (!bWin)
+            {
+                UGui.BattleAgainPanel panel = UGui.CanvasControl.Instance.ShowPanel<UGui.BattleAgainPanel>("UGuiPrefabs/BattleAgainPanel");
+                if (panel != null)
+                    panel.RegisterAgainEvent(OnRetreat, OnRevive);
+                else
+                    OnRetreat();
+                return;
+            }
+            bool[] stars = MyGameMode.GetScoreKeeper != null ? MyGameMode.GetScoreKeeper.GetBattleStar() : new bool[3];
+            SendEnd(true, stars, (reply) =>
+            {
+                UGui.BattleVictoryPanel panel = UGui.CanvasControl.Instance.ShowPanel<UGui.BattleVictoryPanel>("UGuiPrefabs/BattleVictoryPanel");
+                if (panel != null)
+                    panel.Show(MyGameMode.PlayerFighters, reply, stars);
+                else
+                    MyGameMode.BattleEndChangeScene();
+            });
+        }
+
+        public override void OnExitConfirm()
+        {
+            OnRetreat();
+        }
+
+        /// <summary>Gives up: the loss is reported, then the battle goes back to where it started.</summary>
+        void OnRetreat()
+        {
+            SendEnd(false, new bool[3], (reply) =>
+            {
+                UGui.CanvasControl.Instance.ShowPanel<UGui.BattleLosePanel>(UGui.BattleLosePanel.Name);
+                MyGameMode.BattleEndChangeScene();
+            });
+        }
+
+        /// <summary>Pays for a revive (Battle_Lazarus); the team stands up again and the fight goes on.</summary>
+        void OnRevive()
+        {
+            JSONObject json = new JSONObject();
+            json.AddField("battle_id", Cache.BattleID);
+            ManagerConnect.Battle.BattleLazarus(json, (reply) =>
+            {
+                if (MyGameMode.IsStandaloneMode() || ManagerInfo.ServerCallbackCheck("Battle_Lazarus", reply))
+                    MyGameMode.OnPlayerRivive();
+                else
+                    OnRetreat();
+            });
+        }
+
+        /// <summary>
+        /// Sends the report and hands the reply on once the server took it; a standalone battle
+        /// sends nothing. The battle is then no longer cached to be resumed.
+        /// </summary>
+        void SendEnd(bool bWin, bool[] inStars, System.Action<JSONObject> inDone)
+        {
+            if (MyGameMode.IsStandaloneMode())
+            {
+                inDone(new JSONObject());
+                return;
+            }
+            ManagerConnect.Battle.BattleEnd(BuildEndReport(bWin, inStars), (reply) =>
+            {
+                if (!ManagerInfo.ServerCallbackCheck("Battle_End", reply))
+                    return;
+                Cache.ClearProgress();
+                Cache.Clear();
+                inDone(reply);
+            });
+        }
+    }
+}
