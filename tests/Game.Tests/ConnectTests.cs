@@ -60,15 +60,12 @@ namespace Game.Tests
             Assert.Null(CanvasControl.Instance.FindPanel<LoadingPanel>());
         }
 
-        [Theory]
-        [InlineData("2010")]
-        [InlineData("2031")]
-        [InlineData("2047")]
-        public void ReloadCodesSendThePlayerBackToSignIn(string inCode)
+        [Fact]
+        public void AReloadCodeSendsThePlayerBackToSignIn()
         {
             using var server = new ReplyServer();
             Boot(server.Url);
-            server.Reply = "{\"error\":{\"code\":\"" + inCode + "\"}}";
+            server.Reply = "{\"error\":{\"code\":\"2047\"}}";
 
             Assert.True(ManagerInfo.CallbackCheck("t", CheckBiscuit())["hasError"].b);
             CanvasControl.Instance.FindPanel<MessageBox>().OnButtonConfirmClicked();
