@@ -254,9 +254,9 @@ namespace UGui
 
         /// <summary>
         /// Puts the particle renderers under inObject on layer inLayer and sorting layer
-        /// inSortingLayerName at order inSortingOrder.
+        /// inSortingLayerName at order inSortingOrder (without one, they keep their orders).
         /// </summary>
-        public static void ParticleRendererResort(GameObject inObject, int inLayer, string inSortingLayerName, int inSortingOrder)
+        public static void ParticleRendererResort(GameObject inObject, int inLayer, string inSortingLayerName, int? inSortingOrder = null)
         {
             if (inObject == null)
             {
@@ -272,30 +272,10 @@ namespace UGui
                 }
                 renderer.gameObject.layer = inLayer;
                 renderer.sortingLayerName = inSortingLayerName;
-                renderer.sortingOrder = inSortingOrder;
-            }
-        }
-
-        /// <summary>
-        /// Puts the particle renderers under inObject on layer inLayer and sorting layer
-        /// inSortingLayerName, keeping their orders.
-        /// </summary>
-        public static void ParticleRendererResort(GameObject inObject, int inLayer, string inSortingLayerName)
-        {
-            if (inObject == null)
-            {
-                return;
-            }
-
-            foreach (ParticleSystem particle in inObject.GetComponentsInChildren<ParticleSystem>(true))
-            {
-                Renderer renderer = particle.GetComponent<Renderer>();
-                if (renderer == null)
+                if (inSortingOrder.HasValue)
                 {
-                    continue;
+                    renderer.sortingOrder = inSortingOrder.Value;
                 }
-                renderer.gameObject.layer = inLayer;
-                renderer.sortingLayerName = inSortingLayerName;
             }
         }
 
