@@ -6,6 +6,9 @@
 //   Type.Method [arg ...]                  call a handler on the active component of that type,
 //                                          e.g. ManagerSignIn.OnButtonTapToStartClicked
 //   Type.Field.Member = value              set a value, e.g. CreateNickNamePanel.InputFieldTeam.text = Momo
+//   Type[i].Method ... / Type[i].Field ...  the same on the i-th (from 0) active component of that
+//                                          type in the screen print's order, e.g. a list's items:
+//                                          FriendInfoItem[1].OnButtonClicked
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -52,7 +55,14 @@ public static class Program
             int equals = inLine.IndexOf('=');
             string[] words = (equals < 0 ? inLine : inLine.Substring(0, equals)).Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
             string[] path = words[0].Split('.');
-            object target = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().First(c => c.GetType().Name == path[0]);
+            int index = 0;
+            int bracket = path[0].IndexOf('[');
+            if (bracket >= 0)
+            {
+                index = int.Parse(path[0].Substring(bracket + 1).TrimEnd(']'));
+                path[0] = path[0].Substring(0, bracket);
+            }
+            object target = InPrintOrder().Where(c => c.GetType().Name == path[0]).ElementAt(index);
             for (int i = 1; i < path.Length - 1; i++)
                 target = Get(target, path[i]);
             string last = path[path.Length - 1];
@@ -68,6 +78,25 @@ public static class Program
         catch (Exception e)
         {
             Console.WriteLine("Input not understood: " + inLine + " (" + (e.InnerException ?? e).Message + ")");
+        }
+    }
+
+    /// <summary>The active components in the order the screen print shows their objects (each root, then its children depth first).</summary>
+    static System.Collections.Generic.IEnumerable<MonoBehaviour> InPrintOrder()
+    {
+        ILookup<GameObject, MonoBehaviour> components = UnityEngine.Object.FindObjectsOfType<MonoBehaviour>().ToLookup(c => c.gameObject);
+        System.Collections.Generic.Stack<Transform> open = new System.Collections.Generic.Stack<Transform>();
+        foreach (GameObject root in UnityEngine.Object.FindObjectsOfType<GameObject>().Where(g => g.transform.parent == null).Reverse())
+            open.Push(root.transform);
+        while (open.Count > 0)
+        {
+            Transform current = open.Pop();
+            if (!current.gameObject.activeInHierarchy)
+                continue;
+            foreach (MonoBehaviour component in components[current.gameObject])
+                yield return component;
+            for (int i = current.childCount - 1; i >= 0; i--)
+                open.Push(current.GetChild(i));
         }
     }
 

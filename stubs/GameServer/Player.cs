@@ -5,7 +5,7 @@ using System.Text.Json.Nodes;
 
 namespace GameServer
 {
-    public class Player
+    public partial class Player
     {
         #region Rules of this stand-in
         /// <summary>What a new team starts with.</summary>
@@ -51,8 +51,17 @@ namespace GameServer
         public readonly Dictionary<int, int> LotteryUsed = new Dictionary<int, int>();
         public DateTime LotteryDay;
 
-        /// <summary>The ids of the characters owned.</summary>
-        public readonly List<int> Characters = new List<int>();
+        /// <summary>The characters owned.</summary>
+        public readonly List<OwnedCharacter> Characters = new List<OwnedCharacter>();
+        /// <summary>The equipment owned.</summary>
+        public readonly List<OwnedEquip> Equips = new List<OwnedEquip>();
+        /// <summary>Data id -> count held, of items, materials, tickets and character fragments.</summary>
+        public readonly SortedDictionary<int, int> Items = new SortedDictionary<int, int>();
+        public readonly SortedDictionary<int, int> Materials = new SortedDictionary<int, int>();
+        public readonly SortedDictionary<int, int> Tickets = new SortedDictionary<int, int>();
+        public readonly SortedDictionary<int, int> Fragments = new SortedDictionary<int, int>();
+        /// <summary>The cosplay outfits owned.</summary>
+        public readonly List<int> Cosplays = new List<int>();
         public int Leader = StartCharacter;
         /// <summary>Three battle teams of four character ids (0 empty), and the one in use.</summary>
         public readonly int[][] Teams = { new[] { StartCharacter, 0, 0, 0 }, new[] { 0, 0, 0, 0 }, new[] { 0, 0, 0, 0 } };
@@ -84,7 +93,75 @@ namespace GameServer
             LotteryDay = inNow.Date;
             LoginDay = inNow.Date;
             LastLogin = inNow;
-            Characters.Add(StartCharacter);
+            Characters.Add(new OwnedCharacter(StartCharacter, inNow));
+        }
+
+        /// <summary>The owned character of this id; null when the player has none.</summary>
+        public OwnedCharacter Character(int inCharacterId)
+        {
+            return Characters.Find(x => x.Id == inCharacterId);
+        }
+
+        /// <summary>The owned equipment of this uuid; null when the player has none.</summary>
+        public OwnedEquip Equip(string inUuid)
+        {
+            return Equips.Find(x => x.Uuid == inUuid);
+        }
+
+        /// <summary>The counts held of one kind (E_OwnerKind: 2 items, 3 materials, 12 tickets, 14 fragments); null for another kind.</summary>
+        public SortedDictionary<int, int> Counts(int inKind)
+        {
+            switch (inKind)
+            {
+                case OwnerKind.Item: return Items;
+                case OwnerKind.Material: return Materials;
+                case OwnerKind.Ticket: return Tickets;
+                case OwnerKind.CharacterFragment: return Fragments;
+                default: return null;
+            }
+        }
+
+        /// <summary>How much the player holds: a value (coin, crystal...), or the count of an item, material, ticket or fragment, or of an equipment or character id.</summary>
+        public int Holds(int inKind, int inId = 0)
+        {
+            switch (inKind)
+            {
+                case OwnerKind.Coin: return Coin;
+                case OwnerKind.Crystal: return Crystal;
+                case OwnerKind.CreativePoint: return Creative;
+                case OwnerKind.Biscuit: return Biscuit;
+                case OwnerKind.FriendCoin: return FriendCoin;
+                case OwnerKind.Character: return Character(inId) == null ? 0 : 1;
+                case OwnerKind.Equip: return Equips.FindAll(x => x.Id == inId).Count;
+                case OwnerKind.Cosplay: return Cosplays.Contains(inId) ? 1 : 0;
+            }
+            SortedDictionary<int, int> counts = Counts(inKind);
+            int count;
+            return counts != null && counts.TryGetValue(inId, out count) ? count : 0;
+        }
+
+        /// <summary>Changes a value (coin, crystal...) or a held count by inDelta; a count that reaches 0 is removed. Bought crystals are spent last.</summary>
+        public void Change(int inKind, int inId, int inDelta)
+        {
+            switch (inKind)
+            {
+                case OwnerKind.Coin: Coin += inDelta; return;
+                case OwnerKind.Crystal:
+                    Crystal += inDelta;
+                    BuyCrystal = Math.Min(BuyCrystal, Crystal);
+                    return;
+                case OwnerKind.CreativePoint: Creative += inDelta; return;
+                case OwnerKind.Biscuit: Biscuit += inDelta; return;
+                case OwnerKind.FriendCoin: FriendCoin += inDelta; return;
+            }
+            SortedDictionary<int, int> counts = Counts(inKind);
+            if (counts == null)
+                throw new ArgumentException("no count of kind " + inKind);
+            int count = Holds(inKind, inId) + inDelta;
+            if (count > 0)
+                counts[inId] = count;
+            else
+                counts.Remove(inId);
         }
 
         /// <summary>Counts the biscuits that came back since the last count (up to BiscuitMax).</summary>
@@ -188,26 +265,16 @@ namespace GameServer
         public JsonObject SaveJson(DateTime inNow)
         {
             JsonArray characters = new JsonArray();
-            foreach (int id in Characters)
-            {
-                characters.Add(new JsonObject
-                {
-                    ["character_id"] = id,
-                    ["character_level"] = 1,
-                    ["character_exp"] = 0,
-                    ["character_allexp"] = 0,
-                    ["character_equip"] = string.Empty,
-                    ["character_appetite"] = 0,
-                    ["character_mood"] = 0,
-                    ["character_rank_lv"] = 0,
-                    ["character_rank_skill"] = new JsonArray(0, 0, 0),
-                    ["cosplay"] = 0,
-                    ["createtime"] = Time(Created),
-                    ["custom_name"] = string.Empty,
-                });
-            }
+            foreach (OwnedCharacter character in Characters)
+                characters.Add(character.ToJson());
+            JsonArray equips = new JsonArray();
+            foreach (OwnedEquip equip in Equips)
+                equips.Add(equip.ToJson());
+            JsonArray cosplays = new JsonArray();
+            foreach (int id in Cosplays)
+                cosplays.Add(new JsonObject { ["id"] = id });
 
-            return new JsonObject
+            JsonObject save = new JsonObject
             {
                 ["playerinfo"] = new JsonObject
                 {
@@ -229,18 +296,18 @@ namespace GameServer
                     ["daily_date"] = Time(LoginDay),
                 },
                 ["characters"] = characters,
-                ["character_fragment"] = new JsonArray(),
-                ["equips"] = new JsonArray(),
-                ["items"] = new JsonArray(),
-                ["materials"] = new JsonArray(),
+                ["character_fragment"] = CountsJson(OwnerKind.CharacterFragment, Fragments),
+                ["equips"] = equips,
+                ["items"] = CountsJson(OwnerKind.Item, Items),
+                ["materials"] = CountsJson(OwnerKind.Material, Materials),
                 ["shopitems"] = new JsonArray(),
                 ["teams"] = TeamsJson(),
                 ["pvp_teams"] = TeamsJson(),
                 ["useitems"] = new JsonArray(string.Empty, string.Empty, string.Empty, string.Empty, string.Empty),
-                ["ticket"] = new JsonArray(),
+                ["ticket"] = CountsJson(OwnerKind.Ticket, Tickets),
                 ["mails"] = new JsonArray(),
                 ["default_map"] = DefaultMap,
-                ["cosplay"] = new JsonArray(),
+                ["cosplay"] = cosplays,
                 ["friends"] = new JsonArray(),
                 ["flags"] = new JsonObject
                 {
@@ -252,6 +319,46 @@ namespace GameServer
                     ["album"] = new JsonArray(),
                 },
             };
+            // Each area of the server stand-in adds the blocks of its own state (Player.<Area>.cs).
+            SaveHome(save, inNow);
+            SaveStory(save, inNow);
+            SaveBattle(save, inNow);
+            SaveTeam(save, inNow);
+            SaveShop(save, inNow);
+            SaveSocial(save, inNow);
+            SaveActivities(save, inNow);
+            return save;
+        }
+
+        partial void SaveHome(JsonObject inSave, DateTime inNow);
+        partial void SaveStory(JsonObject inSave, DateTime inNow);
+        partial void SaveBattle(JsonObject inSave, DateTime inNow);
+        partial void SaveTeam(JsonObject inSave, DateTime inNow);
+        partial void SaveShop(JsonObject inSave, DateTime inNow);
+        partial void SaveSocial(JsonObject inSave, DateTime inNow);
+        partial void SaveActivities(JsonObject inSave, DateTime inNow);
+
+        /// <summary>
+        /// The held counts of one kind as the client's save and reward blocks read them: items
+        /// {item_id, item_uuid, item_count}, materials {material_id, material_uuid, material_count},
+        /// tickets {ticket_id, ticket_count}, fragments {character_id, character_count}. With
+        /// inOnly, just those ids (a count of 0 for one no longer held).
+        /// </summary>
+        public JsonArray CountsJson(int inKind, SortedDictionary<int, int> inCounts, IEnumerable<int> inOnly = null)
+        {
+            JsonArray list = new JsonArray();
+            foreach (int id in inOnly ?? inCounts.Keys)
+            {
+                int count = Holds(inKind, id);
+                switch (inKind)
+                {
+                    case OwnerKind.Item: list.Add(new JsonObject { ["item_id"] = id, ["item_uuid"] = id.ToString(), ["item_count"] = count }); break;
+                    case OwnerKind.Material: list.Add(new JsonObject { ["material_id"] = id, ["material_uuid"] = id.ToString(), ["material_count"] = count }); break;
+                    case OwnerKind.Ticket: list.Add(new JsonObject { ["ticket_id"] = id, ["ticket_count"] = count }); break;
+                    case OwnerKind.CharacterFragment: list.Add(new JsonObject { ["character_id"] = id, ["character_count"] = count }); break;
+                }
+            }
+            return list;
         }
 
         static string Time(DateTime inUtc)

@@ -68,7 +68,23 @@ namespace GameServer
             AddSignInRoutes();
             AddHomeRoutes();
             AddDockRoutes();
+            // Each area of the game adds the routes of its own requests (<Area>Routes.cs).
+            AddSystemRoutes();
+            AddStoryRoutes();
+            AddBattleRoutes();
+            AddTeamRoutes();
+            AddShopRoutes();
+            AddSocialRoutes();
+            AddActivityRoutes();
         }
+
+        partial void AddSystemRoutes();
+        partial void AddStoryRoutes();
+        partial void AddBattleRoutes();
+        partial void AddTeamRoutes();
+        partial void AddShopRoutes();
+        partial void AddSocialRoutes();
+        partial void AddActivityRoutes();
 
         /// <summary>Listens on 127.0.0.1 at inPort (0: a free port) and returns the port.</summary>
         public int Start(int inPort = 0)

@@ -112,8 +112,11 @@ namespace UnityEngine
         }
 
         // A prefab's description, when Resources has one: <path>.prefab, or _folder.prefab beside it for every prefab of
-        // that folder; one component type name a line (an engine type or the game's), added blank. An AudioSource gets a
-        // blank clip named after the prefab.
+        // that folder. A line is one of:
+        //   Type                    a component (an engine type or the game's) added blank to the prefab's root;
+        //   child/path: Type ...    a child object at that path (made where missing), holding those components;
+        //   Field[n]                the root component's array or list field Field filled with n blank children.
+        // An AudioSource gets a blank clip named after the prefab.
         static GameObject Described(string path, GameObject go)
         {
             string file = Path.Combine(EngineHost.ResourcesPath, path + ".prefab");
@@ -121,13 +124,68 @@ namespace UnityEngine
             if (!File.Exists(file)) return go;
             foreach (string line in File.ReadAllLines(file))
             {
-                string name = line.Trim();
-                Type type = name.Length == 0 ? null : typeof(Object).Assembly.GetType("UnityEngine." + name) ?? FindComponentType(name);
-                if (type == null || go.GetComponent(type) != null) continue;
-                Component c = go.AddComponent(type);
-                if (c is AudioSource source) source.clip = new AudioClip { name = go.name };
+                string text = line.Trim();
+                int colon = text.IndexOf(':');
+                int bracket = text.IndexOf('[');
+                if (colon >= 0)
+                {
+                    GameObject child = Child(go, text.Substring(0, colon).Trim());
+                    foreach (string name in text.Substring(colon + 1).Split(' ', StringSplitOptions.RemoveEmptyEntries))
+                        Add(child, name);
+                }
+                else if (bracket > 0)
+                    FillList(go, text.Substring(0, bracket), int.Parse(text.Substring(bracket + 1).TrimEnd(']')));
+                else
+                    Add(go, text);
             }
             return go;
+        }
+
+        static void Add(GameObject go, string name)
+        {
+            Type type = name.Length == 0 ? null : typeof(Object).Assembly.GetType("UnityEngine." + name) ?? typeof(Object).Assembly.GetType("UnityEngine.UI." + name) ?? FindComponentType(name);
+            if (type == null || go.GetComponent(type) != null) return;
+            Component c = go.AddComponent(type);
+            if (c is AudioSource source) source.clip = new AudioClip { name = go.name };
+            Fill(c, go, PlaceholderDepth);
+        }
+
+        static GameObject Child(GameObject go, string childPath)
+        {
+            Transform t = go.transform;
+            foreach (string part in childPath.Split('/'))
+            {
+                Transform next = t.Find(part);
+                if (next == null)
+                {
+                    GameObject made = new GameObject(part, true, typeof(RectTransform));
+                    made.transform._parent = t;
+                    t.children.Add(made.transform);
+                    next = made.transform;
+                }
+                t = next;
+            }
+            return t.gameObject;
+        }
+
+        static void FillList(GameObject go, string fieldName, int count)
+        {
+            foreach (Component c in go.components.ToArray())
+            {
+                FieldInfo f = c.GetType().GetField(fieldName, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+                if (f == null) continue;
+                Type element = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.IsGenericType ? f.FieldType.GetGenericArguments()[0] : null;
+                if (element == null) continue;
+                Array items = Array.CreateInstance(element, count);
+                for (int i = 0; i < count; i++)
+                {
+                    GameObject child = Build(fieldName + i, element == typeof(GameObject) ? null : element, PlaceholderDepth - 1);
+                    child.transform._parent = go.transform;
+                    go.transform.children.Add(child.transform);
+                    items.SetValue(element == typeof(GameObject) ? (object)child : child.GetComponent(element), i);
+                }
+                f.SetValue(c, f.FieldType.IsArray ? items : Activator.CreateInstance(f.FieldType, items));
+            }
         }
 
         // The game's Component class with this simple name (engine and framework types are not considered).
