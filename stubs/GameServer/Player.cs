@@ -62,6 +62,11 @@ namespace GameServer
         public readonly SortedDictionary<int, int> Fragments = new SortedDictionary<int, int>();
         /// <summary>The cosplay outfits owned.</summary>
         public readonly List<int> Cosplays = new List<int>();
+        /// <summary>The ids of the events done (the client's event flags).</summary>
+        public readonly List<int> EventsDone = new List<int>();
+        /// <summary>The mails held, oldest first; LastMailId numbers them.</summary>
+        public readonly List<Mail> Mails = new List<Mail>();
+        public long LastMailId;
         public int Leader = StartCharacter;
         /// <summary>Three battle teams of four character ids (0 empty), and the one in use.</summary>
         public readonly int[][] Teams = { new[] { StartCharacter, 0, 0, 0 }, new[] { 0, 0, 0, 0 }, new[] { 0, 0, 0, 0 } };
@@ -100,6 +105,16 @@ namespace GameServer
         public OwnedCharacter Character(int inCharacterId)
         {
             return Characters.Find(x => x.Id == inCharacterId);
+        }
+
+        /// <summary>Puts a mail in the player's mailbox: its gift is a list of [kind, id, count]; it expires after MailDays.</summary>
+        public Mail SendMail(string inTitle, string inContent, string inSender, IEnumerable<int[]> inGift, DateTime inNow)
+        {
+            Mail mail = new Mail { Id = ++LastMailId, Title = inTitle, Content = inContent, Sender = inSender, Created = inNow, Expires = inNow.AddDays(Mail.Days) };
+            if (inGift != null)
+                mail.Gift.AddRange(inGift);
+            Mails.Add(mail);
+            return mail;
         }
 
         /// <summary>The owned equipment of this uuid; null when the player has none.</summary>
@@ -305,13 +320,13 @@ namespace GameServer
                 ["pvp_teams"] = TeamsJson(),
                 ["useitems"] = new JsonArray(string.Empty, string.Empty, string.Empty, string.Empty, string.Empty),
                 ["ticket"] = CountsJson(OwnerKind.Ticket, Tickets),
-                ["mails"] = new JsonArray(),
+                ["mails"] = new JsonArray(Mails.ConvertAll(x => (JsonNode)x.ToJson()).ToArray()),
                 ["default_map"] = DefaultMap,
                 ["cosplay"] = cosplays,
                 ["friends"] = new JsonArray(),
                 ["flags"] = new JsonObject
                 {
-                    ["event"] = new JsonArray(),
+                    ["event"] = new JsonArray(EventsDone.ConvertAll(x => (JsonNode)x).ToArray()),
                     ["mission"] = new JsonArray(),
                     ["achievement"] = AchievementsJson(),
                     ["mixtable"] = new JsonArray(),
@@ -364,6 +379,37 @@ namespace GameServer
         static string Time(DateTime inUtc)
         {
             return inUtc.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
+        }
+    }
+
+    /// <summary>One mail (GameSave.AddMail reads it): title, text, sender, when sent and when it expires, and its gift [kind, id, count] each.</summary>
+    public class Mail
+    {
+        /// <summary>How many days a mail is kept.</summary>
+        public const int Days = 30;
+        public long Id;
+        public string Title = string.Empty;
+        public string Content = string.Empty;
+        public string Sender = string.Empty;
+        public DateTime Created;
+        public DateTime Expires;
+        public readonly List<int[]> Gift = new List<int[]>();
+
+        public JsonObject ToJson()
+        {
+            JsonArray gift = new JsonArray();
+            foreach (int[] entry in Gift)
+                gift.Add(new JsonArray(Array.ConvertAll(entry, x => (JsonNode)x)));
+            return new JsonObject
+            {
+                ["id"] = Id,
+                ["title"] = Title,
+                ["content"] = Content,
+                ["sender"] = Sender,
+                ["create_time"] = Created.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture),
+                ["expire_time"] = Expires.ToString("yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture),
+                ["gift"] = gift,
+            };
         }
     }
 
