@@ -9,6 +9,8 @@
 //   Type[i].Method ... / Type[i].Field ...  the same on the i-th (from 0) active component of that
 //                                          type in the screen print's order, e.g. a list's items:
 //                                          FriendInfoItem[1].OnButtonClicked
+//   Type.Method Item[i]                    a component argument: the i-th active Item, e.g.
+//                                          CharacterListUI.OnIconClicked CharacterIcon[1]
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -72,13 +74,24 @@ public static class Program
                 return;
             }
             MethodInfo method = target.GetType().GetMethods().First(m => m.Name == last && m.GetParameters().Length >= words.Length - 1);
-            object[] values = method.GetParameters().Select((p, i) => i + 1 < words.Length ? Convert.ChangeType(words[i + 1], p.ParameterType) : p.DefaultValue).ToArray();
+            object[] values = method.GetParameters().Select((p, i) => i + 1 < words.Length ? Argument(words[i + 1], p.ParameterType) : p.DefaultValue).ToArray();
             method.Invoke(target, values);
         }
         catch (Exception e)
         {
             Console.WriteLine("Input not understood: " + inLine + " (" + (e.InnerException ?? e).Message + ")");
         }
+    }
+
+    /// <summary>A handler's argument: a value, or for a component parameter the active component Type or Type[i] (as an inspector-wired event passes it).</summary>
+    static object Argument(string inWord, Type inType)
+    {
+        if (!typeof(Component).IsAssignableFrom(inType))
+            return inType.IsEnum ? Enum.Parse(inType, inWord) : Convert.ChangeType(inWord, inType);
+        int bracket = inWord.IndexOf('[');
+        string name = bracket < 0 ? inWord : inWord.Substring(0, bracket);
+        int index = bracket < 0 ? 0 : int.Parse(inWord.Substring(bracket + 1).TrimEnd(']'));
+        return InPrintOrder().Where(c => c.GetType().Name == name).ElementAt(index);
     }
 
     /// <summary>The active components in the order the screen print shows their objects (each root, then its children depth first).</summary>

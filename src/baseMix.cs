@@ -1,7 +1,7 @@
 using System;
 
 /// <summary>
-/// One recipe of the Mix table: the item it makes.
+/// One recipe of the Mix table: the item it makes and what that uses up.
 /// </summary>
 [Serializable]
 public class baseMix
@@ -12,6 +12,8 @@ public class baseMix
 
     public int ID;
     public int ItemId;
+    /// <summary>The materials (or items) one mix uses up.</summary>
+    public baseGift[] Formula = new baseGift[0];
 
     /// <summary>What the recipe gives: one of its item.</summary>
     public baseGift Gift { get { return new baseGift { GiftKind = E_OwnerKind.Item, GiftID = ItemId, GiftCount = 1 }; } }

@@ -20,6 +20,24 @@ namespace GameServer
         public const int BiscuitMinutes = 5;
         /// <summary>Map-event lotteries a map gives each day (counted again after midnight UTC).</summary>
         public const int LotteryChancePerMap = 3;
+        /// <summary>
+        /// What else a new team gets, [kind, id, count] (OwnerKind): two more pets, equipment,
+        /// materials, a pet's fragments, a rename ticket and creative points, so that the team,
+        /// equipment and mixing screens have something to work with from the start.
+        /// </summary>
+        public static readonly int[][] StartGrant =
+        {
+            new[] { OwnerKind.Character, 11002, 1 },
+            new[] { OwnerKind.Character, 11003, 1 },
+            new[] { OwnerKind.Equip, 20001, 1 },
+            new[] { OwnerKind.Equip, 20002, 3 },
+            new[] { OwnerKind.Equip, 20003, 1 },
+            new[] { OwnerKind.Material, 40002, 2 },
+            new[] { OwnerKind.Material, 40003, 3 },
+            new[] { OwnerKind.CharacterFragment, 11004, 15 },
+            new[] { OwnerKind.Ticket, 20104, 1 },
+            new[] { OwnerKind.CreativePoint, 0, 100 },
+        };
         #endregion
 
         public readonly string PlayerId;
@@ -99,6 +117,7 @@ namespace GameServer
             LoginDay = inNow.Date;
             LastLogin = inNow;
             Characters.Add(new OwnedCharacter(StartCharacter, inNow));
+            new Reward(this, inNow).GiveAll(StartGrant);
         }
 
         /// <summary>The owned character of this id; null when the player has none.</summary>

@@ -114,7 +114,8 @@ namespace UnityEngine
         // A prefab's description, when Resources has one: <path>.prefab, or _folder.prefab beside it for every prefab of
         // that folder. A line is one of:
         //   Type                    a component (an engine type or the game's) added blank to the prefab's root;
-        //   child/path: Type ...    a child object at that path (made where missing), holding those components;
+        //   child/path: Type ...    a child object at that path (made where missing), holding those components
+        //                           (one it holds already has its empty fields filled) or Field[n] list fields of its components;
         //   Field[n]                the root component's array or list field Field filled with n blank children.
         // An AudioSource gets a blank clip named after the prefab.
         static GameObject Described(string path, GameObject go)
@@ -131,7 +132,13 @@ namespace UnityEngine
                 {
                     GameObject child = Child(go, text.Substring(0, colon).Trim());
                     foreach (string name in text.Substring(colon + 1).Split(' ', StringSplitOptions.RemoveEmptyEntries))
-                        Add(child, name);
+                    {
+                        int open = name.IndexOf('[');
+                        if (open > 0)
+                            FillList(child, name.Substring(0, open), int.Parse(name.Substring(open + 1).TrimEnd(']')));
+                        else
+                            Add(child, name);
+                    }
                 }
                 else if (bracket > 0)
                     FillList(go, text.Substring(0, bracket), int.Parse(text.Substring(bracket + 1).TrimEnd(']')));
@@ -144,8 +151,9 @@ namespace UnityEngine
         static void Add(GameObject go, string name)
         {
             Type type = name.Length == 0 ? null : typeof(Object).Assembly.GetType("UnityEngine." + name) ?? typeof(Object).Assembly.GetType("UnityEngine.UI." + name) ?? FindComponentType(name);
-            if (type == null || go.GetComponent(type) != null) return;
-            Component c = go.AddComponent(type);
+            if (type == null) return;
+            // A component the object holds already (a placeholder past the fill depth) gets its blank fields filled.
+            Component c = go.GetComponent(type) ?? go.AddComponent(type);
             if (c is AudioSource source) source.clip = new AudioClip { name = go.name };
             Fill(c, go, PlaceholderDepth);
         }

@@ -1,0 +1,118 @@
+using System.Linq;
+using UGui;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The jobs of the team and characters (issue 11: 1 to 6), from the home screen's head button
+    /// through CharacterInfoPanel's pages, against the server stand-in.
+    /// </summary>
+    public class TeamTests : Session
+    {
+        /// <summary>A new team on the home screen with the tutorials skipped (the debug menu's switch).</summary>
+        protected GameServer.Player Start(string inName)
+        {
+            GameServer.Player me = NewPlayer(inName);
+            ZalviMex.DebugTutorialMenu.ByPassAll();
+            return me;
+        }
+
+        /// <summary>The character screen from the HUD's head button, on the page of that index.</summary>
+        protected static CharacterInfoPanel OpenCharacters(ZalviMex.ECharacterInfoPage inPage)
+        {
+            Panel<InspectPanel>().OnButtonHeadClicked();
+            Frames(5);
+            CharacterInfoPanel panel = Panel<CharacterInfoPanel>();
+            panel.SetDefaultPage((int)inPage);
+            Frames(5);
+            return panel;
+        }
+
+        /// <summary>Presses OK on the open message box.</summary>
+        protected static void Confirm()
+        {
+            CanvasControl.Instance.FindPanel<MessageBox>().OnButtonConfirmClicked();
+            Frames(20);
+        }
+
+        protected static CharacterIcon Icon(CharacterListUI inList, int inCharacterId)
+        {
+            return inList.Icons.Find(x => x.Character.DataID == inCharacterId);
+        }
+
+        [Fact]
+        public void Job1_EditTheTeamSavesItAndSortsTheList()
+        {
+            GameServer.Player me = Start("Momo");
+            OpenCharacters(ZalviMex.ECharacterInfoPage.TeamUp);
+            BattleTeamPage page = Panel<BattleTeamPage>();
+            page.OnSlotClicked(1);
+            page.CharacterListUi.OnIconClicked(Icon(page.CharacterListUi, 11002));
+            page.OnButtonLeaderClicked(1);
+            page.CharacterListUi.SortUi.OnSortButtonClicked();
+            Frames(5);
+            Assert.Contains("TextMembers1 \"Pepper\"", Screen);
+            Assert.Equal(new[] { "Sesame", "Mochi", "Pepper" }, page.CharacterListUi.Container.GetComponentsInChildren<CharacterIcon>().Select(x => x.Character.Name));
+
+            Panel<CharacterInfoPanel>().Close();
+            Assert.True(Run(() => Requests.Any(r => r.StartsWith("[GameServer] revision/teamup"))), Why());
+            Frames(20);
+            Assert.Equal(new[] { 11001, 11002, 0, 0 }, me.Teams[0]);
+            Assert.Equal(1, me.TeamLeaders[0]);
+            Assert.Contains("PetInBase_11002", Screen);
+
+            SignInAgain();
+            OpenCharacters(ZalviMex.ECharacterInfoPage.TeamUp);
+            Assert.Contains("TextMembers1 \"Pepper\"", Screen);
+            Assert.Equal(1, Panel<CharacterInfoPanel>().TempTeam.CurrentTeam.Leader);
+            Assert.Equal("Sesame", Panel<BattleTeamPage>().CharacterListUi.Container.GetComponentsInChildren<CharacterIcon>()[0].Character.Name);
+        }
+
+        [Fact]
+        public void Job2_CharacterDetailShowsStatsSkillsAndLeaderSkill()
+        {
+            Start("Momo");
+            OpenCharacters(ZalviMex.ECharacterInfoPage.Character);
+            Panel<CharacterPage>().OnButtonDetailClicked();
+            Frames(5);
+            CharacterDetailPanel detail = Panel<CharacterDetailPanel>();
+            Assert.Equal("Mochi", detail.CharacterInfo.TextName.text);
+            Assert.Equal("1/10", detail.CharacterInfo.TextLevelMaxLevel.text);
+            Assert.Equal("132", detail.CharacterInfo.TextHp.text);
+            Assert.Equal("0/100", detail.CharacterInfo.TextExp.text);
+            Assert.Contains("TextName \"Pounce\"", Screen);
+            Assert.Equal("The leader cheers the team on.", detail.LeaderUi.SkillText.text);
+            detail.OnButtonNextClicked();
+            Frames(2);
+            Assert.Equal("Pepper", detail.CharacterInfo.TextName.text);
+        }
+
+        [Fact]
+        public void Job4_RenameIsFreeFirstThenUsesTheTicket()
+        {
+            GameServer.Player me = Start("Momo");
+            OpenCharacters(ZalviMex.ECharacterInfoPage.Character);
+            foreach (string name in new[] { "Mo", "Momo" })
+            {
+                Panel<CharacterPage>().OnButtonChangeNameClicked();
+                Frames(5);
+                ChangeNickNamePanel panel = Panel<ChangeNickNamePanel>();
+                panel.InputFieldNickName.text = name;
+                panel.OnChangeNameClicked();
+                Frames(5);
+                Confirm();
+                Assert.True(Run(() => me.Character(11001).CustomName == name), Why());
+                Frames(10);
+                Assert.Contains("TextNickName \"" + name + "\"", Screen);
+                Confirm();
+                panel.OnButtonCloseClicked();
+                Frames(10);
+            }
+            Assert.Equal(0, me.Holds(GameServer.OwnerKind.Ticket, GameServer.Server.RenameTicket));
+            Assert.Equal(0, ManagerSave.Player.GetTicketCount(GameServer.Server.RenameTicket));
+            Assert.Equal(GameServer.Player.StartCrystal, me.Crystal);
+        }
+    }
+}
