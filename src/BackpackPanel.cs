@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 using UGui;
 
 /// <summary>
-/// The backpack: one page per kind of belonging. In toy-choose mode (ShowToyChoose) it opens on
-/// the toy page and hands the toy the player picks to the caller.
+/// The backpack: one page per kind of belonging. The equipment page also sells the equipment the
+/// player picks (ConnectRevision.RequestEquipSell). In toy-choose mode (ShowToyChoose) it opens
+/// on the toy page and hands the toy the player picks to the caller.
 /// </summary>
 public class BackpackPanel : BaseZalviMexPanel
 {
@@ -25,6 +27,19 @@ public class BackpackPanel : BaseZalviMexPanel
     /// </summary>
     public List<unitShopItem> Toys { get; protected set; }
 
+    /// <summary>
+    /// The lists of the equipment, item and material pages.
+    /// </summary>
+    public GeneralIconListUI EquipListUi;
+    public GeneralIconListUI ItemListUi;
+    public GeneralIconListUI MaterialListUi;
+    public Button ButtonSell;
+
+    /// <summary>
+    /// The equipment picked for sale (none that a character wears).
+    /// </summary>
+    public List<unitEquip> SellEquips { get; protected set; }
+
     private Action<unitShopItem> _onToyChosen;
 
     /// <summary>
@@ -39,10 +54,86 @@ public class BackpackPanel : BaseZalviMexPanel
 
     protected override void OnPageShow(int inPageIndex)
     {
-        if ((eBackpackPage)inPageIndex == eBackpackPage.Toy)
+        eBackpackPage page = (eBackpackPage)inPageIndex;
+        UIHelper.SetActive(EquipListUi, page == eBackpackPage.Equip);
+        UIHelper.SetActive(ItemListUi, page == eBackpackPage.Item);
+        UIHelper.SetActive(MaterialListUi, page == eBackpackPage.Material);
+        UIHelper.SetActive(ButtonSell, page == eBackpackPage.Equip);
+        switch (page)
         {
-            Toys = ManagerSave.Player.ShopItems.FindAll(x => !x.IsInToySlot);
+            case eBackpackPage.Equip:
+                SellEquips = new List<unitEquip>();
+                EquipListUi.Refresh(ManagerSave.Player.Equips);
+                UIHelper.SetInteractable(ButtonSell, false);
+                break;
+            case eBackpackPage.Item:
+                ItemListUi.Refresh(ManagerSave.Player.Items);
+                break;
+            case eBackpackPage.Material:
+                MaterialListUi.Refresh(ManagerSave.Player.Materials);
+                break;
+            case eBackpackPage.Toy:
+                Toys = ManagerSave.Player.ShopItems.FindAll(x => !x.IsInToySlot);
+                break;
         }
+    }
+
+    /// <summary>
+    /// An equipment of the equipment page is picked for sale, or put back; one a character wears
+    /// cannot be sold.
+    /// </summary>
+    public void OnEquipIconClicked(GeneralIcon inIcon)
+    {
+        UIAudioHelper.Play(eAudioType.Select);
+        if (inIcon == null || inIcon.EquipData == null)
+        {
+            return;
+        }
+        if (inIcon.EquipData.IsEquiped)
+        {
+            MessageBox.ShowMessage(MessageBox.E_MessageBoxTitle.Notice, LocalizeManager.Instance.GetMessage("Backpack_SellEquiped"));
+            return;
+        }
+        inIcon.Selected = !inIcon.Selected;
+        if (inIcon.Selected)
+        {
+            SellEquips.Add(inIcon.EquipData);
+        }
+        else
+        {
+            SellEquips.Remove(inIcon.EquipData);
+        }
+        UIHelper.SetInteractable(ButtonSell, SellEquips.Count > 0);
+    }
+
+    /// <summary>
+    /// Sells the picked equipment after the player agrees; the coins it brought are shown.
+    /// </summary>
+    public void OnButtonSellClicked()
+    {
+        UIAudioHelper.Play(eAudioType.Enter);
+        if (SellEquips == null || SellEquips.Count == 0)
+        {
+            return;
+        }
+        string question = string.Format(LocalizeManager.Instance.GetMessage("Backpack_SellQuestion"), SellEquips.Count);
+        MessageBox.ShowConfirmMessage(MessageBox.E_MessageBoxTitle.Question, question, (bool inYes) =>
+        {
+            if (!inYes)
+            {
+                return;
+            }
+            ManagerConnect.Revision.RequestEquipSell(SellEquips.ConvertAll(x => x.UUID), (bool inSuccess, ZalviMex.NetworkData.ResponseEquipSell inResponse) =>
+            {
+                if (!inSuccess)
+                {
+                    return;
+                }
+                SystemSwitchHelper.RefreshInspectCount();
+                OnPageShow((int)eBackpackPage.Equip);
+                MessageBox.ShowMessage(MessageBox.E_MessageBoxTitle.Infomation, string.Format(LocalizeManager.Instance.GetMessage("Backpack_SellDone"), inResponse.list.Count, inResponse.CoinDiff));
+            });
+        }, new PlayerHaveUI.OwnerKindParam { Kind = E_OwnerKind.Coin });
     }
 
     public void OnToyClicked(unitShopItem inToy)

@@ -7,6 +7,7 @@ using UGui;
 /// </summary>
 public class RecipeIcon : MonoBehaviour
 {
+    public Text TextName;
     public GameObject LearnedMark;
     public GameObject CanLearnMark;
     public GameObject FocusMark;
@@ -26,6 +27,7 @@ public class RecipeIcon : MonoBehaviour
     public void Refresh(RecipeData inData)
     {
         Data = inData;
+        UIHelper.SetText(TextName, Data == null ? string.Empty : Data.ItemData.Name);
         RefreshLearn();
     }
 

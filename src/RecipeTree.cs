@@ -3,17 +3,18 @@ using UGui;
 using UnityEngine;
 
 /// <summary>
-/// The recipe tree of one page: a row (made from PrefabLevel) per hierarchy level, each holding an
-/// icon (made from PrefabIcon) per recipe, and the icon in focus.
+/// The recipe tree of one page: a row (made from PrefabLevel) per hierarchy level under LevelRoot,
+/// each holding an icon (made from PrefabIcon) per recipe, and the icon in focus.
 /// </summary>
 public class RecipeTree : MonoBehaviour
 {
     public RectTransform PrefabLevel;
     public RecipeIcon PrefabIcon;
+    public GameObject LevelRoot;
 
     public List<RectTransform> HierarchyLevels = new List<RectTransform>();
     public List<RecipeIcon> TreeIcons = new List<RecipeIcon>();
-    public RecipeIcon FocusIcon;
+    public RecipeIcon FocusIcon { get; protected set; }
 
     public void Refresh(RecipeHierarchyData inData)
     {
@@ -21,7 +22,7 @@ public class RecipeTree : MonoBehaviour
         FocusIcon = null;
 
         int levelCount = inData == null ? 0 : inData.Levels.Count;
-        HierarchyLevels = gameObject.GetComponentsInChildren(PrefabLevel, levelCount);
+        HierarchyLevels = LevelRoot.GetComponentsInChildren(PrefabLevel, levelCount);
         for (int level = 0; level < levelCount; level++)
         {
             List<RecipeData> recipes = inData.Levels[level];

@@ -92,15 +92,15 @@ public struct baseSkill
 
 
 
-	public string Name { get { return LocalizeName.GetMessage(); } }
+	public string Name { get { return LocalizeName == null ? string.Empty : LocalizeName.GetMessage(); } }
 
 	public string KeyName { get { return string.Format(LocalizeKeyName, this.ID); } }
 
-	public string Description { get { return LocalizeDescription.GetMessage(); } }
+	public string Description { get { return LocalizeDescription == null ? string.Empty : LocalizeDescription.GetMessage(); } }
 
 	public string KeyDescription { get { return string.Format(LocalizeKeyDescription, this.ID); } }
 
-	public string SimpleDescription { get { return LocalizeSimpleDesc.GetMessage(); } }
+	public string SimpleDescription { get { return LocalizeSimpleDesc == null ? string.Empty : LocalizeSimpleDesc.GetMessage(); } }
 
 	public string KeySimpleDesc { get { return string.Format(LocalizeKeySimpleDesc, this.ID); } }
 	

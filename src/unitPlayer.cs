@@ -348,6 +348,7 @@ public class unitPlayer
         {
             foreach (CharacterData data in inReward.characters)
                 UpdateCharacter(data);
+            RenewCharacterFragment();
         }
         if (inReward.characters_exp != null)
         {
@@ -464,6 +465,17 @@ public class unitPlayer
             CharacterFragments.Add(fragment);
         }
         fragment.character_count = inCount;
+        RenewCharacterFragment();
+    }
+
+    /// <summary>Tells an open character screen that the fragments or characters changed: its fragment page and tab hint.</summary>
+    static void RenewCharacterFragment()
+    {
+        CharacterInfoPanel panel = UGui.CanvasControl.Instance == null ? null : UGui.CanvasControl.Instance.FindPanel<CharacterInfoPanel>();
+        if (panel == null)
+            return;
+        panel.OnRenewCharacterFragment();
+        panel.FragmentPage.OnRenewFragment();
     }
     #endregion
 

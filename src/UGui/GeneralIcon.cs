@@ -4,8 +4,9 @@ using UnityEngine.UI;
 namespace UGui
 {
     /// <summary>
-    /// Icon of one thing the player can own (an OwnerKindData, or an owned item), with its
-    /// selected and focused marks. Used in GeneralIconListUI grids and alone.
+    /// Icon of one thing the player can own (an OwnerKindData, or an owned item, material or
+    /// equipment), with its count or level and its selected and focused marks. Used in
+    /// GeneralIconListUI grids and alone.
     /// </summary>
     public class GeneralIcon : BaseChildComponent
     {
@@ -26,6 +27,12 @@ namespace UGui
         public static readonly Vector3 KindBgRecipeScale = new Vector3(1.2f, 1.2f, 1f);
 
         public Text TextName;
+        /// <summary>
+        /// How many are held or given (items, materials and owner-kind data), and an
+        /// equipment's level.
+        /// </summary>
+        public Text TextCount;
+        public Text TextLevel;
         public Image ImageBar;
         public EUseCase UseCase;
 
@@ -77,12 +84,15 @@ namespace UGui
             JoinType = default(eJoinType);
             string name = string.Empty;
 
+            int count = -1;
             OwnerKindData ownerData = Data as OwnerKindData;
             unitItem item = Data as unitItem;
+            unitMaterial material = Data as unitMaterial;
             if (ownerData != null)
             {
                 Kind = ownerData.Kind;
                 DataId = ownerData.Id;
+                count = ownerData.Count;
                 if (Kind == E_OwnerKind.Character || Kind == E_OwnerKind.CharacterFragment)
                 {
                     // GetCharacter gives an empty row (ID 0) for an unknown ID.
@@ -102,6 +112,15 @@ namespace UGui
                         name = itemData.Name;
                     }
                 }
+                else if (Kind == E_OwnerKind.Material)
+                {
+                    baseMaterial materialData = ManagerData.GameData.GetMaterial(DataId);
+                    if (materialData != null)
+                    {
+                        Star = materialData.Star;
+                        name = materialData.Name;
+                    }
+                }
             }
             else if (item != null)
             {
@@ -109,6 +128,15 @@ namespace UGui
                 DataId = item.DataID;
                 Star = item.Star;
                 name = item.Name;
+                count = item.OwnerCount;
+            }
+            else if (material != null)
+            {
+                Kind = E_OwnerKind.Material;
+                DataId = material.DataID;
+                Star = material.Info.Star;
+                name = material.Info.Name;
+                count = material.Count;
             }
             else if (EquipData != null)
             {
@@ -120,6 +148,10 @@ namespace UGui
 
             UIHelper.SetText(TextName, name);
             UIHelper.SetActive(TextName, UseCase == EUseCase.Full);
+            UIHelper.SetText(TextCount, "x" + count);
+            UIHelper.SetActive(TextCount, count >= 0);
+            UIHelper.SetText(TextLevel, EquipData != null ? "Lv." + EquipData.Level : string.Empty);
+            UIHelper.SetActive(TextLevel, EquipData != null);
         }
 
         /// <summary>

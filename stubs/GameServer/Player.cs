@@ -34,7 +34,7 @@ namespace GameServer
             new[] { OwnerKind.Equip, 20003, 1 },
             new[] { OwnerKind.Material, 40002, 2 },
             new[] { OwnerKind.Material, 40003, 3 },
-            new[] { OwnerKind.CharacterFragment, 11004, 15 },
+            new[] { OwnerKind.CharacterFragment, 11004, 20 },
             new[] { OwnerKind.Ticket, 20104, 1 },
             new[] { OwnerKind.CreativePoint, 0, 100 },
         };

@@ -115,8 +115,10 @@ namespace UnityEngine
         // that folder. A line is one of:
         //   Type                    a component (an engine type or the game's) added blank to the prefab's root;
         //   child/path: Type ...    a child object at that path (made where missing), holding those components
-        //                           (one it holds already has its empty fields filled) or Field[n] list fields of its components;
-        //   Field[n]                the root component's array or list field Field filled with n blank children.
+        //                           (one it holds already has its empty fields filled), Field[n] list fields of its
+        //                           components, or Field=value values of its components' fields (as set in the inspector);
+        //   Field[n]                the root component's array or list field Field filled with n blank children (blank
+        //                           objects for a list of a serializable class; Field may be a dotted path, Outer.Inner).
         // An AudioSource gets a blank clip named after the prefab.
         static GameObject Described(string path, GameObject go)
         {
@@ -134,7 +136,10 @@ namespace UnityEngine
                     foreach (string name in text.Substring(colon + 1).Split(' ', StringSplitOptions.RemoveEmptyEntries))
                     {
                         int open = name.IndexOf('[');
-                        if (open > 0)
+                        int equals = name.IndexOf('=');
+                        if (equals > 0)
+                            SetValue(child, name.Substring(0, equals), name.Substring(equals + 1));
+                        else if (open > 0)
                             FillList(child, name.Substring(0, open), int.Parse(name.Substring(open + 1).TrimEnd(']')));
                         else
                             Add(child, name);
@@ -176,23 +181,57 @@ namespace UnityEngine
             return t.gameObject;
         }
 
-        static void FillList(GameObject go, string fieldName, int count)
+        // The fields at a dotted path (Field, or Field.Inner of a serializable object in Field) of the object's components,
+        // each with the object that holds it.
+        static IEnumerable<(object, FieldInfo)> FieldsAt(GameObject go, string path)
         {
+            string[] parts = path.Split('.');
             foreach (Component c in go.components.ToArray())
             {
-                FieldInfo f = c.GetType().GetField(fieldName, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
-                if (f == null) continue;
+                object owner = c;
+                for (int i = 0; owner != null; i++)
+                {
+                    FieldInfo f = owner.GetType().GetField(parts[i], BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+                    if (f == null) break;
+                    if (i == parts.Length - 1)
+                    {
+                        yield return (owner, f);
+                        break;
+                    }
+                    owner = f.GetValue(owner);
+                }
+            }
+        }
+
+        // A value set in the inspector: the field at that path on the object's components (a number, text or enum).
+        static void SetValue(GameObject go, string path, string value)
+        {
+            foreach ((object owner, FieldInfo f) in FieldsAt(go, path))
+                f.SetValue(owner, f.FieldType.IsEnum ? Enum.Parse(f.FieldType, value) : Convert.ChangeType(value, f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+        }
+
+        // A list field filled with count entries: blank children for components and objects, blank serializable objects else.
+        static void FillList(GameObject go, string path, int count)
+        {
+            string name = path.Substring(path.LastIndexOf('.') + 1);
+            foreach ((object owner, FieldInfo f) in FieldsAt(go, path).ToArray())
+            {
                 Type element = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.IsGenericType ? f.FieldType.GetGenericArguments()[0] : null;
                 if (element == null) continue;
                 Array items = Array.CreateInstance(element, count);
                 for (int i = 0; i < count; i++)
                 {
-                    GameObject child = Build(fieldName + i, element == typeof(GameObject) ? null : element, PlaceholderDepth - 1);
+                    if (element != typeof(GameObject) && !typeof(Component).IsAssignableFrom(element))
+                    {
+                        items.SetValue(Serialization.New(element), i);
+                        continue;
+                    }
+                    GameObject child = Build(name + i, element == typeof(GameObject) ? null : element, PlaceholderDepth - 1);
                     child.transform._parent = go.transform;
                     go.transform.children.Add(child.transform);
                     items.SetValue(element == typeof(GameObject) ? (object)child : child.GetComponent(element), i);
                 }
-                f.SetValue(c, f.FieldType.IsArray ? items : Activator.CreateInstance(f.FieldType, items));
+                f.SetValue(owner, f.FieldType.IsArray ? items : Activator.CreateInstance(f.FieldType, items));
             }
         }
 

@@ -5,11 +5,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>
-    /// The jobs of the team and characters (issue 11: 1 to 6), from the home screen's head button
-    /// through CharacterInfoPanel's pages, against the server stand-in.
-    /// </summary>
-    public class TeamTests : Session
+    /// <summary>A session with what the team, equipment and item tests share.</summary>
+    public class TeamSession : Session
     {
         /// <summary>A new team on the home screen with the tutorials skipped (the debug menu's switch).</summary>
         protected GameServer.Player Start(string inName)
@@ -42,6 +39,14 @@ namespace Game.Tests
             return inList.Icons.Find(x => x.Character.DataID == inCharacterId);
         }
 
+    }
+
+    /// <summary>
+    /// The jobs of the team and characters (issue 11: 1 to 6), from the home screen's head button
+    /// through CharacterInfoPanel's pages, against the server stand-in.
+    /// </summary>
+    public class TeamTests : TeamSession
+    {
         [Fact]
         public void Job1_EditTheTeamSavesItAndSortsTheList()
         {
@@ -68,6 +73,23 @@ namespace Game.Tests
             Assert.Contains("TextMembers1 \"Pepper\"", Screen);
             Assert.Equal(1, Panel<CharacterInfoPanel>().TempTeam.CurrentTeam.Leader);
             Assert.Equal("Sesame", Panel<BattleTeamPage>().CharacterListUi.Container.GetComponentsInChildren<CharacterIcon>()[0].Character.Name);
+        }
+
+        [Fact]
+        public void Job6_ThePetsOfTheTeamInUseWalkInTheBase()
+        {
+            GameServer.Player me = Start("Momo");
+            OpenCharacters(ZalviMex.ECharacterInfoPage.TeamUp);
+            BattleTeamPage page = Panel<BattleTeamPage>();
+            page.OnButtonTeamClicked(2);
+            page.OnSlotClicked(0);
+            page.CharacterListUi.OnIconClicked(Icon(page.CharacterListUi, 11003));
+            Assert.Equal("3", page.TextTeamIndex.text);
+            Panel<CharacterInfoPanel>().Close();
+            Assert.True(Run(() => me.TeamIndex == 2), Why());
+            Frames(20);
+            Assert.Contains("PetInBase_11003", Screen);
+            Assert.DoesNotContain("PetInBase_11001", Screen);
         }
 
         [Fact]
@@ -106,6 +128,7 @@ namespace Game.Tests
                 Assert.True(Run(() => me.Character(11001).CustomName == name), Why());
                 Frames(10);
                 Assert.Contains("TextNickName \"" + name + "\"", Screen);
+                Assert.Equal("Your pet is now called " + name + ".", CanvasControl.Instance.FindPanel<MessageBox>().TextMessage.text);
                 Confirm();
                 panel.OnButtonCloseClicked();
                 Frames(10);
@@ -113,6 +136,49 @@ namespace Game.Tests
             Assert.Equal(0, me.Holds(GameServer.OwnerKind.Ticket, GameServer.Server.RenameTicket));
             Assert.Equal(0, ManagerSave.Player.GetTicketCount(GameServer.Server.RenameTicket));
             Assert.Equal(GameServer.Player.StartCrystal, me.Crystal);
+        }
+        [Fact]
+        public void Job5_SummonFromFragmentsTrainAndResetForCrystals()
+        {
+            GameServer.Player me = Start("Momo");
+            OpenCharacters(ZalviMex.ECharacterInfoPage.Fragment);
+            CharacterFragmentPage page = Panel<CharacterFragmentPage>();
+            page.ListUi.OnIconClicked(page.ListUi.Icons.Find(x => x.FragmentData.character_id == 11004));
+            page.OnButtonSummonClicked();
+            Frames(5);
+            Confirm();
+            Assert.True(Run(() => Panel<RewardPanel>() != null), Why());
+            Panel<RewardPanel>().OnButtonConfirmClicked();
+            Frames(10);
+            Assert.NotNull(me.Character(11004));
+            Assert.Equal("Biscuit Lv.1", page.InfoUi.TextName.text);
+            Assert.Equal("10", page.InfoUi.TextMaxLevel.text);
+
+            // The level cap, then the first skill: each takes five fragments.
+            foreach (CharacterFragmentUpgradeUI upgrade in new[] { page.InfoUi.Upgrades[0], page.InfoUi.Upgrades[1] })
+            {
+                page.InfoUi.OnUpgradeUiClicked(upgrade);
+                page.OnButtonTrainingClicked();
+                Frames(5);
+                Confirm();
+                Assert.True(Run(() => Panel<TrainingShowPanel>() != null), Why());
+                Panel<TrainingShowPanel>().OnButtonCloseClicked();
+                Frames(20);
+            }
+            Assert.Equal("15", page.InfoUi.TextMaxLevel.text);
+            Assert.Equal("Lv.2", page.InfoUi.FocusSkillIcon.TextSkillLevel.text);
+            Assert.Equal(0, me.Holds(GameServer.OwnerKind.CharacterFragment, 11004));
+
+            page.OnButtonResetClicked();
+            Frames(5);
+            Confirm();
+            Assert.True(Run(() => Panel<RewardPanel>() != null), Why());
+            Panel<RewardPanel>().OnButtonConfirmClicked();
+            Frames(20);
+            Assert.Equal("Lv.1", page.InfoUi.FocusSkillIcon.TextSkillLevel.text);
+            Assert.Equal("5", page.ListUi.GetIcon(11004).TextCount.text);
+            Assert.Equal(GameServer.Player.StartCrystal - 20, ManagerSave.Player.PlayerCrystal);
+            Assert.Equal(GameServer.Player.StartCrystal - 20, me.Crystal);
         }
     }
 }
