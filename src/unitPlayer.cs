@@ -147,7 +147,10 @@ public class unitPlayer
         get { return CharacterFragments.Exists(x => x.Useable); }
     }
 
-    /// <summary>Replaces the saved character with the server's; a new one is added.</summary>
+    /// <summary>
+    /// Replaces the saved character with the server's, as a new object (one held from before, such
+    /// as a training's origin, keeps the old values); a new one is added.
+    /// </summary>
     public unitCharacter UpdateCharacter(CharacterData inData)
     {
         if (inData == null)
@@ -162,7 +165,13 @@ public class unitPlayer
                 NewCharacters.Add(character.DataID);
         }
         else
-            character.SetData(inData);
+        {
+            unitCharacter updated = character.Clone();
+            updated.CosplayId = character.CosplayId;
+            updated.SetData(inData);
+            Characters[Characters.IndexOf(character)] = updated;
+            character = updated;
+        }
         return character;
     }
 

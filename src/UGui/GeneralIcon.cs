@@ -150,8 +150,9 @@ namespace UGui
             UIHelper.SetActive(TextName, UseCase == EUseCase.Full);
             UIHelper.SetText(TextCount, "x" + count);
             UIHelper.SetActive(TextCount, count >= 0);
-            UIHelper.SetText(TextLevel, EquipData != null ? "Lv." + EquipData.Level : string.Empty);
-            UIHelper.SetActive(TextLevel, EquipData != null);
+            bool equip = !unitEquip.IsNullOrEmpty(EquipData);
+            UIHelper.SetText(TextLevel, equip ? "Lv." + EquipData.Level : string.Empty);
+            UIHelper.SetActive(TextLevel, equip);
         }
 
         /// <summary>

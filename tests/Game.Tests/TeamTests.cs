@@ -162,6 +162,8 @@ namespace Game.Tests
                 Frames(5);
                 Confirm();
                 Assert.True(Run(() => Panel<TrainingShowPanel>() != null), Why());
+                if (upgrade.Action == eCharacterTrainingAction.TRAINING_MAXLEVEL)
+                    Assert.Equal(new[] { "10", "15" }, new[] { Panel<TrainingShowPanel>().TextBefore.text, Panel<TrainingShowPanel>().TextAfter.text });
                 Panel<TrainingShowPanel>().OnButtonCloseClicked();
                 Frames(20);
             }
