@@ -9,6 +9,12 @@
 //   Type[i].Method ... / Type[i].Field ...  the same on the i-th (from 0) active component of that
 //                                          type in the screen print's order, e.g. a list's items:
 //                                          FriendInfoItem[1].OnButtonClicked
+//   an argument that a handler takes as a component (a list item, an image): Type[i] or Type, that
+//   component (or the one of the handler's type on its object), e.g.
+//   LanguagePanel.OnButtonLanguageClicked LanguageItem[1]; or an object's name or path, shown or
+//   hidden, e.g. StaffListPanel.OnCharactorButtonClicked TotalCharactors0/Chat
+//   Type.Method on a type that is no component (the debug menus): its static method, or the
+//   method of a new object of that type, e.g. DebugTutorialMenu.ByPassAll
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -62,7 +68,8 @@ public static class Program
                 index = int.Parse(path[0].Substring(bracket + 1).TrimEnd(']'));
                 path[0] = path[0].Substring(0, bracket);
             }
-            object target = InPrintOrder().Where(c => c.GetType().Name == path[0]).ElementAt(index);
+            object target = InPrintOrder().Where(c => c.GetType().Name == path[0]).ElementAtOrDefault(index);
+            Type type = target != null ? target.GetType() : NamedType(path[0]);
             for (int i = 1; i < path.Length - 1; i++)
                 target = Get(target, path[i]);
             string last = path[path.Length - 1];
@@ -71,8 +78,10 @@ public static class Program
                 Set(target, last, inLine.Substring(equals + 1).Trim());
                 return;
             }
-            MethodInfo method = target.GetType().GetMethods().First(m => m.Name == last && m.GetParameters().Length >= words.Length - 1);
-            object[] values = method.GetParameters().Select((p, i) => i + 1 < words.Length ? Convert.ChangeType(words[i + 1], p.ParameterType) : p.DefaultValue).ToArray();
+            MethodInfo method = (target != null ? target.GetType() : type).GetMethods().First(m => m.Name == last && m.GetParameters().Length >= words.Length - 1);
+            object[] values = method.GetParameters().Select((p, i) => i + 1 < words.Length ? Argument(words[i + 1], p.ParameterType) : p.DefaultValue).ToArray();
+            if (target == null && !method.IsStatic)
+                target = Activator.CreateInstance(type);
             method.Invoke(target, values);
         }
         catch (Exception e)
@@ -98,6 +107,47 @@ public static class Program
             for (int i = current.childCount - 1; i >= 0; i--)
                 open.Push(current.GetChild(i));
         }
+    }
+
+    /// <summary>A handler's argument: a component named as Type[i] or Type (see the top), or by its object's name or path; else the text as the parameter's type.</summary>
+    static object Argument(string inWord, Type inType)
+    {
+        if (!typeof(Component).IsAssignableFrom(inType))
+            return Convert.ChangeType(inWord, inType);
+        int bracket = inWord.IndexOf('[');
+        string name = bracket >= 0 ? inWord.Substring(0, bracket) : inWord;
+        int index = bracket >= 0 ? int.Parse(inWord.Substring(bracket + 1).TrimEnd(']')) : 0;
+        MonoBehaviour named = InPrintOrder().Where(c => c.GetType().Name == name).ElementAtOrDefault(index);
+        if (named != null)
+            return Component(named.gameObject, inType);
+        foreach (GameObject root in UnityEngine.Object.FindObjectsOfType<GameObject>().Where(g => g.transform.parent == null))
+        {
+            Transform found = root.name == inWord ? root.transform : FindPath(root.transform, inWord);
+            if (found != null)
+                return Component(found.gameObject, inType);
+        }
+        throw new ArgumentException("no " + inType.Name + " named " + inWord);
+    }
+
+    static object Component(GameObject inObject, Type inType)
+    {
+        return typeof(GameObject).GetMethod("GetComponent", Type.EmptyTypes).MakeGenericMethod(inType).Invoke(inObject, null);
+    }
+
+    /// <summary>The object at inPath ("a/b") under inParent or under any of its descendants, shown or hidden.</summary>
+    static Transform FindPath(Transform inParent, string inPath)
+    {
+        Transform found = inParent.Find(inPath);
+        for (int i = 0; found == null && i < inParent.childCount; i++)
+            found = FindPath(inParent.GetChild(i), inPath);
+        return found;
+    }
+
+    /// <summary>The game's type of this simple name (for the debug menus, which are no components).</summary>
+    static Type NamedType(string inName)
+    {
+        return AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException) { return new Type[0]; } })
+            .First(t => t.Name == inName);
     }
 
     static object Get(object inTarget, string inName)

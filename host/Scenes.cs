@@ -35,6 +35,8 @@ public static class Scenes
                     main.gameObject.AddComponent<ManagerData>();
                     main.gameObject.AddComponent<ManagerSystem>();
                     main.gameObject.AddComponent<ManagerTempInfo>();
+                    // The analytics plugin's tracker, which the first scene holds.
+                    main.gameObject.AddComponent<GoogleAnalyticsV4>();
                     ManagerBundle bundle = main.gameObject.AddComponent<ManagerBundle>();
                     bundle.GameDataNoBundle = true; // the game data comes from Resources/
                     bundle.TableBundleList = new List<string>();
@@ -45,7 +47,13 @@ public static class Scenes
         });
         EngineHost.RegisterScene("tsMainGame", () =>
         {
-            Create<UGui.MainGameBasePanel>(home => home.DecorationManager.DefaultPartIds = new List<int>(new int[DecorationManager.TypeCount]));
+            Create<UGui.MainGameBasePanel>(home =>
+            {
+                home.DecorationManager.DefaultPartIds = new List<int>(new int[DecorationManager.TypeCount]);
+                // The rooms' scroll tells the home screen where it goes and when it is there.
+                home.Scorll.OnRelease.AddListener(home.OnRelease);
+                home.Scorll.OnLerpComplete.AddListener(home.OnLearpComplete);
+            });
             // The header (name, coin, crystal) and the dock stand open on the home screen.
             UGui.CanvasControl.Instance.ShowPanel<UGui.InspectPanel>(UGui.InspectPanel.Name);
             Create<UGui.DockPanel>(dock =>

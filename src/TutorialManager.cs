@@ -8,7 +8,8 @@ using Tutorial;
 /// Runs the guided tutorials. Each E_TutorialFlag has a table of steps (TutorialTableData);
 /// a step's Event names its processor (Event "Tip" runs Tutorial.TipTutorialProcessor), and
 /// the steps run one after another. Progress is kept per flag in PlayerPrefs: the step id
-/// reached at the last step with a SaveProgress value, or FinishedId once the flag is done.
+/// reached at the last step with a SaveProgress value, or FinishedId once the flag is done; a
+/// finished flag is also kept in the player's save on the server.
 /// </summary>
 public class TutorialManager : Util.Framework
 {
@@ -66,9 +67,17 @@ public class TutorialManager : Util.Framework
         return PlayerPrefs.GetInt(GetTutorialKey(inFlag), 0);
     }
 
+    /// <summary>
+    /// Done on this device (its progress is FinishedId, or the debug switch passes all), or done
+    /// in the save the server keeps (revision/teaching), e.g. on another device.
+    /// </summary>
     public bool IsTutorialFinished(E_TutorialFlag inFlag)
     {
         if (PlayerPrefs.GetInt(AllTutorialByPassKey, 0) == 1)
+        {
+            return true;
+        }
+        if ((ManagerSave.Player.TutorialData.TutorialFlags & (1 << (int)inFlag)) != 0)
         {
             return true;
         }

@@ -39,7 +39,12 @@ namespace GameServer
             };
         }
 
-        /// <summary>ManagerMain.CheckNotifyTips -> DockPanel's badges: "counter" {function name: count}; friend_ask &gt; 0 makes the dock fetch the invitations.</summary>
+        /// <summary>
+        /// ManagerMain.CheckNotifyTips -> DockPanel's badges: "counter" {function name: count}
+        /// (unitPlayer.NotifyTips): friend_ask, the friend requests (&gt; 0 makes the dock fetch
+        /// the invitations); mail, the mails held; achievement, the achievements done and not
+        /// yet claimed.
+        /// </summary>
         JsonObject NotifyTips(Request inRequest)
         {
             Player player = Me(inRequest);
@@ -48,6 +53,8 @@ namespace GameServer
                 ["counter"] = new JsonObject
                 {
                     ["friend_ask"] = player.FriendAsks.Count,
+                    ["mail"] = player.Mails.Count,
+                    ["achievement"] = player.Achievements.FindAll(x => x.Status == 1).Count,
                 },
             };
         }

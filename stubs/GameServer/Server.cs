@@ -29,6 +29,8 @@ namespace GameServer
         public string PlayerId;
         /// <summary>This server's address as the client reached it, e.g. "http://127.0.0.1:8080".</summary>
         public string Host;
+        /// <summary>The game server of the server list the request went to (its "num"): 1, or the number that leads the path ("2/Login/Login_Signin").</summary>
+        public int Server = 1;
     }
 
     /// <summary>A refusal: the reply carries only "error" with this code.</summary>
@@ -166,9 +168,17 @@ namespace GameServer
                 }
                 else
                 {
+                    // Another game server of the list: its number leads the path (ServerList's host).
+                    int server = 1;
+                    int slash = path.IndexOf('/');
+                    if (slash > 0 && int.TryParse(path.Substring(0, slash), out server))
+                        path = path.Substring(slash + 1);
+                    else
+                        server = 1;
                     Request request = new Request
                     {
                         Path = path,
+                        Server = server,
                         Body = ReadBody(http),
                         Token = http.Headers["token"] ?? string.Empty,
                         PlayerId = http.Headers["playerid"] ?? string.Empty,
@@ -266,10 +276,10 @@ namespace GameServer
                 log("[GameServer] " + inLine);
         }
 
-        /// <summary>The signed-in player of the request's token; 2047 (token expired: the client signs in again) when there is none.</summary>
+        /// <summary>The signed-in player of the request's token on the request's server; 2047 (token expired: the client signs in again) when there is none.</summary>
         Player Me(Request inRequest)
         {
-            Account account = State.FindSession(inRequest.Token);
+            Account account = State.OnServer(State.FindSession(inRequest.Token), inRequest.Server);
             if (account == null || account.Player == null)
                 throw new ServerError(ErrorCode.TokenExpired, "no signed-in player for this token");
             return account.Player;

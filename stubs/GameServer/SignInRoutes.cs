@@ -13,8 +13,8 @@ namespace GameServer
         /// <summary>The longest team name (CreateNickNamePanel.LegalTeamLength).</summary>
         public const int NameMaxLength = 12;
 
-        /// <summary>The languages the config offers (ELanguage values; 0 is Zhtw).</summary>
-        public int[] Languages = { 0 };
+        /// <summary>The languages the config offers (ELanguage values: 0 Zhtw, 1 Ja; the message table's Msg0, Msg1).</summary>
+        public int[] Languages = { 0, 1 };
 
         void AddSignInRoutes()
         {
@@ -49,9 +49,9 @@ namespace GameServer
         /// <summary>
         /// ConnectLogin.RequestServerList -> ResponseServerList. The account is the one of the
         /// recovery pair sent (account/password), else the one keyed on the SDK's user token
-        /// ("token"), made on its first sign-in. Answers a new session token, the servers with this stand-in as
-        /// host and the team name held there, is_new while the account has no team, and the
-        /// recovery pair in "secret".
+        /// ("token"), made on its first sign-in. Answers a new session token, the servers
+        /// (State.ServerNames) with this stand-in as host and the team name held on each, is_new
+        /// while the account has no team on any, and the recovery pair in "secret".
         /// </summary>
         JsonObject ServerList(Request inRequest)
         {
@@ -63,25 +63,37 @@ namespace GameServer
             if (account == null)
                 throw new ServerError(ErrorCode.TokenExpired, "no account: sign in with the SDK first");
 
-            string teamName = account.Player == null ? string.Empty : account.Player.Name;
+            // Each game server of the list is this stand-in: the first at its own address, the
+            // others with their number leading the path; pop 1 is the first's (the recommended).
+            JsonArray servers = new JsonArray();
             JsonArray players = new JsonArray();
-            if (account.Player != null)
-                players.Add(new JsonObject { ["num"] = State.ServerNumber, ["player_name"] = teamName });
+            bool hasTeam = false;
+            for (int number = 1; number <= State.ServerNames.Length; number++)
+            {
+                Player player = State.OnServer(account, number).Player;
+                string teamName = player == null ? string.Empty : player.Name;
+                if (player != null)
+                {
+                    hasTeam = true;
+                    players.Add(new JsonObject { ["num"] = number, ["player_name"] = teamName });
+                }
+                servers.Add(new JsonObject
+                {
+                    ["num"] = number,
+                    ["id"] = State.ServerNames[number - 1],
+                    ["host"] = number == 1 ? inRequest.Host : inRequest.Host + "/" + number,
+                    ["pop"] = number,
+                    ["push"] = 0,
+                    ["team_name"] = teamName,
+                });
+            }
 
             return new JsonObject
             {
-                ["game_list"] = new JsonArray(new JsonObject
-                {
-                    ["num"] = State.ServerNumber,
-                    ["id"] = State.ServerName,
-                    ["host"] = inRequest.Host,
-                    ["pop"] = 1,
-                    ["push"] = 0,
-                    ["team_name"] = teamName,
-                }),
+                ["game_list"] = servers,
                 ["player_list"] = players,
                 ["token"] = State.OpenSession(account),
-                ["is_new"] = account.Player == null ? 1 : 0,
+                ["is_new"] = hasTeam ? 0 : 1,
                 ["secret"] = new JsonArray(account.FastAccount, account.FastPassword),
             };
         }
@@ -126,11 +138,11 @@ namespace GameServer
             return SignInReply(account, inRequest);
         }
 
-        /// <summary>The account of the body's "token" (or the header's).</summary>
+        /// <summary>The account of the body's "token" (or the header's) on the request's server.</summary>
         Account SessionAccount(Request inRequest)
         {
             string token = Str(inRequest.Body, "token");
-            Account account = State.FindSession(string.IsNullOrEmpty(token) ? inRequest.Token : token);
+            Account account = State.OnServer(State.FindSession(string.IsNullOrEmpty(token) ? inRequest.Token : token), inRequest.Server);
             if (account == null)
                 throw new ServerError(ErrorCode.TokenExpired, "unknown token");
             return account;

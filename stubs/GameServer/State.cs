@@ -15,6 +15,9 @@ namespace GameServer
         public string FastPassword;
         /// <summary>Null until a team is created.</summary>
         public Player Player;
+        /// <summary>The game server this account's team is on (State.ServerNames, from 1); the account on another server has Main, the one the SDK signs in with.</summary>
+        public int Server = 1;
+        public Account Main;
     }
 
     /// <summary>One chat line (world chat or system message), as ChatNetworkData reads it.</summary>
@@ -63,9 +66,10 @@ namespace GameServer
 
     public class State
     {
-        /// <summary>The one game server that the server list offers: its number (num) and name (id).</summary>
+        /// <summary>The game servers that the server list offers: number (num) 1, 2.. and name (id). Each keeps its own teams.</summary>
         public const int ServerNumber = 1;
         public const string ServerName = "Local";
+        public static readonly string[] ServerNames = { ServerName, "Local 2" };
 
         /// <summary>Chat kinds (the client's eChatKind): 0 news (system message), 2 world chat.</summary>
         public const int KindNews = 0;
@@ -75,6 +79,7 @@ namespace GameServer
         readonly Dictionary<string, Account> sessions = new Dictionary<string, Account>();
         readonly Random random = new Random();
         int lastPlayerNumber = 100000;
+        int lastAccountNumber;
         int lastChatSno;
 
         public readonly List<ChatLine> WorldChat = new List<ChatLine>();
@@ -89,11 +94,26 @@ namespace GameServer
                 account = new Account
                 {
                     Key = inKey,
-                    FastAccount = "A" + (accounts.Count + 1).ToString("000000"),
+                    FastAccount = "A" + (++lastAccountNumber).ToString("000000"),
                     FastPassword = RandomText(8),
                 };
                 accounts[inKey] = account;
             }
+            return account;
+        }
+
+        /// <summary>The account of inAccount on game server inServer (made on its first use there); null for none.</summary>
+        public Account OnServer(Account inAccount, int inServer)
+        {
+            if (inAccount == null || inServer == inAccount.Server)
+                return inAccount;
+            Account main = inAccount.Main ?? inAccount;
+            if (inServer <= 1)
+                return main;
+            string key = main.Key + "@" + inServer;
+            Account account;
+            if (!accounts.TryGetValue(key, out account))
+                accounts[key] = account = new Account { Key = key, Server = inServer, Main = main };
             return account;
         }
 
@@ -102,7 +122,7 @@ namespace GameServer
             if (string.IsNullOrEmpty(inAccount))
                 return null;
             foreach (Account account in accounts.Values)
-                if (account.FastAccount == inAccount && account.FastPassword == inPassword)
+                if (account.Main == null && account.FastAccount == inAccount && account.FastPassword == inPassword)
                     return account;
             return null;
         }
