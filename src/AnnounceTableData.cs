@@ -3,13 +3,20 @@ using UnityEngine;
 using Util;
 
 /// <summary>
-/// The announcements, each shown between its start and end time ("yyyy/MM/dd HH:mm:ss").
+/// The announcements, each a title and text shown between its start and end time
+/// ("yyyy/MM/dd HH:mm:ss").
 /// </summary>
 public class AnnounceTableData
 {
     public int Id;
     public string StartTime;
     public string EndTime;
+    public baseLocalMessage LocalizeTitle;
+    public baseLocalMessage LocalizeContent;
+
+    /// <summary>The title and text in the current language.</summary>
+    public string Title { get { return LocalizeTitle == null ? string.Empty : LocalizeTitle.GetMessage(); } }
+    public string Content { get { return LocalizeContent == null ? string.Empty : LocalizeContent.GetMessage(); } }
 
     protected static TableDataSource<AnnounceTableData> _dataSource;
 

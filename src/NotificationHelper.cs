@@ -50,21 +50,21 @@ public static class NotificationHelper
     }
 
     /// <summary>
-    /// Replaces the timer-reward notifications: one at the end time of each activity that uses
-    /// notifications and has not ended.
+    /// Replaces the timer-reward notifications: one when the reward window of each activity that
+    /// uses notifications opens, for those not open yet.
     /// </summary>
     public static void SendAllTimerReward(List<unitActivity> inActivities)
     {
-        _scheduled.RemoveAll(x => x.Type == ENofiticationType.TimerReward);
+        CancelWhere(x => x.Type == ENofiticationType.TimerReward);
         if (inActivities == null)
         {
             return;
         }
         foreach (unitActivity activity in inActivities)
         {
-            if (activity.UseNotification && activity.GetEndDateTime() > Util.DateTimeHelper.DateTimeNow)
+            if (activity.UseNotification && activity.GetStartTime() > Util.DateTimeHelper.DateTimeNow)
             {
-                Send(ENofiticationType.TimerReward, activity.Id.ToString(), activity.GetEndDateTime(), activity.NotificationTitle, activity.NotificationMessage);
+                Send(ENofiticationType.TimerReward, activity.Id.ToString(), activity.GetStartTime(), activity.NotificationTitle, activity.NotificationMessage);
             }
         }
     }
@@ -79,7 +79,7 @@ public static class NotificationHelper
             return;
         }
         string key = inDespatch.DataID.ToString();
-        _scheduled.RemoveAll(x => x.Type == ENofiticationType.Despatch && x.Key == key);
+        CancelWhere(x => x.Type == ENofiticationType.Despatch && x.Key == key);
         if (inDespatch.FinshTime > Util.DateTimeHelper.DateTimeNow)
         {
             Send(ENofiticationType.Despatch, key, inDespatch.FinshTime, inDespatch.Name, LocalizeManager.Instance.GetMessage("Notification_Despatch"));
@@ -103,7 +103,16 @@ public static class NotificationHelper
     public static void CancelShopItem(int inIndex)
     {
         string key = inIndex.ToString();
-        _scheduled.RemoveAll(x => x.Type == ENofiticationType.ShopItem && x.Key == key);
+        CancelWhere(x => x.Type == ENofiticationType.ShopItem && x.Key == key);
+    }
+
+    private static void CancelWhere(Predicate<Scheduled> inMatch)
+    {
+        foreach (Scheduled scheduled in _scheduled.FindAll(inMatch))
+        {
+            Debug.Log("NotificationHelper: cancelled " + scheduled.Type + " " + scheduled.Key);
+        }
+        _scheduled.RemoveAll(inMatch);
     }
 
     private static void Send(ENofiticationType inType, string inKey, DateTime inFireTime, string inTitle, string inMessage)

@@ -4,7 +4,8 @@ using UnityEngine.UI;
 namespace UGui
 {
     /// <summary>
-    /// The announcements in their time window (AnnounceTableData), one shown at a time. Shown
+    /// The announcements in their time window (AnnounceTableData), one shown at a time with its
+    /// title and text. Shown
     /// once per session after the home screen loads, and from the dock and system menus.
     /// </summary>
     public class AnnouncePanel : BaseUiPanel
@@ -17,6 +18,13 @@ namespace UGui
         public static bool IsShowAnnouncePanel;
 
         public Text TextPage;
+        public Text TextTitle;
+        public Text TextContent;
+
+        /// <summary>
+        /// The announcement shown, which counts it as read (GeneralAnnounceInfo).
+        /// </summary>
+        public GeneralAnnounceInfo Info;
 
         public List<AnnounceTableData> Announces { get; private set; }
 
@@ -62,11 +70,19 @@ namespace UGui
             {
                 Current = null;
                 UIHelper.SetText(TextPage, string.Empty);
+                UIHelper.SetText(TextTitle, string.Empty);
+                UIHelper.SetText(TextContent, string.Empty);
                 return;
             }
             int index = ((inIndex % count) + count) % count;
             Current = Announces[index];
             UIHelper.SetText(TextPage, string.Format("{0}/{1}", index + 1, count));
+            UIHelper.SetText(TextTitle, Current.Title);
+            UIHelper.SetText(TextContent, Current.Content);
+            if (Info != null)
+            {
+                Info.SetData(Current);
+            }
         }
     }
 }

@@ -226,7 +226,7 @@ namespace GameServer
                 lock (gate)
                     reply = handler(inRequest) ?? new JsonObject();
                 reply["error"] = new JsonObject { ["code"] = "0", ["description"] = string.Empty };
-                Write(inRequest.Path + " " + inRequest.Body.ToJsonString());
+                Write((inRequest.Server > 1 ? inRequest.Server + "/" : string.Empty) + inRequest.Path + " " + inRequest.Body.ToJsonString());
                 return reply;
             }
             catch (ServerError e)

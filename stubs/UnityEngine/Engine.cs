@@ -93,6 +93,7 @@ namespace UnityEngine
             sb.Append(' ', depth * 2).Append(go.name);
             foreach (Component c in go.components)
                 if (c is UI.Text t && !t.destroyed) sb.Append(" \"").Append(t.text.Replace("\n", "\\n")).Append('"');
+                else if (c is UI.Image i && !i.destroyed && i.sprite != null) sb.Append(" [").Append(i.sprite.name).Append(']');
             sb.Append('\n');
             foreach (Transform child in go.transform.children) Dump(sb, child.gameObject, depth + 1);
         }

@@ -115,7 +115,9 @@ namespace UnityEngine
         // that folder. A line is one of:
         //   Type                    a component (an engine type or the game's) added blank to the prefab's root;
         //   child/path: Type ...    a child object at that path (made where missing), holding those components;
-        //   Field[n]                the root component's array or list field Field filled with n blank children.
+        //   Field[n]                the root component's array or list field Field filled with n blank children (of a list of
+        //                           serializable objects: n objects, their object fields filled with blank children);
+        //   Field[i].Member = value a value of the i-th of those.
         // An AudioSource gets a blank clip named after the prefab.
         static GameObject Described(string path, GameObject go)
         {
@@ -127,7 +129,10 @@ namespace UnityEngine
                 string text = line.Trim();
                 int colon = text.IndexOf(':');
                 int bracket = text.IndexOf('[');
-                if (colon >= 0)
+                int equals = text.IndexOf('=');
+                if (equals > 0)
+                    SetListValue(go, text.Substring(0, equals).Trim(), text.Substring(equals + 1).Trim());
+                else if (colon >= 0)
                 {
                     GameObject child = Child(go, text.Substring(0, colon).Trim());
                     foreach (string name in text.Substring(colon + 1).Split(' ', StringSplitOptions.RemoveEmptyEntries))
@@ -179,12 +184,45 @@ namespace UnityEngine
                 Array items = Array.CreateInstance(element, count);
                 for (int i = 0; i < count; i++)
                 {
-                    GameObject child = Build(fieldName + i, element == typeof(GameObject) ? null : element, PlaceholderDepth - 1);
+                    GameObject child = Build(fieldName + i, element == typeof(GameObject) || !typeof(Component).IsAssignableFrom(element) ? null : element, PlaceholderDepth - 1);
                     child.transform._parent = go.transform;
                     go.transform.children.Add(child.transform);
-                    items.SetValue(element == typeof(GameObject) ? (object)child : child.GetComponent(element), i);
+                    if (element == typeof(GameObject) || typeof(Component).IsAssignableFrom(element))
+                    {
+                        items.SetValue(element == typeof(GameObject) ? (object)child : child.GetComponent(element), i);
+                        continue;
+                    }
+                    // A serializable object: its component fields are blank children of the child named after it.
+                    object item = Serialization.New(element);
+                    foreach (FieldInfo member in Serialization.Fields(element, false))
+                    {
+                        Type mt = member.FieldType;
+                        if (mt != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(mt) || mt.IsAbstract)) continue;
+                        GameObject part = Build(member.Name, mt == typeof(GameObject) ? null : mt, PlaceholderDepth - 1);
+                        part.transform._parent = child.transform;
+                        child.transform.children.Add(part.transform);
+                        member.SetValue(item, mt == typeof(GameObject) ? (object)part : part.GetComponent(mt));
+                    }
+                    items.SetValue(item, i);
                 }
                 f.SetValue(c, f.FieldType.IsArray ? items : Activator.CreateInstance(f.FieldType, items));
+            }
+        }
+
+        // "Field[i].Member" = value: sets Member of the i-th element of the root component's list or array Field.
+        static void SetListValue(GameObject go, string target, string value)
+        {
+            int bracket = target.IndexOf('[');
+            string fieldName = target.Substring(0, bracket);
+            int index = int.Parse(target.Substring(bracket + 1, target.IndexOf(']') - bracket - 1));
+            string memberName = target.Substring(target.IndexOf("].", StringComparison.Ordinal) + 2);
+            foreach (Component c in go.components)
+            {
+                FieldInfo f = c.GetType().GetField(fieldName, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+                if (!(f?.GetValue(c) is System.Collections.IList list) || index >= list.Count) continue;
+                object item = list[index];
+                FieldInfo member = item.GetType().GetField(memberName);
+                member.SetValue(item, member.FieldType.IsEnum ? Enum.Parse(member.FieldType, value) : Convert.ChangeType(value, member.FieldType));
             }
         }
 

@@ -54,6 +54,8 @@ namespace Game.Tests
         public ManagerSignIn Boot(string inDataPath = null)
         {
             EngineHost.Reset();
+            // A new start of the program reads the game data (and the messages) again.
+            ManagerData.IsReady = false;
             DataPath = inDataPath ?? Path.Combine(Path.GetTempPath(), "game-session-" + Guid.NewGuid().ToString("N"));
             EngineHost.PersistentDataPath = DataPath;
             EngineHost.ResourcesPath = null;
@@ -79,6 +81,7 @@ namespace Game.Tests
             signIn.OnButtonTapToStartClicked();
             Assert.True(Run(() => Panel<CreateNickNamePanel>() != null), Why());
             CreateNickNamePanel panel = Panel<CreateNickNamePanel>();
+            panel.OnButtonRandomPickClicked();
             panel.InputFieldTeam.text = inName;
             panel.OnButtonConfirmClicked();
             Assert.True(Run(AtHome), Why());
