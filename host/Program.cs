@@ -9,6 +9,8 @@
 //   Type[i].Method ... / Type[i].Field ...  the same on the i-th (from 0) active component of that
 //                                          type in the screen print's order, e.g. a list's items:
 //                                          FriendInfoItem[1].OnButtonClicked
+//   an argument Type or Type[i]            where a handler takes a component, that active component,
+//                                          e.g. MapPanel.OnMapObjectClicked MapObject[1]
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -62,7 +64,7 @@ public static class Program
                 index = int.Parse(path[0].Substring(bracket + 1).TrimEnd(']'));
                 path[0] = path[0].Substring(0, bracket);
             }
-            object target = InPrintOrder().Where(c => c.GetType().Name == path[0]).ElementAt(index);
+            object target = Pick(path[0], index);
             for (int i = 1; i < path.Length - 1; i++)
                 target = Get(target, path[i]);
             string last = path[path.Length - 1];
@@ -72,13 +74,30 @@ public static class Program
                 return;
             }
             MethodInfo method = target.GetType().GetMethods().First(m => m.Name == last && m.GetParameters().Length >= words.Length - 1);
-            object[] values = method.GetParameters().Select((p, i) => i + 1 < words.Length ? Convert.ChangeType(words[i + 1], p.ParameterType) : p.DefaultValue).ToArray();
+            object[] values = method.GetParameters().Select((p, i) => i + 1 < words.Length ? Argument(words[i + 1], p.ParameterType) : p.DefaultValue).ToArray();
             method.Invoke(target, values);
         }
         catch (Exception e)
         {
             Console.WriteLine("Input not understood: " + inLine + " (" + (e.InnerException ?? e).Message + ")");
         }
+    }
+
+    /// <summary>The index-th active component of the type named inType in the screen print's order.</summary>
+    static MonoBehaviour Pick(string inType, int inIndex)
+    {
+        return InPrintOrder().Where(c => c.GetType().Name == inType).ElementAt(inIndex);
+    }
+
+    /// <summary>A handler's argument: a component given as Type or Type[i] (the i-th active one), an enum by name, else the word's value.</summary>
+    static object Argument(string inWord, Type inType)
+    {
+        if (typeof(Component).IsAssignableFrom(inType))
+        {
+            int bracket = inWord.IndexOf('[');
+            return bracket < 0 ? Pick(inWord, 0) : Pick(inWord.Substring(0, bracket), int.Parse(inWord.Substring(bracket + 1).TrimEnd(']')));
+        }
+        return inType.IsEnum ? Enum.Parse(inType, inWord) : Convert.ChangeType(inWord, inType);
     }
 
     /// <summary>The active components in the order the screen print shows their objects (each root, then its children depth first).</summary>

@@ -59,12 +59,25 @@ public static class Scenes
         });
         EngineHost.RegisterScene("tsMainEvent", () =>
         {
-            // The story map: its camera scrolls, the player's characters walk it.
-            Create<Camera>("Main Camera").gameObject.AddComponent<EventScrollController>();
+            // The story map: its camera scrolls, the player's characters walk it, following the
+            // camera: Velnefen (with his skeleton, which the FatVelnefen egg swaps) and Choko beside him.
+            Transform camera = Create<Camera>("Main Camera").transform;
+            camera.gameObject.AddComponent<EventScrollController>();
+            camera.position = ZalviMex.TeleportSingleton.Instance.CameraDefaultPos;
             Create<ManagerUI>();
-            Create<EventCharacter>("EventCharacter");
-            Create<EventCharacter>("EventCharacterChoko");
-            Create<EventManager>();
+            Create<EventCharacter>("EventCharacter", velnefen =>
+            {
+                Follow(velnefen, camera, 0f);
+                velnefen.gameObject.AddComponent<SkeletonAnimation>().skeletonDataAsset = Resources.Load<SkeletonDataAsset>(ManagerInfo.SDataPath + ZalviMex.FatVelnefenProgram.ThinVelnefenPath);
+                velnefen.gameObject.AddComponent<ZalviMex.FatVelnefenLoader>();
+            });
+            Create<EventCharacter>("EventCharacterChoko", choko => Follow(choko, camera, -2f));
+            // The scene sets no lottery object: the event manager picks one among the explore points.
+            Create<EventManager>(manager =>
+            {
+                UnityEngine.Object.DestroyImmediate(manager._LotteryObj.gameObject);
+                manager._LotteryObj = null;
+            });
             Create<EventEntry>();
         });
         EngineHost.RegisterScene("tsMainBattle", () =>
@@ -99,6 +112,15 @@ public static class Scenes
         GameObject go = EngineHost.CreatePlaceholder(inName, typeof(T),
             root => { if (inSetup != null) inSetup(root.GetComponent<T>()); });
         return go.GetComponent<T>();
+    }
+
+    /// <summary>A story-map character that walks after inTarget (the camera), inOffsetX beside it.</summary>
+    static void Follow(EventCharacter inCharacter, Transform inTarget, float inOffsetX)
+    {
+        UnityEngine.Object.DestroyImmediate(inCharacter._Target.gameObject);
+        inCharacter._Target = inTarget;
+        inCharacter.FollowOffsetX = inOffsetX;
+        inCharacter.transform.position = new Vector3(inTarget.position.x + inOffsetX, ZalviMex.TeleportSingleton.Instance.VelnefenDefaultPos.y, ZalviMex.TeleportSingleton.Instance.VelnefenDefaultPos.z);
     }
 
     static List<T> Children<T>(GameObject inParent, int inCount) where T : Component

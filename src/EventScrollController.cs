@@ -39,4 +39,19 @@ public class EventScrollController : MonoBehaviour
         pos.x = Mathf.Clamp(inTarget.x, LeftLimit, RightLimit);
         transform.DOMove(pos, RollTime);
     }
+
+    /// <summary>
+    /// The player's drag: moves the camera by inDeltaX along x, kept inside the limits; nothing
+    /// while dragging is off.
+    /// </summary>
+    public void OnDrag(float inDeltaX)
+    {
+        if (!CanDrag)
+        {
+            return;
+        }
+        Vector3 pos = transform.position;
+        pos.x = Mathf.Clamp(pos.x + inDeltaX, LeftLimit, RightLimit);
+        transform.position = pos;
+    }
 }

@@ -1,22 +1,20 @@
 using System;
-using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace UGui
 {
     /// <summary>
-    /// Story talk shown over the screen, one line of a conversation at a time; the player taps
-    /// through the lines. inFinished runs once the talk has ended.
+    /// Story talk shown over the screen: a main talk (portraits and a talk box, TalkNormalUI) or,
+    /// for a bubble-talk conversation with a speaking object, speech bubbles over the map
+    /// (TalkBubbleUI). The player taps through the lines; the panel closes when the talk has
+    /// ended, then inFinished runs.
     /// </summary>
     public class TalkPanel : BaseUiPanel
     {
-        public Text TextName;
-        public Text TextTalk;
+        public TalkNormalUI NormalUI;
+        public TalkBubbleUI BubbleUI;
 
         private Action mFinished;
-        private List<baseTalk> mTalks;
-        private int mTalkIndex;
 
         /// <summary>
         /// The event object that speaks, if the talk came from one, and its character.
@@ -34,48 +32,53 @@ namespace UGui
         }
 
         /// <summary>
-        /// Plays the lines of inTalk from the first; inFinished runs when the last has been
-        /// tapped through, or at once when the conversation has no lines.
+        /// Plays inTalk from its first line; inFinished runs when the panel has closed after the
+        /// last line, or at once when the conversation has no lines.
         /// </summary>
         public void Play(baseConversation inTalk, Action inFinished, Transform inSpeaker = null, int inCharacterId = 0)
         {
             mFinished = inFinished;
-            mTalks = inTalk.Talks ?? new List<baseTalk>();
-            mTalkIndex = 0;
             Speaker = inSpeaker;
             SpeakerCharacterId = inCharacterId;
-            ShowTalk();
+            if (inTalk.Talks == null || inTalk.Talks.Count == 0)
+            {
+                OnTalkEnded();
+                return;
+            }
+
+            bool bubble = inTalk.TType == E_TalkType.BubbleTalk && inSpeaker != null;
+            UIHelper.SetActive(NormalUI, !bubble);
+            UIHelper.SetActive(BubbleUI, bubble);
+            if (bubble)
+            {
+                BubbleUI.Play(inTalk, OnTalkEnded, inSpeaker, inCharacterId);
+            }
+            else
+            {
+                NormalUI.Play(inTalk, OnTalkEnded);
+            }
         }
 
         /// <summary>
-        /// Tap on the talk: the next line, or the end after the last.
+        /// The back key taps the talk on.
         /// </summary>
-        public void OnClickNext()
+        public override void OnBackButtonClicked()
         {
-            mTalkIndex++;
-            ShowTalk();
+            if (BubbleUI != null && BubbleUI.gameObject.activeSelf)
+            {
+                BubbleUI.OnNextClick();
+            }
+            else if (NormalUI != null)
+            {
+                NormalUI.OnClickNext();
+            }
         }
 
-        /// <summary>
-        /// Skip button: ends the talk, closes the panel and reports the end.
-        /// </summary>
-        public void OnClickSkip()
+        private void OnTalkEnded()
         {
             Action finished = mFinished;
             mFinished = null;
             ClosePanel(finished);
-        }
-
-        private void ShowTalk()
-        {
-            if (mTalks == null || mTalkIndex >= mTalks.Count)
-            {
-                OnClickSkip();
-                return;
-            }
-            baseTalk talk = mTalks[mTalkIndex];
-            UIHelper.SetText(TextName, talk.CharacterName);
-            UIHelper.SetText(TextTalk, talk.ShowText);
         }
     }
 }

@@ -47,5 +47,50 @@ namespace ZalviMex
         {
             TeleportSingleton.Instance.RemoveTeleport(this);
         }
+
+        /// <summary>
+        /// The player's tap on the entry (NGUI's click message), while no event runs. A door
+        /// (Teleport) takes the player's characters and the camera into its area behind a fade,
+        /// keeps the area in the TeleportCache pref and shows EventTeleportPanel, whose exit brings
+        /// them back out; an exit to another map (ChangeMap) shows EventTeleportPanel, whose exit
+        /// changes the map.
+        /// </summary>
+        public void OnClick()
+        {
+            if (EventManager.Manager != null && EventManager.Manager.CheckHasEventObjectActioning())
+            {
+                return;
+            }
+
+            TeleportSingleton teleport = TeleportSingleton.Instance;
+            teleport.SaveEntryInfo(this);
+            if (Type == eTeleportType.ChangeMap)
+            {
+                UGui.CanvasControl.Instance.ShowPanel<UGui.EventTeleportPanel>(UGui.EventTeleportPanel.Name);
+                return;
+            }
+
+            teleport.SetControlActive(false);
+            System.Action enter = () =>
+            {
+                teleport.LoadTeleportInfo(this);
+                teleport.SaveLocalCache();
+            };
+            System.Action entered = () =>
+            {
+                teleport.SetControlActive(true);
+                UGui.CanvasControl.Instance.ShowPanel<UGui.EventTeleportPanel>(UGui.EventTeleportPanel.Name);
+            };
+            UGui.FullScreenPanel fade = UGui.CanvasControl.Instance.ShowPanel<UGui.FullScreenPanel>("UGuiPrefabs/FullScreenPanel");
+            if (fade != null)
+            {
+                fade.Play(0.5f, enter, entered);
+            }
+            else
+            {
+                enter();
+                entered();
+            }
+        }
     }
 }

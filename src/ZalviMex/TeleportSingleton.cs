@@ -210,8 +210,9 @@ namespace ZalviMex
 
             SetControlRange(CameraDefaultRange);
 
-            // Reset Teleport Event
+            // Reset Teleport Event: out of the area, no cache to restore
             mTeleportEvent = null;
+            DeleteLocalCache();
         }
 
         /// <summary>

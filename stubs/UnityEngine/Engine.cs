@@ -405,6 +405,7 @@ namespace UnityEngine
 
             Broadcast("FixedUpdate");
             RunCoroutines(CoroutinePhase.Fixed);
+            Triggers2D.Step();
             Broadcast("Update");
             RunCoroutines(CoroutinePhase.Normal);
             RunInvokes();

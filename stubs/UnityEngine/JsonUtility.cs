@@ -26,6 +26,16 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Reads the JSON's values into the fields of an existing object (a component too), as Unity does.</summary>
+        public static void FromJsonOverwrite(string json, object objectToOverwrite)
+        {
+            using (JsonDocument doc = JsonDocument.Parse(json, new JsonDocumentOptions { AllowTrailingCommas = true, CommentHandling = JsonCommentHandling.Skip }))
+            {
+                if (doc.RootElement.ValueKind != JsonValueKind.Object) throw new ArgumentException("JSON must represent an object type.");
+                ReadObject(doc.RootElement, objectToOverwrite, 0);
+            }
+        }
+
         public static string ToJson(object obj) { return ToJson(obj, false); }
 
         public static string ToJson(object obj, bool prettyPrint)

@@ -290,8 +290,18 @@ namespace UnityEngine
         public bool enabled { get; set; } = true;
     }
 
-    // Unity's 2D collider: here only its on/off switch (no 2D physics, so no trigger contacts).
-    public class Collider2D : Behaviour { }
+    // Unity's 2D collider: its on/off switch and, for a box, its box, which Triggers2D checks for trigger contacts
+    // (no 2D physics otherwise).
+    public class Collider2D : Behaviour
+    {
+        public bool isTrigger { get; set; }
+        public Vector2 offset { get; set; }
+    }
+
+    public class BoxCollider2D : Collider2D
+    {
+        public Vector2 size { get; set; } = Vector2.one;
+    }
 
     public class BoxCollider : Collider
     {
