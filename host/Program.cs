@@ -109,11 +109,11 @@ public static class Program
         }
     }
 
-    /// <summary>A handler's argument: a component named as Type[i] or Type (see the top), or by its object's name or path; else the text as the parameter's type.</summary>
+    /// <summary>A handler's argument: a component named as Type[i] or Type (see the top), or by its object's name or path; an enum by name; else the text as the parameter's type.</summary>
     static object Argument(string inWord, Type inType)
     {
         if (!typeof(Component).IsAssignableFrom(inType))
-            return Convert.ChangeType(inWord, inType);
+            return inType.IsEnum ? Enum.Parse(inType, inWord) : Convert.ChangeType(inWord, inType);
         int bracket = inWord.IndexOf('[');
         string name = bracket >= 0 ? inWord.Substring(0, bracket) : inWord;
         int index = bracket >= 0 ? int.Parse(inWord.Substring(bracket + 1).TrimEnd(']')) : 0;
