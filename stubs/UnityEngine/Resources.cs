@@ -114,7 +114,8 @@ namespace UnityEngine
         // A prefab's description, when Resources has one: <path>.prefab, or _folder.prefab beside it for every prefab of
         // that folder. A line is one of:
         //   Type                    a component (an engine type or the game's) added blank to the prefab's root;
-        //   child/path: Type ...    a child object at that path (made where missing), holding those components;
+        //   child/path: Type ...    a child object at that path (made where missing), holding those components
+        //                           (or Field[n]: a list field of its components filled, as below);
         //   Field[n]                the root component's array or list field Field filled with n blank children;
         //   child/path.Field[n]     the same on the components of the child at that path;
         //   path.Field = other/path a reference as the prefab wires it: the field (of a component at path, "." the root)
@@ -146,7 +147,13 @@ namespace UnityEngine
                 {
                     GameObject child = Child(go, text.Substring(0, colon).Trim());
                     foreach (string name in text.Substring(colon + 1).Split(' ', StringSplitOptions.RemoveEmptyEntries))
-                        Add(child, name);
+                    {
+                        int open = name.IndexOf('[');
+                        if (open > 0)
+                            FillList(child, name.Substring(0, open), int.Parse(name.Substring(open + 1).TrimEnd(']')));
+                        else
+                            Add(child, name);
+                    }
                 }
                 else if (bracket > 0)
                 {
