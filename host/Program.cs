@@ -9,6 +9,8 @@
 //   Type[i].Method ... / Type[i].Field ...  the same on the i-th (from 0) active component of that
 //                                          type in the screen print's order, e.g. a list's items:
 //                                          FriendInfoItem[1].OnButtonClicked
+//   Type.Method Item[i]                     a handler that takes a list item gets the i-th active
+//                                          component of that type, e.g. DespatchPanel.OnSelectUnitClick GeneralDespatchInfo[1]
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -62,7 +64,7 @@ public static class Program
                 index = int.Parse(path[0].Substring(bracket + 1).TrimEnd(']'));
                 path[0] = path[0].Substring(0, bracket);
             }
-            object target = InPrintOrder().Where(c => c.GetType().Name == path[0]).ElementAt(index);
+            object target = Find(path[0], index);
             for (int i = 1; i < path.Length - 1; i++)
                 target = Get(target, path[i]);
             string last = path[path.Length - 1];
@@ -72,13 +74,28 @@ public static class Program
                 return;
             }
             MethodInfo method = target.GetType().GetMethods().First(m => m.Name == last && m.GetParameters().Length >= words.Length - 1);
-            object[] values = method.GetParameters().Select((p, i) => i + 1 < words.Length ? Convert.ChangeType(words[i + 1], p.ParameterType) : p.DefaultValue).ToArray();
+            object[] values = method.GetParameters().Select((p, i) => i + 1 < words.Length ? Argument(words[i + 1], p.ParameterType) : p.DefaultValue).ToArray();
             method.Invoke(target, values);
         }
         catch (Exception e)
         {
             Console.WriteLine("Input not understood: " + inLine + " (" + (e.InnerException ?? e).Message + ")");
         }
+    }
+
+    /// <summary>The i-th active component of the type named inTypeName, in screen-print order.</summary>
+    static MonoBehaviour Find(string inTypeName, int inIndex)
+    {
+        return InPrintOrder().Where(c => c.GetType().Name == inTypeName).ElementAt(inIndex);
+    }
+
+    /// <summary>A handler's argument: a value, or for a component parameter the item "Type[i]" (or "Type", the first).</summary>
+    static object Argument(string inWord, Type inType)
+    {
+        if (!typeof(Component).IsAssignableFrom(inType))
+            return Convert.ChangeType(inWord, inType);
+        int bracket = inWord.IndexOf('[');
+        return bracket < 0 ? Find(inWord, 0) : Find(inWord.Substring(0, bracket), int.Parse(inWord.Substring(bracket + 1).TrimEnd(']')));
     }
 
     /// <summary>The active components in the order the screen print shows their objects (each root, then its children depth first).</summary>

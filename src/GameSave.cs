@@ -21,7 +21,8 @@ public class GameSave
     /// Starts a new player record: "playerId", and "playerinfo" {player_name, gender, avatar,
     /// friend_code, leader (the support character), coin, crystal, buy_crystal, cp, friend_coin,
     /// biscuit, biscuit_time, equip_slot, friend_slot, tutorial (the finished tutorial flags),
-    /// daily_date (the login-reward day), last_time_reward, battle_sweep_time, battle_sweep_count}.
+    /// daily_date (the login-reward day), daily_count (the login days counted), last_time_reward,
+    /// battle_sweep_time, battle_sweep_count}.
     /// </summary>
     public void SetPlayerInfo(JSONObject inJson)
     {
@@ -46,6 +47,7 @@ public class GameSave
         Player.TutorialData.TutorialFlags = info.GetIntValue("tutorial");
         if (info.HasField("daily_date"))
             Player.DailyDate = Util.DateTimeHelper.GetDateTime(info.GetStrValue("daily_date"));
+        Player.DailyCount = info.GetIntValue("daily_count");
         if (info.HasField("last_time_reward"))
             Player.LastTimerReward = Util.DateTimeHelper.GetDateTime(info.GetStrValue("last_time_reward"));
         if (info.HasField("battle_sweep_time"))

@@ -43,6 +43,8 @@ public class unitPlayer
     public List<List<int>> NewStarRewards = new List<List<int>>();
     public DateTime LastTimerReward;
     public DateTime DailyDate;
+    /// <summary>The login days counted for the daily login reward (1 on the first).</summary>
+    public int DailyCount;
     /// <summary>When the current daily missions end.</summary>
     public DateTime MissionClearTime;
     /// <summary>How many equipments the player can hold.</summary>

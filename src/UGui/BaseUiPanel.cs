@@ -50,7 +50,8 @@ namespace UGui
         }
 
         /// <summary>
-        /// Runs on each ShowPanel of this panel, after it is active and sorted to the top.
+        /// Runs on each ShowPanel of this panel, after it is active and sorted to the top; with a
+        /// PanelAnimator, once its open animation has played.
         /// </summary>
         public virtual void AfterOpen()
         {

@@ -121,7 +121,14 @@ namespace UGui
             panel.gameObject.SetActive(true);
             panel.transform.SetAsLastSibling();
             ResortingPanel();
-            panel.AfterOpen();
+            if (panel.PanelAnimator != null)
+            {
+                StartCoroutine(AfterOpenAnimation(panel));
+            }
+            else
+            {
+                panel.AfterOpen();
+            }
             panel.OnTop(isNew);
 
             // A copy, since a panel may move itself in the hierarchy when told.
@@ -143,6 +150,20 @@ namespace UGui
             }
 
             return panel;
+        }
+
+        /// <summary>
+        /// A panel with an open animation is told AfterOpen once the animation has played, after
+        /// the caller of ShowPanel has filled it (the engine stand-in's animations end within the
+        /// frame). A panel closed meanwhile is not told.
+        /// </summary>
+        private System.Collections.IEnumerator AfterOpenAnimation(BaseUiPanel inPanel)
+        {
+            yield return null;
+            if (inPanel != null && inPanel.gameObject.activeInHierarchy)
+            {
+                inPanel.AfterOpen();
+            }
         }
 
         /// <summary>

@@ -477,6 +477,7 @@ namespace UGui
 
 		public void RefreshAlbumNew(int inCount)
 		{
+			AlbumNewCount = inCount;
 			// 啟用紅色通知
 			UIHelper.SetActive(NewNotifyImage, inCount > 0);
 			// The count text is set even when it is 0; only the image is hidden then.

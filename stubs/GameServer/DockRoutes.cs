@@ -26,13 +26,16 @@ namespace GameServer
         JsonObject AchievementFlags(Request inRequest)
         {
             Player player = Me(inRequest);
+            player.ResetDailyAchievements(DateTime.UtcNow);
             return new JsonObject { ["list"] = player.AchievementsJson() };
         }
 
-        /// <summary>DespatchPanel.GetDespatchData -> ConnectDespatch.GetDespatch: "list" of the player's despatch missions (unitDespatch.SetData), the relists (re_count) and skips (skip_count) used.</summary>
+        /// <summary>DespatchPanel.GetDespatchData -> ConnectDespatch.GetDespatch: "list" of the player's despatch missions (unitDespatch.SetData; dealt from the Despatch rows up to DespatchCount), the relists today (re_count) and skips (skip_count) used.</summary>
         JsonObject GetDespatch(Request inRequest)
         {
             Player player = Me(inRequest);
+            player.ResetDespatchCounts(DateTime.UtcNow);
+            player.DealDespatches(random);
             JsonArray list = new JsonArray();
             foreach (DespatchMission despatch in player.Despatches)
                 list.Add(despatch.ToJson());

@@ -39,7 +39,7 @@ namespace GameServer
             };
         }
 
-        /// <summary>ManagerMain.CheckNotifyTips -> DockPanel's badges: "counter" {function name: count}; friend_ask &gt; 0 makes the dock fetch the invitations.</summary>
+        /// <summary>ManagerMain.CheckNotifyTips -> DockPanel's badges: "counter" {function name: count}; friend_ask &gt; 0 makes the dock fetch the invitations; achievement: the achievements done whose gift is not taken.</summary>
         JsonObject NotifyTips(Request inRequest)
         {
             Player player = Me(inRequest);
@@ -48,6 +48,7 @@ namespace GameServer
                 ["counter"] = new JsonObject
                 {
                     ["friend_ask"] = player.FriendAsks.Count,
+                    ["achievement"] = player.Achievements.FindAll(x => x.Status == 1).Count,
                 },
             };
         }

@@ -69,9 +69,14 @@ namespace UnityEngine
         // its serialized object fields filled with blank children a few levels deep.
         internal static GameObject Placeholder(string name, Type componentType) { return Build(name, componentType, PlaceholderDepth); }
 
-        static GameObject Build(string name, Type type, int depth)
+        static GameObject Build(string name, Type type, int depth, Transform parent = null)
         {
             GameObject go = new GameObject(name, true, typeof(RectTransform));
+            if (parent != null)
+            {
+                go.transform._parent = parent;
+                parent.children.Add(go.transform);
+            }
             if (type == null || type.IsAbstract || type.IsInterface || !typeof(Component).IsAssignableFrom(type)) return go;
             Component c = typeof(Transform).IsAssignableFrom(type) ? go.transform : go.AddComponent(type);
             // A prefab holds the serialized fields of every component on it: the one asked for and
@@ -103,10 +108,12 @@ namespace UnityEngine
                     f.SetValue(c, Load(f.Name, ft)); // art the prefab refers to: a blank placeholder
                     continue;
                 }
-                if (ft != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract)) continue;
-                GameObject child = Build(f.Name, ft == typeof(GameObject) ? null : ft, depth - 1);
-                child.transform._parent = go.transform;
-                go.transform.children.Add(child.transform);
+                if (ft != typeof(GameObject) && !typeof(Component).IsAssignableFrom(ft)) continue;
+                // A field of the game's type that the prefab holds further up (an item's panel) refers to it, as in the prefab.
+                Component owner = Serialization.IsEngineType(ft) ? null : Holder(go.transform, ft);
+                if (owner != null) { f.SetValue(c, owner); continue; }
+                if (ft.IsAbstract) continue;
+                GameObject child = Build(f.Name, ft == typeof(GameObject) ? null : ft, depth - 1, go.transform);
                 f.SetValue(c, ft == typeof(GameObject) ? (object)child : child.GetComponent(ft));
             }
         }
@@ -168,24 +175,45 @@ namespace UnityEngine
             return t.gameObject;
         }
 
-        static void FillList(GameObject go, string fieldName, int count)
+        // fieldPath is a field of the root component or a dotted path into its serializable fields (InitialData.PageButtonData);
+        // the items of a list of plain serializable objects are blank objects.
+        static void FillList(GameObject go, string fieldPath, int count)
         {
+            string[] names = fieldPath.Split('.');
+            string fieldName = names[names.Length - 1];
             foreach (Component c in go.components.ToArray())
             {
-                FieldInfo f = c.GetType().GetField(fieldName, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+                object owner = c;
+                for (int n = 0; n < names.Length - 1 && owner != null; n++)
+                    owner = owner.GetType().GetField(names[n], BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(owner);
+                FieldInfo f = owner?.GetType().GetField(fieldName, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
                 if (f == null) continue;
                 Type element = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.IsGenericType ? f.FieldType.GetGenericArguments()[0] : null;
                 if (element == null) continue;
                 Array items = Array.CreateInstance(element, count);
                 for (int i = 0; i < count; i++)
                 {
-                    GameObject child = Build(fieldName + i, element == typeof(GameObject) ? null : element, PlaceholderDepth - 1);
-                    child.transform._parent = go.transform;
-                    go.transform.children.Add(child.transform);
+                    if (element != typeof(GameObject) && !typeof(Component).IsAssignableFrom(element))
+                    {
+                        items.SetValue(Serialization.New(element), i);
+                        continue;
+                    }
+                    GameObject child = Build(fieldName + i, element == typeof(GameObject) ? null : element, PlaceholderDepth - 1, go.transform);
                     items.SetValue(element == typeof(GameObject) ? (object)child : child.GetComponent(element), i);
                 }
-                f.SetValue(c, f.FieldType.IsArray ? items : Activator.CreateInstance(f.FieldType, items));
+                f.SetValue(owner, f.FieldType.IsArray ? items : Activator.CreateInstance(f.FieldType, items));
             }
+        }
+
+        // The component of type t on the object or the nearest object above it; null when there is none.
+        static Component Holder(Transform t, Type type)
+        {
+            for (; t != null; t = t._parent)
+            {
+                Component found = t.gameObject.GetComponent(type);
+                if (found != null) return found;
+            }
+            return null;
         }
 
         // The game's Component class with this simple name (engine and framework types are not considered).

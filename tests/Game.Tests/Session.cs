@@ -57,6 +57,8 @@ namespace Game.Tests
             DataPath = inDataPath ?? Path.Combine(Path.GetTempPath(), "game-session-" + Guid.NewGuid().ToString("N"));
             EngineHost.PersistentDataPath = DataPath;
             EngineHost.ResourcesPath = null;
+            // As in a new process: the game data (and with it the messages) is read again.
+            ManagerData.IsReady = false;
             Scenes.Register(Server.Address);
             Scenes.Start();
             Assert.True(Run(() => UnityEngine.Object.FindObjectOfType<SignInEntry>() is SignInEntry entry && entry.IsLoginConfigFinished), Why());
@@ -79,6 +81,7 @@ namespace Game.Tests
             signIn.OnButtonTapToStartClicked();
             Assert.True(Run(() => Panel<CreateNickNamePanel>() != null), Why());
             CreateNickNamePanel panel = Panel<CreateNickNamePanel>();
+            panel.OnButtonRandomPickClicked();
             panel.InputFieldTeam.text = inName;
             panel.OnButtonConfirmClicked();
             Assert.True(Run(AtHome), Why());
