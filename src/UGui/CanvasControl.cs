@@ -48,7 +48,7 @@ namespace UGui
             {
                 if (_instance == null)
                 {
-                    _instance = new GameObject("CanvasControl").AddComponent<CanvasControl>();
+                    _instance = new GameObject("CanvasControl", typeof(RectTransform)).AddComponent<CanvasControl>();
                 }
                 return _instance;
             }
