@@ -13,6 +13,8 @@
 //   component (or the one of the handler's type on its object), e.g.
 //   LanguagePanel.OnButtonLanguageClicked LanguageItem[1]; or an object's name or path, shown or
 //   hidden, e.g. StaffListPanel.OnCharactorButtonClicked TotalCharactors0/Chat
+//   an argument that a handler takes as pointer event data (a drag): x,y, the pointer's move, e.g.
+//   LittleGameParkour.OnDraging 0,20
 //   Type.Method on a type that is no component (the debug menus): its static method, or the
 //   method of a new object of that type, e.g. DebugTutorialMenu.ByPassAll
 using System;
@@ -112,6 +114,11 @@ public static class Program
     /// <summary>A handler's argument: a component named as Type[i] or Type (see the top), or by its object's name or path; an enum by name; else the text as the parameter's type.</summary>
     static object Argument(string inWord, Type inType)
     {
+        if (typeof(UnityEngine.EventSystems.BaseEventData).IsAssignableFrom(inType))
+        {
+            string[] xy = inWord.Split(',');
+            return new UnityEngine.EventSystems.PointerEventData(null) { delta = new Vector2(float.Parse(xy[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(xy[1], System.Globalization.CultureInfo.InvariantCulture)) };
+        }
         if (!typeof(Component).IsAssignableFrom(inType))
             return inType.IsEnum ? Enum.Parse(inType, inWord) : Convert.ChangeType(inWord, inType);
         int bracket = inWord.IndexOf('[');

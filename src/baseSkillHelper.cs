@@ -37,6 +37,8 @@ public static class baseSkillHelper
 
 		json.AddField("Background", inGame.AddFunc.Background);
 		json.AddField("Description", inGame.Description);
+		// The pet that plays the game (the games read it as CharacterId): the player's support character.
+		json.AddField(ZalviMex.LittleGameBase.ParamCharacterKey, ManagerSave.Player.SupportId);
 
 
 		return json;

@@ -131,7 +131,8 @@ namespace UnityEngine
         //   path.Member = value     a value as the prefab's Inspector sets it, on a field that holds no object reference
         //                           (or on a property, such as the Transform's localPosition): a number, text, enum name,
         //                           "x,y,z" vector, a list of these separated by commas, JSON for a serializable class or
-        //                           a list of them; for a list of components, their paths separated by commas;
+        //                           a list of them; for a list of objects or components, their paths separated by commas;
+        //                           for an asset (a ScriptableObject, a sprite), its Resources path;
         //   -child/path             the child is inactive in the prefab (a template that copies are made from).
         // A component that a line names again gets its still empty fields filled a few levels deeper.
         // An AudioSource gets a blank clip named after the prefab.
@@ -229,7 +230,7 @@ namespace UnityEngine
                 PropertyInfo p = f == null ? c.GetType().GetProperty(member, BindingFlags.Public | BindingFlags.Instance) : null;
                 Type type = f != null ? f.FieldType : p != null && p.CanWrite ? p.PropertyType : null;
                 if (type == null) continue;
-                if (typeof(Object).IsAssignableFrom(type)) return false;
+                if (typeof(GameObject) == type || typeof(Component).IsAssignableFrom(type)) return false;
                 object value;
                 if (text.StartsWith("[") || text.StartsWith("{"))
                 {
@@ -248,6 +249,7 @@ namespace UnityEngine
         {
             if (type == typeof(string)) return text;
             if (type.IsEnum) return Enum.Parse(type, text);
+            if (typeof(Object).IsAssignableFrom(type)) return text == "none" ? null : Load(text, type);
             if (type == typeof(Vector2) || type == typeof(Vector3))
             {
                 float[] v = text.Split(',').Select(x => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture)).Concat(new float[3]).ToArray();
@@ -261,7 +263,8 @@ namespace UnityEngine
                 for (int i = 0; i < parts.Length; i++)
                 {
                     string part = parts[i].Trim();
-                    items.SetValue(typeof(Component).IsAssignableFrom(element) ? Child(go, part).GetComponent(element) : Value(go, part, element), i);
+                    if (!typeof(Object).IsAssignableFrom(element)) items.SetValue(Value(go, part, element), i);
+                    else if (part != "none") items.SetValue(element == typeof(GameObject) ? Child(go, part) : element == typeof(Transform) ? Child(go, part).transform : (object)Child(go, part).GetComponent(element), i);
                 }
                 return type.IsArray ? items : Activator.CreateInstance(type, items);
             }
