@@ -9,6 +9,8 @@
 //   Type[i].Method ... / Type[i].Field ...  the same on the i-th (from 0) active component of that
 //                                          type in the screen print's order, e.g. a list's items:
 //                                          FriendInfoItem[1].OnButtonClicked
+//   an argument Type[i]                    hands the handler that component (a pick from a list),
+//                                          e.g. MainBattleStageUI.OnButtonMainBattleStageUIClicked StageEntryHandler[1]
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -72,7 +74,7 @@ public static class Program
                 return;
             }
             MethodInfo method = target.GetType().GetMethods().First(m => m.Name == last && m.GetParameters().Length >= words.Length - 1);
-            object[] values = method.GetParameters().Select((p, i) => i + 1 < words.Length ? Convert.ChangeType(words[i + 1], p.ParameterType) : p.DefaultValue).ToArray();
+            object[] values = method.GetParameters().Select((p, i) => i + 1 < words.Length ? Value(words[i + 1], p.ParameterType) : p.DefaultValue).ToArray();
             method.Invoke(target, values);
         }
         catch (Exception e)
@@ -100,6 +102,18 @@ public static class Program
         }
     }
 
+    /// <summary>An argument: a component as Type[i] (the i-th active one, as for a call's target), an enum value by name, else a plain value.</summary>
+    static object Value(string inWord, Type inType)
+    {
+        if (typeof(Component).IsAssignableFrom(inType))
+        {
+            int bracket = inWord.IndexOf('[');
+            string name = bracket < 0 ? inWord : inWord.Substring(0, bracket);
+            int index = bracket < 0 ? 0 : int.Parse(inWord.Substring(bracket + 1).TrimEnd(']'));
+            return InPrintOrder().Where(c => c.GetType().Name == name).ElementAt(index);
+        }
+        return inType.IsEnum ? Enum.Parse(inType, inWord) : Convert.ChangeType(inWord, inType);
+    }
     static object Get(object inTarget, string inName)
     {
         FieldInfo field = inTarget.GetType().GetField(inName);

@@ -56,6 +56,8 @@ public static class Scenes
             }).transform.SetParent(UGui.CanvasControl.Instance.transform, false);
             UGui.CanvasControl.Instance.ShowPanel<UGui.DockPanel>(UGui.DockPanel.Name);
             Create<ZalviMex.MainGameEntry>();
+            // The event object that stage select launches its stages' events with (no map parts).
+            new GameObject("EventManager").AddComponent<EventObj>().EventSceneSystem = false;
         });
         EngineHost.RegisterScene("tsMainEvent", () =>
         {

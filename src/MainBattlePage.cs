@@ -42,14 +42,16 @@ public class MainBattlePage : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Shows the latest chapter (the last one in CharpterEventList) on its Easy stages.
+	/// Shows the latest open chapter (the last one in CharpterEventList that EventHelper finds open,
+	/// else the first) on its Easy stages.
 	/// </summary>
 	public void Refresh()
 	{
 		if (MBStageUi == null || CharpterEventList.Count == 0)
 			return;
 
-		MBStageUi.Refresh(CharpterEventList[CharpterEventList.Count - 1], eBattleDifficulty.Easy);
+		baseEvent latest = CharpterEventList.FindLast(x => Util.EventHelper.IsChapterOpen(Util.EventHelper.GetChapterIndex(x))) ?? CharpterEventList[0];
+		MBStageUi.Refresh(latest, eBattleDifficulty.Easy);
 	}
 
 	/// <summary>

@@ -393,7 +393,8 @@ public class ManagerData : MonoBehaviour
     }
     public baseEquip GetEquip(int _dataID)
     {
-        return dEquips.Find(x => x.ID == _dataID);
+        // Callers read an unknown equipment as one with ID 0.
+        return dEquips.Find(x => x.ID == _dataID) ?? new baseEquip();
     }
     public baseItem GetItem(int _dataID)
     {
@@ -405,7 +406,8 @@ public class ManagerData : MonoBehaviour
     }
     public baseEvent GetEvent(int _dataID)
     {
-        return dEvents.Find(x => x.ID == _dataID);
+        // Callers read an unknown event as one with ID 0.
+        return dEvents.Find(x => x.ID == _dataID) ?? new baseEvent();
     }
 
     private List<baseEvent> _allActivityEvents = null;

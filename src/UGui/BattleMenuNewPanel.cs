@@ -49,11 +49,21 @@ namespace UGui
             OnPageShow(0);
         }
 
+        /// <summary>
+        /// Shows the main-story page on its latest chapter, its pictures loaded again.
+        /// </summary>
         protected override void OnPageShow(int inPageIndex)
         {
             if (!Singleton<AudioSingleton>.Instance.IsSameBgm(InfoSP.MusicOpenMap))
             {
                 Singleton<AudioSingleton>.Instance.PlayBGM(InfoSP.MusicOpenMap, false, true, 2.0f);
+            }
+
+            if (MBPage != null)
+            {
+                MBPage.ResetMainBattleUI();
+                MBPage.gameObject.SetActive(true);
+                MBPage.Refresh();
             }
         }
 

@@ -72,6 +72,15 @@ namespace UGui
             {
                 CanvasRect = transform as RectTransform;
             }
+            if (Canvas.worldCamera == null)
+            {
+                // The camera the canvas is drawn with, which its callers turn screen points into
+                // canvas points with; it is not the scene's main camera.
+                GameObject uiCamera = new GameObject("UICamera");
+                uiCamera.transform.SetParent(transform, false);
+                Canvas.worldCamera = uiCamera.AddComponent<Camera>();
+                Canvas.worldCamera.enabled = false;
+            }
         }
 
         void OnDestroy()

@@ -240,6 +240,40 @@ namespace ZalviMex
             }
 
             MyItemController.SetItem(inData);
+            MyItemController.ClickItemEvent = OnClickItem;
+        }
+
+        /// <summary>
+        /// A ready item of the bar was tapped during a fight: each of its skills acts from the team
+        /// leader (or the first fighter standing) on its side's targets, the marked enemy first; the
+        /// slot counts one down, unless the leader's BINGO skill keeps it (its first parameter is the
+        /// chance in percent); the use counts for the star conditions.
+        /// </summary>
+        private void OnClickItem(int inIndex, unitItem inItem, baseSkill[] inSkills)
+        {
+            if (BattleMode == null || !BattleMode.IsStartFight || BattleMode.IsPause || BattleMode.IsGameOver)
+                return;
+            List<FighterCommander> standing = BattleHelper.PickAvailableFighter(BattleMode.PlayerFighters);
+            if (standing.Count == 0)
+                return;
+            FighterCommander leader = BattleHelper.GetTeamLeader(BattleMode.PlayerFighters);
+            FighterCommander user = leader != null && !leader.IsDead ? leader : standing[0];
+            FighterCommander sign = GetComponent<CTBSystem>() != null ? GetComponent<CTBSystem>().SignTarget : null;
+            bool toBoss = false;
+            for (int i = 0; i < inSkills.Length; i++)
+            {
+                if (!inSkills[i].Enable)
+                    continue;
+                List<FighterCommander> targets = BattleHelper.PickSkillTargets(user, inSkills[i], sign, false);
+                toBoss |= targets.Exists(x => x.IsBoss);
+                BattleHelper.ProcessSkillEffect(inSkills[i], targets, inItem.Property);
+            }
+            LeaderSkillData leaderSkill = BattleMode.PlayerLeaderData;
+            bool bingo = Singleton<LeaderSkillSingleton>.Instance.HasPlayerSkill(eLeaderSkill.BINGO)
+                && leaderSkill.Parameter != null && leaderSkill.Parameter.Length > 0
+                && BattleHelper.RandomRange100((int)leaderSkill.Parameter[0]);
+            MyItemController.RemoveCount(inIndex, bingo);
+            BattleMode.AddUseItemList(inItem.DataID, toBoss);
         }
 
         /// <summary>Shows how many gifts the battle has dropped so far.</summary>

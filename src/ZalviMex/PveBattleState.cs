@@ -107,8 +107,9 @@ namespace ZalviMex
         }
 
         /// <summary>
-        /// Sends the report and hands the reply on once the server took it; a standalone battle
-        /// sends nothing. The battle is then no longer cached to be resumed.
+        /// Sends the report and hands the reply on once the server took it and the battle flags
+        /// (the stars won) were read again; a standalone battle sends nothing. The battle is then no
+        /// longer cached to be resumed; the reply's "lottery" gifts are the victory screen's boxes.
         /// </summary>
         void SendEnd(bool bWin, bool[] inStars, System.Action<JSONObject> inDone)
         {
@@ -123,7 +124,13 @@ namespace ZalviMex
                     return;
                 Cache.ClearProgress();
                 Cache.Clear();
-                inDone(reply);
+                for (int i = 0; reply.HasField("lottery") && i < reply["lottery"].Count; i++)
+                {
+                    baseGift gift = new baseGift();
+                    gift.FromJson(reply["lottery"][i]);
+                    Cache.LotteryCache.Add(gift);
+                }
+                ManagerSave.Flags.RefreshBattleFlags(() => inDone(reply));
             });
         }
     }

@@ -115,7 +115,13 @@ namespace UnityEngine
         // that folder. A line is one of:
         //   Type                    a component (an engine type or the game's) added blank to the prefab's root;
         //   child/path: Type ...    a child object at that path (made where missing), holding those components;
-        //   Field[n]                the root component's array or list field Field filled with n blank children.
+        //   Field[n]                the root component's array or list field Field filled with n blank children;
+        //   child/path.Field[n]     the same on the components of the child at that path;
+        //   path.Field = other/path a reference as the prefab wires it: the field (of a component at path, "." the root)
+        //                           points at the object at other/path ("." the root) or its component of the field's type;
+        //                           "none" leaves it empty. The blank child the field held is dropped;
+        //   -child/path             the child is inactive in the prefab (a template that copies are made from).
+        // A component that a line names again gets its still empty fields filled a few levels deeper.
         // An AudioSource gets a blank clip named after the prefab.
         static GameObject Described(string path, GameObject go)
         {
@@ -127,14 +133,23 @@ namespace UnityEngine
                 string text = line.Trim();
                 int colon = text.IndexOf(':');
                 int bracket = text.IndexOf('[');
-                if (colon >= 0)
+                int equals = text.IndexOf('=');
+                if (text.StartsWith("-"))
+                    Child(go, text.Substring(1)).SetActive(false);
+                else if (equals > 0)
+                    Wire(go, text.Substring(0, equals).Trim(), text.Substring(equals + 1).Trim());
+                else if (colon >= 0)
                 {
                     GameObject child = Child(go, text.Substring(0, colon).Trim());
                     foreach (string name in text.Substring(colon + 1).Split(' ', StringSplitOptions.RemoveEmptyEntries))
                         Add(child, name);
                 }
                 else if (bracket > 0)
-                    FillList(go, text.Substring(0, bracket), int.Parse(text.Substring(bracket + 1).TrimEnd(']')));
+                {
+                    string field = text.Substring(0, bracket);
+                    int dot = field.LastIndexOf('.');
+                    FillList(dot < 0 ? go : Child(go, field.Substring(0, dot)), field.Substring(dot + 1), int.Parse(text.Substring(bracket + 1).TrimEnd(']')));
+                }
                 else
                     Add(go, text);
             }
@@ -144,14 +159,51 @@ namespace UnityEngine
         static void Add(GameObject go, string name)
         {
             Type type = name.Length == 0 ? null : typeof(Object).Assembly.GetType("UnityEngine." + name) ?? typeof(Object).Assembly.GetType("UnityEngine.UI." + name) ?? FindComponentType(name);
-            if (type == null || go.GetComponent(type) != null) return;
+            if (type == null) return;
+            if (go.GetComponent(type) != null)
+            {
+                Deepen(go, PlaceholderDepth);
+                return;
+            }
             Component c = go.AddComponent(type);
             if (c is AudioSource source) source.clip = new AudioClip { name = go.name };
             Fill(c, go, PlaceholderDepth);
         }
 
+        // Fills the still empty fields of the object's components and of its children's, inDepth levels down.
+        static void Deepen(GameObject go, int inDepth)
+        {
+            foreach (Component c in go.components.ToArray()) Fill(c, go, inDepth);
+            if (inDepth > 1)
+                foreach (Transform child in go.transform.children.ToArray()) Deepen(child.gameObject, inDepth - 1);
+        }
+
+        // A reference line: path.Field = other/path (or none).
+        static void Wire(GameObject go, string left, string right)
+        {
+            int dot = left.LastIndexOf('.');
+            GameObject owner = dot <= 0 ? go : Child(go, left.Substring(0, dot));
+            string fieldName = left.Substring(dot + 1);
+            foreach (Component c in owner.components.ToArray())
+            {
+                FieldInfo f = c.GetType().GetField(fieldName, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+                if (f == null) continue;
+                object held = f.GetValue(c);
+                GameObject blank = held as GameObject ?? (held as Component)?.gameObject;
+                if (blank != null && blank.transform._parent == owner.transform && blank.name == fieldName)
+                {
+                    owner.transform.children.Remove(blank.transform);
+                    blank.transform._parent = null;
+                }
+                GameObject target = right == "none" ? null : right == "." ? go : Child(go, right);
+                object value = target == null ? null : f.FieldType == typeof(GameObject) ? target : (object)target.GetComponent(f.FieldType);
+                f.SetValue(c, value);
+            }
+        }
+
         static GameObject Child(GameObject go, string childPath)
         {
+            if (childPath == ".") return go;
             Transform t = go.transform;
             foreach (string part in childPath.Split('/'))
             {

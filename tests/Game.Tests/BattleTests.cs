@@ -261,6 +261,9 @@ namespace Game.Tests
             Assert.Equal(new[] { 1, 0, 1 }, report["stars"].list.ConvertAll(x => (int)x.n).ToArray());
             Assert.Equal(40001, (int)report["use_skills"].list[0].n);
 
+            // The stars won are read again after the report.
+            Assert.True(Run(() => server.LastPath == "/Info/Info_FlagBattle"));
+
             // Leaving from the pause screen reports a loss.
             server.LastBody = null;
             cache.BattleID = 1201;
