@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -92,14 +93,14 @@ namespace UGui
         }
 
         /// <summary>
-        /// Opens the panel of type T: the one already open, or a new one made from the prefab at
-        /// inPrefabPath. It is brought to the top, the other open panels and the show-panel
-        /// listeners are told, then inOnShown gets the panel. Returns null when the prefab is
-        /// missing or has no T.
+        /// Opens the panel of type T: the one already open, the one hidden by HidePanel, or a new
+        /// one made from the prefab at inPrefabPath. It is brought to the top, the other open panels
+        /// and the show-panel listeners are told, then inOnShown gets the panel. Returns null when
+        /// the prefab is missing or has no T.
         /// </summary>
         public T ShowPanel<T>(string inPrefabPath, Action<T> inOnShown = null) where T : BaseUiPanel
         {
-            T panel = FindPanel<T>();
+            T panel = FindPanel<T>() ?? GetComponentsInChildren<T>(true).FirstOrDefault(x => x.transform.parent == transform);
             bool isNew = panel == null;
             if (isNew)
             {
@@ -176,14 +177,20 @@ namespace UGui
         }
 
         /// <summary>
-        /// Closes the open panel of type T, if there is one; inCallback runs after it closed.
+        /// Hides the open panel of type T, if there is one: it is kept as it is, and the next
+        /// ShowPanel of T shows it again; inCallback runs after it is hidden.
         /// </summary>
         public void HidePanel<T>(Action inCallback = null) where T : BaseUiPanel
         {
             T panel = FindPanel<T>();
             if (panel != null)
             {
-                panel.ClosePanel(inCallback);
+                panel.gameObject.SetActive(false);
+                ResortingPanel();
+                if (inCallback != null)
+                {
+                    inCallback();
+                }
             }
         }
 

@@ -89,12 +89,14 @@ namespace UnityEngine
             set { _material = value; ownMaterial = false; }
         }
 
-        // Like Unity, the first read gives this renderer its own copy of the shared material.
+        // Like Unity, the first read gives this renderer its own copy of the shared material; a blank renderer (a
+        // prefab's, which always holds one) gets a blank material of its own.
         public Material material
         {
             get
             {
                 if (!ownMaterial && _material != null) { _material = new Material(_material); ownMaterial = true; }
+                if (_material == null) { _material = new Material { name = gameObject.name }; ownMaterial = true; }
                 return _material;
             }
             set { _material = value; ownMaterial = true; }
