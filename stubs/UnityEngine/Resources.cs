@@ -122,7 +122,7 @@ namespace UnityEngine
         // that folder. A line is one of:
         //   Type                    a component (an engine type or the game's) added blank to the prefab's root;
         //   child/path: Type ...    a child object at that path (made where missing), holding those components
-        //                           (or Field[n]: a list field of its components filled, as below);
+        //                           (or Field[n]: a list field of its components filled, or Field=value: a value set, as below);
         //   Field[n]                the root component's array or list field Field filled with n blank children;
         //   child/path.Field[n]     the same on the components of the child at that path;
         //   path.Field = other/path a reference as the prefab wires it: the field (of a component at path, "." the root)
@@ -149,25 +149,31 @@ namespace UnityEngine
                 int equals = text.IndexOf('=');
                 if (text.StartsWith("-"))
                     Child(go, text.Substring(1)).SetActive(false);
-                else if (equals > 0)
-                    Wire(go, text.Substring(0, equals).Trim(), text.Substring(equals + 1).Trim());
-                else if (colon >= 0)
+                else if (colon >= 0 && (equals < 0 || colon < equals))
                 {
                     GameObject child = Child(go, text.Substring(0, colon).Trim());
                     foreach (string name in text.Substring(colon + 1).Split(' ', StringSplitOptions.RemoveEmptyEntries))
                     {
                         int open = name.IndexOf('[');
-                        if (open > 0)
+                        int set = name.IndexOf('=');
+                        if (set > 0)
+                            SetValue(go, child, name.Substring(0, set), name.Substring(set + 1));
+                        else if (open > 0)
                             FillList(child, name.Substring(0, open), int.Parse(name.Substring(open + 1).TrimEnd(']')));
                         else
                             Add(child, name);
                     }
                 }
+                else if (equals > 0)
+                    Wire(go, text.Substring(0, equals).Trim(), text.Substring(equals + 1).Trim());
                 else if (bracket > 0)
                 {
+                    // Field[n] or Outer.Inner[n] on the root's components, else child/path.Field[n].
                     string field = text.Substring(0, bracket);
+                    int count = int.Parse(text.Substring(bracket + 1).TrimEnd(']'));
                     int dot = field.LastIndexOf('.');
-                    FillList(dot < 0 ? go : Child(go, field.Substring(0, dot)), field.Substring(dot + 1), int.Parse(text.Substring(bracket + 1).TrimEnd(']')));
+                    if (!FillList(go, field, count) && dot > 0)
+                        FillList(Child(go, field.Substring(0, dot)), field.Substring(dot + 1), count);
                 }
                 else
                     Add(go, text);
@@ -292,8 +298,9 @@ namespace UnityEngine
 
         // fieldPath is a field of the root component or a dotted path into its serializable fields (InitialData.PageButtonData);
         // the items of a list of plain serializable objects are blank objects.
-        static void FillList(GameObject go, string fieldPath, int count)
+        static bool FillList(GameObject go, string fieldPath, int count)
         {
+            bool filled = false;
             string[] names = fieldPath.Split('.');
             string fieldName = names[names.Length - 1];
             foreach (Component c in go.components.ToArray())
@@ -317,7 +324,9 @@ namespace UnityEngine
                     items.SetValue(element == typeof(GameObject) ? (object)child : child.GetComponent(element), i);
                 }
                 f.SetValue(owner, f.FieldType.IsArray ? items : Activator.CreateInstance(f.FieldType, items));
+                filled = true;
             }
+            return filled;
         }
 
         // The component of type t on the object or the nearest object above it; null when there is none.
