@@ -9,6 +9,9 @@
 //   Type[i].Method ... / Type[i].Field ...  the same on the i-th (from 0) active component of that
 //                                          type in the screen print's order, e.g. a list's items:
 //                                          FriendInfoItem[1].OnButtonClicked
+//   Type.Method Other[i]                   a component argument is named the same way, e.g. a list
+//                                          item handed to its panel:
+//                                          SelectCharacterPanel.OnButtonCharacterClicked CharacterIcon[0]
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -62,7 +65,7 @@ public static class Program
                 index = int.Parse(path[0].Substring(bracket + 1).TrimEnd(']'));
                 path[0] = path[0].Substring(0, bracket);
             }
-            object target = InPrintOrder().Where(c => c.GetType().Name == path[0]).ElementAt(index);
+            object target = Find(path[0], index);
             for (int i = 1; i < path.Length - 1; i++)
                 target = Get(target, path[i]);
             string last = path[path.Length - 1];
@@ -72,13 +75,28 @@ public static class Program
                 return;
             }
             MethodInfo method = target.GetType().GetMethods().First(m => m.Name == last && m.GetParameters().Length >= words.Length - 1);
-            object[] values = method.GetParameters().Select((p, i) => i + 1 < words.Length ? Convert.ChangeType(words[i + 1], p.ParameterType) : p.DefaultValue).ToArray();
+            object[] values = method.GetParameters().Select((p, i) => i + 1 < words.Length ? Argument(words[i + 1], p.ParameterType) : p.DefaultValue).ToArray();
             method.Invoke(target, values);
         }
         catch (Exception e)
         {
             Console.WriteLine("Input not understood: " + inLine + " (" + (e.InnerException ?? e).Message + ")");
         }
+    }
+
+    /// <summary>The i-th active component of the type named inType, in screen-print order.</summary>
+    static MonoBehaviour Find(string inType, int inIndex)
+    {
+        return InPrintOrder().Where(c => c.GetType().Name == inType).ElementAt(inIndex);
+    }
+
+    /// <summary>A handler's argument: a component given as Type or Type[i] (a list item to hand over), else the text as the parameter's type.</summary>
+    static object Argument(string inWord, Type inType)
+    {
+        if (!typeof(Component).IsAssignableFrom(inType))
+            return Convert.ChangeType(inWord, inType);
+        int bracket = inWord.IndexOf('[');
+        return bracket < 0 ? Find(inWord, 0) : Find(inWord.Substring(0, bracket), int.Parse(inWord.Substring(bracket + 1).TrimEnd(']')));
     }
 
     /// <summary>The active components in the order the screen print shows their objects (each root, then its children depth first).</summary>

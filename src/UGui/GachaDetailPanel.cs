@@ -57,7 +57,7 @@ namespace UGui
 
             if (ItemChances != null)
             {
-                UIHelper.SetText(ItemChances, string.Format(LocalizeManager.Instance.GetMessage("GachaDetailPanel_Fragment"), gachadata.ItemChances));
+                UIHelper.SetText(ItemChances, string.Format(LocalizeManager.Instance.GetMessage("GachaDetailPanel_Item"), gachadata.ItemChances));
                 UIHelper.SetActive(ItemChances, gachadata.ItemChances > 0);
             }
 

@@ -133,6 +133,7 @@ namespace UGui
 		public void RefreshIcons()
 		{
 			IconList.Refresh(CurrentShop);
+			UpdateNumber();
 		}
 
 		public void OnProductIconClicked(ShopProductIcon inIcon)

@@ -1,4 +1,4 @@
-// Stands in for the game server's answers on the way into the home screen and on it: biscuits, badges, map lotteries, map sync, store menu, visiting friends, news ticker, world chat, tutorial save, crystals.
+// Stands in for the game server's answers on the way into the home screen and on it: biscuits, badges, map lotteries, map sync, visiting friends, news ticker, world chat, tutorial save, crystals.
 using System;
 using System.Collections.Generic;
 using System.Text.Json.Nodes;
@@ -16,7 +16,6 @@ namespace GameServer
             Route("Info/Info_NotifyTips", NotifyTips);
             Route("Info/Info_CheckLotteryAmount", CheckLotteryAmount);
             Route("SyncMapInfo/Info_SyncEnterMap", SyncEnterMap);
-            Route("iapb/menu", IapMenu);
             Route("Friend/Friend_WhoComing", WhoComing);
             Route("info/systemMsg", SystemMessages);
             Route("chat/getWorldChat", GetWorldChat);
@@ -92,18 +91,6 @@ namespace GameServer
                 reply["chance"] = Player.LotteryChancePerMap;
             }
             return reply;
-        }
-
-        /// <summary>IapManager.Intialize -> ConnectIap.RequestIapMenu {platform}: no store products here (the store stays unpaid), no price rule, the player's monthly cards (none).</summary>
-        JsonObject IapMenu(Request inRequest)
-        {
-            Me(inRequest);
-            return new JsonObject
-            {
-                ["menu"] = new JsonArray(),
-                ["exchange"] = 0,
-                ["vip"] = new JsonArray(),
-            };
         }
 
         /// <summary>

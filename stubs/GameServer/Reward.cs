@@ -164,6 +164,7 @@ namespace GameServer
         readonly List<OwnedCharacter> characters = new List<OwnedCharacter>();
         readonly List<OwnedCharacter> exps = new List<OwnedCharacter>();
         readonly List<int> cosplays = new List<int>();
+        readonly List<OwnedShopItem> shopItems = new List<OwnedShopItem>();
 
         public Reward(Player inPlayer, DateTime inNow)
         {
@@ -205,6 +206,9 @@ namespace GameServer
                         player.Equips.Add(equip);
                         equips.Add(equip);
                     }
+                    break;
+                case OwnerKind.ShopItem:
+                    shopItems.AddRange(player.AddShopItems(inId, inCount));
                     break;
                 case OwnerKind.Character:
                     if (player.Character(inId) == null)
@@ -269,6 +273,8 @@ namespace GameServer
                 json["characters"] = new JsonArray(characters.ConvertAll(x => (JsonNode)x.ToJson()).ToArray());
             if (exps.Count > 0)
                 json["characters_exp"] = new JsonArray(exps.ConvertAll(x => (JsonNode)x.ExpJson()).ToArray());
+            if (shopItems.Count > 0)
+                json["shopitems"] = new JsonArray(shopItems.ConvertAll(x => (JsonNode)x.ToJson()).ToArray());
             if (cosplays.Count > 0)
                 json["cosplay"] = new JsonArray(cosplays.ConvertAll(x => (JsonNode)new JsonObject { ["id"] = x }).ToArray());
             return json;

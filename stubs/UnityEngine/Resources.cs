@@ -114,8 +114,11 @@ namespace UnityEngine
         // A prefab's description, when Resources has one: <path>.prefab, or _folder.prefab beside it for every prefab of
         // that folder. A line is one of:
         //   Type                    a component (an engine type or the game's) added blank to the prefab's root;
-        //   child/path: Type ...    a child object at that path (made where missing), holding those components;
-        //   Field[n]                the root component's array or list field Field filled with n blank children.
+        //   child/path: Type ...    a child object at that path (made where missing), holding those components
+        //                           (one it holds already gets its blank fields filled)
+        //                           (Field[n] and Field=value there apply to the child's components, as below);
+        //   Field[n]                the root component's array or list field Field filled with n blank children;
+        //   Field=value             the root component's field Field set to value (a number, an enum name, true/false).
         // An AudioSource gets a blank clip named after the prefab.
         static GameObject Described(string path, GameObject go)
         {
@@ -126,27 +129,50 @@ namespace UnityEngine
             {
                 string text = line.Trim();
                 int colon = text.IndexOf(':');
-                int bracket = text.IndexOf('[');
                 if (colon >= 0)
                 {
                     GameObject child = Child(go, text.Substring(0, colon).Trim());
-                    foreach (string name in text.Substring(colon + 1).Split(' ', StringSplitOptions.RemoveEmptyEntries))
-                        Add(child, name);
+                    foreach (string word in text.Substring(colon + 1).Split(' ', StringSplitOptions.RemoveEmptyEntries))
+                        Item(child, word);
                 }
-                else if (bracket > 0)
-                    FillList(go, text.Substring(0, bracket), int.Parse(text.Substring(bracket + 1).TrimEnd(']')));
                 else
-                    Add(go, text);
+                    Item(go, text);
             }
             return go;
+        }
+
+        // One word of a description: Field[n], Field=value or a component Type.
+        static void Item(GameObject go, string word)
+        {
+            int equals = word.IndexOf('=');
+            int bracket = word.IndexOf('[');
+            if (equals > 0)
+                SetValue(go, word.Substring(0, equals), word.Substring(equals + 1));
+            else if (bracket > 0)
+                FillList(go, word.Substring(0, bracket), int.Parse(word.Substring(bracket + 1).TrimEnd(']')));
+            else
+                Add(go, word);
+        }
+
+        // A value the prefab gives a field of the object's components (a number, a word, true/false).
+        static void SetValue(GameObject go, string fieldName, string value)
+        {
+            foreach (Component c in go.components)
+            {
+                FieldInfo f = c.GetType().GetField(fieldName, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+                if (f != null)
+                    f.SetValue(c, f.FieldType.IsEnum ? Enum.Parse(f.FieldType, value) : Convert.ChangeType(value, f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+            }
         }
 
         static void Add(GameObject go, string name)
         {
             Type type = name.Length == 0 ? null : typeof(Object).Assembly.GetType("UnityEngine." + name) ?? typeof(Object).Assembly.GetType("UnityEngine.UI." + name) ?? FindComponentType(name);
-            if (type == null || go.GetComponent(type) != null) return;
-            Component c = go.AddComponent(type);
-            if (c is AudioSource source) source.clip = new AudioClip { name = go.name };
+            if (type == null) return;
+            // A component the object holds already gets the fields it lacks (one deeper than the placeholder's depth reached).
+            Component c = go.GetComponent(type);
+            if (c == null) c = go.AddComponent(type);
+            if (c is AudioSource source && source.clip == null) source.clip = new AudioClip { name = go.name };
             Fill(c, go, PlaceholderDepth);
         }
 
