@@ -9,6 +9,8 @@
 //   Type[i].Method ... / Type[i].Field ...  the same on the i-th (from 0) active component of that
 //                                          type in the screen print's order, e.g. a list's items:
 //                                          FriendInfoItem[1].OnButtonClicked
+//   Type.Method Item[i]                    a component argument: the i-th active Item (a type or
+//                                          an object's name), e.g. SelectFriendPanel.OnButtonConfirmClicked GeneralFriendInfo[1]
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -72,7 +74,7 @@ public static class Program
                 return;
             }
             MethodInfo method = target.GetType().GetMethods().First(m => m.Name == last && m.GetParameters().Length >= words.Length - 1);
-            object[] values = method.GetParameters().Select((p, i) => i + 1 < words.Length ? Convert.ChangeType(words[i + 1], p.ParameterType) : p.DefaultValue).ToArray();
+            object[] values = method.GetParameters().Select((p, i) => i + 1 < words.Length ? Argument(words[i + 1], p.ParameterType) : p.DefaultValue).ToArray();
             method.Invoke(target, values);
         }
         catch (Exception e)
@@ -98,6 +100,30 @@ public static class Program
             for (int i = current.childCount - 1; i >= 0; i--)
                 open.Push(current.GetChild(i));
         }
+    }
+
+    /// <summary>
+    /// A handler's argument: a value, or for a component parameter (a list item that a button hands
+    /// its handler) `Type[i]`/`Type`, the i-th active component of that type in print order, or the
+    /// name of an active object holding one.
+    /// </summary>
+    static object Argument(string inWord, Type inType)
+    {
+        if (!typeof(Component).IsAssignableFrom(inType))
+            return Convert.ChangeType(inWord, inType);
+        int index = 0;
+        string name = inWord;
+        int bracket = inWord.IndexOf('[');
+        if (bracket >= 0)
+        {
+            index = int.Parse(inWord.Substring(bracket + 1).TrimEnd(']'));
+            name = inWord.Substring(0, bracket);
+        }
+        MonoBehaviour[] active = InPrintOrder().ToArray();
+        MonoBehaviour[] ofType = active.Where(c => c.GetType().Name == name && inType.IsInstanceOfType(c)).ToArray();
+        if (ofType.Length > 0)
+            return ofType[index];
+        return active.Where(c => c.gameObject.name == name && inType.IsInstanceOfType(c)).ElementAt(index);
     }
 
     static object Get(object inTarget, string inName)

@@ -38,6 +38,9 @@ public class LocalizeManager : Util.Framework
     private void Awake()
     {
         _instance = this;
+        // After a reload of the game the table is read already: it is looked up from the start.
+        if (ManagerData.dMessageList != null)
+            _messages = ManagerData.dMessageList;
     }
 
     /// <summary>The name of the current language, written in that language.</summary>

@@ -79,7 +79,7 @@ namespace GameServer
 
             JsonArray list = new JsonArray();
             foreach (Player other in players)
-                list.Add(other.FriendJson());
+                list.Add(action == FriendsMine ? other.FriendJson(player) : other.FriendJson());
             return new JsonObject { ["list"] = list };
         }
 
@@ -99,58 +99,26 @@ namespace GameServer
         /// <summary>
         /// GuildHelper.RequestMyGuild -> ConnectGuild.RequestMyGuild (JsonUtility ResponseMyGuild):
         /// "guild" (GuildNetworkData; always sent, the client reads it without a check; cute_id 0
-        /// means no guild), member_lv (eGuildMemberClass, 0 without a guild), re_reward_time,
-        /// re_product_time (empty without a guild), register_tips, best_memeber (the newest member's
-        /// name). No register_guild: this server keeps no guild applications.
+        /// means no guild), member_lv (eGuildMemberClass, 0 without a guild), register_guild (the
+        /// guild the player asked to join), re_reward_time, re_product_time (the player's, empty
+        /// without a guild), register_tips (an officer's guild has players asking to join),
+        /// best_memeber (the newest member's name).
         /// </summary>
         JsonObject GetMyGuild(Request inRequest)
         {
             Player player = Me(inRequest);
             Guild guild = player.Guild;
-            JsonObject info = new JsonObject
-            {
-                ["cute_id"] = 0,
-                ["cute_name"] = string.Empty,
-                ["cute_lv"] = 0,
-                ["leader_name"] = string.Empty,
-                ["leader_uuid"] = string.Empty,
-                ["flag_type"] = 0,
-                ["flag_color"] = 0,
-                ["member_count"] = 0,
-                ["createtime"] = string.Empty,
-                ["announce_message"] = string.Empty,
-                ["last_edit_announce_time"] = string.Empty,
-            };
             JsonObject reply = new JsonObject
             {
-                ["guild"] = info,
-                ["member_lv"] = 0,
-                ["re_reward_time"] = string.Empty,
-                ["re_product_time"] = string.Empty,
-                ["register_tips"] = false,
-                ["best_memeber"] = string.Empty,
+                ["guild"] = GuildJson(guild),
+                ["member_lv"] = guild == null ? 0 : player.GuildRank,
+                ["re_reward_time"] = guild == null ? string.Empty : Time(player.GuildRewardTime),
+                ["re_product_time"] = guild == null ? string.Empty : Time(player.GuildProductTime),
+                ["register_tips"] = guild != null && player.GuildRank >= GuildViceLeader && guild.Applicants.Count > 0,
+                ["best_memeber"] = guild == null || guild.Members.Count == 0 ? string.Empty : guild.Members[guild.Members.Count - 1].Name,
             };
-            if (guild == null)
-                return reply;
-
-            Player leader = guild.Leader;
-            string newest = guild.Members.Count > 0 ? guild.Members[guild.Members.Count - 1].Name : string.Empty;
-            info["cute_id"] = guild.Id;
-            info["cute_name"] = guild.Name;
-            info["cute_lv"] = guild.Level;
-            info["leader_name"] = leader == null ? string.Empty : leader.Name;
-            info["leader_uuid"] = leader == null ? string.Empty : leader.PlayerId;
-            info["flag_type"] = guild.FlagType;
-            info["flag_color"] = guild.FlagColor;
-            info["member_count"] = guild.Members.Count;
-            info["createtime"] = Time(guild.Created);
-            info["announce_message"] = guild.Announce;
-            info["last_edit_announce_time"] = guild.Announce.Length == 0 ? string.Empty : Time(guild.AnnounceEdited);
-            info["HonorMember"] = newest;
-            reply["member_lv"] = player.GuildRank;
-            reply["re_reward_time"] = Time(guild.RewardTime);
-            reply["re_product_time"] = Time(guild.ProductTime);
-            reply["best_memeber"] = newest;
+            if (guild == null && player.GuildApply != null)
+                reply["register_guild"] = GuildJson(player.GuildApply);
             return reply;
         }
     }

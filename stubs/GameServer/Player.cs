@@ -246,11 +246,13 @@ namespace GameServer
         /// </summary>
         public JsonObject FriendJson()
         {
+            OwnedCharacter leader = Character(Leader);
+            OwnedEquip equip = leader == null ? null : Equip(leader.Equip);
             JsonObject json = new JsonObject
             {
                 ["friend_id"] = PlayerId,
-                ["character"] = new JsonObject { ["character_id"] = Leader, ["character_level"] = 1, ["character_mood"] = 0 },
-                ["equip"] = new JsonObject { ["equip_id"] = 0, ["equip_level"] = 0 },
+                ["character"] = new JsonObject { ["character_id"] = Leader, ["character_level"] = leader == null ? 1 : leader.Level, ["character_mood"] = leader == null ? 0 : leader.Mood },
+                ["equip"] = new JsonObject { ["equip_id"] = equip == null ? 0 : equip.Id, ["equip_level"] = equip == null ? 0 : equip.Level },
                 ["playerinfo"] = new JsonObject
                 {
                     ["player_name"] = Name,

@@ -43,8 +43,8 @@ namespace GameServer
         }
     }
 
-    /// <summary>A guild (the client's GuildNetworkData): its number (cute_id, never 0: 0 is "no guild"), name, level, flag, members (the first is the leader) and announcement; when its research reward and investment open again.</summary>
-    public class Guild
+    /// <summary>A guild (the client's GuildNetworkData): its number (cute_id, never 0: 0 is "no guild"), name, level, flag, members (the first is the leader) and announcement.</summary>
+    public partial class Guild
     {
         public int Id;
         public string Name = string.Empty;
@@ -55,8 +55,6 @@ namespace GameServer
         public readonly List<Player> Members = new List<Player>();
         public string Announce = string.Empty;
         public DateTime AnnounceEdited;
-        public DateTime RewardTime;
-        public DateTime ProductTime;
 
         public Player Leader { get { return Members.Count > 0 ? Members[0] : null; } }
     }
@@ -74,7 +72,8 @@ namespace GameServer
         readonly Dictionary<string, Account> accounts = new Dictionary<string, Account>();
         readonly Dictionary<string, Account> sessions = new Dictionary<string, Account>();
         readonly Random random = new Random();
-        int lastPlayerNumber = 100000;
+        /// <summary>Player ids are nine digits: the friend pages refuse any other id.</summary>
+        int lastPlayerNumber = 100000000;
         int lastChatSno;
 
         public readonly List<ChatLine> WorldChat = new List<ChatLine>();
@@ -149,6 +148,7 @@ namespace GameServer
         {
             lastPlayerNumber++;
             inAccount.Player = new Player(lastPlayerNumber.ToString(), inName, inGender, inAvatar, RandomText(8), inNow);
+            inAccount.Player.World = this;
             return inAccount.Player;
         }
 

@@ -69,9 +69,14 @@ namespace UnityEngine
         // its serialized object fields filled with blank children a few levels deep.
         internal static GameObject Placeholder(string name, Type componentType) { return Build(name, componentType, PlaceholderDepth); }
 
-        static GameObject Build(string name, Type type, int depth)
+        static GameObject Build(string name, Type type, int depth, Transform parent = null)
         {
             GameObject go = new GameObject(name, true, typeof(RectTransform));
+            if (parent != null)
+            {
+                go.transform._parent = parent;
+                parent.children.Add(go.transform);
+            }
             if (type == null || type.IsAbstract || type.IsInterface || !typeof(Component).IsAssignableFrom(type)) return go;
             Component c = typeof(Transform).IsAssignableFrom(type) ? go.transform : go.AddComponent(type);
             // A prefab holds the serialized fields of every component on it: the one asked for and
@@ -104,11 +109,27 @@ namespace UnityEngine
                     continue;
                 }
                 if (ft != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract)) continue;
-                GameObject child = Build(f.Name, ft == typeof(GameObject) ? null : ft, depth - 1);
-                child.transform._parent = go.transform;
-                go.transform.children.Add(child.transform);
+                // A field of the game's own type that a parent object holds (a page's panel) refers to that parent, as in the prefab.
+                Component up = ft.Assembly == typeof(Object).Assembly ? null : Ancestor(go, ft);
+                if (up != null)
+                {
+                    f.SetValue(c, up);
+                    continue;
+                }
+                GameObject child = Build(f.Name, ft == typeof(GameObject) ? null : ft, depth - 1, go.transform);
                 f.SetValue(c, ft == typeof(GameObject) ? (object)child : child.GetComponent(ft));
             }
+        }
+
+        // The component of this type on a parent of go, nearest first; null when none has one.
+        static Component Ancestor(GameObject go, Type type)
+        {
+            for (Transform t = go.transform._parent; t != null; t = t._parent)
+            {
+                Component found = t.gameObject.GetComponent(type);
+                if (found != null) return found;
+            }
+            return null;
         }
 
         // A prefab's description, when Resources has one: <path>.prefab, or _folder.prefab beside it for every prefab of
@@ -131,23 +152,34 @@ namespace UnityEngine
                 {
                     GameObject child = Child(go, text.Substring(0, colon).Trim());
                     foreach (string name in text.Substring(colon + 1).Split(' ', StringSplitOptions.RemoveEmptyEntries))
-                        Add(child, name);
+                        Add(child, name, go);
                 }
                 else if (bracket > 0)
                     FillList(go, text.Substring(0, bracket), int.Parse(text.Substring(bracket + 1).TrimEnd(']')));
                 else
-                    Add(go, text);
+                    Add(go, text, go);
             }
             return go;
         }
 
-        static void Add(GameObject go, string name)
+        // A component of a type derived from one the object holds takes that one's place (a field declared as the base
+        // class holds the derived one in the prefab): every reference to the old one in root's hierarchy moves to it.
+        static void Add(GameObject go, string name, GameObject root)
         {
             Type type = name.Length == 0 ? null : typeof(Object).Assembly.GetType("UnityEngine." + name) ?? typeof(Object).Assembly.GetType("UnityEngine.UI." + name) ?? FindComponentType(name);
             if (type == null || go.GetComponent(type) != null) return;
+            Component replaced = go.components.Find(x => x is MonoBehaviour && type.IsSubclassOf(x.GetType()));
             Component c = go.AddComponent(type);
             if (c is AudioSource source) source.clip = new AudioClip { name = go.name };
+            if (replaced != null)
+                foreach (FieldInfo f in Serialization.Fields(replaced.GetType(), false))
+                    if (!Serialization.IsEngineType(f.DeclaringType)) f.SetValue(c, f.GetValue(replaced));
             Fill(c, go, PlaceholderDepth);
+            if (replaced == null) return;
+            go.components.Remove(replaced);
+            foreach (MonoBehaviour each in root.GetComponentsInChildren<MonoBehaviour>(true))
+                foreach (FieldInfo f in Serialization.Fields(each.GetType(), false))
+                    if (f.GetValue(each) == (object)replaced) f.SetValue(each, c);
         }
 
         static GameObject Child(GameObject go, string childPath)
@@ -179,9 +211,7 @@ namespace UnityEngine
                 Array items = Array.CreateInstance(element, count);
                 for (int i = 0; i < count; i++)
                 {
-                    GameObject child = Build(fieldName + i, element == typeof(GameObject) ? null : element, PlaceholderDepth - 1);
-                    child.transform._parent = go.transform;
-                    go.transform.children.Add(child.transform);
+                    GameObject child = Build(fieldName + i, element == typeof(GameObject) ? null : element, PlaceholderDepth - 1, go.transform);
                     items.SetValue(element == typeof(GameObject) ? (object)child : child.GetComponent(element), i);
                 }
                 f.SetValue(c, f.FieldType.IsArray ? items : Activator.CreateInstance(f.FieldType, items));

@@ -79,6 +79,7 @@ namespace Game.Tests
             signIn.OnButtonTapToStartClicked();
             Assert.True(Run(() => Panel<CreateNickNamePanel>() != null), Why());
             CreateNickNamePanel panel = Panel<CreateNickNamePanel>();
+            panel.OnButtonRandomPickClicked();
             panel.InputFieldTeam.text = inName;
             panel.OnButtonConfirmClicked();
             Assert.True(Run(AtHome), Why());
