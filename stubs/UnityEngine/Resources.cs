@@ -161,7 +161,7 @@ namespace UnityEngine
                         else if (open > 0)
                             FillList(child, name.Substring(0, open), int.Parse(name.Substring(open + 1).TrimEnd(']')));
                         else
-                            Add(child, name);
+                            Add(child, name, go);
                     }
                 }
                 else if (equals > 0)
@@ -176,12 +176,14 @@ namespace UnityEngine
                         FillList(Child(go, field.Substring(0, dot)), field.Substring(dot + 1), count);
                 }
                 else
-                    Add(go, text);
+                    Add(go, text, go);
             }
             return go;
         }
 
-        static void Add(GameObject go, string name)
+        // A component of a type derived from one the object holds takes that one's place (a field declared as the base
+        // class holds the derived one in the prefab): every reference to the old one in root's hierarchy moves to it.
+        static void Add(GameObject go, string name, GameObject root)
         {
             Type type = name.Length == 0 ? null : typeof(Object).Assembly.GetType("UnityEngine." + name) ?? typeof(Object).Assembly.GetType("UnityEngine.UI." + name) ?? FindComponentType(name);
             if (type == null) return;
@@ -190,9 +192,18 @@ namespace UnityEngine
                 Deepen(go, PlaceholderDepth);
                 return;
             }
+            Component replaced = go.components.Find(x => x is MonoBehaviour && type.IsSubclassOf(x.GetType()));
             Component c = go.AddComponent(type);
             if (c is AudioSource source) source.clip = new AudioClip { name = go.name };
+            if (replaced != null)
+                foreach (FieldInfo f in Serialization.Fields(replaced.GetType(), false))
+                    if (!Serialization.IsEngineType(f.DeclaringType)) f.SetValue(c, f.GetValue(replaced));
             Fill(c, go, PlaceholderDepth);
+            if (replaced == null) return;
+            go.components.Remove(replaced);
+            foreach (MonoBehaviour each in root.GetComponentsInChildren<MonoBehaviour>(true))
+                foreach (FieldInfo f in Serialization.Fields(each.GetType(), false))
+                    if (f.GetValue(each) == (object)replaced) f.SetValue(each, c);
         }
 
         // Fills the still empty fields of the object's components and of its children's, inDepth levels down.
