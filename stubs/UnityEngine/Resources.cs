@@ -121,8 +121,10 @@ namespace UnityEngine
         // A prefab's description, when Resources has one: <path>.prefab, or _folder.prefab beside it for every prefab of
         // that folder. A line is one of:
         //   Type                    a component (an engine type or the game's) added blank to the prefab's root;
-        //   child/path: Type ...    a child object at that path (made where missing), holding those components;
-        //   Field[n]                the root component's array or list field Field filled with n blank children.
+        //   child/path: Type ...    a child object at that path (made where missing), holding those components
+        //                           (one it holds already has its fields filled, a few levels deep);
+        //   Field[n]                the root component's array or list field Field filled with n blank children
+        //                           (Field.Sub[n]: a list inside a serializable field; plain objects for a list of them).
         // An AudioSource gets a blank clip named after the prefab.
         static GameObject Described(string path, GameObject go)
         {
@@ -151,7 +153,9 @@ namespace UnityEngine
         static void Add(GameObject go, string name)
         {
             Type type = name.Length == 0 ? null : typeof(Object).Assembly.GetType("UnityEngine." + name) ?? typeof(Object).Assembly.GetType("UnityEngine.UI." + name) ?? FindComponentType(name);
-            if (type == null || go.GetComponent(type) != null) return;
+            if (type == null) return;
+            // A component the object holds already (one made too deep to be filled) gets its fields filled.
+            if (go.GetComponent(type) != null) { Fill(go.GetComponent(type), go, PlaceholderDepth); return; }
             Component c = go.AddComponent(type);
             if (c is AudioSource source) source.clip = new AudioClip { name = go.name };
             Fill(c, go, PlaceholderDepth);

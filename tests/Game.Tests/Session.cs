@@ -57,8 +57,9 @@ namespace Game.Tests
             DataPath = inDataPath ?? Path.Combine(Path.GetTempPath(), "game-session-" + Guid.NewGuid().ToString("N"));
             EngineHost.PersistentDataPath = DataPath;
             EngineHost.ResourcesPath = null;
-            // As in a new process: the game data (and with it the messages) is read again.
+            // As in a new process: the game data (and with it the messages) is read again, the despatches fetched again.
             ManagerData.IsReady = false;
+            DespatchPanel.DespatchRefreshTime = default(DateTime);
             Scenes.Register(Server.Address);
             Scenes.Start();
             Assert.True(Run(() => UnityEngine.Object.FindObjectOfType<SignInEntry>() is SignInEntry entry && entry.IsLoginConfigFinished), Why());
