@@ -12,7 +12,6 @@ namespace GameServer
         public const int CodeNotValid = 1401;
         public const int CodeUsed = 1402;
         public const int NotReady = 1403;
-        public const int NotEnough = 1404;
         /// <summary>No timed reward window is open, or its reward was taken (ConnectInfo.RequestTimerReward).</summary>
         public const int TimerRewardTaken = 2025;
 
@@ -160,7 +159,7 @@ namespace GameServer
             bool doubled = Int(inRequest.Body, "double_reward") == 1;
             int cost = doubled ? Tables.Parameter("DecorationDouble", 50) : 0;
             if (player.Crystal < cost)
-                throw new ServerError(NotEnough, "too few crystals");
+                throw new ServerError(ErrorCode.NotEnough, "too few crystals");
             player.Change(OwnerKind.Crystal, 0, -cost);
             for (int i = 0; i < mission.Pets.Count; i++)
                 mission.Pets[i] = i < sent.Count ? sent[i] : 0;
@@ -193,7 +192,7 @@ namespace GameServer
                 int block = Math.Max(1, Tables.Parameter("Recruit_acc", 180));
                 int cost = left < block ? 0 : left / block + (left % block > 0 ? 1 : 0);
                 if (player.Crystal < cost)
-                    throw new ServerError(NotEnough, "too few crystals");
+                    throw new ServerError(ErrorCode.NotEnough, "too few crystals");
                 player.Change(OwnerKind.Crystal, 0, -cost);
                 player.DespatchSkipCount++;
             }
@@ -251,7 +250,7 @@ namespace GameServer
                 throw new ServerError(NotReady, "no relist now");
             int cost = Tables.Parameter("DecorationResetcost", 100);
             if (player.Crystal < cost)
-                throw new ServerError(NotEnough, "too few crystals");
+                throw new ServerError(ErrorCode.NotEnough, "too few crystals");
             player.Change(OwnerKind.Crystal, 0, -cost);
             player.DespatchReCount++;
             player.Despatches.RemoveAll(x => x.Status == 0);
@@ -361,7 +360,7 @@ namespace GameServer
             foreach (JsonNode node in exchange["ConsumeData"] as JsonArray ?? new JsonArray())
                 costs.Add(new[] { Tables.Int(node as JsonObject, "TicketId"), Tables.Int(node as JsonObject, "TicketCount") * amount });
             if (!costs.TrueForAll(x => player.Holds(OwnerKind.Ticket, x[0]) >= x[1]))
-                throw new ServerError(NotEnough, "too few tickets");
+                throw new ServerError(ErrorCode.NotEnough, "too few tickets");
             foreach (int[] cost in costs)
                 player.Change(OwnerKind.Ticket, cost[0], -cost[1]);
             done[index] += amount;

@@ -332,6 +332,8 @@ namespace GameServer
         public const int NoPlayer = 2017;
         /// <summary>The token is unknown or expired (ManagerSignIn.TokenExpireErrorCode): the client asks for the server list again.</summary>
         public const int TokenExpired = 2047;
+        /// <summary>The player has too little of what a request costs (coin, crystals, items...).</summary>
+        public const int NotEnough = 1404;
         /// <summary>A request that lacks what it needs (an empty chat message).</summary>
         public const int BadRequest = 1001;
     }

@@ -637,11 +637,6 @@ namespace GameServer
             return goods;
         }
 
-        /// <summary>The editor-language text (Msg0) of a row's localised field.</summary>
-        internal static string LocalName(JsonObject inRow, string inField)
-        {
-            return inRow != null && inRow[inField] is JsonObject message ? (string)message["Msg0"] ?? string.Empty : string.Empty;
-        }
         #endregion
     }
 }

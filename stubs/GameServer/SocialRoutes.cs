@@ -12,7 +12,6 @@ namespace GameServer
         public const int ListFull = 1102;
         public const int AlreadyDone = 1103;
         public const int NoRight = 1104;
-        public const int NotEnough = 1105;
         public const int NotYet = 1106;
         public const int GuildNameRefused = 1107;
 
@@ -197,7 +196,7 @@ namespace GameServer
         /// named (action 0) or to every friend (action 1) not given one today, while the player
         /// holds the item; each friend gets it by mail. Answers "list" the friends given to,
         /// "item" {id, surplusNum} what is left, and "reward": Parameter FriendGiftPoint friend
-        /// coins per gift. Refused when the player holds none of the item (1105).
+        /// coins per gift. Refused when the player holds none of the item (1404).
         /// </summary>
         JsonObject GiftFriends(Request inRequest)
         {
@@ -206,7 +205,7 @@ namespace GameServer
             player.ResetSocialDay(now);
             int itemId = Int(inRequest.Body, "item_id");
             if (player.Holds(OwnerKind.Item, itemId) <= 0)
-                throw new ServerError(NotEnough, "no item " + itemId);
+                throw new ServerError(ErrorCode.NotEnough, "no item " + itemId);
 
             List<string> ids = new List<string>();
             if (Int(inRequest.Body, "action") == 1)
@@ -532,7 +531,7 @@ namespace GameServer
             inPlayer.GuildRank = 0;
         }
 
-        /// <summary>GuildCreatePanel {cute_name, flag_type, flag_color}: the player founds and leads a guild, paying Parameter CreateGuildCost crystals; answers as getMyguild. Refused: in a guild already (1103), the name empty or taken (1107), too few crystals (1105).</summary>
+        /// <summary>GuildCreatePanel {cute_name, flag_type, flag_color}: the player founds and leads a guild, paying Parameter CreateGuildCost crystals; answers as getMyguild. Refused: in a guild already (1103), the name empty or taken (1107), too few crystals (1404).</summary>
         JsonObject FoundGuild(Request inRequest)
         {
             Player player = Me(inRequest);
@@ -543,7 +542,7 @@ namespace GameServer
             if (name.Length == 0 || Guilds().Exists(x => string.Equals(x.Name, name, StringComparison.OrdinalIgnoreCase)))
                 throw new ServerError(GuildNameRefused, "guild name refused");
             if (player.Crystal < cost)
-                throw new ServerError(NotEnough, "too few crystals");
+                throw new ServerError(ErrorCode.NotEnough, "too few crystals");
             player.Change(OwnerKind.Crystal, 0, -cost);
             DateTime now = DateTime.UtcNow;
             Guild guild = new Guild
@@ -812,7 +811,7 @@ namespace GameServer
         /// CostCount of its CostType (E_CostKind: 0 coin, 1 crystal, 2 friend coin), adds its Exp
         /// to the product (news when its level goes up) and to the player's donation; the next
         /// donation waits until the next day (UTC). Answers the research state and the player's
-        /// crystal and coin. Refused: not yet (1106), no such product or row (1101), too little (1105).
+        /// crystal and coin. Refused: not yet (1106), no such product or row (1101), too little (1404).
         /// </summary>
         JsonObject Donate(Request inRequest)
         {
@@ -831,7 +830,7 @@ namespace GameServer
             int costKind = costKinds[Math.Min(Math.Max(Tables.Int(kind, "CostType"), 0), costKinds.Length - 1)];
             int cost = Tables.Int(kind, "CostCount");
             if (player.Holds(costKind) < cost)
-                throw new ServerError(NotEnough, "too little to donate");
+                throw new ServerError(ErrorCode.NotEnough, "too little to donate");
             player.Change(costKind, 0, -cost);
             List<int> levels = Tables.Ints(product, "LevelInfo");
             int before = Guild.ProductLevel(levels, guild.ProductExp(productId));

@@ -64,7 +64,7 @@ namespace Game.Tests
                 GameBattleMode mode = Object.FindObjectOfType<GameBattleMode>();
                 if (mode != null && mode.IsGameOver) break;
                 if (mode != null && i % 5 == 0) output.WriteLine("T " + Time.time + " fight " + mode.IsStartFight + " pause " + mode.IsPause + " P " + string.Join(",", mode.PlayerFighters.Select(f => f.Hp)) + " E " + string.Join(",", mode.EnemyFighters.Select(f => f.Hp)));
-                if (Panel<TalkPanel>() != null) { output.WriteLine("TALK\n" + Short(Screen)); Panel<TalkPanel>().OnClickNext(); }
+                if (Panel<TalkPanel>() != null) { output.WriteLine("TALK\n" + Short(Screen)); Panel<TalkPanel>().NormalUI.OnClickNext(); }
                 if (Panel<BossIsComing>() != null) { output.WriteLine("BOSS\n" + Short(Screen)); Panel<BossIsComing>().OnClickContinue(); }
             }
             output.WriteLine("=====================\n" + Why());
