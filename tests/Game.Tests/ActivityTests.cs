@@ -24,10 +24,17 @@ namespace Game.Tests
             return message;
         }
 
-        /// <summary>Waits for the reward panel to show its reward and closes it.</summary>
+        /// <summary>Waits for the reward panel to show its reward (closing the reveal of a pet in it) and closes it.</summary>
         void TakeReward()
         {
-            Assert.True(Run(() => Panel<RewardPanel>() != null && Panel<RewardPanel>().ButtonConfirm.gameObject.activeSelf, 600), Why());
+            Assert.True(Run(() =>
+            {
+                if (Panel<ZalviMex.PetIsComing>() != null && Panel<ZalviMex.PetIsComing>().ButtonClose.gameObject.activeSelf)
+                    Panel<ZalviMex.PetIsComing>().OnClickContinue();
+                else if (Panel<CharacterDetailPanel>() != null)
+                    Panel<CharacterDetailPanel>().OnButtonCloseClicked();
+                return Panel<RewardPanel>() != null && Panel<RewardPanel>().ButtonConfirm.gameObject.activeSelf;
+            }, 600), Why());
             Panel<RewardPanel>().OnButtonConfirmClicked();
             Frames(10);
         }
