@@ -53,6 +53,11 @@ public static class Scenes
                 // The rooms' scroll tells the home screen where it goes and when it is there.
                 home.Scorll.OnRelease.AddListener(home.OnRelease);
                 home.Scorll.OnLerpComplete.AddListener(home.OnLearpComplete);
+                // The locked buttons: mixing and equipment reform, each under its event lock.
+                home.MixItemLocker.UniqueKey = "MixItem";
+                UnityEditor.Events.UnityEventTools.AddPersistentListener(home.MixItemLocker.ButtonTarget.onClick, home.OnButtonMixClicked);
+                home.EquipReformLocker.UniqueKey = "EquipReform";
+                UnityEditor.Events.UnityEventTools.AddPersistentListener(home.EquipReformLocker.ButtonTarget.onClick, home.OnButtonEquipReformClicked);
             });
             // The header (name, coin, crystal) and the dock stand open on the home screen.
             UGui.CanvasControl.Instance.ShowPanel<UGui.InspectPanel>(UGui.InspectPanel.Name);
@@ -72,6 +77,8 @@ public static class Scenes
             Transform camera = Create<Camera>("Main Camera").transform;
             camera.gameObject.AddComponent<EventScrollController>();
             camera.position = ZalviMex.TeleportSingleton.Instance.CameraDefaultPos;
+            // The panels' canvas is drawn through the map's camera.
+            UGui.CanvasControl.Instance.Canvas.worldCamera = camera.GetComponent<Camera>();
             Create<ManagerUI>();
             Create<EventCharacter>("EventCharacter", velnefen =>
             {

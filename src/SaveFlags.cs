@@ -42,13 +42,16 @@ public class SaveFlags
         return EventFlags.Exists(x => x.EventID == inEventId);
     }
 
-    /// <summary>Reply "list": the ids of the events done.</summary>
+    /// <summary>Reply "list": the ids of the events done; the event watchers are told (RefreshEventFlags).</summary>
     public void RefreshEventFlags(Action inCallback = null)
     {
         ManagerConnect.Info.GetFlagsEvent((JSONObject inJson) =>
         {
             if (inJson != null && inJson.HasField("list"))
+            {
                 ReadEventFlags(inJson["list"]);
+                Util.FrameworkManager.Instance.SendMessage(ZalviMex.EventWatcher.EventRefreshEventFlags);
+            }
             if (inCallback != null)
                 inCallback();
         });

@@ -618,8 +618,8 @@ namespace Util
 
         /// <summary>
         /// ID 0 is ignored. Map and system hints run only when no book panel opens. The book's
-        /// default callback calls this method again, and by then the book is already saved, so the
-        /// hints follow after the book.
+        /// callback calls this method again (also at once when no book shows), and by then the book
+        /// is already saved, so the hints follow after the book.
         /// </summary>
         public static void CheckMapOpenAndShowHint(int inEventID)
         {
@@ -636,7 +636,7 @@ namespace Util
 
             if (CheckAndSaveBookOpen(inEventID))
             {
-                ShowBookAnimation(inEventID);
+                ShowBookAnimation(inEventID, () => CheckMapOpenAndShowHint(inEventID));
             }
             else
             {

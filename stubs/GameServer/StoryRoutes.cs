@@ -50,7 +50,7 @@ namespace GameServer
         /// the player. A mix mission takes its mission; a gift gives the event's gift; a mission step
         /// takes the things it asks for, counts one more towards the mission (ready to report at the
         /// mission's request count) and gives the gift; a reciprocation takes what it asks for,
-        /// finishes its mission and gives the gift; a mix list teaches its recipe; a lottery (eventid:
+        /// finishes its mission and gives the gift; a mix list teaches its recipe (the Mix row, at level 1); a lottery (eventid:
         /// the map) uses one of the map's lotteries of the day and gives the lottery event's gift. All
         /// but a mission step and a lottery mark the event done. Answers "take" {kind, id,
         /// surplusNum, uuid} per thing taken, "reward" (RewardData; empty when nothing was given),
@@ -100,6 +100,9 @@ namespace GameServer
                     GiveGift(reward, row);
                     break;
                 case EventKind.MixList:
+                    int mixId = Tables.Int(row, "MixListID");
+                    if (Tables.Row("Mix", mixId) != null && !player.MixTables.ContainsKey(mixId))
+                        player.MixTables[mixId] = 1;
                     break;
                 case EventKind.Battle:
                 case EventKind.Skill:

@@ -1,0 +1,260 @@
+using System.Linq;
+using UGui;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using ZalviMex;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The story map's jobs (issue 9), driven through the map's own handlers against the server
+    /// stand-in: the world map, entering a map, the NPCs' talks and events, missions, moving,
+    /// event locks and notices. The tutorials are skipped with the debug menu's switch.
+    /// </summary>
+    public class StoryTests : Session
+    {
+        /// <summary>A new team on the home screen, the tutorials skipped.</summary>
+        protected GameServer.Player Start(string inName)
+        {
+            GameServer.Player me = NewPlayer(inName);
+            DebugTutorialMenu.ByPassAll();
+            return me;
+        }
+
+        /// <summary>The world map from the home screen's Adventure button.</summary>
+        protected static MapPanel OpenMap()
+        {
+            Panel<MainGameBasePanel>().OnButtonAdentureClicked();
+            Assert.True(Run(() => Panel<MapPanel>() != null, 300));
+            Frames(5);
+            return Panel<MapPanel>();
+        }
+
+        protected static MapObject MapIcon(string inId)
+        {
+            return Panel<MapPanel>().MapObjects.First(x => x.Id == inId);
+        }
+
+        /// <summary>Enters the map inId from the world map; true once its event objects stand and the map's title has gone.</summary>
+        protected bool EnterMap(string inId)
+        {
+            Panel<MapPanel>().OnMapObjectClicked(MapIcon(inId));
+            return Run(() => SceneManager.GetActiveScene().name == "tsMainEvent" && EventManager.Manager != null
+                && EventManager.Manager._SceneryName == inId && Panel<EventPanel>() != null && !EventManager.Manager.CheckHasEventObjectActioning(), 1500);
+        }
+
+        protected static EventObj Npc(string inName)
+        {
+            return Object.FindObjectsOfType<EventObj>().FirstOrDefault(x => x.name == inName && x.gameObject.activeInHierarchy);
+        }
+
+        /// <summary>Taps through the talk on screen (main or bubble talk) until it has closed.</summary>
+        protected static void TalkThrough()
+        {
+            for (int i = 0; i < 60 && Panel<TalkPanel>() != null; i++)
+            {
+                if (Panel<TalkBubbleUI>() != null)
+                    Panel<TalkBubbleUI>().OnNextClick();
+                else
+                    Panel<TalkNormalUI>().OnClickNext();
+                Frames(30);
+            }
+            Assert.Null(Panel<TalkPanel>());
+        }
+
+        /// <summary>Taps the NPC and talks through its opening talk.</summary>
+        protected static void Talk(string inNpc)
+        {
+            Npc(inNpc).EventAction();
+            Assert.True(Run(() => Panel<TalkPanel>() != null, 60));
+            TalkThrough();
+            Frames(20);
+        }
+
+        /// <summary>Closes the reveal of a new pet (its arrival, then its detail) when one is open.</summary>
+        protected static void ClosePetReveal()
+        {
+            if (Panel<PetIsComing>() != null && Panel<PetIsComing>().ButtonClose.gameObject.activeSelf)
+                Panel<PetIsComing>().OnClickContinue();
+            else if (Panel<CharacterDetailPanel>() != null)
+                Panel<CharacterDetailPanel>().OnButtonCloseClicked();
+        }
+
+        /// <summary>Waits for the reward panel's confirm button (closing the reveal of a pet in it) and presses it.</summary>
+        protected static void TakeReward()
+        {
+            Assert.True(Run(() => { ClosePetReveal(); return Panel<RewardPanel>() != null && Panel<RewardPanel>().ButtonConfirm.gameObject.activeSelf; }, 600));
+            Panel<RewardPanel>().OnButtonConfirmClicked();
+            Frames(20);
+        }
+
+        /// <summary>The story's flags as the server keeps them, then signed in again to the home screen (the save carries them).</summary>
+        protected void SetStory(int inMissionStep, int inBoneToys)
+        {
+            GameServer.Player me = Me;
+            me.EventsDone.AddRange(new[] { 1003, 1004 });
+            me.TakeMission(5001).Step = inMissionStep;
+            me.Items.Remove(30001);
+            if (inBoneToys > 0)
+                me.Items[30001] = inBoneToys;
+            SignInAgain();
+        }
+
+        [Fact]
+        public void Job1_WorldMapShowsOpenAndLockedAreasThenAnnouncesTheSchool()
+        {
+            Start("Momo");
+            OpenMap();
+            Assert.Contains("TextObject \"Town\"", Screen);
+            Assert.True(MapIcon("20001").Active);
+            Assert.False(MapIcon("20006").Active);
+            Assert.True(UGui.UIHelper.GetActive(MapIcon("20001").Hint));
+
+            SetStory(GameServer.MissionFlag.Ready, 0);
+            OpenMap();
+            Assert.True(EnterMap("20001"));
+            Talk("Florist");
+            Assert.True(Run(() => Panel<QuestResultPanel>() != null, 300), Why());
+            Assert.True(Run(() => { ClosePetReveal(); return Panel<PetIsComing>() == null && Panel<CharacterDetailPanel>() == null; }, 300));
+            Panel<QuestResultPanel>().OnButtonCloseClicked();
+            TakeReward();
+            Assert.True(Run(() => Panel<MapOpenResultPanel>() != null, 300), Why());
+            Assert.Contains("School", Panel<MapOpenResultPanel>().MapOpenInfoText.text);
+            Assert.Contains("1006", PlayerPrefs.GetString("MapOpen"));
+
+            Panel<EventPanel>().OnOpenMapButtonClicked();
+            Assert.True(Run(() => Panel<MapPanel>() != null, 300));
+            Frames(5);
+            Assert.True(MapIcon("20006").Active);
+        }
+
+        [Fact]
+        public void Job2_EnteringAMapPlacesItsNpcsExplorePointsAndWalkingCharacters()
+        {
+            GameServer.Player me = Start("Momo");
+            OpenMap();
+            Assert.True(EnterMap("20001"), Why());
+            Assert.Contains(Requests, r => r.Contains("SyncMapInfo/Info_SyncEnterMap {\"id\":\"20001\"}"));
+            string screen = Screen;
+            foreach (string npc in new[] { "Mochi", "Teacher", "Postman", "Florist", "Crow", "HouseDoor", "SchoolGate" })
+                Assert.Contains("\n  " + npc + "\n", screen);
+            Assert.Null(Npc("Basket"));
+            Assert.Equal(GameServer.Player.LotteryChancePerMap, Object.FindObjectsOfType<EventObj>().Count(x => x.name.StartsWith("ExpoleEventObject")));
+            Assert.Contains("TextMap \"Main Street\"", screen);
+            Assert.Equal("20001", me.DefaultMap);
+
+            Transform velnefen = GameObject.Find("EventCharacter").transform;
+            EventScrollController.Controller.OnDrag(6f);
+            Frames(10);
+            Assert.True(velnefen.GetComponent<EventCharacter>().IsWalking);
+            Frames(60);
+            Assert.Equal(6f, velnefen.position.x, 2);
+            Assert.Equal("Idle", velnefen.GetComponent<SkeletonAnimation>().AnimationName);
+        }
+
+        [Fact]
+        public void Job3_TalksAndTheStoryChainGiftMissionStepsAndReport()
+        {
+            GameServer.Player me = Start("Momo");
+            OpenMap();
+            Assert.True(EnterMap("20001"), Why());
+
+            // A bubble talk and a main talk finish at once, with no request.
+            Npc("Teacher").EventAction();
+            Assert.True(Run(() => Panel<TalkBubbleUI>() != null, 60));
+            Assert.Contains("TextBubble \"Tap the people you meet to talk with them.\"", Screen);
+            TalkThrough();
+            Npc("Mochi").EventAction();
+            Assert.True(Run(() => Screen.Contains("TextTalk \"Welcome to Main Street, Momo!\""), 300), Why());
+            TalkThrough();
+            Assert.DoesNotContain(Requests, r => r.Contains("Event_Trigger"));
+
+            // The gift: two Bone Toys.
+            Talk("Postman");
+            Assert.True(Run(() => Panel<RewardPanel>() != null, 120));
+            Assert.Contains("TextName \"Bone Toy\"", Screen);
+            TakeReward();
+            Assert.Equal(2, me.Holds(GameServer.OwnerKind.Item, 30001));
+
+            // The florist's mission, the basket's steps, the report.
+            Talk("Florist");
+            Assert.True(Run(() => Panel<MessageBox>() != null, 120));
+            Assert.Contains("Bone Toys for the Florist", Panel<MessageBox>().TextMessage.text);
+            Panel<MessageBox>().OnButtonConfirmClicked();
+            Frames(30);
+            Assert.Equal(GameServer.MissionFlag.Taken, me.Missions[5001].Step);
+            for (int step = 1; step <= 2; step++)
+            {
+                Talk("Basket");
+                Assert.True(Run(() => Panel<QuestResultPanel>() != null, 120));
+                Assert.Equal(": " + step + "/2", Panel<QuestResultPanel>().TextInfo.text);
+                Panel<QuestResultPanel>().OnButtonCloseClicked();
+                TakeReward();
+                Frames(20);
+            }
+            Assert.Equal(0, me.Holds(GameServer.OwnerKind.Item, 30001));
+            Assert.Null(Npc("Basket"));
+            Assert.Equal(GameServer.MissionFlag.Ready, me.Missions[5001].Step);
+
+            Talk("Florist");
+            Assert.True(Run(() => Panel<QuestResultPanel>() != null, 300), Why());
+            Assert.Equal("Biscuit", Panel<PetIsComing>().TextName.text);
+            Assert.Contains("TextTitle \"The Florist's Thanks\"", Screen);
+            Assert.NotNull(me.Character(11004));
+            Assert.Equal(GameServer.MissionFlag.Done, me.Missions[5001].Step);
+            Assert.Contains(1006, me.EventsDone);
+        }
+
+        [Fact]
+        public void Job3_RecipeLotteryAndBattleEvents()
+        {
+            GameServer.Player me = Start("Momo");
+            me.EventsDone.Add(1006);
+            SignInAgain();
+            DebugTutorialMenu.ByPassAll();
+            OpenMap();
+            Assert.True(EnterMap("20001"), Why());
+
+            Talk("Gardener");
+            Assert.True(Run(() => Panel<MessageBox>() != null, 120));
+            Assert.Contains("Herb Candy", Panel<MessageBox>().TextMessage.text);
+            Panel<MessageBox>().OnButtonConfirmClicked();
+            Assert.True(me.MixTables.ContainsKey(1));
+            Assert.True(ManagerSave.Flags.IsMixExist(1));
+
+            int coin = me.Coin;
+            EventObj explore = Object.FindObjectsOfType<EventObj>().First(x => x.name.StartsWith("ExpoleEventObject"));
+            explore.EventAction();
+            Assert.True(Run(() => Panel<RewardPanel>() != null, 120), Why());
+            Assert.Equal(coin + 100, me.Coin);
+            Assert.Equal(1, me.LotteriesUsed(20001));
+            Assert.False(explore.gameObject.activeSelf);
+            TakeReward();
+            Assert.Contains("ExpoleEventText \"1 / 3\"", Screen);
+
+            Npc("Crow").EventAction();
+            Assert.True(Run(() => Panel<BattlePreparePanel>() != null, 120), Why());
+            Assert.Equal(2, ManagerTempInfo.Temp.NewBattleCache.EventID);
+        }
+
+        [Fact]
+        public void Mistake_ReportingWithoutTheBoneToysOnlyPlaysTheReminder()
+        {
+            GameServer.Player me = Start("Momo");
+            SetStory(GameServer.MissionFlag.Taken, 0);
+            OpenMap();
+            Assert.True(EnterMap("20001"), Why());
+            Assert.Null(Npc("Basket"));
+
+            Npc("Florist").EventAction();
+            Assert.True(Run(() => Screen.Contains("Bring some first.\""), 300), Why());
+            TalkThrough();
+            Frames(30);
+            Assert.DoesNotContain(Requests, r => r.Contains("Event_Trigger"));
+            Assert.Equal(GameServer.MissionFlag.Taken, me.Missions[5001].Step);
+            Assert.DoesNotContain(1006, me.EventsDone);
+            Assert.Null(Panel<QuestResultPanel>());
+        }
+    }
+}
