@@ -239,6 +239,109 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Job4_MissionTrackerOffScreenHintAndFlagsOfTheSave()
+        {
+            Start("Momo");
+            SetStory(GameServer.MissionFlag.Taken, 1);
+            Assert.Equal(GameServer.MissionFlag.Taken, ManagerSave.Flags.MissionFlags.Single(x => x.ID == 5001).Step);
+            Assert.True(ManagerSave.Flags.ChcekEvent(1003));
+            OpenMap();
+            Assert.True(EnterMap("20001"), Why());
+
+            Panel<EventPanel>().OnOpenMissionTrackerButtonClicked();
+            GeneralQuestTackerInfo row = Panel<GeneralQuestTackerInfo>();
+            Assert.Equal("Bone Toys for the Florist", row.QuestTitle.text);
+            Assert.Equal("0 / 2", row.ProcessStepText.text);
+            Assert.Contains("\"Go on\"", Screen);
+            Panel<GameQuestHintPanel>().OnTrackerClicked(row);
+            Frames(5);
+            Assert.Null(Panel<GameQuestHintPanel>());
+
+            // The battle NPC far right of the screen has its hint at the right edge; the hint rolls the map there.
+            Assert.True(Run(() => Panel<GeneralEventHintInfo>() != null, 30));
+            GeneralEventHintInfo hint = Panel<EventPanel>().RightHintContainer.GetComponentsInChildren<GeneralEventHintInfo>()[0];
+            Assert.Equal(Npc("Crow").transform.position.x, hint.EventObjectPos.x);
+            Panel<EventPanel>().OnGotoEventHint(hint);
+            Frames(30);
+            Assert.Equal(Npc("Crow").transform.position.x, Camera.main.transform.position.x, 1);
+            Assert.NotNull(Panel<NavigationPanel>());
+        }
+
+        [Fact]
+        public void Job5_TeleportInAndOutSevenTimesThenToTheSchoolAndHome()
+        {
+            Start("Momo");
+            OpenMap();
+            Assert.True(EnterMap("20001"), Why());
+            Transform velnefen = GameObject.Find("EventCharacter").transform;
+            EventTeleport door = Object.FindObjectsOfType<EventTeleport>().First(x => x.name == "HouseDoor");
+            for (int i = 0; i < FatVelnefenProgram.Threshold; i++)
+            {
+                door.OnClick();
+                Assert.True(Run(() => Panel<EventTeleportPanel>() != null, 120), Why());
+                Assert.True(PlayerPrefs.HasKey(TeleportSingleton.TeleportPref));
+                Assert.Equal(door.TeleportTraget.position.x, Camera.main.transform.position.x, 1);
+                Assert.Equal("Main Street", Panel<EventTeleportPanel>().ExitText.text);
+                Panel<EventTeleportPanel>().OnExitClick();
+                Assert.True(Run(() => Mathf.Abs(velnefen.position.x - door.transform.position.x) < 0.1f && EventScrollController.Controller.CanDrag, 120), Why());
+                Assert.False(PlayerPrefs.HasKey(TeleportSingleton.TeleportPref));
+            }
+            Assert.Equal(FatVelnefenProgram.FatVelnefenPath, velnefen.GetComponent<SkeletonAnimation>().skeletonDataAsset.name);
+
+            Object.FindObjectsOfType<EventTeleport>().First(x => x.name == "SchoolGate").OnClick();
+            Assert.Equal("Walk on to the school?", Panel<EventTeleportPanel>().ExitText.text);
+            Panel<EventTeleportPanel>().OnExitClick();
+            Assert.True(Run(() => EventManager.Manager != null && EventManager.Manager._SceneryName == "20006" && Panel<EventPanel>() != null, 1500), Why());
+            Assert.NotNull(Npc("Chick"));
+
+            Panel<EventPanel>().OnReturnToBaseButtonClicked();
+            Panel<MessageBox>().OnButtonConfirmClicked();
+            Assert.True(Run(AtHome, 1500), Why());
+        }
+
+        [Fact]
+        public void Job6_EventLockOpensAfterItsEventAndTheSystemNoticeShowsOnce()
+        {
+            Start("Momo");
+            EventLockerUI locker = MainGameBasePanel.Instance.MixItemLocker;
+            Assert.True(locker.Locked);
+            Assert.True(locker.ImageLocker.gameObject.activeSelf);
+            locker.OnClicked();
+            Assert.Contains("first", Panel<MessageBox>().TextMessage.text);
+            Panel<MessageBox>().OnButtonCancelClicked();
+            Assert.Null(Panel<MixItemPanel>());
+
+            new DebugTutorialMenu().PassEvent(2);
+            Assert.True(Run(() => !locker.Locked, 120), Why());
+            Assert.False(locker.ImageLocker.gameObject.activeSelf);
+            Assert.True(locker.FirstTime);
+            locker.OnClicked();
+            Assert.NotNull(Panel<MixItemPanel>());
+            Assert.False(locker.FirstTime);
+            Assert.Equal(1, PlayerPrefs.GetInt(locker.FirstTimeKey));
+
+            // Back from the story battle: its end talk, then the notice of the system it opens, once.
+            for (int time = 0; time < 2; time++)
+            {
+                ManagerTempInfo.Temp.NewBattleCache.Setup(2, 1, eBattleDifficulty.Easy, true, "Crow");
+                ManagerTempInfo.Temp.NewBattleCache.LocalData.EndTalk = 1001;
+                ManagerTempInfo.Temp.NewBattleCache.LocalData.BattleOver = true;
+                ManagerMain.GameMain.ChangeEventScene("20001");
+                Assert.True(Run(() => Panel<TalkPanel>() != null, 1500), Why());
+                TalkThrough();
+                Frames(30);
+                if (time == 0)
+                {
+                    Assert.Equal(LocalizeManager.Instance.GetMessage("SystemOpenHintInfo_1"), Panel<SystemOpenHintPanel>().SystemOpenInfoText.text);
+                    Panel<SystemOpenHintPanel>().OnButtonCloseClicked();
+                }
+                else
+                    Assert.Null(Panel<SystemOpenHintPanel>());
+            }
+            Assert.Contains("\"2\"", PlayerPrefs.GetString("SystemOpen"));
+        }
+
+        [Fact]
         public void Mistake_ReportingWithoutTheBoneToysOnlyPlaysTheReminder()
         {
             GameServer.Player me = Start("Momo");
