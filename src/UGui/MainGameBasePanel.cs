@@ -199,6 +199,7 @@ namespace UGui
 			UIHelper.SetActive (this.RightRoom, true);
 			ZalviMex.AlbumHelper.RefreshAlbumNew();
 			GetWhoComing();
+			CreateFriendMsgBoard();
 		}
 
 		void CreateFriendMsgBoard()
@@ -221,6 +222,8 @@ namespace UGui
 
 			if (FriendMessageBoardIcon != null)
 			{
+				// An empty id is the player's own board.
+				FriendMessageBoardIcon.Refresh(string.Empty, ManagerSave.Player.PlayerName, ManagerSave.Player.FindCharacter(ManagerSave.Player.SupportId));
 			}	 
 		}
 

@@ -27,9 +27,10 @@ namespace ZalviMex
         public GameObject SeparateObj;
         public GameObject Container;
 
-        public BaseChildComponent ChatNews;
-        public BaseChildComponent ChatMember;
-        public BaseChildComponent ChatPlayer;
+        /// <summary>The templates of a news line, another player's line and the player's own.</summary>
+        public ChatBaseUI ChatNews;
+        public ChatBaseUI ChatMember;
+        public ChatPlayerUI ChatPlayer;
 
         public InputField InputUI;
         public Button SendMsgButton;
@@ -172,6 +173,23 @@ namespace ZalviMex
                 }
                 PlayerPrefs.SetString(LastReadChatTimeKey, chats[chats.Count - 1].time);
             }
+        }
+
+        /// <summary>
+        /// Takes every line off the list, so that the lines of another chat can follow from the
+        /// first serial number.
+        /// </summary>
+        protected void RemoveLines()
+        {
+            PrepareList();
+            foreach (BaseChildComponent line in Datas)
+            {
+                Destroy(line.gameObject);
+            }
+            Datas.Clear();
+            PlayerTempChat.Clear();
+            mLastSID = 0;
+            UIHelper.SetActive(SeparateObj, false);
         }
 
         /// <summary>

@@ -1,15 +1,24 @@
+using System.Collections.Generic;
 using UGui;
+using UnityEngine;
 using ZalviMex.NetworkData;
 
 namespace ZalviMex
 {
     /// <summary>
-    /// Chat with one friend in ChatPanel (chat/getFriendChat, chat/friendChat). FriendId is the
-    /// friend chatted with; with none chosen the channel shows nothing and sends nothing.
+    /// Chat with one friend in ChatPanel (chat/getFriendChat, chat/friendChat). The friends are
+    /// listed in FriendContainer (FriendChatUI rows, marked New for those who wrote unread lines:
+    /// chat/haveNewFriendChat); a row's detail button or SelectFriendPanel picks the friend chatted
+    /// with (FriendId). With none chosen the channel shows no lines and sends nothing.
     /// </summary>
     public class ChatFriendChannel : ChatChannelBase
     {
         public string FriendId;
+
+        public GameObject FriendContainer;
+        public FriendChatUI FriendPrefab;
+
+        protected List<FriendChatUI> FriendRows = new List<FriendChatUI>();
 
         protected override string LastReadChatTimeKey
         {
@@ -19,6 +28,77 @@ namespace ZalviMex
         public override void Refresh()
         {
             base.Refresh();
+            RefreshFriendList();
+            SendFriendChatRequestToServer(true, true);
+        }
+
+        /// <summary>
+        /// One row per friend, the chosen one selected; then the friends with unread lines are
+        /// marked.
+        /// </summary>
+        void RefreshFriendList()
+        {
+            List<FriendInfoData> friends = ManagerSave.Player.GetPlayerFriends();
+            FriendRows = FriendContainer.GetComponentsInChildren<FriendChatUI>(FriendPrefab, friends.Count);
+            for (int i = 0; i < FriendRows.Count; i++)
+            {
+                FriendRows[i].Refresh(friends[i], null, SelectFriend);
+                FriendRows[i].Select = friends[i].PlayerID == FriendId;
+            }
+
+            ManagerConnect.ConnectChat.RequestHaveNewFriendChat((ret, response) =>
+            {
+                if (ret == false)
+                {
+                    return;
+                }
+                foreach (FriendChatUI row in FriendRows)
+                {
+                    row.New = row.InfoData.PlayerID != FriendId && response.NewChat.Contains(row.InfoData.PlayerName);
+                }
+            }, false);
+        }
+
+        /// <summary>
+        /// Picks the friend in SelectFriendPanel; closing it without a pick keeps the chat as it is.
+        /// </summary>
+        public void OnButtonSelectFriendClicked()
+        {
+            UIAudioHelper.Play(eAudioType.Enter);
+            SelectFriendPanel panel = CanvasControl.Instance.ShowPanel<SelectFriendPanel>(SelectFriendPanel.Name);
+            if (panel != null)
+            {
+                panel.Refresh(inPlayerId =>
+                {
+                    if (!string.IsNullOrEmpty(inPlayerId))
+                    {
+                        SelectFriend(inPlayerId);
+                    }
+                });
+            }
+        }
+
+        /// <summary>
+        /// Chats with that friend from now on: the lines of the earlier chat go, the friend's are
+        /// asked for.
+        /// </summary>
+        public void SelectFriend(string inPlayerId)
+        {
+            if (inPlayerId == FriendId)
+            {
+                return;
+            }
+            CancelInvoke();
+            RemoveLines();
+            FriendId = inPlayerId;
+            foreach (FriendChatUI row in FriendRows)
+            {
+                row.Select = row.InfoData.PlayerID == FriendId;
+                if (row.Select)
+                {
+                    row.New = false;
+                }
+            }
             SendFriendChatRequestToServer(true, true);
         }
 
@@ -72,9 +152,11 @@ namespace ZalviMex
                 return;
             }
 
-            ManagerConnect.ConnectChat.RequestFriendChatMsg(FriendId, mLastSID, (ret, response) =>
+            string friendId = FriendId;
+            ManagerConnect.ConnectChat.RequestFriendChatMsg(friendId, mLastSID, (ret, response) =>
             {
-                if (ret == false)
+                // A reply for a friend no longer chosen is dropped.
+                if (ret == false || friendId != FriendId)
                 {
                     return;
                 }

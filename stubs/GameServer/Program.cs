@@ -1,4 +1,4 @@
-// Stands in for the game's server machines: starts the server stand-in on 127.0.0.1 and keeps it running until Ctrl+C.
+// Stands in for the game's server machines: starts the server stand-in on 127.0.0.1 and keeps it running until Ctrl+C; takes the operator's news lines when its input is piped in.
 using System;
 using System.Threading;
 
@@ -33,6 +33,20 @@ namespace GameServer
                 return 1;
             }
             Console.WriteLine("GameServer: listening on " + server.Address);
+            // The operator's news: with its input piped in, each line "news <text>" is posted to the
+            // news ticker and the world chat (the system messages).
+            if (Console.IsInputRedirected)
+            {
+                new Thread(() =>
+                {
+                    string line;
+                    while ((line = Console.ReadLine()) != null)
+                    {
+                        if (line.StartsWith("news ", StringComparison.Ordinal))
+                            server.PostNews(line.Substring(5).Trim());
+                    }
+                }) { IsBackground = true }.Start();
+            }
 
             ManualResetEventSlim stop = new ManualResetEventSlim();
             Console.CancelKeyPress += (sender, e) => { e.Cancel = true; stop.Set(); };

@@ -65,6 +65,16 @@ namespace GameServer
             Route("Guild/Guild_Reward", GuildReward);
         }
 
+        /// <summary>Posts a system message (the operator's news): the news ticker (info/systemMsg) and the world chat show it.</summary>
+        public void PostNews(string inText)
+        {
+            if (inText.Length == 0)
+                return;
+            lock (gate)
+                State.AddChat(State.SystemMessages, State.KindNews, null, inText, DateTime.UtcNow);
+            Write("news " + inText);
+        }
+
         #region Friends
         /// <summary>The other player of this id; NotFound when there is none or it is the player.</summary>
         Player Other(Player inPlayer, string inId)

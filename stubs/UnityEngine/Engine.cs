@@ -78,7 +78,7 @@ namespace UnityEngine
         }
 
         /// <summary>The screen as text: one line per active GameObject, indented by depth, in sibling order, with the text
-        /// of each UI Text on it (root objects in creation order).</summary>
+        /// of each UI Text and InputField on it (root objects in creation order).</summary>
         public static string DumpHierarchy()
         {
             System.Text.StringBuilder sb = new System.Text.StringBuilder();
@@ -93,6 +93,7 @@ namespace UnityEngine
             sb.Append(' ', depth * 2).Append(go.name);
             foreach (Component c in go.components)
                 if (c is UI.Text t && !t.destroyed) sb.Append(" \"").Append(t.text.Replace("\n", "\\n")).Append('"');
+                else if (c is UI.InputField f && !f.destroyed) sb.Append(" \"").Append(f.text.Replace("\n", "\\n")).Append('"');
             sb.Append('\n');
             foreach (Transform child in go.transform.children) Dump(sb, child.gameObject, depth + 1);
         }
@@ -431,8 +432,10 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            foreach (GameObject go in SceneObjects())
-                if (go.transform.parent == null) DestroyNow(go);
+            // Objects made by OnDestroy while the others go are destroyed as well.
+            for (int pass = 0; pass < 3 && SceneObjects().Length > 0; pass++)
+                foreach (GameObject go in SceneObjects())
+                    if (go.transform.parent == null) DestroyNow(go);
             scene.Clear();
             pendingStart.Clear();
             coroutines.Clear();

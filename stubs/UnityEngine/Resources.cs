@@ -121,6 +121,30 @@ namespace UnityEngine
             }
         }
 
+        static void Link(GameObject go, string left, string right)
+        {
+            int dot = left.LastIndexOf('.');
+            GameObject owner = dot <= 0 ? go : Child(go, left.Substring(0, dot));
+            string fieldName = left.Substring(dot + 1);
+            GameObject target = Child(go, right);
+            foreach (Component c in owner.components)
+            {
+                FieldInfo f = c.GetType().GetField(fieldName, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+                if (f == null) continue;
+                object old = f.GetValue(c);
+                GameObject blank = old is Component part ? part.gameObject : old as GameObject;
+                if (blank != null && blank != target && blank.transform._parent == owner.transform) Unparent(blank);
+                f.SetValue(c, f.FieldType == typeof(GameObject) ? target : (object)target.GetComponent(f.FieldType));
+            }
+        }
+
+        // A blank child that a link replaced leaves the prefab.
+        static void Unparent(GameObject child)
+        {
+            child.transform._parent.children.Remove(child.transform);
+            child.transform._parent = null;
+        }
+
         // The component of this type on a parent of go, nearest first; null when none has one.
         static Component Ancestor(GameObject go, Type type)
         {
@@ -136,7 +160,9 @@ namespace UnityEngine
         // that folder. A line is one of:
         //   Type                    a component (an engine type or the game's) added blank to the prefab's root;
         //   child/path: Type ...    a child object at that path (made where missing), holding those components;
-        //   Field[n]                the root component's array or list field Field filled with n blank children.
+        //   Field[n]                the root component's array or list field Field filled with n blank children;
+        //   path.Field = other/path the field Field of the component at path (a child path) refers to the object at
+        //                           other/path (its component of the field's type), which several components share.
         // An AudioSource gets a blank clip named after the prefab.
         static GameObject Described(string path, GameObject go)
         {
@@ -148,7 +174,10 @@ namespace UnityEngine
                 string text = line.Trim();
                 int colon = text.IndexOf(':');
                 int bracket = text.IndexOf('[');
-                if (colon >= 0)
+                int equals = text.IndexOf('=');
+                if (equals > 0)
+                    Link(go, text.Substring(0, equals).Trim(), text.Substring(equals + 1).Trim());
+                else if (colon >= 0)
                 {
                     GameObject child = Child(go, text.Substring(0, colon).Trim());
                     foreach (string name in text.Substring(colon + 1).Split(' ', StringSplitOptions.RemoveEmptyEntries))

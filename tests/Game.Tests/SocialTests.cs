@@ -120,5 +120,219 @@ namespace Game.Tests
             OpenFriends(FriendInfoPanel.eFriendInfoPage.MyFriend);
             Shows("TextPlayerName \"Alice\"");
         }
+    
+        [Fact]
+        public void Job4_GiftToAllFriendsAndSupportItems()
+        {
+            GameServer.Player bob = NewPlayer("Bob");
+            GameServer.Player carol = NewPlayer("Carol");
+            GameServer.Player alice = NewPlayer("Alice");
+            BeFriends(alice, bob);
+            BeFriends(alice, carol);
+            alice.Items[30001] = 3;
+            SignInAgain();
+
+            // After a battle that Bob helped in, BattleVictoryPanel offers the support panel.
+            ItemSupportPanel support = CanvasControl.Instance.ShowPanel<ItemSupportPanel>(ItemSupportPanel.Name);
+            support.Refresh(new System.Collections.Generic.Dictionary<string, string> { { bob.PlayerId, "Bob" } }, null);
+            Frames(5);
+            support.OnSelectItem(true);
+            Confirm();
+            Assert.True(Run(() => bob.Mails.Count == 1), Why());
+            Assert.Equal(2, alice.Items[30001]);
+
+            OpenFriends(FriendInfoPanel.eFriendInfoPage.MyFriend);
+            Shows("TextPlayerName \"Carol\"");
+            MyFriendPage page = Panel<MyFriendPage>();
+            page.OnButtonSupperAllCount();
+            Frames(5);
+            page.OnSelectItem();
+            Confirm();
+            Assert.True(Run(() => Panel<RewardPanel>() != null), Why());
+            Shows("TextSupper \"Given today\"");
+            Assert.Equal(1, alice.Items[30001]);
+            Assert.Single(bob.Mails);
+            Assert.Single(carol.Mails);
+            Assert.Equal(1, ManagerSave.Player.Items.Find(x => x.DataID == 30001).OwnerCount);
+        }
+    
+        [Fact]
+        public void Job5_VisitFriendsPetRoomsAndShineAPet()
+        {
+            GameServer.Player bob = NewPlayer("Bob");
+            GameServer.Player carol = NewPlayer("Carol");
+            GameServer.Player alice = NewPlayer("Alice");
+            BeFriends(alice, bob);
+            BeFriends(alice, carol);
+            SignInAgain();
+
+            Object.FindObjectOfType<DockPanel>().OnButtonGoFriendRoomClicked();
+            Assert.True(Run(() => Panel<FriendInteractivePanel>() != null), Why());
+            Frames(5);
+            FriendInteractiveInfo bobCard = Object.FindObjectsOfType<FriendInteractiveInfo>().First(x => x.Data is FriendInfoData d && d.PlayerID == bob.PlayerId);
+            Panel<FriendInteractivePanel>().OnButtonFriendInteractiveClicked(bobCard);
+            Shows("FriendName \"Bob's room\"");
+            Assert.Equal(1, bob.Popularity);
+
+            Panel<FriendPetRoomPanel>().OnButtonNextFriendClicked(true);
+            Shows("FriendName \"Carol's room\"");
+
+            FriendPetRoomPanel room = Panel<FriendPetRoomPanel>();
+            Assert.True(Run(() => room.ButtonEventList.Exists(x => x.gameObject.activeInHierarchy)), Why());
+            room.OnButtonEventClicked(room.ButtonEventList.First(x => x.gameObject.activeInHierarchy));
+            Assert.True(Run(() => Panel<RewardPanel>() != null), Why());
+            Assert.Contains(carol.PlayerId, alice.ShinedToday);
+            Assert.Equal(10, alice.FriendCoin);
+        }
+    
+        /// <summary>The row of the open list of type T whose data is that player's.</summary>
+        static FriendBoardItem BoardItem(string inPlayerId)
+        {
+            return Object.FindObjectsOfType<FriendBoardItem>().First(x => x.gameObject.activeInHierarchy && x.Data != null && x.Data.player_id == inPlayerId);
+        }
+
+        [Fact]
+        public void Job6_MessageBoardPostDeleteIntroduction()
+        {
+            GameServer.Player alice = NewPlayer("Alice");
+            string alicePath = DataPath;
+            GameServer.Player bob = NewPlayer("Bob");
+            BeFriends(alice, bob);
+            SignInAgain();
+
+            // Bob writes on Alice's board from her room, takes it back, writes again.
+            Object.FindObjectOfType<DockPanel>().OnButtonGoFriendRoomClicked();
+            Assert.True(Run(() => Panel<FriendInteractivePanel>() != null), Why());
+            Frames(5);
+            Panel<FriendInteractivePanel>().OnButtonFriendInteractiveClicked(Object.FindObjectsOfType<FriendInteractiveInfo>().First(x => x.Data != null));
+            Shows("FriendName \"Alice's room\"");
+            Panel<FriendPetRoomPanel>().GetComponentInChildren<FriendMessageBoardIconPanel>().OnMsgButtonClicked();
+            FriendBoardPanel board = Panel<FriendBoardPanel>();
+            Assert.NotNull(board);
+            board.BoardEdit.text = "Hello Alice";
+            board.OnSendMsgButtonClicked();
+            Shows("Msg \"Hello Alice\"");
+            board.OnDeleteBoardButtonClicked(BoardItem(bob.PlayerId));
+            Confirm();
+            Gone("Msg \"Hello Alice\"");
+            Assert.Empty(alice.Board);
+            board.BoardEdit.text = "Nice room";
+            board.OnSendMsgButtonClicked();
+            Shows("Msg \"Nice room\"");
+
+            // Alice reads it on her own board, sets her introduction and deletes the message.
+            SignInAgain(alicePath);
+            Shows("TextMessage \"Nice room\"");
+            Panel<FriendMessageBoardIconPanel>().OnMsgButtonClicked();
+            board = Panel<FriendBoardPanel>();
+            Shows("Msg \"Nice room\"");
+            board.TextMyInfo.text = "I like cats";
+            board.OnMyInfoEndEdit();
+            Confirm();
+            Assert.True(Run(() => alice.Introduction == "I like cats"), Why());
+            board.OnDeleteBoardButtonClicked(BoardItem(bob.PlayerId));
+            Confirm();
+            Gone("Msg \"Nice room\"");
+            Assert.Empty(alice.Board);
+            Shows("TextMyInfo \"I like cats\"");
+        }
+    
+        /// <summary>Opens the chat from the header and sends inText on the channel shown.</summary>
+        static ChatPanel Say(string inText)
+        {
+            ChatPanel chat = Panel<ChatPanel>();
+            if (chat == null)
+            {
+                Object.FindObjectOfType<InspectPanel>().OnButtonChatClicked();
+                Assert.True(Run(() => Panel<ChatPanel>() != null));
+                chat = Panel<ChatPanel>();
+            }
+            chat.MyInput.text = inText;
+            chat.OnButtonSendClicked();
+            Frames(20);
+            return chat;
+        }
+
+        [Fact]
+        public void Job8_WorldChatBannedWordsAndNewsTicker()
+        {
+            NewPlayer("Bob");
+            Say("Hello world");
+            Shows("MessageText \"Hello world\"");
+            Say("you are stupid");
+            Shows("MessageText \"you are ****\"");
+
+            NewPlayer("Alice");
+            Server.PostNews("Server maintenance at noon");
+            Say("Hi Bob");
+            Shows("MessageText \"Hello world\"");
+            Shows("MessageText \"you are ****\"");
+            Shows("MessageText \"Server maintenance at noon\"");
+            Assert.Equal(new[] { "Hello world", "you are stupid", "Hi Bob" }, Server.State.WorldChat.Select(x => x.Message));
+
+            // Past the tutorial, the ticker asks every 30 s (simulated time) and scrolls the news.
+            PlayerPrefs.SetInt("AllTutorialByPass", 1);
+            PlayerPrefs.Save();
+            SignInAgain();
+            Assert.True(Run(() => Panel<NewsTickerPanel>() != null, 2000), Why());
+            Shows("TextMessage \"Server maintenance at noon\"");
+        }
+
+        [Fact]
+        public void HarmlessMistake_EmptyChatLineOrBoardTextIsNotSent()
+        {
+            GameServer.Player bob = NewPlayer("Bob");
+            GameServer.Player alice = NewPlayer("Alice");
+            BeFriends(alice, bob);
+            SignInAgain();
+            int asked = Requests.Count;
+            Say("");
+            Assert.Empty(Server.State.WorldChat);
+
+            Object.FindObjectOfType<DockPanel>().OnButtonGoFriendRoomClicked();
+            Assert.True(Run(() => Panel<FriendInteractivePanel>() != null), Why());
+            Frames(5);
+            Panel<FriendInteractivePanel>().OnButtonFriendInteractiveClicked(Object.FindObjectsOfType<FriendInteractiveInfo>().First(x => x.Data != null));
+            Shows("FriendName \"Bob's room\"");
+            Panel<FriendPetRoomPanel>().GetComponentInChildren<FriendMessageBoardIconPanel>().OnMsgButtonClicked();
+            FriendBoardPanel board = Panel<FriendBoardPanel>();
+            board.BoardEdit.text = "";
+            board.OnSendMsgButtonClicked();
+            Frames(20);
+            Assert.DoesNotContain(Requests, x => x.Contains("chat/worldChat") || x.Contains("homepage/leavemessage"));
+            Assert.Empty(bob.Board);
+        }
+
+        [Fact]
+        public void Job7And9_SelectAFriendAndChatWithThem()
+        {
+            GameServer.Player bob = NewPlayer("Bob");
+            string bobPath = DataPath;
+            GameServer.Player alice = NewPlayer("Alice");
+            BeFriends(alice, bob);
+            SignInAgain();
+
+            ChatPanel chat = Say("");
+            chat.OnButtonSwitchClicked();
+            Assert.Equal(eChatChannel.Friend, chat.MyChannel);
+            chat.FriendChannel.OnButtonSelectFriendClicked();
+            Assert.True(Run(() => Panel<SelectFriendPanel>() != null), Why());
+            Frames(5);
+            SelectFriendPanel select = Panel<SelectFriendPanel>();
+            select.OnButtonConfirmClicked(select.GetComponentsInChildren<GeneralFriendInfo>().First(x => x.InfoData != null && x.PlayerId == bob.PlayerId));
+            Assert.Equal(bob.PlayerId, chat.FriendChannel.FriendId);
+            Assert.NotNull(Panel<ChatPanel>());
+            Say("Hi Bob, shall we play?");
+            Shows("MessageText \"Hi Bob, shall we play?\"");
+
+            SignInAgain(bobPath);
+            chat = Say("");
+            chat.OnButtonSwitchClicked();
+            Assert.True(Run(() => chat.FriendChannel.GetComponentsInChildren<FriendChatUI>().Any(x => x.InfoData != null && x.New)), Why());
+            chat.FriendChannel.GetComponentsInChildren<FriendChatUI>().First(x => x.InfoData != null && x.PlayerId == alice.PlayerId).OnButtonDetailClick();
+            Shows("MessageText \"Hi Bob, shall we play?\"");
+            Say("Yes!");
+            Assert.Equal(new[] { "Hi Bob, shall we play?", "Yes!" }, bob.ChatWith(alice.PlayerId).Select(x => x.Message));
+        }
     }
 }
