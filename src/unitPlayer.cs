@@ -43,6 +43,8 @@ public class unitPlayer
     public List<List<int>> NewStarRewards = new List<List<int>>();
     public DateTime LastTimerReward;
     public DateTime DailyDate;
+    /// <summary>The login days counted for the daily login reward (1 on the first).</summary>
+    public int DailyCount;
     /// <summary>When the current daily missions end.</summary>
     public DateTime MissionClearTime;
     /// <summary>How many equipments the player can hold.</summary>
@@ -348,6 +350,7 @@ public class unitPlayer
         {
             foreach (CharacterData data in inReward.characters)
                 UpdateCharacter(data);
+            RenewCharacterFragment();
         }
         if (inReward.characters_exp != null)
         {
@@ -464,6 +467,17 @@ public class unitPlayer
             CharacterFragments.Add(fragment);
         }
         fragment.character_count = inCount;
+        RenewCharacterFragment();
+    }
+
+    /// <summary>Tells an open character screen that the fragments or characters changed: its fragment page and tab hint.</summary>
+    static void RenewCharacterFragment()
+    {
+        CharacterInfoPanel panel = UGui.CanvasControl.Instance == null ? null : UGui.CanvasControl.Instance.FindPanel<CharacterInfoPanel>();
+        if (panel == null)
+            return;
+        panel.OnRenewCharacterFragment();
+        panel.FragmentPage.OnRenewFragment();
     }
     #endregion
 
