@@ -235,7 +235,7 @@ namespace GameServer
                     continue;
                 player.Change(OwnerKind.Item, itemId, -1);
                 player.GiftedToday.Add(id);
-                friend.SendMail("A gift from a friend", player.Name + " sent you a gift.", player.Name, new[] { new[] { OwnerKind.Item, itemId, 1 } }, now);
+                friend.SendMail(Text("Mail_FriendGiftTitle"), string.Format(Text("Mail_FriendGiftContent"), player.Name), player.Name, new[] { new[] { OwnerKind.Item, itemId, 1 } }, now);
                 reward.Give(OwnerKind.FriendCoin, 0, Tables.Parameter("FriendGiftPoint", 5));
                 list.Add(id);
             }

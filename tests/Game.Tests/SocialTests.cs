@@ -130,6 +130,8 @@ namespace Game.Tests
             BeFriends(alice, bob);
             BeFriends(alice, carol);
             alice.Items[30001] = 3;
+            int bobMails = bob.Mails.Count;
+            int carolMails = carol.Mails.Count;
             SignInAgain();
 
             // After a battle that Bob helped in, BattleVictoryPanel offers the support panel.
@@ -138,7 +140,7 @@ namespace Game.Tests
             Frames(5);
             support.OnSelectItem(true);
             Confirm();
-            Assert.True(Run(() => bob.Mails.Count == 1), Why());
+            Assert.True(Run(() => bob.Mails.Count == bobMails + 1), Why());
             Assert.Equal(2, alice.Items[30001]);
 
             OpenFriends(FriendInfoPanel.eFriendInfoPage.MyFriend);
@@ -151,8 +153,9 @@ namespace Game.Tests
             Assert.True(Run(() => Panel<RewardPanel>() != null), Why());
             Shows("TextSupper \"Given today\"");
             Assert.Equal(1, alice.Items[30001]);
-            Assert.Single(bob.Mails);
-            Assert.Single(carol.Mails);
+            Assert.Equal(bobMails + 1, bob.Mails.Count);
+            Assert.Equal(carolMails + 1, carol.Mails.Count);
+            Assert.Equal("Alice sent you a gift.", carol.Mails.Last().Content);
             Assert.Equal(1, ManagerSave.Player.Items.Find(x => x.DataID == 30001).OwnerCount);
         }
     
@@ -191,6 +194,14 @@ namespace Game.Tests
             return Object.FindObjectsOfType<FriendBoardItem>().First(x => x.gameObject.activeInHierarchy && x.Data != null && x.Data.player_id == inPlayerId);
         }
 
+        /// <summary>Opens the message board of the friend's room once the board has answered.</summary>
+        void OpenRoomBoard()
+        {
+            Assert.True(Run(() => Requests.Any(x => x.Contains("homepage/info {\"id\""))), Why());
+            Frames(10);
+            Panel<FriendPetRoomPanel>().GetComponentInChildren<FriendMessageBoardIconPanel>().OnMsgButtonClicked();
+        }
+
         [Fact]
         public void Job6_MessageBoardPostDeleteIntroduction()
         {
@@ -206,7 +217,7 @@ namespace Game.Tests
             Frames(5);
             Panel<FriendInteractivePanel>().OnButtonFriendInteractiveClicked(Object.FindObjectsOfType<FriendInteractiveInfo>().First(x => x.Data != null));
             Shows("FriendName \"Alice's room\"");
-            Panel<FriendPetRoomPanel>().GetComponentInChildren<FriendMessageBoardIconPanel>().OnMsgButtonClicked();
+            OpenRoomBoard();
             FriendBoardPanel board = Panel<FriendBoardPanel>();
             Assert.NotNull(board);
             board.BoardEdit.text = "Hello Alice";
@@ -294,7 +305,7 @@ namespace Game.Tests
             Frames(5);
             Panel<FriendInteractivePanel>().OnButtonFriendInteractiveClicked(Object.FindObjectsOfType<FriendInteractiveInfo>().First(x => x.Data != null));
             Shows("FriendName \"Bob's room\"");
-            Panel<FriendPetRoomPanel>().GetComponentInChildren<FriendMessageBoardIconPanel>().OnMsgButtonClicked();
+            OpenRoomBoard();
             FriendBoardPanel board = Panel<FriendBoardPanel>();
             board.BoardEdit.text = "";
             board.OnSendMsgButtonClicked();
