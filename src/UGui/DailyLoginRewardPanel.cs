@@ -9,7 +9,7 @@ namespace UGui
     /// The daily login reward of the current server day; shown once a day after the home screen
     /// loads, and from the dock and system menus. One tile (GeneralDailyRewardInfo) per day of the
     /// Dailys table ("Dailys": a gift per day): the days up to today's are claimed (the server
-    /// gives each on the day's first sign-in), today's and tomorrow's are marked. After the last
+    /// mails each on the day's first sign-in), today's and tomorrow's are marked. After the last
     /// day the table starts again, a new round.
     /// </summary>
     public class DailyLoginRewardPanel : BaseUiPanel

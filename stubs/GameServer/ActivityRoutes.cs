@@ -367,20 +367,21 @@ namespace GameServer
             done[index] += amount;
 
             Reward reward = new Reward(player, now);
-            JsonObject lottery = Tables.Row("Lottery", Tables.Int(exchange, "LotteryId"));
-            JsonArray tables = lottery == null ? null : lottery["Tables"] as JsonArray;
-            List<int[]> gifts = tables == null || tables.Count == 0 ? new List<int[]>() : Gifts(tables[0]["Gifts"] as JsonArray, "GiftCount");
-            List<int> chances = new List<int>();
-            foreach (JsonNode gift in tables == null || tables.Count == 0 ? new JsonArray() : (JsonArray)tables[0]["Gifts"])
-                chances.Add(Math.Max(0, Tables.Int(gift as JsonObject, "Chances")));
+            JsonArray tables = Tables.Row("Lottery", Tables.Int(exchange, "LotteryId"))?["Tables"] as JsonArray;
+            JsonArray gifts = tables == null || tables.Count == 0 ? new JsonArray() : tables[0]["Gifts"] as JsonArray ?? new JsonArray();
+            int total = 0;
+            foreach (JsonNode gift in gifts)
+                total += Math.Max(0, Tables.Int(gift as JsonObject, "Chances"));
             for (int n = 0; n < amount && gifts.Count > 0; n++)
             {
-                int total = 0;
-                chances.ForEach(x => total += x);
-                int pick = 0;
-                for (int roll = total > 0 ? random.Next(total) : 0; total > 0 && roll >= chances[pick]; pick++)
-                    roll -= chances[pick];
-                reward.Give(gifts[pick][0], gifts[pick][1], gifts[pick][2]);
+                // By Chances (the first gift when none has a chance).
+                JsonObject gift = (JsonObject)gifts[0];
+                for (int i = 0, roll = total > 0 ? random.Next(total) : -1; roll >= 0 && i < gifts.Count; i++)
+                {
+                    gift = (JsonObject)gifts[i];
+                    roll -= Math.Max(0, Tables.Int(gift, "Chances"));
+                }
+                reward.Give(Tables.Int(gift, "GiftKind"), Tables.Int(gift, "GiftID"), Tables.Int(gift, "GiftCount"));
             }
             JsonArray tickets = new JsonArray();
             foreach (int[] cost in costs)

@@ -209,7 +209,7 @@ namespace UnityEngine
             }
         }
 
-        // The component of type t on the object or the nearest object above it; null when there is none.
+        // The component of that type on the object or the nearest object above it; null when there is none.
         static Component Holder(Transform t, Type type)
         {
             for (; t != null; t = t._parent)
