@@ -89,12 +89,14 @@ namespace UnityEngine
             set { _material = value; ownMaterial = false; }
         }
 
-        // Like Unity, the first read gives this renderer its own copy of the shared material.
+        // Like Unity, the first read gives this renderer its own copy of the shared material; a blank renderer (a
+        // prefab's, which always holds one) gets a blank material of its own.
         public Material material
         {
             get
             {
                 if (!ownMaterial && _material != null) { _material = new Material(_material); ownMaterial = true; }
+                if (_material == null) { _material = new Material { name = gameObject.name }; ownMaterial = true; }
                 return _material;
             }
             set { _material = value; ownMaterial = true; }
@@ -290,8 +292,18 @@ namespace UnityEngine
         public bool enabled { get; set; } = true;
     }
 
-    // Unity's 2D collider: here only its on/off switch (no 2D physics, so no trigger contacts).
-    public class Collider2D : Behaviour { }
+    // Unity's 2D collider: its on/off switch and, for a box, its box, which Triggers2D checks for trigger contacts
+    // (no 2D physics otherwise).
+    public class Collider2D : Behaviour
+    {
+        public bool isTrigger { get; set; }
+        public Vector2 offset { get; set; }
+    }
+
+    public class BoxCollider2D : Collider2D
+    {
+        public Vector2 size { get; set; } = Vector2.one;
+    }
 
     public class BoxCollider : Collider
     {
