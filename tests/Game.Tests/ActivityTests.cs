@@ -90,7 +90,7 @@ namespace Game.Tests
             Panel<MailBoxPanel>().OnButtonTakeAllMailClicked();
             TakeReward();
             Assert.Empty(Me.Mails);
-            Assert.NotNull(ManagerSave.Player.FindCharacter(11002));
+            Assert.NotNull(ManagerSave.Player.FindCharacter(14001));
             Assert.Null(Panel<MailBoxPanel>());
         }
         [Fact]
@@ -163,7 +163,7 @@ namespace Game.Tests
             NewPlayer("Momo");
             Assert.Equal("0", MainGameBasePanel.Instance.NewNotifyText.text);
 
-            // The login reward brings Pepper: Mochi and Pepper's bonding comes alive.
+            // The login reward brings Tofu: the bonding of Mochi and Tofu (and Sesame) comes alive.
             Panel<DockPanel>().OnButtonMailboxClicked();
             Assert.True(Run(() => Panel<MailBoxPanel>() != null && Panel<MailBoxPanel>().MailInfos.Count == 2), Why());
             Mail("Login reward").OnButtonGotMailClicked();
@@ -173,17 +173,17 @@ namespace Game.Tests
             Shows("Always HP+10 ATK+2 DEF+2");
             Assert.True(Run(() => Panel<AlbumBondingActivePanel>() == null), Why());
 
-            // At home next time the album button shows the combo whose prize waits.
+            // At home next time the album button shows the combos whose prizes wait.
             SignInAgain();
-            Assert.Equal("1", MainGameBasePanel.Instance.NewNotifyText.text);
-            Assert.Equal(1, MainGameBasePanel.Instance.AlbumNewCount);
+            Assert.Equal("2", MainGameBasePanel.Instance.NewNotifyText.text);
+            Assert.Equal(2, MainGameBasePanel.Instance.AlbumNewCount);
 
-            // Pets (2 of 3 owned), enemies (one unlocked), story, wiki.
+            // Pets (4 of 5 owned), enemies (one unlocked), story, wiki.
             MainGameBasePanel.Instance.OnButtonAlbumClicked();
             Assert.True(Run(() => Panel<AlbumPanel>() != null && Panel<AlbumPanel>().Currentpage == AlbumPanel.eAlbumPage.Character), Why());
             AlbumPanel album = Panel<AlbumPanel>();
-            Shows("Collected 2/3");
-            Shows("Sesame");
+            Shows("Collected 4/5");
+            Shows("Mugi");
             album.CharacterPage.OnEnemyClick();
             Shows("Collected 1/2");
             Shows("Stray Crow");
@@ -204,8 +204,8 @@ namespace Game.Tests
             Assert.Equal(crystal + 20, Me.Crystal);
             Assert.Contains(Me.AlbumFlags, x => x[0] == 1 && x[1] == 1);
             Shows("Collected 1/2");
-            Assert.False(album.ComboPage.DetailPage.ButtonObject.activeSelf);
-            Assert.Equal("0", MainGameBasePanel.Instance.NewNotifyText.text);
+            Assert.Equal(2, album.ComboPage.DetailPage.IconData.ID);
+            Assert.Equal("1", MainGameBasePanel.Instance.NewNotifyText.text);
         }
         [Fact]
         public void TimedRewardShowsItsButtonWhileTheWindowIsOpenAndGivesTheReward()
@@ -248,7 +248,7 @@ namespace Game.Tests
             Assert.Equal("2", icons[0].TextRestCount.text);
             panel.DetailOne.OnIconClicked(icons[1]);
             Assert.Equal("You do not have enough coupons.", Confirm());
-            Assert.Null(Me.Character(11003));
+            Assert.Null(Me.Character(14002));
         }
 
         [Fact]

@@ -59,8 +59,7 @@ namespace Game.Tests
             DataPath = inDataPath ?? Path.Combine(Path.GetTempPath(), "game-session-" + Guid.NewGuid().ToString("N"));
             EngineHost.PersistentDataPath = DataPath;
             EngineHost.ResourcesPath = null;
-            // As in a new process: the game data (and with it the messages) is read again, the despatches fetched again.
-            ManagerData.IsReady = false;
+            // As in a new process: the despatches are fetched again.
             DespatchPanel.DespatchRefreshTime = default(DateTime);
             Scenes.Register(Server.Address);
             Scenes.Start();
