@@ -38,6 +38,8 @@ public class LocalizeManager : Util.Framework
     private void Awake()
     {
         _instance = this;
+        // A manager made after the Message table was read (e.g. after a reload) uses it at once.
+        _messages = ManagerData.dMessageList ?? new Dictionary<string, baseLocalMessage>();
     }
 
     /// <summary>The name of the current language, written in that language.</summary>

@@ -1,23 +1,23 @@
 using System.Linq;
 using UGui;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 using Xunit.Abstractions;
 using ZalviMex;
 
 namespace Game.Tests
 {
+    /// <summary>
+    /// The jobs of the battle and of PvP (issue 10), numbered as in the issue, each from the home
+    /// screen through the game's own handlers against the server stand-in.
+    /// </summary>
     public class BattleJobTests : Session
     {
         readonly ITestOutputHelper output;
         public BattleJobTests(ITestOutputHelper inOutput) { output = inOutput; }
 
-        static string Short(string inScreen)
-        {
-            return string.Join("\n", inScreen.Split('\n').Where(l => l.Contains("\"") || l.Trim().EndsWith("Panel") || l.Contains("Entry")));
-        }
-
-        /// <summary>A player who won these battles on Easy (all stars) and holds battle items, signed in again.</summary>
+        /// <summary>A new player who won these battles on Easy with every star (their events done) and holds battle items, signed in again.</summary>
         GameServer.Player Veteran(string inName, params int[] inWon)
         {
             NewPlayer(inName);
@@ -32,7 +32,24 @@ namespace Game.Tests
             me.Items[30101] = 3;
             me.Items[30102] = 2;
             SignInAgain();
+            // The battle tutorials were played on this device.
+            foreach (E_TutorialFlag flag in new[] { E_TutorialFlag.MainPart2, E_TutorialFlag.MainPart3, E_TutorialFlag.EditTeam2 })
+                Util.FrameworkManager.GetFramework<TutorialManager>().SaveFinsihed(flag);
             return me;
+        }
+
+        /// <summary>Starts the battle of the prepare page, accepting the game's warnings, until its first wave is under way.</summary>
+        static GameBattleMode StartBattle(PrepareMissionPage inPage)
+        {
+            inPage.OnButtonStartClicked();
+            Frames(5);
+            while (Panel<MessageBox>() != null)
+            {
+                Panel<MessageBox>().OnButtonConfirmClicked();
+                Frames(5);
+            }
+            Assert.True(Run(() => Object.FindObjectOfType<GameBattleMode>() is GameBattleMode mode && mode.IsInitialized, 600));
+            return Object.FindObjectOfType<GameBattleMode>();
         }
 
         static MainBattleStageUI StageSelect()
@@ -42,32 +59,167 @@ namespace Game.Tests
             return Panel<MainBattleStageUI>();
         }
 
-        [Fact]
-        public void Explore()
+        static StageEntryHandler Stage(int inEventId)
         {
-            Veteran("Rex", 101, 2);
+            return Object.FindObjectsOfType<StageEntryHandler>().First(x => x.gameObject.activeInHierarchy && x.EventID == inEventId);
+        }
+
+        /// <summary>The lines of the screen print under the first object of that name (its own line first).</summary>
+        static string Part(string inName)
+        {
+            string[] lines = Screen.Split('\n');
+            int start = System.Array.FindIndex(lines, l => l.Trim() == inName || l.Trim().StartsWith(inName + " "));
+            if (start < 0)
+                return string.Empty;
+            int indent = lines[start].Length - lines[start].TrimStart().Length;
+            int end = start + 1;
+            while (end < lines.Length && lines[end].Length - lines[end].TrimStart().Length > indent)
+                end++;
+            return string.Join("\n", lines, start, end - start);
+        }
+
+        [Fact]
+        public void Job1_StageSelectShowsChaptersStarsLocksAndDifficulties()
+        {
+            GameServer.Player me = Veteran("Rex", 101);
             MainBattleStageUI ui = StageSelect();
+            Assert.Contains("ChapterName \"Chapter 1 The Park\"", Screen);
+            // Park Gate won with its three stars; First Walk open, not won; chapter 2 and Hard locked.
+            string park = Part("StageEntryPrefab_0");
+            Assert.Contains("\"Park Gate\"", park);
+            Assert.Contains("FinishedStar3", park);
+            Assert.Contains("\"First Walk\"", Part("StageEntryPrefab_1"));
+            Assert.DoesNotContain("FinishedStar", Part("StageEntryPrefab_1"));
+            Assert.Contains("StarCount \"3\"", Screen);
+            Assert.False(ui.ButtonNext.interactable);
+            Assert.DoesNotContain("DifficultyToggle1", Screen);
+
+            // With First Walk won too, chapter 2 opens (the latest, shown first) and chapter 1 offers Hard.
+            GameServer.BattleStars walk = new GameServer.BattleStars { BattleId = 2 };
+            walk.Stars[0] = true;
+            me.BattleFlags.Add(walk);
+            me.EventsDone.Add(2);
+            SignInAgain();
+            ui = StageSelect();
+            Assert.Contains("ChapterName \"Chapter 2 The River\"", Screen);
+            Assert.Contains("\"River Bank\"", Part("StageEntryPrefab_0"));
+            Assert.True(ui.ButtonPrev.interactable);
             ui.OnButtonPrevClicked();
+            Assert.Contains("ChapterName \"Chapter 1 The Park\"", Screen);
+            Assert.Contains("StarCount \"4\"", Screen);
+            Assert.Contains("DifficultyToggle1", Screen);
             ui.OnButtonDifficultyHardCkicked(true);
+            Assert.Equal(eBattleDifficulty.Hard, ui.CurrentChapter.DifficultyType);
+            Assert.DoesNotContain("FinishedStar", Part("StageEntryPrefab_0"));
+            Assert.Contains("StarCount \"0\"", Screen);
+            // Hard's cost shows for the stage in focus.
+            Assert.Contains("BisuitCost \"6\"", Screen);
+            ui.OnButtonNextClicked();
+            Assert.Contains("ChapterName \"Chapter 2 The River\"", Screen);
+            output.WriteLine(Why());
+        }
+
+        [Fact]
+        public void Job2_ClearedStageReplaysItsEventUnclearedGoesToItsStoryMap()
+        {
+            Veteran("Rex", 101);
+            MainBattleStageUI ui = StageSelect();
+            ui.OnButtonMainBattleStageUIClicked(Stage(101));
+            Assert.Contains("LanuchMainBattleText \"Once more\"", Screen);
+            ui.OnButtonMainBattleStageLaunchClicked();
+            Assert.True(Run(() => Panel<BattlePreparePanel>() != null, 60), Why());
+            Assert.Contains("TextBattleName \"Park Gate\"", Screen);
+            Assert.Equal(101, ManagerTempInfo.Temp.NewBattleCache.EventID);
+            Panel<BattlePreparePanel>().OnPanelClose();
+
+            ui.OnButtonMainBattleStageUIClicked(Stage(2));
+            Assert.Contains("LanuchMainBattleText \"Go to the map\"", Screen);
+            ui.OnButtonMainBattleStageLaunchClicked();
+            MessageBox ask = CanvasControl.Instance.FindPanel<MessageBox>();
+            Assert.Contains("Go to the map of the next main story event?", Screen);
+            ask.OnButtonConfirmClicked();
+            Assert.True(Run(() => SceneManager.GetActiveScene().name == "tsMainEvent", 600), Why());
+            Assert.Contains(Requests, r => r.Contains("Info_SyncEnterMap {\"id\":\"20006\"}"));
+        }
+
+        /// <summary>Opens the prepare page of a won stage of chapter 1 from stage select.</summary>
+        static PrepareMissionPage Prepare(int inEventId)
+        {
+            MainBattleStageUI ui = StageSelect();
+            ui.OnButtonMainBattleStageUIClicked(Stage(inEventId));
+            ui.OnButtonMainBattleStageLaunchClicked();
+            Assert.True(Run(() => Panel<PrepareMissionPage>() != null, 60));
+            return Panel<PrepareMissionPage>();
+        }
+
+        [Fact]
+        public void Job3_PrepareSuggestsItemsRefillsThemPicksAHelperAndWarns()
+        {
+            GameServer.Player ally = NewPlayer("Ally");
+            GameServer.Player me = Veteran("Rex", 101);
+            me.Friends.Add(ally.PlayerId);
+            PrepareMissionPage page = Prepare(101);
+            Assert.Contains("TextMembers0 \"Mochi Lv.1\"", Screen);
+
+            // Without items the game asks before it starts; the player goes back to pick some.
+            page.OnButtonStartClicked();
+            Assert.Contains("No battle item is picked. Start anyway?", Screen);
+            CanvasControl.Instance.FindPanel<MessageBox>().OnButtonCancelClicked();
+            page.OnButtonAdviceItemClicked();
+            Assert.Contains("TextItems0 \"Heal Treat x3\"", Screen);
+
+            // The items in the slots refilled for crystals.
+            page.OnButtonSupplyClicked();
+            Assert.True(Run(() => Screen.Contains("TextItems0 \"Heal Treat x6\"")), Why());
+            Assert.Equal(GameServer.Player.StartCrystal - 5, me.Crystal);
+            CanvasControl.Instance.FindPanel<MessageBox>().OnButtonConfirmClicked();
+
+            // No helper picked: the game asks; the player picks the friend's pet instead.
+            page.OnButtonStartClicked();
+            Assert.Contains("No friend helper is picked. Start anyway?", Screen);
+            CanvasControl.Instance.FindPanel<MessageBox>().OnButtonCancelClicked();
+            page.OnButtonFriendClicked();
+            Assert.True(Run(() => Panel<FriendIcon>() != null), Why());
+            output.WriteLine(Screen);
+            FriendIconListUI list = Panel<FriendIconListUI>();
+            list.OnIconClicked(Panel<FriendIcon>());
             Frames(5);
-            ui.OnButtonMainBattleStageUIClicked(Object.FindObjectsOfType<StageEntryHandler>().First(x => x.EventID == 2));
+            Assert.Contains("TextFriend \"Ally\"", Screen);
+            Assert.DoesNotContain(Requests, r => r.Contains("Revision_UseItem"));
+        }
+
+        [Fact]
+        public void Job4_StartPaysTheStageAndOpensTheBattleOnItsScenery()
+        {
+            GameServer.Player me = Veteran("Rex", 101);
+            PrepareMissionPage page = Prepare(101);
+            page.OnButtonAdviceItemClicked();
+            StartBattle(page);
+            Assert.Contains(Requests, r => r.Contains("Revision_UseItem {\"useitems\":[\"30101\""));
+            Assert.Contains(Requests, r => r.Contains("Battle_NewBegin {\"difficulty\":0,\"event_id\":101,\"battle_id\":101"));
+            Assert.Equal("tsMainBattle", SceneManager.GetActiveScene().name);
+            Assert.Equal(GameServer.Player.BiscuitMax - 5, me.Biscuit);
+            Assert.Equal(me.Biscuit, ManagerSave.Player.PlayerBiscuit);
+            Assert.Equal(me.Battle.Drops.Count, ManagerTempInfo.Temp.NewBattleCache.DropGift.Count);
+            Assert.Contains("20006(Clone)", Screen);
+            Assert.Contains("CountText \"3\"", Screen);
+        }
+
+        [Fact]
+        public void Mistake_TooFewBiscuitsStopsTheStageWithTheGamesMessageAndSendsNothing()
+        {
+            GameServer.Player me = Veteran("Rex", 101);
+            me.Biscuit = 2;
+            SignInAgain();
+            MainBattleStageUI ui = StageSelect();
+            ui.OnButtonMainBattleStageUIClicked(Stage(101));
+            Assert.Contains("LanuchMainBattleText \"Not enough biscuits.\"", Screen);
             ui.OnButtonMainBattleStageLaunchClicked();
             Frames(30);
-            PrepareMissionPage page = Panel<PrepareMissionPage>();
-            page.OnButtonAdviceItemClicked();
-            page.OnButtonStartClicked();
-            Frames(5);
-            while (Panel<MessageBox>() != null) { output.WriteLine("MSG " + Panel<MessageBox>().TextMessage.text); Panel<MessageBox>().OnButtonConfirmClicked(); Frames(5); }
-            for (int i = 0; i < 80; i++)
-            {
-                Frames(15);
-                GameBattleMode mode = Object.FindObjectOfType<GameBattleMode>();
-                if (mode != null && mode.IsGameOver) break;
-                if (mode != null && i % 5 == 0) output.WriteLine("T " + Time.time + " fight " + mode.IsStartFight + " pause " + mode.IsPause + " P " + string.Join(",", mode.PlayerFighters.Select(f => f.Hp)) + " E " + string.Join(",", mode.EnemyFighters.Select(f => f.Hp)));
-                if (Panel<TalkPanel>() != null) { output.WriteLine("TALK\n" + Short(Screen)); Panel<TalkPanel>().OnClickNext(); }
-                if (Panel<BossIsComing>() != null) { output.WriteLine("BOSS\n" + Short(Screen)); Panel<BossIsComing>().OnClickContinue(); }
-            }
-            output.WriteLine("=====================\n" + Why());
+            Assert.Contains("TextMessage \"Not enough biscuits.\"", Screen);
+            Assert.Null(Panel<BattlePreparePanel>());
+            Assert.DoesNotContain(Requests, r => r.Contains("Battle_NewBegin"));
+            Assert.Equal(2, me.Biscuit);
         }
     }
 }
