@@ -43,6 +43,9 @@ namespace UGui
         /// The scene's CanvasControl; one is made when the scene has none. It is not kept across
         /// scene loads, so its panels go with the scene.
         /// </summary>
+        /// <summary>The panels that HidePanel hid, kept for their next ShowPanel.</summary>
+        private readonly List<BaseUiPanel> mHiddenPanels = new List<BaseUiPanel>();
+
         public static CanvasControl Instance
         {
             get
@@ -100,7 +103,12 @@ namespace UGui
         /// </summary>
         public T ShowPanel<T>(string inPrefabPath, Action<T> inOnShown = null) where T : BaseUiPanel
         {
-            T panel = FindPanel<T>() ?? GetComponentsInChildren<T>(true).FirstOrDefault(x => x.transform.parent == transform);
+            T panel = FindPanel<T>();
+            if (panel == null)
+            {
+                panel = mHiddenPanels.OfType<T>().FirstOrDefault(x => x != null);
+                mHiddenPanels.Remove(panel);
+            }
             bool isNew = panel == null;
             if (isNew)
             {
@@ -186,6 +194,8 @@ namespace UGui
             if (panel != null)
             {
                 panel.gameObject.SetActive(false);
+                mHiddenPanels.RemoveAll(x => x == null);
+                mHiddenPanels.Add(panel);
                 ResortingPanel();
                 if (inCallback != null)
                 {

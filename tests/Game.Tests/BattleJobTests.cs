@@ -39,7 +39,7 @@ namespace Game.Tests
         }
 
         /// <summary>Starts the battle of the prepare page, accepting the game's warnings, until its first wave is under way.</summary>
-        static GameBattleMode StartBattle(PrepareMissionPage inPage)
+        GameBattleMode StartBattle(PrepareMissionPage inPage)
         {
             inPage.OnButtonStartClicked();
             Frames(5);
@@ -48,7 +48,7 @@ namespace Game.Tests
                 Panel<MessageBox>().OnButtonConfirmClicked();
                 Frames(5);
             }
-            Assert.True(Run(() => Object.FindObjectOfType<GameBattleMode>() is GameBattleMode mode && mode.IsInitialized, 600));
+            Assert.True(Run(() => Object.FindObjectOfType<GameBattleMode>() is GameBattleMode mode && mode.IsInitialized, 600), Why());
             return Object.FindObjectOfType<GameBattleMode>();
         }
 
@@ -203,6 +203,119 @@ namespace Game.Tests
             Assert.Equal(me.Battle.Drops.Count, ManagerTempInfo.Temp.NewBattleCache.DropGift.Count);
             Assert.Contains("20006(Clone)", Screen);
             Assert.Contains("CountText \"3\"", Screen);
+        }
+
+        [Fact]
+        public void Job5_FightRunsWavesTalkBossItemsSkillPauseAndSavesEachWave()
+        {
+            Veteran("Rex", 101, 2);
+            MainBattleStageUI ui = StageSelect();
+            ui.OnButtonPrevClicked();
+            ui.OnButtonDifficultyHardCkicked(true);
+            ui.OnButtonMainBattleStageUIClicked(Stage(2));
+            ui.OnButtonMainBattleStageLaunchClicked();
+            Assert.True(Run(() => Panel<PrepareMissionPage>() != null, 60), Why());
+            Panel<PrepareMissionPage>().OnButtonAdviceItemClicked();
+            GameBattleMode mode = StartBattle(Panel<PrepareMissionPage>());
+            FighterCommander mochi = mode.PlayerFighters[0];
+            System.Collections.Generic.List<string> seen = new System.Collections.Generic.List<string>();
+            bool paused = false, itemUsed = false, skillUsed = false;
+            for (int i = 0; i < 3000 && !mode.IsGameOver; i++)
+            {
+                Frames(1);
+                if (Panel<TalkPanel>() != null)
+                {
+                    seen.Add(Part("TalkPanel"));
+                    Panel<TalkPanel>().OnClickNext();
+                }
+                if (Panel<BossIsComing>() != null && Panel<BossIsComing>().ContinueButton.interactable)
+                {
+                    seen.Add(Part("BossIsComing"));
+                    Panel<BossIsComing>().OnClickContinue();
+                }
+                if (!mode.IsStartFight)
+                    continue;
+                if (!paused)
+                {
+                    mode.GetViewSysmte.OnSettingPauseClick();
+                    Assert.True(mode.IsPause);
+                    seen.Add(Part("BattlePausePanel"));
+                    Panel<BattlePausePanel>().OnFightClick();
+                    Assert.False(mode.IsPause);
+                    paused = true;
+                }
+                if (!itemUsed && mochi.Hp < mochi.TempTotalHP)
+                {
+                    Panel<UIItemController>().ProcessItemClick(0);
+                    Assert.Equal(mochi.TempTotalHP, mochi.Hp);
+                    itemUsed = true;
+                }
+                if (!skillUsed && mochi.CanLaunchActiveSkill())
+                    skillUsed = mochi.LaunchActiveSkill();
+            }
+            output.WriteLine(string.Join("\n----\n", seen));
+            Assert.True(mode.IsGameOver && mode.IsVictory, Why());
+            Assert.Contains(Requests, r => r.Contains("Battle_SetWave {\"difficulty\":1,\"battle_id\":2,\"wave\":1"));
+            Assert.Contains(seen, x => x.Contains("\"Squeak! This park is mine!\""));
+            Assert.Contains(seen, x => x.Contains("Slogan \"The Big Rat blocks the path!\""));
+            Assert.Contains(seen, x => x.Contains("\"I'll be back, pups!\""));
+            Assert.True(itemUsed && skillUsed);
+            Assert.Contains(Requests, r => r.Contains("Battle_End") && r.Contains("\"use_items\":[30101]") && r.Contains("\"use_skills\":[10002]"));
+        }
+
+        /// <summary>Steps frames until the battle is over, going on through its talks and boss intro.</summary>
+        static void FightToTheEnd(GameBattleMode inMode)
+        {
+            for (int i = 0; i < 3000 && !inMode.IsGameOver; i++)
+            {
+                Frames(1);
+                if (Panel<TalkPanel>() != null)
+                    Panel<TalkPanel>().OnClickNext();
+                if (Panel<BossIsComing>() != null && Panel<BossIsComing>().ContinueButton.interactable)
+                    Panel<BossIsComing>().OnClickContinue();
+            }
+            Assert.True(inMode.IsGameOver);
+        }
+
+        [Fact]
+        public void Job6_WinReportsStarsShowsRewardsAndBoxesThenTheStageShowsItsStars()
+        {
+            GameServer.Player me = Veteran("Rex", 101, 2);
+            MainBattleStageUI ui = StageSelect();
+            ui.OnButtonPrevClicked();
+            ui.OnButtonDifficultyHardCkicked(true);
+            ui.OnButtonMainBattleStageUIClicked(Stage(101));
+            ui.OnButtonMainBattleStageLaunchClicked();
+            Assert.True(Run(() => Panel<PrepareMissionPage>() != null, 60), Why());
+            GameBattleMode mode = StartBattle(Panel<PrepareMissionPage>());
+            int coin = me.Coin;
+            FightToTheEnd(mode);
+            Assert.True(Run(() => Panel<VictoryPage>() != null), Why());
+            Assert.True(mode.IsVictory);
+            Assert.Contains(Requests, r => r.Contains("Battle_End {\"event_id\":101,\"battle_id\":101,\"difficulty\":1,\"win\":1,\"stars\":[1,1,1]"));
+            Assert.Equal(new[] { true, true, true }, me.Stars(101, 1).Stars);
+            Assert.Contains("CoinText \"120\"", Screen);
+            Assert.Contains("Name \"Mochi\"", Part("ExpContainer"));
+            Assert.Contains("Count \"60\"", Part("ExpContainer"));
+            Assert.Equal(coin + 120 + (me.Coin - coin - 120), me.Coin);
+            Assert.Equal(ManagerSave.Player.PlayerCoin, me.Coin);
+
+            // One lottery box a star: each opens on its gift.
+            Panel<VictoryPage>().OnNextClick();
+            DrawingGiftPage boxes = Panel<DrawingGiftPage>();
+            Assert.Equal(3, boxes.BoxContainer.transform.childCount);
+            boxes.OnBoxClick(0);
+            Assert.Single(boxes.OpenBoxList);
+            boxes.OnNextClick();
+            Assert.NotNull(Panel<RewardPage>());
+            output.WriteLine(Screen);
+            Panel<RewardPage>().OnNextClick();
+            Assert.True(Run(AtHome), Why());
+            ui = StageSelect();
+            ui.OnButtonPrevClicked();
+            ui.OnButtonDifficultyHardCkicked(true);
+            Assert.Contains("FinishedStar3", Part("StageEntryPrefab_0"));
+            Assert.Contains("StarCount \"3\"", Screen);
         }
 
         [Fact]
