@@ -226,7 +226,7 @@ namespace Game.Tests
                 if (Panel<TalkPanel>() != null)
                 {
                     seen.Add(Part("TalkPanel"));
-                    Panel<TalkPanel>().OnClickNext();
+                    Panel<TalkPanel>().NormalUI.OnClickNext();
                 }
                 if (Panel<BossIsComing>() != null && Panel<BossIsComing>().ContinueButton.interactable)
                 {
@@ -270,7 +270,7 @@ namespace Game.Tests
             {
                 Frames(1);
                 if (Panel<TalkPanel>() != null)
-                    Panel<TalkPanel>().OnClickNext();
+                    Panel<TalkPanel>().NormalUI.OnClickNext();
                 if (Panel<BossIsComing>() != null && Panel<BossIsComing>().ContinueButton.interactable)
                     Panel<BossIsComing>().OnClickContinue();
             }
