@@ -50,8 +50,8 @@ public static class NotificationHelper
     }
 
     /// <summary>
-    /// Replaces the timer-reward notifications: one when the reward window of each activity that
-    /// uses notifications opens, for those not open yet.
+    /// Replaces the timer-reward notifications: one at the end time of each activity that uses
+    /// notifications and has not ended.
     /// </summary>
     public static void SendAllTimerReward(List<unitActivity> inActivities)
     {
@@ -62,9 +62,9 @@ public static class NotificationHelper
         }
         foreach (unitActivity activity in inActivities)
         {
-            if (activity.UseNotification && activity.GetStartTime() > Util.DateTimeHelper.DateTimeNow)
+            if (activity.UseNotification && activity.GetEndDateTime() > Util.DateTimeHelper.DateTimeNow)
             {
-                Send(ENofiticationType.TimerReward, activity.Id.ToString(), activity.GetStartTime(), activity.NotificationTitle, activity.NotificationMessage);
+                Send(ENofiticationType.TimerReward, activity.Id.ToString(), activity.GetEndDateTime(), activity.NotificationTitle, activity.NotificationMessage);
             }
         }
     }

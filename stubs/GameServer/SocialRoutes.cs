@@ -64,6 +64,16 @@ namespace GameServer
             Route("Guild/Guild_Reward", GuildReward);
         }
 
+        /// <summary>Posts a system message (the operator's news): the news ticker (info/systemMsg) and the world chat show it.</summary>
+        public void PostNews(string inText)
+        {
+            if (inText.Length == 0)
+                return;
+            lock (gate)
+                State.AddChat(State.SystemMessages, State.KindNews, null, inText, DateTime.UtcNow);
+            Write("news " + inText);
+        }
+
         #region Friends
         /// <summary>The other player of this id; NotFound when there is none or it is the player.</summary>
         Player Other(Player inPlayer, string inId)
@@ -225,7 +235,7 @@ namespace GameServer
                     continue;
                 player.Change(OwnerKind.Item, itemId, -1);
                 player.GiftedToday.Add(id);
-                friend.SendMail("A gift from a friend", player.Name + " sent you a gift.", player.Name, new[] { new[] { OwnerKind.Item, itemId, 1 } }, now);
+                friend.SendMail(Text("Mail_FriendGiftTitle"), string.Format(Text("Mail_FriendGiftContent"), player.Name), player.Name, new[] { new[] { OwnerKind.Item, itemId, 1 } }, now);
                 reward.Give(OwnerKind.FriendCoin, 0, Tables.Parameter("FriendGiftPoint", 5));
                 list.Add(id);
             }

@@ -123,7 +123,7 @@ namespace Game.Tests
             Assert.StartsWith("Choco:", MainGameBasePanel.Instance.Chocoremind.TextRemind.text);
             DockPanel dock = Panel<DockPanel>();
             Assert.True(Run(() => dock.NotifyTextCounts[3].text == "1" && dock.NotifyImages[3].gameObject.activeSelf), Why());
-            Assert.Equal("1", dock.NotifyTextCounts[(int)DockPanel.E_DockNotify.Mail].text);
+            Assert.Equal(bob.Mails.Count.ToString(), dock.NotifyTextCounts[(int)DockPanel.E_DockNotify.Mail].text);
 
             // While the player stays, the badges follow the server (the invitations are fetched
             // again 10 s of clock time after the last: the clock goes on 15 s, frames go 30 s).
@@ -232,7 +232,7 @@ namespace Game.Tests
             Assert.Contains("[GoogleAnalytics] screen tsSignIn", log.ToString());
             Assert.Contains("[GoogleAnalytics] event SignIn/CreateAccount", log.ToString());
             Assert.Contains("[GoogleAnalytics] screen tsMainGame", log.ToString());
-            Assert.Contains(NotificationHelper.ScheduledList, x => x.Type == NotificationHelper.ENofiticationType.TimerReward && x.Key == "9001");
+            Assert.Contains(NotificationHelper.ScheduledList, x => x.Type == NotificationHelper.ENofiticationType.TimerReward && x.Key == "1401");
 
             OpenSystemPanel();
             Panel<SystemPanel>().OnNotifyButtonClicked();
