@@ -61,6 +61,7 @@ namespace Game.Tests
             EngineHost.ResourcesPath = null;
             // As in a new process: the despatches are fetched again.
             DespatchPanel.DespatchRefreshTime = default(DateTime);
+            AnnouncePanel.IsShowAnnouncePanel = false;
             Scenes.Register(Server.Address);
             Scenes.Start();
             Assert.True(Run(() => UnityEngine.Object.FindObjectOfType<SignInEntry>() is SignInEntry entry && entry.IsLoginConfigFinished), Why());

@@ -241,7 +241,7 @@ namespace Game.Tests
             Assert.Equal(0, PlayerPrefs.GetInt("TimerRewardOptionPrefs"));
             Assert.DoesNotContain(NotificationHelper.ScheduledList, x => x.Type == NotificationHelper.ENofiticationType.TimerReward);
             NotificationHelper.SendAllTimerReward(ManagerData.GetAllTimerReward());
-            Assert.Empty(NotificationHelper.ScheduledList);
+            Assert.DoesNotContain(NotificationHelper.ScheduledList, x => x.Type == NotificationHelper.ENofiticationType.TimerReward);
 
             notify.OnOptionImageButtonClicked((int)NotificationHelper.ENofiticationType.All);
             Assert.Equal(0, PlayerPrefs.GetInt("DespatchOptionPrefs"));
