@@ -54,9 +54,9 @@ public static class Scenes
                 home.Scorll.OnRelease.AddListener(home.OnRelease);
                 home.Scorll.OnLerpComplete.AddListener(home.OnLearpComplete);
                 // The locked buttons: mixing and equipment reform, each under its event lock.
-                home.MixItemLocker.UniqueKey = "MixItem";
+                home.MixItemLocker.UniqueKey = "HomeMixItem";
                 UnityEditor.Events.UnityEventTools.AddPersistentListener(home.MixItemLocker.ButtonTarget.onClick, home.OnButtonMixClicked);
-                home.EquipReformLocker.UniqueKey = "EquipReform";
+                home.EquipReformLocker.UniqueKey = "HomeEquipReform";
                 UnityEditor.Events.UnityEventTools.AddPersistentListener(home.EquipReformLocker.ButtonTarget.onClick, home.OnButtonEquipReformClicked);
             });
             // The header (name, coin, crystal) and the dock stand open on the home screen.

@@ -17,6 +17,8 @@ namespace Game.Tests
         /// <summary>A new team on the home screen, the tutorials skipped.</summary>
         protected GameServer.Player Start(string inName)
         {
+            // The event groups that the world map reads from the map prefabs are kept for the whole run.
+            EventGroupCache.CacheDatas.Clear();
             GameServer.Player me = NewPlayer(inName);
             DebugTutorialMenu.ByPassAll();
             return me;
@@ -40,8 +42,16 @@ namespace Game.Tests
         protected bool EnterMap(string inId)
         {
             Panel<MapPanel>().OnMapObjectClicked(MapIcon(inId));
-            return Run(() => SceneManager.GetActiveScene().name == "tsMainEvent" && EventManager.Manager != null
+            return OnMap(inId);
+        }
+
+        /// <summary>True once the map inId's event objects stand and its heads-up display has started.</summary>
+        protected static bool OnMap(string inId)
+        {
+            bool on = Run(() => SceneManager.GetActiveScene().name == "tsMainEvent" && EventManager.Manager != null
                 && EventManager.Manager._SceneryName == inId && Panel<EventPanel>() != null && !EventManager.Manager.CheckHasEventObjectActioning(), 1500);
+            Frames(2);
+            return on;
         }
 
         protected static EventObj Npc(string inName)
@@ -102,14 +112,18 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job1_WorldMapShowsOpenAndLockedAreasThenAnnouncesTheSchool()
+        public void Job1_WorldMapShowsOpenAndLockedAreasThenAnnouncesThePlayground()
         {
             Start("Momo");
             OpenMap();
             Assert.Contains("TextObject \"Town\"", Screen);
             Assert.True(MapIcon("20001").Active);
-            Assert.False(MapIcon("20006").Active);
+            Assert.True(MapIcon("20006").Active);
+            Assert.False(MapIcon("20002").Active);
+            // The school holds the next battle of the main story; the street a mission.
+            Assert.True(UGui.UIHelper.GetActive(MapIcon("20006").Hint));
             Assert.True(UGui.UIHelper.GetActive(MapIcon("20001").Hint));
+            Assert.False(UGui.UIHelper.GetActive(MapIcon("20002").Hint));
 
             SetStory(GameServer.MissionFlag.Ready, 0);
             OpenMap();
@@ -120,13 +134,13 @@ namespace Game.Tests
             Panel<QuestResultPanel>().OnButtonCloseClicked();
             TakeReward();
             Assert.True(Run(() => Panel<MapOpenResultPanel>() != null, 300), Why());
-            Assert.Contains("School", Panel<MapOpenResultPanel>().MapOpenInfoText.text);
+            Assert.Contains("Playground", Panel<MapOpenResultPanel>().MapOpenInfoText.text);
             Assert.Contains("1006", PlayerPrefs.GetString("MapOpen"));
 
             Panel<EventPanel>().OnOpenMapButtonClicked();
             Assert.True(Run(() => Panel<MapPanel>() != null, 300));
             Frames(5);
-            Assert.True(MapIcon("20006").Active);
+            Assert.True(MapIcon("20002").Active);
         }
 
         [Fact]
@@ -137,7 +151,7 @@ namespace Game.Tests
             Assert.True(EnterMap("20001"), Why());
             Assert.Contains(Requests, r => r.Contains("SyncMapInfo/Info_SyncEnterMap {\"id\":\"20001\"}"));
             string screen = Screen;
-            foreach (string npc in new[] { "Mochi", "Teacher", "Postman", "Florist", "Crow", "HouseDoor", "SchoolGate" })
+            foreach (string npc in new[] { "Mochi", "Teacher", "Postman", "Florist", "HouseDoor", "SchoolGate" })
                 Assert.Contains("\n  " + npc + "\n", screen);
             Assert.Null(Npc("Basket"));
             Assert.Equal(GameServer.Player.LotteryChancePerMap, Object.FindObjectsOfType<EventObj>().Count(x => x.name.StartsWith("ExpoleEventObject")));
@@ -233,6 +247,9 @@ namespace Game.Tests
             TakeReward();
             Assert.Contains("ExpoleEventText \"1 / 3\"", Screen);
 
+            Panel<EventPanel>().OnOpenMapButtonClicked();
+            Assert.True(Run(() => Panel<MapPanel>() != null, 300));
+            Assert.True(EnterMap("20006"), Why());
             Npc("Crow").EventAction();
             Assert.True(Run(() => Panel<BattlePreparePanel>() != null, 120), Why());
             Assert.Equal(2, ManagerTempInfo.Temp.NewBattleCache.EventID);
@@ -252,23 +269,26 @@ namespace Game.Tests
             GeneralQuestTackerInfo row = Panel<GeneralQuestTackerInfo>();
             Assert.Equal("Bone Toys for the Florist", row.QuestTitle.text);
             Assert.Equal("0 / 2", row.ProcessStepText.text);
-            Assert.Contains("\"Go on\"", Screen);
+            Assert.Contains("TrackerButtonEnumText \"Go\"", Screen);
             Panel<GameQuestHintPanel>().OnTrackerClicked(row);
             Frames(5);
             Assert.Null(Panel<GameQuestHintPanel>());
 
-            // The battle NPC far right of the screen has its hint at the right edge; the hint rolls the map there.
-            Assert.True(Run(() => Panel<GeneralEventHintInfo>() != null, 30));
-            GeneralEventHintInfo hint = Panel<EventPanel>().RightHintContainer.GetComponentsInChildren<GeneralEventHintInfo>()[0];
-            Assert.Equal(Npc("Crow").transform.position.x, hint.EventObjectPos.x);
+            // On the school map, the battle NPC far left of the screen has its hint at the left edge; the hint rolls the map there.
+            Panel<EventPanel>().OnOpenMapButtonClicked();
+            Assert.True(Run(() => Panel<MapPanel>() != null, 300));
+            Assert.True(EnterMap("20006"), Why());
+            Assert.True(Run(() => Panel<EventPanel>().LeftHintContainer.GetComponentsInChildren<GeneralEventHintInfo>().Length > 0, 30));
+            GeneralEventHintInfo hint = Panel<EventPanel>().LeftHintContainer.GetComponentsInChildren<GeneralEventHintInfo>()[0];
+            Assert.Equal(Npc("ParkGate").transform.position.x, hint.EventObjectPos.x);
             Panel<EventPanel>().OnGotoEventHint(hint);
             Frames(30);
-            Assert.Equal(Npc("Crow").transform.position.x, Camera.main.transform.position.x, 1);
+            Assert.Equal(Npc("ParkGate").transform.position.x, Camera.main.transform.position.x, 1);
             Assert.NotNull(Panel<NavigationPanel>());
         }
 
         [Fact]
-        public void Job5_TeleportInAndOutSevenTimesThenToTheSchoolAndHome()
+        public void Job5_TeleportInAndOutSevenTimesThenToTheSchoolTheMainStoryAndHome()
         {
             Start("Momo");
             OpenMap();
@@ -291,8 +311,13 @@ namespace Game.Tests
             Object.FindObjectsOfType<EventTeleport>().First(x => x.name == "SchoolGate").OnClick();
             Assert.Equal("Walk on to the school?", Panel<EventTeleportPanel>().ExitText.text);
             Panel<EventTeleportPanel>().OnExitClick();
-            Assert.True(Run(() => EventManager.Manager != null && EventManager.Manager._SceneryName == "20006" && Panel<EventPanel>() != null, 1500), Why());
-            Assert.NotNull(Npc("Chick"));
+            Assert.True(OnMap("20006"), Why());
+            Assert.NotNull(Npc("Crow"));
+
+            // To the main story: the map of its next battle, where the player is already.
+            Panel<EventPanel>().OnGotoMainStoryButtonClicked();
+            Assert.Equal("You are on the map of the main story already.", Panel<MessageBox>().TextMessage.text);
+            Panel<MessageBox>().OnButtonConfirmClicked();
 
             Panel<EventPanel>().OnReturnToBaseButtonClicked();
             Panel<MessageBox>().OnButtonConfirmClicked();
@@ -307,7 +332,7 @@ namespace Game.Tests
             Assert.True(locker.Locked);
             Assert.True(locker.ImageLocker.gameObject.activeSelf);
             locker.OnClicked();
-            Assert.Contains("first", Panel<MessageBox>().TextMessage.text);
+            Assert.Equal("Finish the story \"First Walk\" first. Go to the main story now?", Panel<MessageBox>().TextMessage.text);
             Panel<MessageBox>().OnButtonCancelClicked();
             Assert.Null(Panel<MixItemPanel>());
 
@@ -320,10 +345,10 @@ namespace Game.Tests
             Assert.False(locker.FirstTime);
             Assert.Equal(1, PlayerPrefs.GetInt(locker.FirstTimeKey));
 
-            // Back from the story battle: its end talk, then the notice of the system it opens, once.
+            // Back from the story battle: its end talk, its book, then the notice of the system it opens; once.
             for (int time = 0; time < 2; time++)
             {
-                ManagerTempInfo.Temp.NewBattleCache.Setup(2, 1, eBattleDifficulty.Easy, true, "Crow");
+                ManagerTempInfo.Temp.NewBattleCache.Setup(2, 2, eBattleDifficulty.Easy, true, "Crow");
                 ManagerTempInfo.Temp.NewBattleCache.LocalData.EndTalk = 1001;
                 ManagerTempInfo.Temp.NewBattleCache.LocalData.BattleOver = true;
                 ManagerMain.GameMain.ChangeEventScene("20001");
@@ -332,11 +357,14 @@ namespace Game.Tests
                 Frames(30);
                 if (time == 0)
                 {
-                    Assert.Equal(LocalizeManager.Instance.GetMessage("SystemOpenHintInfo_1"), Panel<SystemOpenHintPanel>().SystemOpenInfoText.text);
+                    Assert.Equal("First Walk", Panel<BookPanel>().TextTitle.text);
+                    Panel<BookPanel>().OnButtonCloseClicked();
+                    Frames(5);
+                    Assert.Equal("Mixing is open now!", Panel<SystemOpenHintPanel>().SystemOpenInfoText.text);
                     Panel<SystemOpenHintPanel>().OnButtonCloseClicked();
                 }
                 else
-                    Assert.Null(Panel<SystemOpenHintPanel>());
+                    Assert.True(Panel<BookPanel>() == null && Panel<SystemOpenHintPanel>() == null);
             }
             Assert.Contains("\"2\"", PlayerPrefs.GetString("SystemOpen"));
         }
