@@ -8,11 +8,10 @@ using ZalviMex;
 namespace Game.Tests
 {
     /// <summary>
-    /// The story map's jobs (issue 9), driven through the map's own handlers against the server
-    /// stand-in: the world map, entering a map, the NPCs' talks and events, missions, moving,
-    /// event locks and notices. The tutorials are skipped with the debug menu's switch.
+    /// The story map as the player reaches it: a team on the home screen (tutorials skipped with
+    /// the debug menu's switch), the world map, a map entered, its NPCs tapped and talked through.
     /// </summary>
-    public class StoryTests : Session
+    public class StorySession : Session
     {
         /// <summary>A new team on the home screen, the tutorials skipped.</summary>
         protected GameServer.Player Start(string inName)
@@ -111,6 +110,15 @@ namespace Game.Tests
             SignInAgain();
         }
 
+    }
+
+    /// <summary>
+    /// The story map's jobs (issue 9), driven through the map's own handlers against the server
+    /// stand-in: the world map, entering a map, the NPCs' talks and events, missions, moving,
+    /// event locks and notices.
+    /// </summary>
+    public class StoryTests : StorySession
+    {
         [Fact]
         public void Job1_WorldMapShowsOpenAndLockedAreasThenAnnouncesThePlayground()
         {
