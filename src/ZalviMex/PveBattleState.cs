@@ -82,17 +82,26 @@ namespace ZalviMex
             OnRetreat();
         }
 
-        /// <summary>Gives up: the loss is reported, then the battle goes back to where it started.</summary>
+        /// <summary>How long the defeat panel shows before the battle is left.</summary>
+        public const float LoseShowTime = 2f;
+
+        /// <summary>Gives up: the loss is reported, the defeat panel shows a while, then the battle goes back to where it started.</summary>
         void OnRetreat()
         {
             SendEnd(false, new bool[3], (reply) =>
             {
                 UGui.CanvasControl.Instance.ShowPanel<UGui.BattleLosePanel>(UGui.BattleLosePanel.Name);
-                MyGameMode.BattleEndChangeScene();
+                StartCoroutine(LeaveAfterLose());
             });
         }
 
-        /// <summary>Pays for a revive (Battle_Lazarus); the team stands up again and the fight goes on.</summary>
+        System.Collections.IEnumerator LeaveAfterLose()
+        {
+            yield return new WaitForSeconds(LoseShowTime);
+            MyGameMode.BattleEndChangeScene();
+        }
+
+        /// <summary>Pays for a revive (Battle_Lazarus: the crystals left); the team stands up again and the fight goes on.</summary>
         void OnRevive()
         {
             JSONObject json = new JSONObject();
@@ -100,7 +109,13 @@ namespace ZalviMex
             ManagerConnect.Battle.BattleLazarus(json, (reply) =>
             {
                 if (MyGameMode.IsStandaloneMode() || ManagerInfo.ServerCallbackCheck("Battle_Lazarus", reply))
+                {
+                    if (reply.HasField("crystal"))
+                        ManagerSave.Player.PlayerCrystal = reply.GetIntValue("crystal");
+                    // The end of the battle made every fighter unhurtable; the fight goes on as at its start.
+                    InitSystemBuff();
                     MyGameMode.OnPlayerRivive();
+                }
                 else
                     OnRetreat();
             });

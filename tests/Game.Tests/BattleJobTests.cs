@@ -319,6 +319,69 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Job7_LostBattleRevivesForCrystalsThenRetreatsToTraining()
+        {
+            GameServer.Player me = Veteran("Rex", 101, 2, 202);
+            MainBattleStageUI ui = StageSelect();
+            ui.OnButtonMainBattleStageUIClicked(Stage(202));
+            ui.OnButtonMainBattleStageLaunchClicked();
+            Assert.True(Run(() => Panel<PrepareMissionPage>() != null, 60), Why());
+            GameBattleMode mode = StartBattle(Panel<PrepareMissionPage>());
+            FightToTheEnd(mode);
+            Assert.False(mode.IsVictory);
+            Assert.True(Run(() => Panel<BattleAgainPanel>() != null), Why());
+            Assert.Contains("CrystalText \"10/100\"", Screen);
+            Panel<BattleAgainPanel>().OnButtonReviveClicked();
+            Assert.True(Run(() => mode.IsStartFight && !mode.IsGameOver), Why());
+            Assert.Equal(GameServer.Player.StartCrystal - 10, me.Crystal);
+            Assert.All(mode.PlayerFighters, x => Assert.False(x.IsDead));
+
+            FightToTheEnd(mode);
+            Assert.True(Run(() => Panel<BattleAgainPanel>() != null), Why());
+            Assert.Contains("CrystalText \"10/90\"", Screen);
+            Panel<BattleAgainPanel>().OnButtonEquipClicked();
+            Assert.True(Run(() => Panel<BattleLosePanel>() != null), Why());
+            Assert.Equal(1, PlayerPrefs.GetInt("ShowTraningType"));
+            Assert.Contains(Requests, r => r.Contains("Battle_End {\"event_id\":202,\"battle_id\":202,\"difficulty\":0,\"win\":0,\"stars\":[0,0,0]"));
+            Assert.Null(me.Battle);
+            Assert.True(Run(AtHome), Why());
+        }
+
+        [Fact]
+        public void Job8_SweepAWonStageClaimTheStarRewardAndBuyBiscuits()
+        {
+            GameServer.Player me = Veteran("Rex", 101);
+            MainBattleStageUI ui = StageSelect();
+            ui.OnButtonMainBattleStageUIClicked(Stage(101));
+            Assert.Contains("SweepCount \"Sweeps left: 3\"", Screen);
+            ui.OnButtonSweepClicked();
+            Assert.Contains("Sweep this stage for 5 biscuits?", Screen);
+            int coin = me.Coin;
+            CanvasControl.Instance.FindPanel<MessageBox>().OnButtonConfirmClicked();
+            Assert.True(Run(() => Panel<RewardPanel>() != null), Why());
+            Assert.Equal(GameServer.Player.BiscuitMax - 5, me.Biscuit);
+            Assert.Equal(2, me.SweepCount);
+            Assert.Equal(coin + 100 + 100, me.Coin);
+            Assert.Equal(me.Coin, ManagerSave.Player.PlayerCoin);
+            Assert.Contains("SweepCount \"Sweeps left: 2\"", Screen);
+            output.WriteLine(Part("RewardPanel"));
+            Panel<RewardPanel>().OnButtonConfirmClicked();
+
+            // Three stars in chapter 1 give the first star reward: 5 crystals.
+            Assert.True(ui.ButtonGetStarReward.enabled);
+            ui.OnButtonGetStarRewardClicked();
+            Assert.True(Run(() => Panel<RewardPanel>() != null), Why());
+            Assert.Equal(GameServer.Player.StartCrystal + 5, me.Crystal);
+            Assert.Equal(me.Crystal, ManagerSave.Player.PlayerCrystal);
+            Assert.True(ManagerSave.Player.IsBattleRewarded(1, eBattleDifficulty.Easy));
+            Panel<RewardPanel>().OnButtonConfirmClicked();
+
+            // The biscuit button opens the shop.
+            ui.OnButtionBiscuitClicked();
+            Assert.True(Run(() => Panel<ShopPanel>() != null, 60), Why());
+        }
+
+        [Fact]
         public void Mistake_TooFewBiscuitsStopsTheStageWithTheGamesMessageAndSendsNothing()
         {
             GameServer.Player me = Veteran("Rex", 101);
