@@ -90,7 +90,7 @@ namespace Game.Tests
             Assert.Contains("FinishedStar3", park);
             Assert.Contains("\"First Walk\"", Part("StageEntryPrefab_1"));
             Assert.DoesNotContain("FinishedStar", Part("StageEntryPrefab_1"));
-            Assert.Contains("StarCount \"3\"", Screen);
+            Assert.Equal("3", ui.StarCount.text);
             Assert.False(ui.ButtonNext.interactable);
             Assert.DoesNotContain("DifficultyToggle1", Screen);
 
@@ -106,12 +106,12 @@ namespace Game.Tests
             Assert.True(ui.ButtonPrev.interactable);
             ui.OnButtonPrevClicked();
             Assert.Contains("ChapterName \"Chapter 1 The Park\"", Screen);
-            Assert.Contains("StarCount \"4\"", Screen);
+            Assert.Equal("4", ui.StarCount.text);
             Assert.Contains("DifficultyToggle1", Screen);
             ui.OnButtonDifficultyHardCkicked(true);
             Assert.Equal(eBattleDifficulty.Hard, ui.CurrentChapter.DifficultyType);
             Assert.DoesNotContain("FinishedStar", Part("StageEntryPrefab_0"));
-            Assert.Contains("StarCount \"0\"", Screen);
+            Assert.Equal("0", ui.StarCount.text);
             // Hard's cost shows for the stage in focus.
             Assert.Contains("BisuitCost \"6\"", Screen);
             ui.OnButtonNextClicked();
@@ -260,7 +260,7 @@ namespace Game.Tests
             Assert.Contains(seen, x => x.Contains("Slogan \"The Big Rat blocks the path!\""));
             Assert.Contains(seen, x => x.Contains("\"I'll be back, pups!\""));
             Assert.True(itemUsed && skillUsed);
-            Assert.Contains(Requests, r => r.Contains("Battle_End") && r.Contains("\"use_items\":[30101]") && r.Contains("\"use_skills\":[10002]"));
+            Assert.True(Run(() => Requests.Any(r => r.Contains("Battle_End") && r.Contains("\"use_items\":[30101]") && r.Contains("\"use_skills\":[10002]"))), Why());
         }
 
         /// <summary>Steps frames until the battle is over, going on through its talks and boss intro.</summary>
@@ -315,7 +315,7 @@ namespace Game.Tests
             ui.OnButtonPrevClicked();
             ui.OnButtonDifficultyHardCkicked(true);
             Assert.Contains("FinishedStar3", Part("StageEntryPrefab_0"));
-            Assert.Contains("StarCount \"3\"", Screen);
+            Assert.Equal("3", ui.StarCount.text);
         }
 
         [Fact]
