@@ -321,7 +321,8 @@ public class NewBattleCache
 
     /// <summary>
     /// Takes the unfinished battle of the sign-in reply's "state": {"state": 0, "event_id",
-    /// "battle_id", "difficulty"}.
+    /// "battle_id", "difficulty"}, and the progress Battle_SetWave saved ("wave", "round",
+    /// "drop_count"): a battle past its first wave goes on from that wave.
     /// </summary>
     public void SetCache(JSONObject inState)
     {
@@ -329,6 +330,11 @@ public class NewBattleCache
         BattleID = inState.GetIntValue("battle_id");
         Difficulty = (eBattleDifficulty)inState.GetIntValue("difficulty");
         IsExist = true;
+        ClearProgress();
+        FinalWave = inState.GetIntValue("wave");
+        UseFirstWave = FinalWave > 0;
+        TotalRound = inState.GetIntValue("round");
+        CurDropCount = inState.GetIntValue("drop_count");
     }
 
     /// <summary>

@@ -8,6 +8,8 @@ using System.Collections.Generic;
 public class PvpOpponent
 {
     public string EnemyId;
+    /// <summary>The opponent's team name.</summary>
+    public string Name = string.Empty;
     public bool IsFriendshipGame;
     /// <summary>
     /// Set once the player has beaten this opponent.

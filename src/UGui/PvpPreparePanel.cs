@@ -9,7 +9,8 @@ namespace UGui
     /// <summary>
     /// PvP lobby: the season's score and rank, the opponents (pvp/getinfo), refreshing them
     /// (pvp/rebattlelist, free once the cooldown has passed, otherwise for crystals), starting a
-    /// match (pvp/startbattle) and the PvP team, which CharacterInfoPanel edits.
+    /// match (pvp/startbattle, then the battle), the ranking (pvp/top) and the PvP team, which
+    /// CharacterInfoPanel edits.
     /// </summary>
     public class PvpPreparePanel : BaseUiPanel
     {
@@ -23,9 +24,15 @@ namespace UGui
         /// One per team slot: the name and level of the character in it.
         /// </summary>
         public Text[] TextMembers;
+        /// <summary>One per opponent of the list: its name, its leader and whether it is beaten.</summary>
+        public Text[] TextOpponents;
+        /// <summary>One per line of the ranking: place, name and score.</summary>
+        public Text[] TextRanks;
 
         public override void AfterOpen()
         {
+            // Opened again after a PvP battle: the next return home does not open it.
+            ManagerTempInfo.Temp.NewBattleCache.IsLastGamePvp = false;
             RefreshTeamUI();
             ManagerConnect.PvpConnect.RequestPvpInfo((inSuccess, inInfo) =>
             {
@@ -68,6 +75,14 @@ namespace UGui
             UIHelper.SetText(TextScore, info.Score.score.ToString());
             UIHelper.SetText(TextRank, info.rank.ToString());
             UIHelper.SetText(TextOpponentCount, info.OpponentList.FindAll(x => !x.Won).Count.ToString());
+            for (int i = 0; TextOpponents != null && i < TextOpponents.Length; i++)
+            {
+                PvpOpponent opponent = i < info.OpponentList.Count ? info.OpponentList[i] : null;
+                baseEnemy leader = opponent != null && opponent.Leader >= 0 && opponent.Leader < opponent.Team.Count ? opponent.Team[opponent.Leader] : new baseEnemy();
+                unitCharacter character = leader.Character;
+                UIHelper.SetText(TextOpponents[i], opponent == null ? string.Empty
+                    : string.Format("{0} {1} Lv.{2}{3}", opponent.Name, character == null ? string.Empty : character.Name, leader.Level, opponent.Won ? " ✓" : string.Empty));
+            }
             if (OpponentCdTimer != null)
             {
                 OpponentCdTimer.SetCountdownDateTime(info.OpponentListCd, null);
@@ -103,11 +118,38 @@ namespace UGui
             }
             UIAudioHelper.Play(eAudioType.Enter);
             PvpPrepareHelper.GALogPvP();
-            ManagerConnect.PvpConnect.RequestStartPvp(info.OpponentList[inIndex], (inSuccess, inResult) =>
+            PvpOpponent opponent = info.OpponentList[inIndex];
+            ManagerConnect.PvpConnect.RequestStartPvp(opponent, (inSuccess, inResult) =>
             {
-                if (inSuccess)
+                if (!inSuccess)
                 {
-                    RefreshInfo();
+                    return;
+                }
+                // The match is a battle against the opponent's team, back home afterwards.
+                NewBattleCache cache = ManagerTempInfo.Temp.NewBattleCache;
+                cache.Setup(0, 0, eBattleDifficulty.Easy, false, string.Empty);
+                cache.BattleType = eBattleType.PVP;
+                cache.PvpData = opponent;
+                CanvasControl.Instance.HidePanel<DockPanel>();
+                CanvasControl.Instance.HidePanel<InspectPanel>();
+                ManagerMain.GameMain.ChangeScene(E_Scene.MainBattle, InfoSP.PvpSceneName);
+            });
+        }
+
+        /// <summary>Shows the first page of the ranking (pvp/top).</summary>
+        public void OnButtonRankClicked()
+        {
+            UIAudioHelper.Play(eAudioType.Enter);
+            ManagerConnect.PvpConnect.RequestRankboard(0, (inSuccess, inTop) =>
+            {
+                if (!inSuccess)
+                {
+                    return;
+                }
+                for (int i = 0; TextRanks != null && i < TextRanks.Length; i++)
+                {
+                    PvpRankData line = i < inTop.TopList.Count ? inTop.TopList[i] : null;
+                    UIHelper.SetText(TextRanks[i], line == null ? string.Empty : string.Format("{0}. {1} {2}", line.rank, line.name, line.score));
                 }
             });
         }

@@ -107,11 +107,13 @@ namespace GameServer
             return SweepCount;
         }
 
-        /// <summary>The PvP team as the client's TeamsData reads it (one team).</summary>
+        /// <summary>The PvP team as the client's TeamsData reads it: three teams, the PvP team the current (first) one, the others empty.</summary>
         public JsonObject PvpTeamsJson()
         {
-            JsonArray members = new JsonArray(Array.ConvertAll(PvpTeam, x => (JsonNode)x));
-            return new JsonObject { ["team_index"] = 0, ["battle_teams"] = new JsonArray(new JsonObject { ["leader"] = PvpLeader, ["members"] = members }) };
+            JsonArray teams = new JsonArray(new JsonObject { ["leader"] = PvpLeader, ["members"] = new JsonArray(Array.ConvertAll(PvpTeam, x => (JsonNode)x)) });
+            for (int i = 1; i < Teams.Length; i++)
+                teams.Add(new JsonObject { ["leader"] = 0, ["members"] = new JsonArray(0, 0, 0, 0) });
+            return new JsonObject { ["team_index"] = 0, ["battle_teams"] = teams };
         }
 
         partial void SaveBattle(JsonObject inSave, DateTime inNow)

@@ -82,7 +82,7 @@ namespace GameServer
             inPlayer.PvpListTime = inNow + PvpListWait;
         }
 
-        /// <summary>One opponent as PvpOpponent reads it: its id, beaten or not, its PvP team as one wave of baseEnemy (level and equipment of its characters) and its leader.</summary>
+        /// <summary>One opponent as PvpOpponent reads it: its id and name, beaten or not, its PvP team as one wave of baseEnemy (level and equipment of its characters) and its leader.</summary>
         JsonArray OpponentsJson(Player inPlayer)
         {
             JsonArray list = new JsonArray();
@@ -114,6 +114,7 @@ namespace GameServer
                 list.Add(new JsonObject
                 {
                     ["EnemyId"] = other.PlayerId,
+                    ["Name"] = other.Name,
                     ["IsFriendshipGame"] = false,
                     ["Won"] = inPlayer.PvpBeaten.Contains(other.PlayerId),
                     ["Team"] = team,

@@ -381,6 +381,106 @@ namespace Game.Tests
             Assert.True(Run(() => Panel<ShopPanel>() != null, 60), Why());
         }
 
+        /// <summary>
+        /// Stage 2 on Hard (two waves) fought until its first wave is saved, then the program stops
+        /// and starts again: sign-in offers the unfinished battle.
+        /// </summary>
+        MessageBox LeaveMidBattleAndSignInAgain()
+        {
+            Veteran("Rex", 101, 2);
+            MainBattleStageUI ui = StageSelect();
+            ui.OnButtonPrevClicked();
+            ui.OnButtonDifficultyHardCkicked(true);
+            ui.OnButtonMainBattleStageUIClicked(Stage(2));
+            ui.OnButtonMainBattleStageLaunchClicked();
+            Assert.True(Run(() => Panel<PrepareMissionPage>() != null, 60), Why());
+            StartBattle(Panel<PrepareMissionPage>());
+            Assert.True(Run(() => Requests.Any(r => r.Contains("Battle_SetWave"))), Why());
+
+            ManagerSignIn signIn = Boot(DataPath);
+            Assert.True(Run(() => signIn.TapToStartButton.gameObject.activeSelf), Why());
+            signIn.OnButtonTapToStartClicked();
+            Assert.True(Run(() => Panel<MessageBox>() != null), Why());
+            Assert.Contains("TextMessage \"A battle was left unfinished. Continue it?\"", Screen);
+            return Panel<MessageBox>();
+        }
+
+        [Fact]
+        public void Job9_ABattleLeftUnfinishedIsResumedFromItsSavedWaveAtSignIn()
+        {
+            LeaveMidBattleAndSignInAgain().OnButtonConfirmClicked();
+            Assert.True(Run(() => Object.FindObjectOfType<GameBattleMode>() is GameBattleMode m && m.IsInitialized, 600), Why());
+            GameBattleMode mode = Object.FindObjectOfType<GameBattleMode>();
+            Assert.Equal(1, mode.BattleInfo.CurWave);
+            Assert.Contains("WaveText \"2/2\"", Screen);
+            FightToTheEnd(mode);
+            Assert.True(mode.IsVictory);
+            Assert.True(Run(() => Panel<VictoryPage>() != null), Why());
+            Assert.Contains(Requests, r => r.Contains("Battle_End {\"event_id\":2,\"battle_id\":2,\"difficulty\":1,\"win\":1"));
+            Assert.Null(Me.Battle);
+        }
+
+        /// <summary>Issue 8, job 1: the unfinished battle offered at sign-in is given up.</summary>
+        [Fact]
+        public void SignIn_AnUnfinishedBattleOfferedAtSignInIsGivenUp()
+        {
+            LeaveMidBattleAndSignInAgain().OnButtonCancelClicked();
+            Assert.True(Run(AtHome), Why());
+            Assert.Contains(Requests, r => r.Contains("Battle_SetWave {\"type\":1}"));
+            Assert.Null(Me.Battle);
+            SignInAgain();
+            Assert.DoesNotContain("A battle was left unfinished", Screen);
+        }
+
+        [Fact]
+        public void Job10_PvpAgainstAnotherAccountRaisesTheScoreAndRank()
+        {
+            GameServer.Player rival = NewPlayer("Rival");
+            rival.PvpScore = 1010;
+            // Rex's PvP team: Mochi and Sesame.
+            GameServer.Player me = Veteran("Rex");
+            me.Characters.Add(new GameServer.OwnedCharacter(11003, System.DateTime.UtcNow));
+            me.PvpTeam[1] = 11003;
+            SignInAgain();
+
+            Panel<DockPanel>().OnButtonPvpClicked();
+            Assert.True(Run(() => Requests.Any(r => r.Contains("pvp/getinfo"))), Why());
+            Frames(5);
+            output.WriteLine(Part("PvpPreparePanel"));
+            Assert.Contains("TextOpponents0 \"Rival Mochi Lv.1\"", Screen);
+            Assert.Contains("TextScore \"1000\"", Screen);
+            Assert.Contains("TextRank \"2\"", Screen);
+            PvpPreparePanel pvp = Panel<PvpPreparePanel>();
+
+            // The PvP team, saved when its editor closes.
+            pvp.OnButtonEditTeamClicked();
+            Assert.True(Run(() => Panel<CharacterInfoPanel>() != null), Why());
+            Panel<CharacterInfoPanel>().Close();
+            Assert.True(Run(() => Requests.Any(r => r.Contains("pvp/teamup"))), Why());
+
+            // A new list before the free one is ready costs crystals.
+            pvp.OnButtonRefreshOpponentClicked();
+            Assert.True(Run(() => Requests.Any(r => r.Contains("pvp/rebattlelist {\"action\":1}"))), Why());
+            Assert.Equal(GameServer.Player.StartCrystal - 10, me.Crystal);
+
+            pvp.OnOpponentClicked(0);
+            Assert.True(Run(() => Object.FindObjectOfType<GameBattleMode>() is GameBattleMode m && m.IsInitialized, 600), Why());
+            GameBattleMode mode = Object.FindObjectOfType<GameBattleMode>();
+            Assert.Equal(eBattleType.PVP, mode.BattleType);
+            Assert.Equal(11001, mode.EnemyFighters[0].Character.DataID);
+            FightToTheEnd(mode);
+            Assert.True(mode.IsVictory);
+            Assert.True(Run(() => Panel<PvpPreparePanel>() != null && Screen.Contains("TextScore \"1020\""), 2000), Why());
+            Assert.Contains(Requests, r => r.Contains("pvp/reportbattle {\"IsVictory\":true}"));
+            Assert.Contains("TextRank \"1\"", Screen);
+            Assert.Contains("TextOpponents0 \"Rival Mochi Lv.1 \u2713\"", Screen);
+            Assert.Equal(GameServer.Player.PvpStartTicket - 1, me.Tickets[GameServer.Server.PvpTicketId]);
+
+            Panel<PvpPreparePanel>().OnButtonRankClicked();
+            Assert.True(Run(() => Screen.Contains("TextRanks1 \"2. Rival 1010\"")), Why());
+            Assert.Contains("TextRanks0 \"1. Rex 1020\"", Screen);
+        }
+
         [Fact]
         public void Mistake_TooFewBiscuitsStopsTheStageWithTheGamesMessageAndSendsNothing()
         {
