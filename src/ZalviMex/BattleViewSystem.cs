@@ -309,6 +309,19 @@ namespace ZalviMex
             panel.Refresh(BattleMode.Confirm_Leave);
         }
 
+        /// <summary>The speed button: the battle runs at BattleHelper's speed-up rate, or at normal speed again.</summary>
+        public void OnSpeedUpClick()
+        {
+            BattleHelper.IsSpeedUp = !BattleHelper.IsSpeedUp;
+        }
+
+        /// <summary>The auto button: the boss intro and the result screens go on by themselves (kept in prefs).</summary>
+        public void OnAutoClick()
+        {
+            PlayerPrefs.SetInt(BattleHelper.AutoPrefKey, BattleHelper.IsPlayerPrefAuto() ? 0 : 1);
+            PlayerPrefs.Save();
+        }
+
         #endregion Battle UI
 
         #region Banner

@@ -217,6 +217,8 @@ namespace Game.Tests
             Assert.True(Run(() => Panel<PrepareMissionPage>() != null, 60), Why());
             Panel<PrepareMissionPage>().OnButtonAdviceItemClicked();
             GameBattleMode mode = StartBattle(Panel<PrepareMissionPage>());
+            // Auto: the boss intro goes on by itself.
+            mode.GetViewSysmte.OnAutoClick();
             FighterCommander mochi = mode.PlayerFighters[0];
             System.Collections.Generic.List<string> seen = new System.Collections.Generic.List<string>();
             bool paused = false, itemUsed = false, skillUsed = false;
@@ -228,11 +230,8 @@ namespace Game.Tests
                     seen.Add(Part("TalkPanel"));
                     Panel<TalkPanel>().OnClickNext();
                 }
-                if (Panel<BossIsComing>() != null && Panel<BossIsComing>().ContinueButton.interactable)
-                {
+                if (Panel<BossIsComing>() != null && !seen.Exists(x => x.Contains("BossIsComing")))
                     seen.Add(Part("BossIsComing"));
-                    Panel<BossIsComing>().OnClickContinue();
-                }
                 if (!mode.IsStartFight)
                     continue;
                 if (!paused)
