@@ -35,6 +35,8 @@ public static class Scenes
                     main.gameObject.AddComponent<ManagerData>();
                     main.gameObject.AddComponent<ManagerSystem>();
                     main.gameObject.AddComponent<ManagerTempInfo>();
+                    // The analytics plugin's tracker, which the first scene holds.
+                    main.gameObject.AddComponent<GoogleAnalyticsV4>();
                     ManagerBundle bundle = main.gameObject.AddComponent<ManagerBundle>();
                     bundle.GameDataNoBundle = true; // the game data comes from Resources/
                     bundle.TableBundleList = new List<string>();
@@ -45,7 +47,18 @@ public static class Scenes
         });
         EngineHost.RegisterScene("tsMainGame", () =>
         {
-            Create<UGui.MainGameBasePanel>(home => home.DecorationManager.DefaultPartIds = new List<int>(new int[DecorationManager.TypeCount]));
+            Create<UGui.MainGameBasePanel>(home =>
+            {
+                home.DecorationManager.DefaultPartIds = new List<int>(new int[DecorationManager.TypeCount]);
+                // The rooms' scroll tells the home screen where it goes and when it is there.
+                home.Scorll.OnRelease.AddListener(home.OnRelease);
+                home.Scorll.OnLerpComplete.AddListener(home.OnLearpComplete);
+                // The locked buttons: mixing and equipment reform, each under its event lock.
+                home.MixItemLocker.UniqueKey = "MixItem";
+                UnityEditor.Events.UnityEventTools.AddPersistentListener(home.MixItemLocker.ButtonTarget.onClick, home.OnButtonMixClicked);
+                home.EquipReformLocker.UniqueKey = "EquipReform";
+                UnityEditor.Events.UnityEventTools.AddPersistentListener(home.EquipReformLocker.ButtonTarget.onClick, home.OnButtonEquipReformClicked);
+            });
             // The header (name, coin, crystal) and the dock stand open on the home screen.
             UGui.CanvasControl.Instance.ShowPanel<UGui.InspectPanel>(UGui.InspectPanel.Name);
             Create<UGui.DockPanel>(dock =>
@@ -61,12 +74,27 @@ public static class Scenes
         });
         EngineHost.RegisterScene("tsMainEvent", () =>
         {
-            // The story map: its camera scrolls, the player's characters walk it.
-            Create<Camera>("Main Camera").gameObject.AddComponent<EventScrollController>();
+            // The story map: its camera scrolls, the player's characters walk it, following the
+            // camera: Velnefen (with his skeleton, which the FatVelnefen egg swaps) and Choko beside him.
+            Transform camera = Create<Camera>("Main Camera").transform;
+            camera.gameObject.AddComponent<EventScrollController>();
+            camera.position = ZalviMex.TeleportSingleton.Instance.CameraDefaultPos;
+            // The panels' canvas is drawn through the map's camera.
+            UGui.CanvasControl.Instance.Canvas.worldCamera = camera.GetComponent<Camera>();
             Create<ManagerUI>();
-            Create<EventCharacter>("EventCharacter");
-            Create<EventCharacter>("EventCharacterChoko");
-            Create<EventManager>();
+            Create<EventCharacter>("EventCharacter", velnefen =>
+            {
+                Follow(velnefen, camera, 0f);
+                velnefen.gameObject.AddComponent<SkeletonAnimation>().skeletonDataAsset = Resources.Load<SkeletonDataAsset>(ManagerInfo.SDataPath + ZalviMex.FatVelnefenProgram.ThinVelnefenPath);
+                velnefen.gameObject.AddComponent<ZalviMex.FatVelnefenLoader>();
+            });
+            Create<EventCharacter>("EventCharacterChoko", choko => Follow(choko, camera, -2f));
+            // The scene sets no lottery object: the event manager picks one among the explore points.
+            Create<EventManager>(manager =>
+            {
+                UnityEngine.Object.DestroyImmediate(manager._LotteryObj.gameObject);
+                manager._LotteryObj = null;
+            });
             Create<EventEntry>();
         });
         EngineHost.RegisterScene("tsMainBattle", () =>
@@ -101,6 +129,15 @@ public static class Scenes
         GameObject go = EngineHost.CreatePlaceholder(inName, typeof(T),
             root => { if (inSetup != null) inSetup(root.GetComponent<T>()); });
         return go.GetComponent<T>();
+    }
+
+    /// <summary>A story-map character that walks after inTarget (the camera), inOffsetX beside it.</summary>
+    static void Follow(EventCharacter inCharacter, Transform inTarget, float inOffsetX)
+    {
+        UnityEngine.Object.DestroyImmediate(inCharacter._Target.gameObject);
+        inCharacter._Target = inTarget;
+        inCharacter.FollowOffsetX = inOffsetX;
+        inCharacter.transform.position = new Vector3(inTarget.position.x + inOffsetX, ZalviMex.TeleportSingleton.Instance.VelnefenDefaultPos.y, ZalviMex.TeleportSingleton.Instance.VelnefenDefaultPos.z);
     }
 
     static List<T> Children<T>(GameObject inParent, int inCount) where T : Component

@@ -38,8 +38,9 @@ public class LocalizeManager : Util.Framework
     private void Awake()
     {
         _instance = this;
-        // A manager made after the Message table was read (e.g. after a reload) uses it at once.
-        _messages = ManagerData.dMessageList ?? new Dictionary<string, baseLocalMessage>();
+        // After a reload of the game the table is read already: it is looked up from the start.
+        if (ManagerData.dMessageList != null)
+            _messages = ManagerData.dMessageList;
     }
 
     /// <summary>The name of the current language, written in that language.</summary>

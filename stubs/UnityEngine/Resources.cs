@@ -69,9 +69,14 @@ namespace UnityEngine
         // its serialized object fields filled with blank children a few levels deep.
         internal static GameObject Placeholder(string name, Type componentType) { return Build(name, componentType, PlaceholderDepth); }
 
-        static GameObject Build(string name, Type type, int depth)
+        static GameObject Build(string name, Type type, int depth, Transform parent = null)
         {
             GameObject go = new GameObject(name, true, typeof(RectTransform));
+            if (parent != null)
+            {
+                go.transform._parent = parent;
+                parent.children.Add(go.transform);
+            }
             if (type == null || type.IsAbstract || type.IsInterface || !typeof(Component).IsAssignableFrom(type)) return go;
             Component c = typeof(Transform).IsAssignableFrom(type) ? go.transform : go.AddComponent(type);
             // A prefab holds the serialized fields of every component on it: the one asked for and
@@ -103,10 +108,12 @@ namespace UnityEngine
                     f.SetValue(c, Load(f.Name, ft)); // art the prefab refers to: a blank placeholder
                     continue;
                 }
-                if (ft != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract)) continue;
-                GameObject child = Build(f.Name, ft == typeof(GameObject) ? null : ft, depth - 1);
-                child.transform._parent = go.transform;
-                go.transform.children.Add(child.transform);
+                if (ft != typeof(GameObject) && !typeof(Component).IsAssignableFrom(ft)) continue;
+                // A field of the game's type that the prefab holds further up (an item's panel) refers to it, as in the prefab.
+                Component owner = Serialization.IsEngineType(ft) ? null : Holder(go.transform, ft);
+                if (owner != null) { f.SetValue(c, owner); continue; }
+                if (ft.IsAbstract) continue;
+                GameObject child = Build(f.Name, ft == typeof(GameObject) ? null : ft, depth - 1, go.transform);
                 f.SetValue(c, ft == typeof(GameObject) ? (object)child : child.GetComponent(ft));
             }
         }
@@ -114,12 +121,18 @@ namespace UnityEngine
         // A prefab's description, when Resources has one: <path>.prefab, or _folder.prefab beside it for every prefab of
         // that folder. A line is one of:
         //   Type                    a component (an engine type or the game's) added blank to the prefab's root;
-        //   child/path: Type ...    a child object at that path (made where missing), holding those components;
+        //   child/path: Type ...    a child object at that path (made where missing), holding those components
+        //                           (or Field[n]: a list field of its components filled, or Field=value: a value set, as below);
         //   Field[n]                the root component's array or list field Field filled with n blank children;
         //   child/path.Field[n]     the same on the components of the child at that path;
         //   path.Field = other/path a reference as the prefab wires it: the field (of a component at path, "." the root)
         //                           points at the object at other/path ("." the root) or its component of the field's type;
         //                           "none" leaves it empty. The blank child the field held is dropped;
+        //   path.Member = value     a value as the prefab's Inspector sets it, on a field that holds no object reference
+        //                           (or on a property, such as the Transform's localPosition): a number, text, enum name,
+        //                           "x,y,z" vector, a list of these separated by commas, JSON for a serializable class or
+        //                           a list of them; for a list of objects or components, their paths separated by commas;
+        //                           for an asset (a ScriptableObject, a sprite), its Resources path;
         //   -child/path             the child is inactive in the prefab (a template that copies are made from).
         // A component that a line names again gets its still empty fields filled a few levels deeper.
         // An AudioSource gets a blank clip named after the prefab.
@@ -136,27 +149,41 @@ namespace UnityEngine
                 int equals = text.IndexOf('=');
                 if (text.StartsWith("-"))
                     Child(go, text.Substring(1)).SetActive(false);
-                else if (equals > 0)
-                    Wire(go, text.Substring(0, equals).Trim(), text.Substring(equals + 1).Trim());
-                else if (colon >= 0)
+                else if (colon >= 0 && (equals < 0 || colon < equals))
                 {
                     GameObject child = Child(go, text.Substring(0, colon).Trim());
                     foreach (string name in text.Substring(colon + 1).Split(' ', StringSplitOptions.RemoveEmptyEntries))
-                        Add(child, name);
+                    {
+                        int open = name.IndexOf('[');
+                        int set = name.IndexOf('=');
+                        if (set > 0)
+                            SetValue(go, child, name.Substring(0, set), name.Substring(set + 1));
+                        else if (open > 0)
+                            FillList(child, name.Substring(0, open), int.Parse(name.Substring(open + 1).TrimEnd(']')));
+                        else
+                            Add(child, name, go);
+                    }
                 }
+                else if (equals > 0)
+                    Wire(go, text.Substring(0, equals).Trim(), text.Substring(equals + 1).Trim());
                 else if (bracket > 0)
                 {
+                    // Field[n] or Outer.Inner[n] on the root's components, else child/path.Field[n].
                     string field = text.Substring(0, bracket);
+                    int count = int.Parse(text.Substring(bracket + 1).TrimEnd(']'));
                     int dot = field.LastIndexOf('.');
-                    FillList(dot < 0 ? go : Child(go, field.Substring(0, dot)), field.Substring(dot + 1), int.Parse(text.Substring(bracket + 1).TrimEnd(']')));
+                    if (!FillList(go, field, count) && dot > 0)
+                        FillList(Child(go, field.Substring(0, dot)), field.Substring(dot + 1), count);
                 }
                 else
-                    Add(go, text);
+                    Add(go, text, go);
             }
             return go;
         }
 
-        static void Add(GameObject go, string name)
+        // A component of a type derived from one the object holds takes that one's place (a field declared as the base
+        // class holds the derived one in the prefab): every reference to the old one in root's hierarchy moves to it.
+        static void Add(GameObject go, string name, GameObject root)
         {
             Type type = name.Length == 0 ? null : typeof(Object).Assembly.GetType("UnityEngine." + name) ?? typeof(Object).Assembly.GetType("UnityEngine.UI." + name) ?? FindComponentType(name);
             if (type == null) return;
@@ -165,9 +192,18 @@ namespace UnityEngine
                 Deepen(go, PlaceholderDepth);
                 return;
             }
+            Component replaced = go.components.Find(x => x is MonoBehaviour && type.IsSubclassOf(x.GetType()));
             Component c = go.AddComponent(type);
             if (c is AudioSource source) source.clip = new AudioClip { name = go.name };
+            if (replaced != null)
+                foreach (FieldInfo f in Serialization.Fields(replaced.GetType(), false))
+                    if (!Serialization.IsEngineType(f.DeclaringType)) f.SetValue(c, f.GetValue(replaced));
             Fill(c, go, PlaceholderDepth);
+            if (replaced == null) return;
+            go.components.Remove(replaced);
+            foreach (MonoBehaviour each in root.GetComponentsInChildren<MonoBehaviour>(true))
+                foreach (FieldInfo f in Serialization.Fields(each.GetType(), false))
+                    if (f.GetValue(each) == (object)replaced) f.SetValue(each, c);
         }
 
         // Fills the still empty fields of the object's components and of its children's, inDepth levels down.
@@ -184,6 +220,7 @@ namespace UnityEngine
             int dot = left.LastIndexOf('.');
             GameObject owner = dot <= 0 ? go : Child(go, left.Substring(0, dot));
             string fieldName = left.Substring(dot + 1);
+            if (SetValue(go, owner, fieldName, right)) return;
             foreach (Component c in owner.components.ToArray())
             {
                 FieldInfo f = c.GetType().GetField(fieldName, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
@@ -199,6 +236,56 @@ namespace UnityEngine
                 object value = target == null ? null : f.FieldType == typeof(GameObject) ? target : (object)target.GetComponent(f.FieldType);
                 f.SetValue(c, value);
             }
+        }
+
+        // A value line (see Described); false for a field that holds an object reference, which Wire sets.
+        static bool SetValue(GameObject go, GameObject owner, string member, string text)
+        {
+            foreach (Component c in owner.components.ToArray())
+            {
+                FieldInfo f = c.GetType().GetField(member, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+                PropertyInfo p = f == null ? c.GetType().GetProperty(member, BindingFlags.Public | BindingFlags.Instance) : null;
+                Type type = f != null ? f.FieldType : p != null && p.CanWrite ? p.PropertyType : null;
+                if (type == null) continue;
+                if (typeof(GameObject) == type || typeof(Component).IsAssignableFrom(type)) return false;
+                object value;
+                if (text.StartsWith("[") || text.StartsWith("{"))
+                {
+                    JsonUtility.FromJsonOverwrite("{\"" + member + "\":" + text + "}", c);
+                    return true;
+                }
+                value = Value(go, text, type);
+                if (f != null) f.SetValue(c, value);
+                else p.SetValue(c, value);
+                return true;
+            }
+            return false;
+        }
+
+        static object Value(GameObject go, string text, Type type)
+        {
+            if (type == typeof(string)) return text;
+            if (type.IsEnum) return Enum.Parse(type, text);
+            if (typeof(Object).IsAssignableFrom(type)) return text == "none" ? null : Load(text, type);
+            if (type == typeof(Vector2) || type == typeof(Vector3))
+            {
+                float[] v = text.Split(',').Select(x => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture)).Concat(new float[3]).ToArray();
+                return type == typeof(Vector2) ? (object)new Vector2(v[0], v[1]) : new Vector3(v[0], v[1], v[2]);
+            }
+            Type element = type.IsArray ? type.GetElementType() : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null;
+            if (element != null)
+            {
+                string[] parts = text.Length == 0 ? new string[0] : text.Split(',');
+                Array items = Array.CreateInstance(element, parts.Length);
+                for (int i = 0; i < parts.Length; i++)
+                {
+                    string part = parts[i].Trim();
+                    if (!typeof(Object).IsAssignableFrom(element)) items.SetValue(Value(go, part, element), i);
+                    else if (part != "none") items.SetValue(element == typeof(GameObject) ? Child(go, part) : element == typeof(Transform) ? Child(go, part).transform : (object)Child(go, part).GetComponent(element), i);
+                }
+                return type.IsArray ? items : Activator.CreateInstance(type, items);
+            }
+            return Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
         }
 
         static GameObject Child(GameObject go, string childPath)
@@ -220,24 +307,48 @@ namespace UnityEngine
             return t.gameObject;
         }
 
-        static void FillList(GameObject go, string fieldName, int count)
+        // fieldPath is a field of the root component or a dotted path into its serializable fields (InitialData.PageButtonData);
+        // the items of a list of plain serializable objects are blank objects.
+        static bool FillList(GameObject go, string fieldPath, int count)
         {
+            bool filled = false;
+            string[] names = fieldPath.Split('.');
+            string fieldName = names[names.Length - 1];
             foreach (Component c in go.components.ToArray())
             {
-                FieldInfo f = c.GetType().GetField(fieldName, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+                object owner = c;
+                for (int n = 0; n < names.Length - 1 && owner != null; n++)
+                    owner = owner.GetType().GetField(names[n], BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(owner);
+                FieldInfo f = owner?.GetType().GetField(fieldName, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
                 if (f == null) continue;
                 Type element = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.IsGenericType ? f.FieldType.GetGenericArguments()[0] : null;
                 if (element == null) continue;
                 Array items = Array.CreateInstance(element, count);
                 for (int i = 0; i < count; i++)
                 {
-                    GameObject child = Build(fieldName + i, element == typeof(GameObject) ? null : element, PlaceholderDepth - 1);
-                    child.transform._parent = go.transform;
-                    go.transform.children.Add(child.transform);
+                    if (element != typeof(GameObject) && !typeof(Component).IsAssignableFrom(element))
+                    {
+                        items.SetValue(Serialization.New(element), i);
+                        continue;
+                    }
+                    GameObject child = Build(fieldName + i, element == typeof(GameObject) ? null : element, PlaceholderDepth - 1, go.transform);
                     items.SetValue(element == typeof(GameObject) ? (object)child : child.GetComponent(element), i);
                 }
-                f.SetValue(c, f.FieldType.IsArray ? items : Activator.CreateInstance(f.FieldType, items));
+                f.SetValue(owner, f.FieldType.IsArray ? items : Activator.CreateInstance(f.FieldType, items));
+                filled = true;
             }
+            return filled;
+        }
+
+        // The component of that type on the object or the nearest object above it; null when there is none.
+        static Component Holder(Transform t, Type type)
+        {
+            for (; t != null; t = t._parent)
+            {
+                Component found = t.gameObject.GetComponent(type);
+                if (found != null) return found;
+            }
+            return null;
         }
 
         // The game's Component class with this simple name (engine and framework types are not considered).
