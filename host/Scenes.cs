@@ -45,7 +45,20 @@ public static class Scenes
         });
         EngineHost.RegisterScene("tsMainGame", () =>
         {
-            Create<UGui.MainGameBasePanel>(home => home.DecorationManager.DefaultPartIds = new List<int>(new int[DecorationManager.TypeCount]));
+            Create<UGui.MainGameBasePanel>(home =>
+            {
+                home.DecorationManager.DefaultPartIds = new List<int>(new int[DecorationManager.TypeCount]);
+                // The room's decoration images, and its toy slots (made from the slot prefab).
+                home.DecorationManager.ImageDecorations = Children<UnityEngine.UI.Image>(home.DecorationManager.gameObject, DecorationManager.TypeCount);
+                ToyPlaceManager toys = home.ToyPlaceManager;
+                toys.ToyPlaceHolders = new List<ToyPlaceHolder>();
+                for (int i = 0; i < ToyPlaceManager.MaxToyPlaceCount; i++)
+                {
+                    ToyPlaceHolder slot = UnityEngine.Object.Instantiate(Resources.Load<ToyPlaceHolder>("ToyPlaceHolder"), toys.ToyPlaceRoot.transform);
+                    slot.Index = i;
+                    toys.ToyPlaceHolders.Add(slot);
+                }
+            });
             // The header (name, coin, crystal) and the dock stand open on the home screen.
             UGui.CanvasControl.Instance.ShowPanel<UGui.InspectPanel>(UGui.InspectPanel.Name);
             Create<UGui.DockPanel>(dock =>

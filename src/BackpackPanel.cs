@@ -21,9 +21,12 @@ public class BackpackPanel : BaseZalviMexPanel
     }
 
     /// <summary>
-    /// The toys shown on the toy page: those not placed in a slot yet.
+    /// The toys shown on the toy page: those not placed in a slot yet, one icon each.
     /// </summary>
     public List<unitShopItem> Toys { get; protected set; }
+
+    public GeneralIcon ToyIconPrefab;
+    public GameObject ToyContainer;
 
     private Action<unitShopItem> _onToyChosen;
 
@@ -42,11 +45,21 @@ public class BackpackPanel : BaseZalviMexPanel
         if ((eBackpackPage)inPageIndex == eBackpackPage.Toy)
         {
             Toys = ManagerSave.Player.ShopItems.FindAll(x => !x.IsInToySlot);
+            List<GeneralIcon> icons = ToyContainer.GetComponentsInChildren<GeneralIcon>(ToyIconPrefab, Toys.Count);
+            for (int i = 0; i < icons.Count; i++)
+            {
+                icons[i].UseCase = GeneralIcon.EUseCase.Full;
+                icons[i].Refresh(Toys[i]);
+            }
         }
     }
 
-    public void OnToyClicked(unitShopItem inToy)
+    /// <summary>
+    /// A toy's icon on the toy page was picked.
+    /// </summary>
+    public void OnToyClicked(GeneralIcon inIcon)
     {
+        unitShopItem inToy = inIcon.GetData<unitShopItem>();
         UIAudioHelper.Play(eAudioType.Enter);
         Action<unitShopItem> onChosen = _onToyChosen;
         _onToyChosen = null;

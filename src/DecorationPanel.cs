@@ -28,6 +28,7 @@ public class DecorationPanel : BaseUiPanel
             if (inResult)
             {
                 Refresh();
+                SystemSwitchHelper.RefreshInspectCount();
             }
         });
     }

@@ -4,8 +4,10 @@
 public enum E_ToyStatus
 {
     Init = 0,
-    Idle = 1,
+    /// <summary>Placed, not woken yet (BuffData's name for Init).</summary>
+    Idle = Init,
     Working = 2,
     Getting = 3,
-    Collect = 4,
+    /// <summary>Played out, its output waiting (BuffData's name for Getting).</summary>
+    Collect = Getting,
 }

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 namespace UGui
 {
     /// <summary>
-    /// Icon of one thing the player can own (an OwnerKindData, or an owned item), with its
+    /// Icon of one thing the player can own (an OwnerKindData, or an owned item or shop item), with its
     /// selected and focused marks. Used in GeneralIconListUI grids and alone.
     /// </summary>
     public class GeneralIcon : BaseChildComponent
@@ -79,6 +79,7 @@ namespace UGui
 
             OwnerKindData ownerData = Data as OwnerKindData;
             unitItem item = Data as unitItem;
+            unitShopItem shopItem = Data as unitShopItem;
             if (ownerData != null)
             {
                 Kind = ownerData.Kind;
@@ -109,6 +110,12 @@ namespace UGui
                 DataId = item.DataID;
                 Star = item.Star;
                 name = item.Name;
+            }
+            else if (shopItem != null)
+            {
+                Kind = E_OwnerKind.ShopItem;
+                DataId = shopItem.DataID;
+                name = shopItem.Name;
             }
             else if (EquipData != null)
             {

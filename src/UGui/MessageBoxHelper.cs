@@ -75,9 +75,7 @@ namespace UGui
 			string strMsg = string.Empty;
 			if (!myData.CanBuy)
 			{
-				// This path and the confirm path read myTicket fields without a null check, while
-				// the limit check allows myTicket to be null.
-				strMsg = string.Format(LocalizeManager.Instance.GetMessage("Message_TicketCantBuy"), myTicket.Name, myTicket.PriceName, myTicket.NowPrice);
+				strMsg = string.Format(LocalizeManager.Instance.GetMessage("Message_TicketCantBuy"), myData.Name, myData.PriceName, myData.FirstBuyPrice);
 				MessageBox.ShowMessage(LocalizeManager.Instance.GetMessage("MessageBox_Title_Infomation"),strMsg, () =>
 				{
 					inCallback.Invoke(false);
@@ -97,7 +95,7 @@ namespace UGui
 			// current price.
 			int useCrystal = myTicket == null ? myData.FirstBuyPrice : myTicket.NowPrice;
 			
-			strMsg = string.Format(LocalizeManager.Instance.GetMessage("Message_TicketNotEnougth"), myTicket.Name, myTicket.PriceName, useCrystal);
+			strMsg = string.Format(LocalizeManager.Instance.GetMessage("Message_TicketNotEnougth"), myData.Name, myData.PriceName, useCrystal);
 			MessageBox.ShowConfirmMessage(LocalizeManager.Instance.GetMessage("MessageBox_Title_Question"), strMsg, (ret)=>
 			{
 				if (ret)

@@ -54,6 +54,8 @@ namespace Game.Tests
         public ManagerSignIn Boot(string inDataPath = null)
         {
             EngineHost.Reset();
+            // A new start of the program: the game data (and its messages) is read again.
+            ManagerData.IsReady = false;
             DataPath = inDataPath ?? Path.Combine(Path.GetTempPath(), "game-session-" + Guid.NewGuid().ToString("N"));
             EngineHost.PersistentDataPath = DataPath;
             EngineHost.ResourcesPath = null;
