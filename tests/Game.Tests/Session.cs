@@ -54,11 +54,14 @@ namespace Game.Tests
         public ManagerSignIn Boot(string inDataPath = null)
         {
             EngineHost.Reset();
-            // A new start of the program: the game data (and its messages) is read again.
+            // A new start of the program: the game data is read again before sign-in goes on.
             ManagerData.IsReady = false;
             DataPath = inDataPath ?? Path.Combine(Path.GetTempPath(), "game-session-" + Guid.NewGuid().ToString("N"));
             EngineHost.PersistentDataPath = DataPath;
             EngineHost.ResourcesPath = null;
+            // As in a new process: the game data (and with it the messages) is read again, the despatches fetched again.
+            ManagerData.IsReady = false;
+            DespatchPanel.DespatchRefreshTime = default(DateTime);
             Scenes.Register(Server.Address);
             Scenes.Start();
             Assert.True(Run(() => UnityEngine.Object.FindObjectOfType<SignInEntry>() is SignInEntry entry && entry.IsLoginConfigFinished), Why());

@@ -238,6 +238,7 @@ namespace Game.Tests
         public void Job7_CrystalsForRealMoneyStayUnpaid()
         {
             NewPlayer("Momo");
+            int mails = Me.Mails.Count;
             ShopPanel shop = Shop(ShopPanel.EShopPage.Crystal);
             Assert.True(Run(() => Screen.Contains("\"60 Crystals\"")));
             shop.OnProductIconClicked(Item<ShopProductIcon>(x => x.Data != null && x.Data.Id == 1206));
@@ -245,7 +246,7 @@ namespace Game.Tests
             Assert.True(Sent("iapb/orderid"));
             Assert.False(Sent("iapb/behind"));
             Assert.Equal(GameServer.Player.StartCrystal, Me.Crystal);
-            Assert.Empty(Me.Mails);
+            Assert.Equal(mails, Me.Mails.Count);
         }
 
         [Fact]
@@ -281,6 +282,7 @@ namespace Game.Tests
         public void Job9_APetBoughtAsAGiftArrivesInTheFriendsMail()
         {
             GameServer.Player friend = NewPlayer("Momo");
+            int mails = friend.Mails.Count;
             GameServer.Player me = NewPlayer("Pudding");
             me.Friends.Add(friend.PlayerId);
             friend.Friends.Add(me.PlayerId);
@@ -297,7 +299,8 @@ namespace Game.Tests
             Assert.True(Run(() => Screen.Contains("\"Your gift is on its way to Momo.\"")), Why());
             Assert.Equal(20, me.BuyCrystal);
             Assert.Equal(20, ManagerSave.Player.RealCrystal);
-            GameServer.Mail gift = Assert.Single(friend.Mails);
+            Assert.Equal(mails + 1, friend.Mails.Count);
+            GameServer.Mail gift = friend.Mails[mails];
             Assert.Equal("Pudding", gift.Sender);
             Assert.Equal(new[] { GameServer.OwnerKind.Character, 16001, 1 }, gift.Gift[0]);
         }
@@ -404,7 +407,7 @@ namespace Game.Tests
             GachaFriendPanel gacha = FriendGacha();
             gacha.OnButtonMultiShotClicked(gacha.GashaponUi);
             Assert.True(Run(() => CanvasControl.Instance.FindPanel<MessageBox>() != null));
-            Assert.Contains("\"You do not have enough Friend points.\"", Screen);
+            Assert.Contains("\"Not enough friend points.\"", Screen);
             Frames(10);
             Assert.False(Sent("gacha"));
             Assert.Equal(0, Me.FriendCoin);
