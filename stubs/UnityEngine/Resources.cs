@@ -340,7 +340,7 @@ namespace UnityEngine
             return filled;
         }
 
-        // The component of type t on the object or the nearest object above it; null when there is none.
+        // The component of that type on the object or the nearest object above it; null when there is none.
         static Component Holder(Transform t, Type type)
         {
             for (; t != null; t = t._parent)
