@@ -345,5 +345,188 @@ namespace Game.Tests
             Say("Yes!");
             Assert.Equal(new[] { "Hi Bob, shall we play?", "Yes!" }, bob.ChatWith(alice.PlayerId).Select(x => x.Message));
         }
+    
+        /// <summary>Taps the talk on until it closes.</summary>
+        static void TapTalk()
+        {
+            Assert.True(Run(() => Panel<TalkPanel>() != null));
+            Assert.True(Run(() =>
+            {
+                TalkPanel talk = Panel<TalkPanel>();
+                if (talk != null)
+                    talk.NormalUI.OnClickNext();
+                return talk == null;
+            }, 600));
+        }
+
+        [Fact]
+        public void Job10_FirstTalkFoundAGuildSearchAndAskToJoin()
+        {
+            GameServer.Player alice = NewPlayer("Alice");
+            alice.EventsDone.Add(1001);
+            SignInAgain();
+
+            Object.FindObjectOfType<DockPanel>().OnButtonGuildClcked();
+            TapTalk();
+            Assert.True(Run(() => Panel<GuildWelcomePanel>() != null), Why());
+            Panel<GuildCreatePage>().OnButtonCreateClicked();
+            GuildCreatePanel create = Panel<GuildCreatePanel>();
+            create.PlayerEnterText.text = "Cats";
+            create.OnButtonFlagClicked(create.GetComponentsInChildren<GuildFlagIcon>()[2]);
+            create.OnButtonColorClicked(create.GetComponentsInChildren<GuildFlagIcon>()[6]);
+            create.OnButtonCreateClicked();
+            Assert.True(Run(() => Panel<GuildHomePanel>() != null), Why());
+            Shows("MemberPrefab(Clone) \"Alice Leader, donated 0 (id " + alice.PlayerId + ")\"");
+            Assert.Equal("Cats", alice.Guild.Name);
+            Assert.Equal(new[] { 2, 1 }, new[] { alice.Guild.FlagType, alice.Guild.FlagColor });
+            Assert.Equal(GameServer.Player.StartCrystal - 50, alice.Crystal);
+
+            GameServer.Player bob = NewPlayer("Bob");
+            bob.EventsDone.Add(1001);
+            SignInAgain();
+            Object.FindObjectOfType<DockPanel>().OnButtonGuildClcked();
+            TapTalk();
+            GuildWelcomePanel welcome = Panel<GuildWelcomePanel>();
+            Assert.NotNull(welcome);
+            welcome.SetDefaultPage((int)GuildWelcomePanel.eGuildWelcomePage.Search);
+            Shows("\"No." + alice.Guild.Id + " Cats, leader Alice, 1/20\"");
+            welcome.InputSearch.text = "cat";
+            welcome.OnButtonSearchClicked();
+            welcome.OnButtonRegisterClicked(alice.Guild.Id);
+            Shows("\"No." + alice.Guild.Id + " Cats, leader Alice, 1/20 (asked to join)\"");
+            Assert.Contains(bob, alice.Guild.Applicants);
+        }
+    
+        /// <summary>A guild of these players on the server, the first its leader (for the jobs inside a guild).</summary>
+        static GameServer.Guild Guild(string inName, params GameServer.Player[] inMembers)
+        {
+            GameServer.Guild guild = new GameServer.Guild { Id = ++GameServer.Guild.LastId, Name = inName, Created = System.DateTime.UtcNow };
+            foreach (GameServer.Player member in inMembers)
+            {
+                guild.Members.Add(member);
+                member.Guild = guild;
+                member.GuildRank = guild.Members.Count == 1 ? GameServer.Server.GuildLeader : GameServer.Server.GuildMember;
+                member.EventsDone.Add(1001);
+            }
+            guild.AddNews(GameServer.Server.NewsCreate, guild.Created, inName);
+            return guild;
+        }
+
+        /// <summary>Opens the guild home from the dock on inPage.</summary>
+        static GuildHomePanel OpenGuild(GuildHomePanel.eGuildHomePage inPage)
+        {
+            Object.FindObjectOfType<DockPanel>().OnButtonGuildClcked();
+            Assert.True(Run(() => Panel<GuildHomePanel>() != null));
+            Frames(5);
+            GuildHomePanel home = Panel<GuildHomePanel>();
+            home.SetDefaultPage((int)inPage);
+            return home;
+        }
+
+        [Fact]
+        public void Job11_AnswerRequestsSetLevelsKickResignAndLeave()
+        {
+            GameServer.Player bob = NewPlayer("Bob");
+            GameServer.Player carol = NewPlayer("Carol");
+            GameServer.Player dave = NewPlayer("Dave");
+            GameServer.Player alice = NewPlayer("Alice");
+            GameServer.Guild cats = Guild("Cats", alice);
+            foreach (GameServer.Player asker in new[] { bob, carol, dave })
+            {
+                cats.Applicants.Add(asker);
+                asker.GuildApply = cats;
+            }
+            SignInAgain();
+
+            GuildHomePanel home = OpenGuild(GuildHomePanel.eGuildHomePage.Join);
+            Shows("RegisterPrefab(Clone) \"Carol Lv.1 (id " + carol.PlayerId + ")\"");
+            home.JoinPage.OnButtonAgreeClicked(bob.PlayerId);
+            home.JoinPage.OnButtonAgreeClicked(dave.PlayerId);
+            home.JoinPage.OnButtonRefuseClicked(carol.PlayerId);
+            Gone("\"Carol Lv.1");
+            Assert.Empty(cats.Applicants);
+
+            home.SetDefaultPage((int)GuildHomePanel.eGuildHomePage.Member);
+            Shows("\"Bob Member, donated 0 (id " + bob.PlayerId + ")\"");
+            home.MemberPage.OnButtonClassClicked(bob.PlayerId, (int)eGuildMemberClass.ViceLeader);
+            Shows("\"Bob Vice leader, donated 0 (id " + bob.PlayerId + ")\"");
+            home.MemberPage.OnButtonKickClicked(dave.PlayerId);
+            Confirm();
+            Gone("\"Dave Member");
+            Assert.Null(dave.Guild);
+            home.MemberPage.OnButtonResignClicked(bob.PlayerId);
+            Confirm();
+            Shows("\"Alice Member, donated 0 (id " + alice.PlayerId + ")\"");
+            Shows("\"Bob Leader, donated 0 (id " + bob.PlayerId + ")\"");
+            home.MemberPage.OnButtonLeaveClicked();
+            Confirm();
+            Assert.True(Run(() => Panel<GuildHomePanel>() == null), Why());
+            Assert.Null(alice.Guild);
+            Assert.Equal(new[] { bob }, cats.Members);
+            Assert.False(ManagerSave.Player.GuildInfo.HaveGuild);
+        }
+    
+        [Fact]
+        public void Job12_NewsAnnouncementAndGuildChat()
+        {
+            GameServer.Player bob = NewPlayer("Bob");
+            string bobPath = DataPath;
+            GameServer.Player alice = NewPlayer("Alice");
+            GameServer.Guild cats = Guild("Cats", alice, bob);
+            SignInAgain();
+
+            GuildHomePanel home = OpenGuild(GuildHomePanel.eGuildHomePage.Info);
+            Shows("AnnounceText \"Welcome to our guild!\"");
+            home.InfoPage.OnNewsClicked();
+            Shows("NewsText \"The guild Cats was founded.\\n\"");
+            home.InfoPage.OnEditorAnnounceClicked();
+            EditorAnnouncePanel editor = Panel<EditorAnnouncePanel>();
+            editor.AnnounceText.text = "Meet at noon";
+            editor.OnButtonOkClicked();
+            Shows("AnnounceText \"Meet at noon\"");
+            Assert.Equal("Meet at noon", cats.Announce);
+
+            home.SetDefaultPage((int)GuildHomePanel.eGuildHomePage.Member);
+            GuildChatPage chatPage = home.MemberPage.ChatPage;
+            chatPage.InputUI.text = "Hello cats";
+            chatPage.OnButtonSendClicked();
+            Shows("MessageText \"Hello cats\"");
+
+            SignInAgain(bobPath);
+            ChatPanel chat = Say("");
+            chat.OnButtonSwitchClicked();
+            chat.OnButtonSwitchClicked();
+            Assert.Equal(eChatChannel.Guild, chat.MyChannel);
+            Shows("MessageText \"Hello cats\"");
+            Shows("MessageText \"The guild Cats was founded.\"");
+            Say("Hi Alice");
+            Assert.True(Run(() => cats.News.Exists(x => x.Parms[2] == "Hi Alice")), Why());
+        }
+
+        [Fact]
+        public void Job13_ResearchDonationsAndDailyReward()
+        {
+            GameServer.Player alice = NewPlayer("Alice");
+            GameServer.Guild cats = Guild("Cats", alice);
+            SignInAgain();
+
+            GuildHomePanel home = OpenGuild(GuildHomePanel.eGuildHomePage.Item);
+            Shows("ProductPrefab(Clone) \"No.1 Bone Toy Lv.1 (0 points)\"");
+            Shows("TextToday \"Today's reward is ready.\"");
+            home.ItemPage.OnButtonInvestClicked(1, 1);
+            Shows("ProductPrefab(Clone) \"No.1 Bone Toy Lv.1 (10 points)\"");
+            Assert.Equal(GameServer.Player.StartCoin - 100, alice.Coin);
+            Assert.Equal(10, alice.GuildDonation);
+
+            home.ItemPage.OnButtonInvestClicked(1, 2);
+            Assert.True(Run(() => Panel<MessageBox>() != null), Why());
+            Assert.Equal(10, cats.ProductExp(1));
+            Panel<MessageBox>().OnButtonConfirmClicked();
+
+            home.ItemPage.OnButtonRewardClicked();
+            Assert.True(Run(() => Panel<RewardPanel>() != null), Why());
+            Assert.Equal(1, alice.Holds(GameServer.OwnerKind.Item, 30001));
+            Assert.False(ManagerSave.Player.GuildInfo.CanGetReward);
+        }
     }
 }
