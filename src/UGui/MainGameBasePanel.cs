@@ -199,6 +199,7 @@ namespace UGui
 			UIHelper.SetActive (this.RightRoom, true);
 			ZalviMex.AlbumHelper.RefreshAlbumNew();
 			GetWhoComing();
+			CreateFriendMsgBoard();
 		}
 
 		void CreateFriendMsgBoard()
@@ -221,6 +222,8 @@ namespace UGui
 
 			if (FriendMessageBoardIcon != null)
 			{
+				// An empty id is the player's own board.
+				FriendMessageBoardIcon.Refresh(string.Empty, ManagerSave.Player.PlayerName, ManagerSave.Player.FindCharacter(ManagerSave.Player.SupportId));
 			}	 
 		}
 
@@ -477,6 +480,7 @@ namespace UGui
 
 		public void RefreshAlbumNew(int inCount)
 		{
+			AlbumNewCount = inCount;
 			// 啟用紅色通知
 			UIHelper.SetActive(NewNotifyImage, inCount > 0);
 			// The count text is set even when it is 0; only the image is hidden then.

@@ -82,17 +82,26 @@ namespace ZalviMex
             OnRetreat();
         }
 
-        /// <summary>Gives up: the loss is reported, then the battle goes back to where it started.</summary>
+        /// <summary>How long the defeat panel shows before the battle is left.</summary>
+        public const float LoseShowTime = 2f;
+
+        /// <summary>Gives up: the loss is reported, the defeat panel shows a while, then the battle goes back to where it started.</summary>
         void OnRetreat()
         {
             SendEnd(false, new bool[3], (reply) =>
             {
                 UGui.CanvasControl.Instance.ShowPanel<UGui.BattleLosePanel>(UGui.BattleLosePanel.Name);
-                MyGameMode.BattleEndChangeScene();
+                StartCoroutine(LeaveAfterLose());
             });
         }
 
-        /// <summary>Pays for a revive (Battle_Lazarus); the team stands up again and the fight goes on.</summary>
+        System.Collections.IEnumerator LeaveAfterLose()
+        {
+            yield return new WaitForSeconds(LoseShowTime);
+            MyGameMode.BattleEndChangeScene();
+        }
+
+        /// <summary>Pays for a revive (Battle_Lazarus: the crystals left); the team stands up again and the fight goes on.</summary>
         void OnRevive()
         {
             JSONObject json = new JSONObject();
@@ -100,15 +109,22 @@ namespace ZalviMex
             ManagerConnect.Battle.BattleLazarus(json, (reply) =>
             {
                 if (MyGameMode.IsStandaloneMode() || ManagerInfo.ServerCallbackCheck("Battle_Lazarus", reply))
+                {
+                    if (reply.HasField("crystal"))
+                        ManagerSave.Player.PlayerCrystal = reply.GetIntValue("crystal");
+                    // The end of the battle made every fighter unhurtable; the fight goes on as at its start.
+                    InitSystemBuff();
                     MyGameMode.OnPlayerRivive();
+                }
                 else
                     OnRetreat();
             });
         }
 
         /// <summary>
-        /// Sends the report and hands the reply on once the server took it; a standalone battle
-        /// sends nothing. The battle is then no longer cached to be resumed.
+        /// Sends the report and hands the reply on once the server took it and the battle flags
+        /// (the stars won) were read again; a standalone battle sends nothing. The battle is then no
+        /// longer cached to be resumed; the reply's "lottery" gifts are the victory screen's boxes.
         /// </summary>
         void SendEnd(bool bWin, bool[] inStars, System.Action<JSONObject> inDone)
         {
@@ -123,7 +139,13 @@ namespace ZalviMex
                     return;
                 Cache.ClearProgress();
                 Cache.Clear();
-                inDone(reply);
+                for (int i = 0; reply.HasField("lottery") && i < reply["lottery"].Count; i++)
+                {
+                    baseGift gift = new baseGift();
+                    gift.FromJson(reply["lottery"][i]);
+                    Cache.LotteryCache.Add(gift);
+                }
+                ManagerSave.Flags.RefreshBattleFlags(() => inDone(reply));
             });
         }
     }

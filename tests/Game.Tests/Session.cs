@@ -59,6 +59,9 @@ namespace Game.Tests
             DataPath = inDataPath ?? Path.Combine(Path.GetTempPath(), "game-session-" + Guid.NewGuid().ToString("N"));
             EngineHost.PersistentDataPath = DataPath;
             EngineHost.ResourcesPath = null;
+            // As in a new process: the despatches are fetched again.
+            DespatchPanel.DespatchRefreshTime = default(DateTime);
+            AnnouncePanel.IsShowAnnouncePanel = false;
             Scenes.Register(Server.Address);
             Scenes.Start();
             Assert.True(Run(() => UnityEngine.Object.FindObjectOfType<SignInEntry>() is SignInEntry entry && entry.IsLoginConfigFinished), Why());
