@@ -109,6 +109,48 @@ namespace Game.Tests
             detail.OnButtonNextClicked();
             Frames(2);
             Assert.Equal("Pepper", detail.CharacterInfo.TextName.text);
+            detail.OnButtonCloseClicked();
+            Panel<CharacterInfoPanel>().Close();
+            Frames(5);
+
+            // The level preview of a pet on sale (CharacterDetailFrame).
+            MainGameBasePanel.Instance.OnButtonStoreClicked();
+            Assert.True(Run(() => Panel<ShopPanel>() != null), Why());
+            Panel<ShopPanel>().SetDefaultPage((int)ShopPanel.EShopPage.Character);
+            Frames(5);
+            Panel<ShopPanel>().OnProductIconClicked(Object.FindObjectsOfType<ShopProductIcon>().First(x => x.gameObject.activeInHierarchy && x.Data != null && x.Data.ShopType == EShopType.Character));
+            Frames(5);
+            CharacterDetailFrame frame = Panel<ShopCharacterPanel>().CharacterDetail;
+            Assert.Equal("1/10", frame.TextLevel.text);
+            int hp = int.Parse(frame.CharacterInfo.TextHp.text);
+            Assert.Equal("The leader cheers the team on.", frame.TextSkillDesc.text);
+            frame.OnButtonIncreaseClicked();
+            frame.OnButtonIncreaseClicked();
+            Assert.Equal("3/10", frame.TextLevel.text);
+            Assert.Equal(hp + 24, int.Parse(frame.CharacterInfo.TextHp.text));
+            Assert.Equal("0/300", frame.CharacterInfo.TextExp.text);
+            frame.SkillToggles[0].isOn = true;
+            frame.OnToggleValueChanged(true);
+            Assert.Equal("Pounce", frame.TextSkillName.text);
+        }
+
+        [Fact]
+        public void Job3_SetTheSupportCharacter()
+        {
+            GameServer.Player me = Start("Momo");
+            OpenCharacters(ZalviMex.ECharacterInfoPage.Character);
+            CharacterPage page = Panel<CharacterPage>();
+            page.CharacterListUi.OnIconClicked(Icon(page.CharacterListUi, 11002));
+            Assert.False(page.InfoUi.ImageLeaderOn.gameObject.activeSelf);
+            page.InfoUi.OnButtonLeaderClicked();
+            Assert.True(Run(() => page.InfoUi.ImageLeaderOn.gameObject.activeSelf), Why());
+            Assert.Equal(11002, me.Leader);
+
+            SignInAgain();
+            OpenCharacters(ZalviMex.ECharacterInfoPage.Character);
+            page = Panel<CharacterPage>();
+            page.CharacterListUi.OnIconClicked(Icon(page.CharacterListUi, 11002));
+            Assert.True(page.InfoUi.ImageLeaderOn.gameObject.activeSelf);
         }
 
         [Fact]
