@@ -136,7 +136,7 @@ namespace Game.Tests
             Assert.Contains("LanuchMainBattleText \"Go to the map\"", Screen);
             ui.OnButtonMainBattleStageLaunchClicked();
             MessageBox ask = CanvasControl.Instance.FindPanel<MessageBox>();
-            Assert.Contains("Go to the map of the next main story event?", Screen);
+            Assert.Contains("TextMessage \"" + LocalizeManager.Instance.GetMessage("EventPanel_RequestToMainStoryMap") + "\"", Screen);
             ask.OnButtonConfirmClicked();
             Assert.True(Run(() => SceneManager.GetActiveScene().name == "tsMainEvent", 600), Why());
             Assert.Contains(Requests, r => r.Contains("Info_SyncEnterMap {\"id\":\"20006\"}"));
