@@ -133,7 +133,8 @@ namespace UnityEngine
         //                           "x,y,z" vector, a list of these separated by commas, JSON for a serializable class or
         //                           a list of them; for a list of objects or components, their paths separated by commas;
         //                           for an asset (a ScriptableObject, a sprite), its Resources path;
-        //   -child/path             the child is inactive in the prefab (a template that copies are made from).
+        //   -child/path             the child is inactive in the prefab (a template that copies are made from);
+        //   Field[i].Member = value a value (number, text, enum name) of the i-th object of the root's list Field.
         // A component that a line names again gets its still empty fields filled a few levels deeper.
         // An AudioSource gets a blank clip named after the prefab.
         static GameObject Described(string path, GameObject go)
@@ -164,6 +165,8 @@ namespace UnityEngine
                             Add(child, name, go);
                     }
                 }
+                else if (equals > 0 && bracket > 0 && bracket < equals)
+                    SetListValue(go, text.Substring(0, equals).Trim(), text.Substring(equals + 1).Trim());
                 else if (equals > 0)
                     Wire(go, text.Substring(0, equals).Trim(), text.Substring(equals + 1).Trim());
                 else if (bracket > 0)
@@ -329,6 +332,16 @@ namespace UnityEngine
                     if (element != typeof(GameObject) && !typeof(Component).IsAssignableFrom(element))
                     {
                         items.SetValue(Serialization.New(element), i);
+                        // Its object fields (an option's button and images) are blank children of one named after the item.
+                        GameObject holder = null;
+                        foreach (FieldInfo member in Serialization.Fields(element, false))
+                        {
+                            Type mt = member.FieldType;
+                            if (mt != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(mt) || mt.IsAbstract)) continue;
+                            holder = holder ?? Child(go, fieldName + i);
+                            GameObject part = Build(member.Name, mt == typeof(GameObject) ? null : mt, PlaceholderDepth - 1, holder.transform);
+                            member.SetValue(items.GetValue(i), mt == typeof(GameObject) ? (object)part : part.GetComponent(mt));
+                        }
                         continue;
                     }
                     GameObject child = Build(fieldName + i, element == typeof(GameObject) ? null : element, PlaceholderDepth - 1, go.transform);
@@ -338,6 +351,22 @@ namespace UnityEngine
                 filled = true;
             }
             return filled;
+        }
+
+        // "Field[i].Member" = value: sets Member of the i-th object of the root component's list or array Field.
+        static void SetListValue(GameObject go, string target, string value)
+        {
+            int bracket = target.IndexOf('[');
+            string fieldName = target.Substring(0, bracket);
+            int index = int.Parse(target.Substring(bracket + 1, target.IndexOf(']') - bracket - 1));
+            string memberName = target.Substring(target.IndexOf("].", StringComparison.Ordinal) + 2);
+            foreach (Component c in go.components)
+            {
+                FieldInfo f = c.GetType().GetField(fieldName, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+                if (!(f?.GetValue(c) is System.Collections.IList list) || index >= list.Count) continue;
+                FieldInfo member = list[index].GetType().GetField(memberName);
+                member.SetValue(list[index], Value(go, value, member.FieldType));
+            }
         }
 
         // The component of that type on the object or the nearest object above it; null when there is none.
