@@ -277,8 +277,9 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job6_WinReportsStarsShowsRewardsAndBoxesThenTheStageShowsItsStars()
+        public void Job6_WinReportsStarsShowsRewardsAndBoxesOffersTheStrangerHelperThenTheStageShowsItsStars()
         {
+            GameServer.Player stranger = NewPlayer("Kiki");
             GameServer.Player me = Veteran("Rex", 101, 2);
             MainBattleStageUI ui = StageSelect();
             ui.OnButtonPrevClicked();
@@ -286,7 +287,15 @@ namespace Game.Tests
             ui.OnButtonMainBattleStageUIClicked(Stage(101));
             ui.OnButtonMainBattleStageLaunchClicked();
             Assert.True(Run(() => Panel<PrepareMissionPage>() != null, 60), Why());
+            // A stranger of the friend search lends a pet.
+            Panel<PrepareMissionPage>().OnButtonFriendClicked();
+            Assert.True(Run(() => Panel<FriendIcon>() != null), Why());
+            Assert.Contains("TextName \"Kiki\"", Part("FriendList"));
+            Panel<FriendIconListUI>().OnIconClicked(Panel<FriendIcon>());
+            Frames(5);
+            Assert.Contains("TextFriend \"Kiki\"", Screen);
             GameBattleMode mode = StartBattle(Panel<PrepareMissionPage>());
+            Assert.Contains(mode.PlayerFighters, x => x.IsFriend && x.Character.DataID == 11001);
             int coin = me.Coin;
             FightToTheEnd(mode);
             Assert.True(Run(() => Panel<VictoryPage>() != null), Why());
@@ -309,7 +318,13 @@ namespace Game.Tests
             Assert.NotNull(Panel<RewardPage>());
             output.WriteLine(Screen);
             Panel<RewardPage>().OnNextClick();
+            // The stranger who helped may be asked to be a friend.
+            Assert.True(Run(() => Panel<MessageBox>() != null), Why());
+            Assert.Contains("TextMessage \"Ask Kiki to be your friend?\"", Screen);
+            Panel<MessageBox>().OnButtonConfirmClicked();
             Assert.True(Run(AtHome), Why());
+            Assert.Contains(Requests, r => r.Contains("Friend/Friend_Ask {\"friend_id\":\"" + stranger.PlayerId + "\"}"));
+            Assert.Contains(me.PlayerId, stranger.FriendAsks);
             ui = StageSelect();
             ui.OnButtonPrevClicked();
             ui.OnButtonDifficultyHardCkicked(true);
