@@ -118,6 +118,13 @@ public static class Scenes
                 mode.gameObject.AddComponent<ZalviMex.ScoreKeeper>();
                 mode.SpawnPositionInfo = new FighterPositionData();
                 mode.BattleInfo = new BattleInfo();
+                // The view's templates: the item slot it copies, and the floating text (a skill's
+                // name) with its text.
+                ZalviMex.BattleViewSystem view = mode.GetComponent<ZalviMex.BattleViewSystem>();
+                view.ItemUnitPrefab.gameObject.SetActive(false);
+                new GameObject("Text", typeof(RectTransform), typeof(UnityEngine.UI.Text)).transform.SetParent(view.TextHudPrefab.transform, false);
+                view.TextHudPrefab.AddComponent<ZalviMex.VFXTextHUD>();
+                view.TextHudPrefab.SetActive(false);
             });
         });
         EngineHost.RegisterScene("EmptyScene", () => { });

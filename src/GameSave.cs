@@ -22,7 +22,8 @@ public class GameSave
     /// friend_code, leader (the support character), coin, crystal, buy_crystal, cp, friend_coin,
     /// biscuit, biscuit_time, equip_slot, friend_slot, tutorial (the finished tutorial flags),
     /// daily_date (the login-reward day), daily_count (the login days counted), last_time_reward,
-    /// battle_sweep_time, battle_sweep_count}.
+    /// battle_sweep_time, battle_sweep_count, new_star_reward (the NewStarReward ids taken, one list
+    /// per difficulty)}.
     /// </summary>
     public void SetPlayerInfo(JSONObject inJson)
     {
@@ -53,6 +54,12 @@ public class GameSave
         if (info.HasField("battle_sweep_time"))
             Player.BattleSweepTime = Util.DateTimeHelper.GetDateTime(info.GetStrValue("battle_sweep_time"));
         Player.BattleSweepCount = info.GetIntValue("battle_sweep_count");
+        JSONObject starRewards = info["new_star_reward"];
+        for (int difficulty = 0; starRewards != null && difficulty < starRewards.Count; difficulty++)
+        {
+            for (int i = 0; i < starRewards[difficulty].Count; i++)
+                Player.UpdateNewStarReward(starRewards[difficulty][i].IntNum, difficulty);
+        }
     }
 
     /// <summary>"characters": the characters owned, each as unitCharacter.SetData(JSONObject) reads it.</summary>

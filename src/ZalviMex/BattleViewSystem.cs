@@ -236,6 +236,7 @@ namespace ZalviMex
                 UIItemUnit unit = Instantiate(ItemUnitPrefab);
                 unit.name = string.Format("ItemUnit ({0})", MyItemController.UIItemList.Count);
                 unit.transform.SetParent(MyItemController.transform, false);
+                unit.gameObject.SetActive(true);
                 MyItemController.UIItemList.Add(unit);
             }
 

@@ -125,6 +125,10 @@ namespace GameServer
             JsonObject info = (JsonObject)inSave["playerinfo"];
             info["battle_sweep_count"] = SweepsLeft(inNow);
             info["battle_sweep_time"] = Time(SweepTime);
+            JsonArray starRewards = new JsonArray();
+            for (int difficulty = 0; difficulty < 3; difficulty++)
+                starRewards.Add(new JsonArray(StarRewardsTaken.FindAll(x => x[1] == difficulty).ConvertAll(x => (JsonNode)x[0]).ToArray()));
+            info["new_star_reward"] = starRewards;
             inSave["useitems"] = new JsonArray(Array.ConvertAll(UsingItems, x => (JsonNode)x));
             inSave["pvp_teams"] = PvpTeamsJson();
             if (Battle != null && Battle.Opponent.Length == 0)

@@ -232,6 +232,8 @@ namespace Game.Tests
                 }
                 if (Panel<BossIsComing>() != null && !seen.Exists(x => x.Contains("BossIsComing")))
                     seen.Add(Part("BossIsComing"));
+                if (Screen.Contains("\"Squeal\"") && !seen.Contains("Squeal"))
+                    seen.Add("Squeal");
                 if (!mode.IsStartFight)
                     continue;
                 if (!paused)
@@ -258,6 +260,8 @@ namespace Game.Tests
             Assert.Contains(seen, x => x.Contains("\"Squeak! This park is mine!\""));
             Assert.Contains(seen, x => x.Contains("Slogan \"The Big Rat blocks the path!\""));
             Assert.Contains(seen, x => x.Contains("\"I'll be back, pups!\""));
+            // The boss's AI squealed when its wave started.
+            Assert.Contains("Squeal", seen);
             Assert.True(itemUsed && skillUsed);
             Assert.True(Run(() => Requests.Any(r => r.Contains("Battle_End") && r.Contains("\"use_items\":[30101]") && r.Contains("\"use_skills\":[10002]"))), Why());
         }
@@ -389,6 +393,11 @@ namespace Game.Tests
             Assert.Equal(me.Crystal, ManagerSave.Player.PlayerCrystal);
             Assert.True(ManagerSave.Player.IsBattleRewarded(1, eBattleDifficulty.Easy));
             Panel<RewardPanel>().OnButtonConfirmClicked();
+            // Taken, it stays taken at the next sign-in.
+            SignInAgain();
+            ui = StageSelect();
+            Assert.True(ManagerSave.Player.IsBattleRewarded(1, eBattleDifficulty.Easy));
+            Assert.False(ui.ButtonGetStarReward.enabled);
 
             // The biscuit button opens the shop.
             ui.OnButtionBiscuitClicked();
