@@ -23,16 +23,17 @@ public class BackpackPanel : BaseZalviMexPanel
     }
 
     /// <summary>
-    /// The toys shown on the toy page: those not placed in a slot yet.
+    /// The toys shown on the toy page: those not placed in a slot yet, one icon each.
     /// </summary>
     public List<unitShopItem> Toys { get; protected set; }
 
     /// <summary>
-    /// The lists of the equipment, item and material pages.
+    /// The lists of the equipment, item, material and toy pages.
     /// </summary>
     public GeneralIconListUI EquipListUi;
     public GeneralIconListUI ItemListUi;
     public GeneralIconListUI MaterialListUi;
+    public GeneralIconListUI ToyListUi;
     public Button ButtonSell;
 
     /// <summary>
@@ -58,6 +59,7 @@ public class BackpackPanel : BaseZalviMexPanel
         UIHelper.SetActive(EquipListUi, page == eBackpackPage.Equip);
         UIHelper.SetActive(ItemListUi, page == eBackpackPage.Item);
         UIHelper.SetActive(MaterialListUi, page == eBackpackPage.Material);
+        UIHelper.SetActive(ToyListUi, page == eBackpackPage.Toy);
         UIHelper.SetActive(ButtonSell, page == eBackpackPage.Equip);
         switch (page)
         {
@@ -74,6 +76,7 @@ public class BackpackPanel : BaseZalviMexPanel
                 break;
             case eBackpackPage.Toy:
                 Toys = ManagerSave.Player.ShopItems.FindAll(x => !x.IsInToySlot);
+                ToyListUi.Refresh(Toys);
                 break;
         }
     }
@@ -136,8 +139,12 @@ public class BackpackPanel : BaseZalviMexPanel
         }, new PlayerHaveUI.OwnerKindParam { Kind = E_OwnerKind.Coin });
     }
 
-    public void OnToyClicked(unitShopItem inToy)
+    /// <summary>
+    /// A toy's icon on the toy page was picked.
+    /// </summary>
+    public void OnToyClicked(GeneralIcon inIcon)
     {
+        unitShopItem inToy = inIcon.GetData<unitShopItem>();
         UIAudioHelper.Play(eAudioType.Enter);
         Action<unitShopItem> onChosen = _onToyChosen;
         _onToyChosen = null;

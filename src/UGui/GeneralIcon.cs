@@ -4,9 +4,9 @@ using UnityEngine.UI;
 namespace UGui
 {
     /// <summary>
-    /// Icon of one thing the player can own (an OwnerKindData, or an owned item, material or
-    /// equipment), with its count or level and its selected and focused marks. Used in
-    /// GeneralIconListUI grids and alone.
+    /// Icon of one thing the player can own (an OwnerKindData, or an owned item, material,
+    /// equipment or shop item), with its count or level and its selected and focused marks. Used
+    /// in GeneralIconListUI grids and alone.
     /// </summary>
     public class GeneralIcon : BaseChildComponent
     {
@@ -88,6 +88,7 @@ namespace UGui
             OwnerKindData ownerData = Data as OwnerKindData;
             unitItem item = Data as unitItem;
             unitMaterial material = Data as unitMaterial;
+            unitShopItem shopItem = Data as unitShopItem;
             if (ownerData != null)
             {
                 Kind = ownerData.Kind;
@@ -138,6 +139,12 @@ namespace UGui
                 name = material.Info.Name;
                 count = material.Count;
             }
+            else if (shopItem != null)
+            {
+                Kind = E_OwnerKind.ShopItem;
+                DataId = shopItem.DataID;
+                name = shopItem.Name;
+            }
             else if (EquipData != null)
             {
                 Kind = E_OwnerKind.Equip;
@@ -150,8 +157,9 @@ namespace UGui
             UIHelper.SetActive(TextName, UseCase == EUseCase.Full);
             UIHelper.SetText(TextCount, "x" + count);
             UIHelper.SetActive(TextCount, count >= 0);
-            UIHelper.SetText(TextLevel, EquipData != null ? "Lv." + EquipData.Level : string.Empty);
-            UIHelper.SetActive(TextLevel, EquipData != null);
+            bool equip = !unitEquip.IsNullOrEmpty(EquipData);
+            UIHelper.SetText(TextLevel, equip ? "Lv." + EquipData.Level : string.Empty);
+            UIHelper.SetActive(TextLevel, equip);
         }
 
         /// <summary>

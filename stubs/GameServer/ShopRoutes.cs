@@ -7,8 +7,6 @@ namespace GameServer
 {
     public partial class Server
     {
-        /// <summary>The player cannot pay: too few coins, crystals, friend coins, tickets or medals (the text Server_1201).</summary>
-        public const int CannotPay = 1201;
         /// <summary>Not possible now: bought out, already owned, not owned, or the wrong state (the text Server_1202).</summary>
         public const int NotNow = 1202;
         /// <summary>E_TutorialFlag.Gacha: the first shot of a gacha is free until it is done.</summary>
@@ -457,7 +455,7 @@ namespace GameServer
                 throw new ServerError(NotNow, "no such friend or gift");
             int cost = (int)Math.Ceiling(product["Price"] == null ? 0 : product["Price"].GetValue<double>());
             if (player.BuyCrystal < cost)
-                throw new ServerError(CannotPay, "too few crystals bought");
+                throw new ServerError(ErrorCode.NotEnough, "too few crystals bought");
             player.BuyCrystal -= cost;
             player.Change(OwnerKind.Crystal, 0, -cost);
             friend.SendMail(LocalName(product, "LocalizeName"), LocalName(product, "LocalizeDescription"), player.Name, Goods(product), ShopNow());
@@ -592,13 +590,13 @@ namespace GameServer
             }
         }
 
-        /// <summary>Takes inAmount of (kind, id) from the player; refused (1201) when the player holds less.</summary>
+        /// <summary>Takes inAmount of (kind, id) from the player; refused (ErrorCode.NotEnough) when the player holds less.</summary>
         static void Pay(Player inPlayer, int inKind, int inId, int inAmount)
         {
             if (inAmount <= 0)
                 return;
             if (inPlayer.Holds(inKind, inId) < inAmount)
-                throw new ServerError(CannotPay, "too little to pay " + inAmount + " of kind " + inKind);
+                throw new ServerError(ErrorCode.NotEnough, "too little to pay " + inAmount + " of kind " + inKind);
             inPlayer.Change(inKind, inId, -inAmount);
         }
 

@@ -90,7 +90,7 @@ namespace Game.Tests
             Assert.Contains("FinishedStar3", park);
             Assert.Contains("\"First Walk\"", Part("StageEntryPrefab_1"));
             Assert.DoesNotContain("FinishedStar", Part("StageEntryPrefab_1"));
-            Assert.Contains("StarCount \"3\"", Screen);
+            Assert.Equal("3", ui.StarCount.text);
             Assert.False(ui.ButtonNext.interactable);
             Assert.DoesNotContain("DifficultyToggle1", Screen);
 
@@ -106,12 +106,12 @@ namespace Game.Tests
             Assert.True(ui.ButtonPrev.interactable);
             ui.OnButtonPrevClicked();
             Assert.Contains("ChapterName \"Chapter 1 The Park\"", Screen);
-            Assert.Contains("StarCount \"4\"", Screen);
+            Assert.Equal("4", ui.StarCount.text);
             Assert.Contains("DifficultyToggle1", Screen);
             ui.OnButtonDifficultyHardCkicked(true);
             Assert.Equal(eBattleDifficulty.Hard, ui.CurrentChapter.DifficultyType);
             Assert.DoesNotContain("FinishedStar", Part("StageEntryPrefab_0"));
-            Assert.Contains("StarCount \"0\"", Screen);
+            Assert.Equal("0", ui.StarCount.text);
             // Hard's cost shows for the stage in focus.
             Assert.Contains("BisuitCost \"6\"", Screen);
             ui.OnButtonNextClicked();
@@ -136,7 +136,7 @@ namespace Game.Tests
             Assert.Contains("LanuchMainBattleText \"Go to the map\"", Screen);
             ui.OnButtonMainBattleStageLaunchClicked();
             MessageBox ask = CanvasControl.Instance.FindPanel<MessageBox>();
-            Assert.Contains("Go to the map of the next main story event?", Screen);
+            Assert.Contains("TextMessage \"" + LocalizeManager.Instance.GetMessage("EventPanel_RequestToMainStoryMap") + "\"", Screen);
             ask.OnButtonConfirmClicked();
             Assert.True(Run(() => SceneManager.GetActiveScene().name == "tsMainEvent", 600), Why());
             Assert.Contains(Requests, r => r.Contains("Info_SyncEnterMap {\"id\":\"20006\"}"));
@@ -217,6 +217,8 @@ namespace Game.Tests
             Assert.True(Run(() => Panel<PrepareMissionPage>() != null, 60), Why());
             Panel<PrepareMissionPage>().OnButtonAdviceItemClicked();
             GameBattleMode mode = StartBattle(Panel<PrepareMissionPage>());
+            // Auto: the boss intro goes on by itself.
+            mode.GetViewSysmte.OnAutoClick();
             FighterCommander mochi = mode.PlayerFighters[0];
             System.Collections.Generic.List<string> seen = new System.Collections.Generic.List<string>();
             bool paused = false, itemUsed = false, skillUsed = false;
@@ -228,11 +230,8 @@ namespace Game.Tests
                     seen.Add(Part("TalkPanel"));
                     Panel<TalkPanel>().NormalUI.OnClickNext();
                 }
-                if (Panel<BossIsComing>() != null && Panel<BossIsComing>().ContinueButton.interactable)
-                {
+                if (Panel<BossIsComing>() != null && !seen.Exists(x => x.Contains("BossIsComing")))
                     seen.Add(Part("BossIsComing"));
-                    Panel<BossIsComing>().OnClickContinue();
-                }
                 if (!mode.IsStartFight)
                     continue;
                 if (!paused)
@@ -260,7 +259,7 @@ namespace Game.Tests
             Assert.Contains(seen, x => x.Contains("Slogan \"The Big Rat blocks the path!\""));
             Assert.Contains(seen, x => x.Contains("\"I'll be back, pups!\""));
             Assert.True(itemUsed && skillUsed);
-            Assert.Contains(Requests, r => r.Contains("Battle_End") && r.Contains("\"use_items\":[30101]") && r.Contains("\"use_skills\":[10002]"));
+            Assert.True(Run(() => Requests.Any(r => r.Contains("Battle_End") && r.Contains("\"use_items\":[30101]") && r.Contains("\"use_skills\":[10002]"))), Why());
         }
 
         /// <summary>Steps frames until the battle is over, going on through its talks and boss intro.</summary>
@@ -278,8 +277,9 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job6_WinReportsStarsShowsRewardsAndBoxesThenTheStageShowsItsStars()
+        public void Job6_WinReportsStarsShowsRewardsAndBoxesOffersTheStrangerHelperThenTheStageShowsItsStars()
         {
+            GameServer.Player stranger = NewPlayer("Kiki");
             GameServer.Player me = Veteran("Rex", 101, 2);
             MainBattleStageUI ui = StageSelect();
             ui.OnButtonPrevClicked();
@@ -287,7 +287,15 @@ namespace Game.Tests
             ui.OnButtonMainBattleStageUIClicked(Stage(101));
             ui.OnButtonMainBattleStageLaunchClicked();
             Assert.True(Run(() => Panel<PrepareMissionPage>() != null, 60), Why());
+            // A stranger of the friend search lends a pet.
+            Panel<PrepareMissionPage>().OnButtonFriendClicked();
+            Assert.True(Run(() => Panel<FriendIcon>() != null), Why());
+            Assert.Contains("TextName \"Kiki\"", Part("FriendList"));
+            Panel<FriendIconListUI>().OnIconClicked(Panel<FriendIcon>());
+            Frames(5);
+            Assert.Contains("TextFriend \"Kiki\"", Screen);
             GameBattleMode mode = StartBattle(Panel<PrepareMissionPage>());
+            Assert.Contains(mode.PlayerFighters, x => x.IsFriend && x.Character.DataID == 11001);
             int coin = me.Coin;
             FightToTheEnd(mode);
             Assert.True(Run(() => Panel<VictoryPage>() != null), Why());
@@ -310,12 +318,181 @@ namespace Game.Tests
             Assert.NotNull(Panel<RewardPage>());
             output.WriteLine(Screen);
             Panel<RewardPage>().OnNextClick();
+            // The stranger who helped may be asked to be a friend.
+            Assert.True(Run(() => Panel<MessageBox>() != null), Why());
+            Assert.Contains("TextMessage \"Ask Kiki to be your friend?\"", Screen);
+            Panel<MessageBox>().OnButtonConfirmClicked();
             Assert.True(Run(AtHome), Why());
+            Assert.Contains(Requests, r => r.Contains("Friend/Friend_Ask {\"friend_id\":\"" + stranger.PlayerId + "\"}"));
+            Assert.Contains(me.PlayerId, stranger.FriendAsks);
             ui = StageSelect();
             ui.OnButtonPrevClicked();
             ui.OnButtonDifficultyHardCkicked(true);
             Assert.Contains("FinishedStar3", Part("StageEntryPrefab_0"));
-            Assert.Contains("StarCount \"3\"", Screen);
+            Assert.Equal("3", ui.StarCount.text);
+        }
+
+        [Fact]
+        public void Job7_LostBattleRevivesForCrystalsThenRetreatsToTraining()
+        {
+            GameServer.Player me = Veteran("Rex", 101, 2, 202);
+            MainBattleStageUI ui = StageSelect();
+            ui.OnButtonMainBattleStageUIClicked(Stage(202));
+            ui.OnButtonMainBattleStageLaunchClicked();
+            Assert.True(Run(() => Panel<PrepareMissionPage>() != null, 60), Why());
+            GameBattleMode mode = StartBattle(Panel<PrepareMissionPage>());
+            FightToTheEnd(mode);
+            Assert.False(mode.IsVictory);
+            Assert.True(Run(() => Panel<BattleAgainPanel>() != null), Why());
+            Assert.Contains("CrystalText \"10/100\"", Screen);
+            Panel<BattleAgainPanel>().OnButtonReviveClicked();
+            Assert.True(Run(() => mode.IsStartFight && !mode.IsGameOver), Why());
+            Assert.Equal(GameServer.Player.StartCrystal - 10, me.Crystal);
+            Assert.All(mode.PlayerFighters, x => Assert.False(x.IsDead));
+
+            FightToTheEnd(mode);
+            Assert.True(Run(() => Panel<BattleAgainPanel>() != null), Why());
+            Assert.Contains("CrystalText \"10/90\"", Screen);
+            Panel<BattleAgainPanel>().OnButtonEquipClicked();
+            Assert.True(Run(() => Panel<BattleLosePanel>() != null), Why());
+            Assert.Equal(1, PlayerPrefs.GetInt("ShowTraningType"));
+            Assert.Contains(Requests, r => r.Contains("Battle_End {\"event_id\":202,\"battle_id\":202,\"difficulty\":0,\"win\":0,\"stars\":[0,0,0]"));
+            Assert.Null(me.Battle);
+            Assert.True(Run(AtHome), Why());
+        }
+
+        [Fact]
+        public void Job8_SweepAWonStageClaimTheStarRewardAndBuyBiscuits()
+        {
+            GameServer.Player me = Veteran("Rex", 101);
+            MainBattleStageUI ui = StageSelect();
+            ui.OnButtonMainBattleStageUIClicked(Stage(101));
+            Assert.Contains("SweepCount \"Sweeps left: 3\"", Screen);
+            ui.OnButtonSweepClicked();
+            Assert.Contains("Sweep this stage for 5 biscuits?", Screen);
+            int coin = me.Coin;
+            CanvasControl.Instance.FindPanel<MessageBox>().OnButtonConfirmClicked();
+            Assert.True(Run(() => Panel<RewardPanel>() != null), Why());
+            Assert.Equal(GameServer.Player.BiscuitMax - 5, me.Biscuit);
+            Assert.Equal(2, me.SweepCount);
+            Assert.Equal(coin + 100 + 100, me.Coin);
+            Assert.Equal(me.Coin, ManagerSave.Player.PlayerCoin);
+            Assert.Contains("SweepCount \"Sweeps left: 2\"", Screen);
+            output.WriteLine(Part("RewardPanel"));
+            Panel<RewardPanel>().OnButtonConfirmClicked();
+
+            // Three stars in chapter 1 give the first star reward: 5 crystals.
+            Assert.True(ui.ButtonGetStarReward.enabled);
+            ui.OnButtonGetStarRewardClicked();
+            Assert.True(Run(() => Panel<RewardPanel>() != null), Why());
+            Assert.Equal(GameServer.Player.StartCrystal + 5, me.Crystal);
+            Assert.Equal(me.Crystal, ManagerSave.Player.PlayerCrystal);
+            Assert.True(ManagerSave.Player.IsBattleRewarded(1, eBattleDifficulty.Easy));
+            Panel<RewardPanel>().OnButtonConfirmClicked();
+
+            // The biscuit button opens the shop.
+            ui.OnButtionBiscuitClicked();
+            Assert.True(Run(() => Panel<ShopPanel>() != null, 60), Why());
+        }
+
+        /// <summary>
+        /// Stage 2 on Hard (two waves) fought until its first wave is saved, then the program stops
+        /// and starts again: sign-in offers the unfinished battle.
+        /// </summary>
+        MessageBox LeaveMidBattleAndSignInAgain()
+        {
+            Veteran("Rex", 101, 2);
+            MainBattleStageUI ui = StageSelect();
+            ui.OnButtonPrevClicked();
+            ui.OnButtonDifficultyHardCkicked(true);
+            ui.OnButtonMainBattleStageUIClicked(Stage(2));
+            ui.OnButtonMainBattleStageLaunchClicked();
+            Assert.True(Run(() => Panel<PrepareMissionPage>() != null, 60), Why());
+            StartBattle(Panel<PrepareMissionPage>());
+            Assert.True(Run(() => Requests.Any(r => r.Contains("Battle_SetWave"))), Why());
+
+            ManagerSignIn signIn = Boot(DataPath);
+            Assert.True(Run(() => signIn.TapToStartButton.gameObject.activeSelf), Why());
+            signIn.OnButtonTapToStartClicked();
+            Assert.True(Run(() => Panel<MessageBox>() != null), Why());
+            Assert.Contains("TextMessage \"A battle was left unfinished. Continue it?\"", Screen);
+            return Panel<MessageBox>();
+        }
+
+        [Fact]
+        public void Job9_ABattleLeftUnfinishedIsResumedFromItsSavedWaveAtSignIn()
+        {
+            LeaveMidBattleAndSignInAgain().OnButtonConfirmClicked();
+            Assert.True(Run(() => Object.FindObjectOfType<GameBattleMode>() is GameBattleMode m && m.IsInitialized, 600), Why());
+            GameBattleMode mode = Object.FindObjectOfType<GameBattleMode>();
+            Assert.Equal(1, mode.BattleInfo.CurWave);
+            Assert.Contains("WaveText \"2/2\"", Screen);
+            FightToTheEnd(mode);
+            Assert.True(mode.IsVictory);
+            Assert.True(Run(() => Panel<VictoryPage>() != null), Why());
+            Assert.Contains(Requests, r => r.Contains("Battle_End {\"event_id\":2,\"battle_id\":2,\"difficulty\":1,\"win\":1"));
+            Assert.Null(Me.Battle);
+        }
+
+        /// <summary>Issue 8, job 1: the unfinished battle offered at sign-in is given up.</summary>
+        [Fact]
+        public void SignIn_AnUnfinishedBattleOfferedAtSignInIsGivenUp()
+        {
+            LeaveMidBattleAndSignInAgain().OnButtonCancelClicked();
+            Assert.True(Run(AtHome), Why());
+            Assert.Contains(Requests, r => r.Contains("Battle_SetWave {\"type\":1}"));
+            Assert.Null(Me.Battle);
+            SignInAgain();
+            Assert.DoesNotContain("A battle was left unfinished", Screen);
+        }
+
+        [Fact]
+        public void Job10_PvpAgainstAnotherAccountRaisesTheScoreAndRank()
+        {
+            GameServer.Player rival = NewPlayer("Rival");
+            rival.PvpScore = 1010;
+            // Rex's PvP team: Mochi and Sesame.
+            GameServer.Player me = Veteran("Rex");
+            me.Characters.Add(new GameServer.OwnedCharacter(11003, System.DateTime.UtcNow));
+            me.PvpTeam[1] = 11003;
+            SignInAgain();
+
+            Panel<DockPanel>().OnButtonPvpClicked();
+            Assert.True(Run(() => Requests.Any(r => r.Contains("pvp/getinfo"))), Why());
+            Frames(5);
+            output.WriteLine(Part("PvpPreparePanel"));
+            Assert.Contains("TextOpponents0 \"Rival Mochi Lv.1\"", Screen);
+            Assert.Contains("TextScore \"1000\"", Screen);
+            Assert.Contains("TextRank \"2\"", Screen);
+            PvpPreparePanel pvp = Panel<PvpPreparePanel>();
+
+            // The PvP team, saved when its editor closes.
+            pvp.OnButtonEditTeamClicked();
+            Assert.True(Run(() => Panel<CharacterInfoPanel>() != null), Why());
+            Panel<CharacterInfoPanel>().Close();
+            Assert.True(Run(() => Requests.Any(r => r.Contains("pvp/teamup"))), Why());
+
+            // A new list before the free one is ready costs crystals.
+            pvp.OnButtonRefreshOpponentClicked();
+            Assert.True(Run(() => Requests.Any(r => r.Contains("pvp/rebattlelist {\"action\":1}"))), Why());
+            Assert.Equal(GameServer.Player.StartCrystal - 10, me.Crystal);
+
+            pvp.OnOpponentClicked(0);
+            Assert.True(Run(() => Object.FindObjectOfType<GameBattleMode>() is GameBattleMode m && m.IsInitialized, 600), Why());
+            GameBattleMode mode = Object.FindObjectOfType<GameBattleMode>();
+            Assert.Equal(eBattleType.PVP, mode.BattleType);
+            Assert.Equal(11001, mode.EnemyFighters[0].Character.DataID);
+            FightToTheEnd(mode);
+            Assert.True(mode.IsVictory);
+            Assert.True(Run(() => Panel<PvpPreparePanel>() != null && Screen.Contains("TextScore \"1020\""), 2000), Why());
+            Assert.Contains(Requests, r => r.Contains("pvp/reportbattle {\"IsVictory\":true}"));
+            Assert.Contains("TextRank \"1\"", Screen);
+            Assert.Contains("TextOpponents0 \"Rival Mochi Lv.1 \u2713\"", Screen);
+            Assert.Equal(GameServer.Player.PvpStartTicket - 1, me.Tickets[GameServer.Server.PvpTicketId]);
+
+            Panel<PvpPreparePanel>().OnButtonRankClicked();
+            Assert.True(Run(() => Screen.Contains("TextRanks1 \"2. Rival 1010\"")), Why());
+            Assert.Contains("TextRanks0 \"1. Rex 1020\"", Screen);
         }
 
         [Fact]
