@@ -136,7 +136,7 @@ namespace Game.Tests
             Assert.Contains("LanuchMainBattleText \"Go to the map\"", Screen);
             ui.OnButtonMainBattleStageLaunchClicked();
             MessageBox ask = CanvasControl.Instance.FindPanel<MessageBox>();
-            Assert.Contains("Go to the map of the next main story event?", Screen);
+            Assert.Contains("TextMessage \"" + LocalizeManager.Instance.GetMessage("EventPanel_RequestToMainStoryMap") + "\"", Screen);
             ask.OnButtonConfirmClicked();
             Assert.True(Run(() => SceneManager.GetActiveScene().name == "tsMainEvent", 600), Why());
             Assert.Contains(Requests, r => r.Contains("Info_SyncEnterMap {\"id\":\"20006\"}"));
@@ -232,6 +232,8 @@ namespace Game.Tests
                 }
                 if (Panel<BossIsComing>() != null && !seen.Exists(x => x.Contains("BossIsComing")))
                     seen.Add(Part("BossIsComing"));
+                if (Screen.Contains("\"Squeal\"") && !seen.Contains("Squeal"))
+                    seen.Add("Squeal");
                 if (!mode.IsStartFight)
                     continue;
                 if (!paused)
@@ -258,6 +260,8 @@ namespace Game.Tests
             Assert.Contains(seen, x => x.Contains("\"Squeak! This park is mine!\""));
             Assert.Contains(seen, x => x.Contains("Slogan \"The Big Rat blocks the path!\""));
             Assert.Contains(seen, x => x.Contains("\"I'll be back, pups!\""));
+            // The boss's AI squealed when its wave started.
+            Assert.Contains("Squeal", seen);
             Assert.True(itemUsed && skillUsed);
             Assert.True(Run(() => Requests.Any(r => r.Contains("Battle_End") && r.Contains("\"use_items\":[30101]") && r.Contains("\"use_skills\":[10002]"))), Why());
         }
@@ -277,8 +281,9 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job6_WinReportsStarsShowsRewardsAndBoxesThenTheStageShowsItsStars()
+        public void Job6_WinReportsStarsShowsRewardsAndBoxesOffersTheStrangerHelperThenTheStageShowsItsStars()
         {
+            GameServer.Player stranger = NewPlayer("Kiki");
             GameServer.Player me = Veteran("Rex", 101, 2);
             MainBattleStageUI ui = StageSelect();
             ui.OnButtonPrevClicked();
@@ -286,7 +291,15 @@ namespace Game.Tests
             ui.OnButtonMainBattleStageUIClicked(Stage(101));
             ui.OnButtonMainBattleStageLaunchClicked();
             Assert.True(Run(() => Panel<PrepareMissionPage>() != null, 60), Why());
+            // A stranger of the friend search lends a pet.
+            Panel<PrepareMissionPage>().OnButtonFriendClicked();
+            Assert.True(Run(() => Panel<FriendIcon>() != null), Why());
+            Assert.Contains("TextName \"Kiki\"", Part("FriendList"));
+            Panel<FriendIconListUI>().OnIconClicked(Panel<FriendIcon>());
+            Frames(5);
+            Assert.Contains("TextFriend \"Kiki\"", Screen);
             GameBattleMode mode = StartBattle(Panel<PrepareMissionPage>());
+            Assert.Contains(mode.PlayerFighters, x => x.IsFriend && x.Character.DataID == 11001);
             int coin = me.Coin;
             FightToTheEnd(mode);
             Assert.True(Run(() => Panel<VictoryPage>() != null), Why());
@@ -309,7 +322,13 @@ namespace Game.Tests
             Assert.NotNull(Panel<RewardPage>());
             output.WriteLine(Screen);
             Panel<RewardPage>().OnNextClick();
+            // The stranger who helped may be asked to be a friend.
+            Assert.True(Run(() => Panel<MessageBox>() != null), Why());
+            Assert.Contains("TextMessage \"Ask Kiki to be your friend?\"", Screen);
+            Panel<MessageBox>().OnButtonConfirmClicked();
             Assert.True(Run(AtHome), Why());
+            Assert.Contains(Requests, r => r.Contains("Friend/Friend_Ask {\"friend_id\":\"" + stranger.PlayerId + "\"}"));
+            Assert.Contains(me.PlayerId, stranger.FriendAsks);
             ui = StageSelect();
             ui.OnButtonPrevClicked();
             ui.OnButtonDifficultyHardCkicked(true);
@@ -374,6 +393,11 @@ namespace Game.Tests
             Assert.Equal(me.Crystal, ManagerSave.Player.PlayerCrystal);
             Assert.True(ManagerSave.Player.IsBattleRewarded(1, eBattleDifficulty.Easy));
             Panel<RewardPanel>().OnButtonConfirmClicked();
+            // Taken, it stays taken at the next sign-in.
+            SignInAgain();
+            ui = StageSelect();
+            Assert.True(ManagerSave.Player.IsBattleRewarded(1, eBattleDifficulty.Easy));
+            Assert.False(ui.ButtonGetStarReward.enabled);
 
             // The biscuit button opens the shop.
             ui.OnButtionBiscuitClicked();
