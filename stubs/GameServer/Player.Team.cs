@@ -34,7 +34,7 @@ namespace GameServer
             return teams;
         }
 
-        /// <summary>Takes inCount of a material, item or fragment and returns the client's take entry {kind, id, uuid, surplusNum} (what is left).</summary>
+        /// <summary>Takes inCount of a material, item or fragment and returns the client's take (or destroy) entry {kind, id, uuid, surplusNum} (what is left).</summary>
         public JsonObject Take(int inKind, int inId, int inCount)
         {
             Change(inKind, inId, -inCount);

@@ -124,13 +124,6 @@ namespace GameServer
             return reply;
         }
 
-        /// <summary>The fragments taken, as the client's destroy entry {kind, id, surplusNum}.</summary>
-        static JsonArray TakeFragments(Player inPlayer, int inCharacterId, int inCount)
-        {
-            inPlayer.Change(OwnerKind.CharacterFragment, inCharacterId, -inCount);
-            return new JsonArray(new JsonObject { ["kind"] = OwnerKind.CharacterFragment, ["id"] = inCharacterId, ["surplusNum"] = inPlayer.Holds(OwnerKind.CharacterFragment, inCharacterId) });
-        }
-
         /// <summary>
         /// ManagerSave.DoSummon {id}: a pet not owned yet, for Characters.SummonCount of its
         /// fragments. Answers the fragments left (destroy) and the pet (reward).
@@ -143,7 +136,7 @@ namespace GameServer
             int cost = Tables.Int(row, "SummonCount");
             if (row == null || player.Character(id) != null || player.Holds(OwnerKind.CharacterFragment, id) < cost)
                 throw Refused("cannot summon this pet");
-            JsonArray destroy = TakeFragments(player, id, cost);
+            JsonArray destroy = new JsonArray(player.Take(OwnerKind.CharacterFragment, id, cost));
             return new JsonObject
             {
                 ["destroy"] = destroy,
@@ -187,7 +180,7 @@ namespace GameServer
             }
             return new JsonObject
             {
-                ["destroy"] = TakeFragments(player, character.Id, cost),
+                ["destroy"] = new JsonArray(player.Take(OwnerKind.CharacterFragment, character.Id, cost)),
                 ["character"] = character.ToJson(),
                 ["action"] = action,
             };
