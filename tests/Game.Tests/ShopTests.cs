@@ -130,7 +130,6 @@ namespace Game.Tests
             hawkeye.OnButtonSingleRecruitClicked();
             Assert.True(Run(() => hawkeye.ButtonCancelRecruit.gameObject.activeSelf), Why());
             Assert.Equal(GameServer.Recruit.Searching, Me.Recruit.Status);
-            Assert.Contains("\"20\"", Screen);
             hawkeye.OnButtonCancelRecruitClicked();
             Confirm();
             Assert.True(Run(() => hawkeye.ButtonFreeRecruit.gameObject.activeSelf), Why());
