@@ -12,8 +12,8 @@ namespace GameServer
         public const int Equip = 1;
         public const int Item = 2;
         public const int Material = 3;
-        public const int Coin = 4;
-        public const int Crystal = 5;
+        public const int Crystal = 4;
+        public const int Coin = 5;
         public const int CreativePoint = 6;
         public const int Biscuit = 7;
         public const int FriendCoin = 8;
