@@ -711,9 +711,7 @@ namespace GameServer
             // The leader is the first member.
             guild.Members.Remove(member);
             guild.Members.Insert(0, member);
-            DateTime now = DateTime.UtcNow;
-            guild.AddNews(NewsPromote, now, player.Name, member.Name, before.ToString(), GuildLeader.ToString());
-            guild.AddNews(NewsDemote, now, player.Name, player.Name, GuildLeader.ToString(), GuildMember.ToString());
+            guild.AddNews(NewsPromote, DateTime.UtcNow, player.Name, member.Name, before.ToString(), GuildLeader.ToString());
             return new JsonObject();
         }
 

@@ -363,7 +363,7 @@ namespace Game.Tests
         public void Job10_FirstTalkFoundAGuildSearchAndAskToJoin()
         {
             GameServer.Player alice = NewPlayer("Alice");
-            alice.EventsDone.Add(1001);
+            alice.EventsDone.Add(1003);
             SignInAgain();
 
             Object.FindObjectOfType<DockPanel>().OnButtonGuildClcked();
@@ -382,7 +382,7 @@ namespace Game.Tests
             Assert.Equal(GameServer.Player.StartCrystal - 50, alice.Crystal);
 
             GameServer.Player bob = NewPlayer("Bob");
-            bob.EventsDone.Add(1001);
+            bob.EventsDone.Add(1003);
             SignInAgain();
             Object.FindObjectOfType<DockPanel>().OnButtonGuildClcked();
             TapTalk();
@@ -406,9 +406,9 @@ namespace Game.Tests
                 guild.Members.Add(member);
                 member.Guild = guild;
                 member.GuildRank = guild.Members.Count == 1 ? GameServer.Server.GuildLeader : GameServer.Server.GuildMember;
-                member.EventsDone.Add(1001);
+                member.EventsDone.Add(1003);
             }
-            guild.AddNews(GameServer.Server.NewsCreate, guild.Created, inName);
+            guild.AddNews(GameServer.Server.NewsCreate, guild.Created, inMembers[0].Name);
             return guild;
         }
 
@@ -478,7 +478,7 @@ namespace Game.Tests
             GuildHomePanel home = OpenGuild(GuildHomePanel.eGuildHomePage.Info);
             Shows("AnnounceText \"Welcome to our guild!\"");
             home.InfoPage.OnNewsClicked();
-            Shows("NewsText \"The guild Cats was founded.\\n\"");
+            Shows("NewsText \"Alice founded the guild Cats.\\n\"");
             home.InfoPage.OnEditorAnnounceClicked();
             EditorAnnouncePanel editor = Panel<EditorAnnouncePanel>();
             editor.AnnounceText.text = "Meet at noon";
@@ -498,7 +498,7 @@ namespace Game.Tests
             chat.OnButtonSwitchClicked();
             Assert.Equal(eChatChannel.Guild, chat.MyChannel);
             Shows("MessageText \"Hello cats\"");
-            Shows("MessageText \"The guild Cats was founded.\"");
+            Shows("MessageText \"Alice founded the guild Cats.\"");
             Say("Hi Alice");
             Assert.True(Run(() => cats.News.Exists(x => x.Parms[2] == "Hi Alice")), Why());
         }
