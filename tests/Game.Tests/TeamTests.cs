@@ -168,9 +168,8 @@ namespace Game.Tests
                 Frames(5);
                 Confirm();
                 Assert.True(Run(() => me.Character(11001).CustomName == name), Why());
-                Frames(10);
-                Assert.Contains("TextNickName \"" + name + "\"", Screen);
-                Assert.Equal("Your pet is now called " + name + ".", CanvasControl.Instance.FindPanel<MessageBox>().TextMessage.text);
+                Assert.True(Run(() => Screen.Contains("TextNickName \"" + name + "\"")), Why());
+                Assert.True(Run(() => CanvasControl.Instance.FindPanel<MessageBox>()?.TextMessage.text == "Your pet is now called " + name + "."), Why());
                 Confirm();
                 panel.OnButtonCloseClicked();
                 Frames(10);
