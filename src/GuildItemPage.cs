@@ -77,6 +77,7 @@ public class GuildItemPage : MonoBehaviour
             {
                 home.RenewRewardTips();
             }
+            ShowToday();
         });
     }
 
@@ -90,6 +91,12 @@ public class GuildItemPage : MonoBehaviour
             baseItem item = ManagerData.GameData.GetItem(ManagerData.GameData.GetGuildItemIdByProduct(product.product_id));
             UIHelper.SetText(lines[i], string.Format(LocalizeManager.Instance.GetMessage("GuildPanel_ProductLine"), product.product_id, item == null ? string.Empty : item.Name, product.product_lv, product.product_exp));
         }
+        ShowToday();
+    }
+
+    /// <summary>Whether today's reward can still be taken.</summary>
+    void ShowToday()
+    {
         UIHelper.SetText(TextToday, LocalizeManager.Instance.GetMessage(ManagerSave.Player.GuildInfo.CanGetReward ? "GuildPanel_RewardReady" : "GuildPanel_RewardTaken"));
     }
 }

@@ -527,6 +527,7 @@ namespace Game.Tests
             Assert.True(Run(() => Panel<RewardPanel>() != null), Why());
             Assert.Equal(1, alice.Holds(GameServer.OwnerKind.Item, 30001));
             Assert.False(ManagerSave.Player.GuildInfo.CanGetReward);
+            Shows("TextToday \"Today's reward is taken.\"");
         }
     }
 }
