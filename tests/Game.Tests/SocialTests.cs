@@ -23,8 +23,11 @@ namespace Game.Tests
             Assert.True(Run(() => Panel<FriendInfoPanel>() != null));
             Frames(5);
             FriendInfoPanel panel = Panel<FriendInfoPanel>();
-            panel.SetDefaultPage((int)inPage);
+            PageButton button = panel.MainBoardUi.PageButtons[(int)inPage];
+            if (!button.IsOn)
+                panel.MainBoardUi.OnPageButtonClicked(button);
             Frames(20);
+            Assert.Equal(inPage, panel.Currentpage);
             return panel;
         }
 
