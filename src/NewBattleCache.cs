@@ -262,6 +262,14 @@ public class NewBattleCache
         // The battle goes back to the scene it was started from.
         int scene = ManagerMain.GameMain != null ? Array.IndexOf(ManagerMain.GameMain.SceneName, UnityEngine.SceneManagement.SceneManager.GetActiveScene().name) : -1;
         PreSceneIdx = (scene > 0 && scene != (int)E_Scene.MainBattle ? scene : (int)E_Scene.MainGame) - 1;
+        // A battle started on the story map keeps its event's talks (1 after a win, 4 after a loss) and the stage's reward event.
+        if (scene == (int)E_Scene.MainEvent)
+        {
+            baseEvent row = ManagerData.GameData.GetEvent(inEventId);
+            LocalData.EndTalk = row.ConversationID[1];
+            LocalData.EndFailedTalk = row.ConversationID[4];
+            LocalData.EndRewardEvent = row.FinalEvent;
+        }
     }
 
     /// <summary>

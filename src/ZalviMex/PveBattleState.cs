@@ -123,7 +123,7 @@ namespace ZalviMex
 
         /// <summary>
         /// Sends the report and hands the reply on once the server took it and the battle flags
-        /// (the stars won) were read again; a standalone battle sends nothing. The battle is then no
+        /// (the stars won), after a win the event flags too, were read again; a standalone battle sends nothing. The battle is then no
         /// longer cached to be resumed; the reply's "lottery" gifts are the victory screen's boxes.
         /// </summary>
         void SendEnd(bool bWin, bool[] inStars, System.Action<JSONObject> inDone)
@@ -145,7 +145,14 @@ namespace ZalviMex
                     gift.FromJson(reply["lottery"][i]);
                     Cache.LotteryCache.Add(gift);
                 }
-                ManagerSave.Flags.RefreshBattleFlags(() => inDone(reply));
+                // Back on the map: a won battle plays its end talk, book and reward, a lost one its failed talk.
+                Cache.LocalData.BattleOver = bWin;
+                if (bWin)
+                    Cache.LocalData.EndFailedTalk = 0;
+                else
+                    Cache.LocalData.EndTalk = Cache.LocalData.EndRewardEvent = 0;
+                // A won battle has done its event: the event flags are read again as after a map event.
+                ManagerSave.Flags.RefreshBattleFlags(() => { if (bWin) ManagerSave.Flags.RefreshEventFlags(() => inDone(reply)); else inDone(reply); });
             });
         }
     }

@@ -12,7 +12,7 @@ namespace Game.Tests
     /// The jobs of the battle and of PvP (issue 10), numbered as in the issue, each from the home
     /// screen through the game's own handlers against the server stand-in.
     /// </summary>
-    public class BattleJobTests : Session
+    public class BattleJobTests : StorySession
     {
         readonly ITestOutputHelper output;
         public BattleJobTests(ITestOutputHelper inOutput) { output = inOutput; }
@@ -36,20 +36,6 @@ namespace Game.Tests
             foreach (E_TutorialFlag flag in new[] { E_TutorialFlag.MainPart2, E_TutorialFlag.MainPart3, E_TutorialFlag.EditTeam2 })
                 Util.FrameworkManager.GetFramework<TutorialManager>().SaveFinsihed(flag);
             return me;
-        }
-
-        /// <summary>Starts the battle of the prepare page, accepting the game's warnings, until its first wave is under way.</summary>
-        GameBattleMode StartBattle(PrepareMissionPage inPage)
-        {
-            inPage.OnButtonStartClicked();
-            Frames(5);
-            while (Panel<MessageBox>() != null)
-            {
-                Panel<MessageBox>().OnButtonConfirmClicked();
-                Frames(5);
-            }
-            Assert.True(Run(() => Object.FindObjectOfType<GameBattleMode>() is GameBattleMode mode && mode.IsInitialized, 600), Why());
-            return Object.FindObjectOfType<GameBattleMode>();
         }
 
         static MainBattleStageUI StageSelect()
@@ -94,19 +80,26 @@ namespace Game.Tests
             Assert.False(ui.ButtonNext.interactable);
             Assert.DoesNotContain("DifficultyToggle1", Screen);
 
-            // With First Walk won too, chapter 2 opens (the latest, shown first) and chapter 1 offers Hard.
-            GameServer.BattleStars walk = new GameServer.BattleStars { BattleId = 2 };
-            walk.Stars[0] = true;
-            me.BattleFlags.Add(walk);
-            me.EventsDone.Add(2);
-            SignInAgain();
+            // With First Walk won too, on its map where stage select sends the player, chapter 2 opens (the latest, shown first) and chapter 1 offers Hard.
+            ui.OnButtonMainBattleStageUIClicked(Stage(2));
+            ui.OnButtonMainBattleStageLaunchClicked();
+            CanvasControl.Instance.FindPanel<MessageBox>().OnButtonConfirmClicked();
+            Assert.True(OnMap("20006"), Why());
+            WinBattle("Crow");
+            TalkThrough();
+            Assert.True(Run(() => Panel<BookPanel>() != null, 300), Why());
+            Panel<BookPanel>().OnButtonCloseClicked();
+            Panel<SystemOpenHintPanel>().OnButtonCloseClicked();
+            Panel<EventPanel>().OnReturnToBaseButtonClicked();
+            Panel<MessageBox>().OnButtonConfirmClicked();
+            Assert.True(Run(AtHome, 1500), Why());
             ui = StageSelect();
             Assert.Contains("ChapterName \"Chapter 2 The River\"", Screen);
             Assert.Contains("\"River Bank\"", Part("StageEntryPrefab_0"));
             Assert.True(ui.ButtonPrev.interactable);
             ui.OnButtonPrevClicked();
             Assert.Contains("ChapterName \"Chapter 1 The Park\"", Screen);
-            Assert.Equal("4", ui.StarCount.text);
+            Assert.Equal((3 + me.Stars(2, 0).Stars.Count(x => x)).ToString(), ui.StarCount.text);
             Assert.Contains("DifficultyToggle1", Screen);
             ui.OnButtonDifficultyHardCkicked(true);
             Assert.Equal(eBattleDifficulty.Hard, ui.CurrentChapter.DifficultyType);
@@ -264,20 +257,6 @@ namespace Game.Tests
             Assert.Contains("Squeal", seen);
             Assert.True(itemUsed && skillUsed);
             Assert.True(Run(() => Requests.Any(r => r.Contains("Battle_End") && r.Contains("\"use_items\":[30101]") && r.Contains("\"use_skills\":[10002]"))), Why());
-        }
-
-        /// <summary>Steps frames until the battle is over, going on through its talks and boss intro.</summary>
-        static void FightToTheEnd(GameBattleMode inMode)
-        {
-            for (int i = 0; i < 3000 && !inMode.IsGameOver; i++)
-            {
-                Frames(1);
-                if (Panel<TalkPanel>() != null)
-                    Panel<TalkPanel>().NormalUI.OnClickNext();
-                if (Panel<BossIsComing>() != null && Panel<BossIsComing>().ContinueButton.interactable)
-                    Panel<BossIsComing>().OnClickContinue();
-            }
-            Assert.True(inMode.IsGameOver);
         }
 
         [Fact]

@@ -98,6 +98,51 @@ namespace Game.Tests
             Frames(20);
         }
 
+        /// <summary>Starts the battle of the prepare page, accepting the game's warnings, until its first wave is under way.</summary>
+        protected GameBattleMode StartBattle(PrepareMissionPage inPage)
+        {
+            inPage.OnButtonStartClicked();
+            Frames(5);
+            while (Panel<MessageBox>() != null)
+            {
+                Panel<MessageBox>().OnButtonConfirmClicked();
+                Frames(5);
+            }
+            Assert.True(Run(() => Object.FindObjectOfType<GameBattleMode>() is GameBattleMode mode && mode.IsInitialized, 600), Why());
+            return Object.FindObjectOfType<GameBattleMode>();
+        }
+
+        /// <summary>Steps frames until the battle is over, going on through its talks and boss intro.</summary>
+        protected static void FightToTheEnd(GameBattleMode inMode)
+        {
+            for (int i = 0; i < 3000 && !inMode.IsGameOver; i++)
+            {
+                Frames(1);
+                if (Panel<TalkPanel>() != null)
+                    Panel<TalkPanel>().NormalUI.OnClickNext();
+                if (Panel<BossIsComing>() != null && Panel<BossIsComing>().ContinueButton.interactable)
+                    Panel<BossIsComing>().OnClickContinue();
+            }
+            Assert.True(inMode.IsGameOver);
+        }
+
+        /// <summary>Taps the NPC of a story battle, wins it and goes through the victory pages back to its map, until its end talk shows.</summary>
+        protected void WinBattle(string inNpc)
+        {
+            Npc(inNpc).EventAction();
+            Assert.True(Run(() => Panel<PrepareMissionPage>() != null, 120), Why());
+            GameBattleMode mode = StartBattle(Panel<PrepareMissionPage>());
+            FightToTheEnd(mode);
+            Assert.True(mode.IsVictory, Why());
+            Assert.True(Run(() => Panel<VictoryPage>() != null), Why());
+            Panel<VictoryPage>().OnNextClick();
+            Panel<DrawingGiftPage>().OnBoxClick(0);
+            Frames(30);
+            Panel<DrawingGiftPage>().OnNextClick();
+            Panel<RewardPage>().OnNextClick();
+            Assert.True(Run(() => Panel<TalkPanel>() != null, 1500), Why());
+        }
+
         /// <summary>The story's flags as the server keeps them, then signed in again to the home screen (the save carries them).</summary>
         protected void SetStory(int inMissionStep, int inBoneToys)
         {
@@ -333,7 +378,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job6_EventLockOpensAfterItsEventAndTheSystemNoticeShowsOnce()
+        public void Job6_EventLockOpensAfterItsBattleWithItsEndTalkBookAndTheSystemNoticeOnce()
         {
             Start("Momo");
             EventLockerUI locker = MainGameBasePanel.Instance.MixItemLocker;
@@ -344,37 +389,39 @@ namespace Game.Tests
             Panel<MessageBox>().OnButtonCancelClicked();
             Assert.Null(Panel<MixItemPanel>());
 
-            new DebugTutorialMenu().PassEvent(2);
-            Assert.True(Run(() => !locker.Locked, 120), Why());
+            // First Walk won on the school map: back there, its end talk, its book, then the notice of the system it opens.
+            OpenMap();
+            Assert.True(EnterMap("20006"), Why());
+            WinBattle("Crow");
+            Assert.True(Run(() => Screen.Contains("TextTalk \"The crows flew off! The path to the river is open.\""), 300), Why());
+            TalkThrough();
+            Assert.True(Run(() => Panel<BookPanel>() != null, 300), Why());
+            Assert.Equal("First Walk", Panel<BookPanel>().TextTitle.text);
+            Panel<BookPanel>().OnButtonCloseClicked();
+            Frames(5);
+            Assert.Equal("Mixing is open now!", Panel<SystemOpenHintPanel>().SystemOpenInfoText.text);
+            Panel<SystemOpenHintPanel>().OnButtonCloseClicked();
+            Assert.Contains("\"2\"", PlayerPrefs.GetString("SystemOpen"));
+            Assert.Null(Npc("Crow"));
+            Assert.NotNull(Npc("RiverBank"));
+
+            // Once: the map entered again shows its name only.
+            Panel<EventPanel>().OnOpenMapButtonClicked();
+            Assert.True(Run(() => Panel<MapPanel>() != null, 300));
+            Assert.True(EnterMap("20006"), Why());
+            Assert.True(Panel<TalkPanel>() == null && Panel<BookPanel>() == null && Panel<SystemOpenHintPanel>() == null);
+
+            Panel<EventPanel>().OnReturnToBaseButtonClicked();
+            Panel<MessageBox>().OnButtonConfirmClicked();
+            Assert.True(Run(AtHome, 1500), Why());
+            locker = MainGameBasePanel.Instance.MixItemLocker;
+            Assert.False(locker.Locked);
             Assert.False(locker.ImageLocker.gameObject.activeSelf);
             Assert.True(locker.FirstTime);
             locker.OnClicked();
             Assert.NotNull(Panel<MixItemPanel>());
             Assert.False(locker.FirstTime);
             Assert.Equal(1, PlayerPrefs.GetInt(locker.FirstTimeKey));
-
-            // Back from the story battle: its end talk, its book, then the notice of the system it opens; once.
-            for (int time = 0; time < 2; time++)
-            {
-                ManagerTempInfo.Temp.NewBattleCache.Setup(2, 2, eBattleDifficulty.Easy, true, "Crow");
-                ManagerTempInfo.Temp.NewBattleCache.LocalData.EndTalk = 1001;
-                ManagerTempInfo.Temp.NewBattleCache.LocalData.BattleOver = true;
-                ManagerMain.GameMain.ChangeEventScene("20001");
-                Assert.True(Run(() => Panel<TalkPanel>() != null, 1500), Why());
-                TalkThrough();
-                Frames(30);
-                if (time == 0)
-                {
-                    Assert.Equal("First Walk", Panel<BookPanel>().TextTitle.text);
-                    Panel<BookPanel>().OnButtonCloseClicked();
-                    Frames(5);
-                    Assert.Equal("Mixing is open now!", Panel<SystemOpenHintPanel>().SystemOpenInfoText.text);
-                    Panel<SystemOpenHintPanel>().OnButtonCloseClicked();
-                }
-                else
-                    Assert.True(Panel<BookPanel>() == null && Panel<SystemOpenHintPanel>() == null);
-            }
-            Assert.Contains("\"2\"", PlayerPrefs.GetString("SystemOpen"));
         }
 
         [Fact]
