@@ -342,6 +342,9 @@ namespace Game.Tests
             Assert.Contains(Requests, r => r.Contains("Battle_End {\"event_id\":202,\"battle_id\":202,\"difficulty\":0,\"win\":0,\"stars\":[0,0,0]"));
             Assert.Null(me.Battle);
             Assert.True(Run(AtHome), Why());
+            // Home opens the training picked, the equipment's, once.
+            Assert.True(Run(() => Panel<EquipReformPanel>() != null), Why());
+            Assert.False(PlayerPrefs.HasKey("ShowTraningType"));
         }
 
         [Fact]
