@@ -127,7 +127,7 @@ namespace UnityEngine
         //   child/path.Field[n]     the same on the components of the child at that path;
         //   path.Field = other/path a reference as the prefab wires it: the field (of a component at path, "." the root)
         //                           points at the object at other/path ("." the root) or its component of the field's type;
-        //                           "none" leaves it empty. The blank child the field held is dropped;
+        //                           "none" leaves it empty. The blank child the field held is dropped, unless it is that object;
         //   path.Member = value     a value as the prefab's Inspector sets it, on a field that holds no object reference
         //                           (or on a property, such as the Transform's localPosition): a number, text, enum name,
         //                           "x,y,z" vector, a list of these separated by commas, JSON for a serializable class or
@@ -230,12 +230,12 @@ namespace UnityEngine
                 if (f == null) continue;
                 object held = f.GetValue(c);
                 GameObject blank = held as GameObject ?? (held as Component)?.gameObject;
-                if (blank != null && blank.transform._parent == owner.transform && blank.name == fieldName)
+                GameObject target = right == "none" ? null : right == "." ? go : Child(go, right);
+                if (blank != null && blank != target && blank.transform._parent == owner.transform && blank.name == fieldName)
                 {
                     owner.transform.children.Remove(blank.transform);
                     blank.transform._parent = null;
                 }
-                GameObject target = right == "none" ? null : right == "." ? go : Child(go, right);
                 object value = target == null ? null : f.FieldType == typeof(GameObject) ? target : (object)target.GetComponent(f.FieldType);
                 f.SetValue(c, value);
             }

@@ -123,15 +123,35 @@ namespace Game.Tests
         {
             LittleGameSaveDog game = Play<LittleGameSaveDog>("SaveDog");
             Transform dog = game.CharacterTran;
+            ParkourBarrier jumped = null;
             for (int f = 0; f < 900 && Panel<LittleGamePanel>().eStatus == eLittleGameStatus.PLAYING; f++)
             {
-                if (Object.FindObjectsOfType<ParkourBarrier>().Any(t => t.name.EndsWith("(Clone)") && t.transform.position.x > dog.position.x && t.transform.position.x - dog.position.x < 1.5f))
+                // One tap for each barrier, half a second before it reaches the dog.
+                ParkourBarrier next = Object.FindObjectsOfType<ParkourBarrier>().Where(t => t.name.EndsWith("(Clone)") && t.transform.position.x > dog.position.x).OrderBy(t => t.transform.position.x).FirstOrDefault();
+                if (next == null || next.transform.position.x - dog.position.x > 4f)
+                    jumped = null;
+                else if (next != jumped)
+                {
                     game.Jump();
+                    jumped = next;
+                }
                 Frames(1);
             }
             Assert.Equal(eLittleGameResult.Perfect, game.GetResult());
             Assert.StartsWith("0/3", game.TextScore.text.Replace("<color=#E84C3D>", string.Empty));
             Won("Save the Dog");
+        }
+
+        [Fact]
+        public void SaveTheDogLostOnThreeHitsWithoutJumps()
+        {
+            LittleGameSaveDog game = Play<LittleGameSaveDog>("SaveDog");
+            Assert.True(Run(() => Panel<LittleGamePanel>().eStatus != eLittleGameStatus.PLAYING, 900), Why());
+            Assert.Equal("<color=#E84C3D>3</color>/3", game.TextScore.text);
+            Assert.True(Run(() => Panel<TalkBubbleUI>() != null, 900), Why());
+            Assert.Contains("TextBubble \"Not quite. Try again any time.\"", Screen);
+            TalkThrough();
+            Assert.False(me.Missions.ContainsKey(5002) && me.Missions[5002].Count > 0);
         }
     }
 }
