@@ -2,21 +2,24 @@ using UnityEngine;
 using UGui;
 
 /// <summary>
-/// Interaction with a friend's pet (Friend/Friend_Omiyage). The actions done for each friend are
-/// kept in PlayerPrefs: one JSON object, a list of action numbers under each friend's id.
+/// Interaction with a friend's pet (Friend/Friend_Omiyage), each action once a day. The actions
+/// done today for each friend are kept in PlayerPrefs: one JSON object, a list of action numbers
+/// under each friend's id, with the day under CacheDateKey.
 /// </summary>
 public class PetInteractivePanel : BaseUiPanel
 {
+    public const string Name = "UGuiPrefabs/PetInteractivePanel";
     public const string CacheKey = "FriendInteractiveCache";
+    public const string CacheDateKey = "FriendInteractiveCacheDate";
 
     public string FriendId { get; protected set; }
 
     /// <summary>
-    /// The actions done per friend id (an array of numbers each); empty when none is kept.
+    /// The actions done today per friend id (an array of numbers each); empty when none is kept.
     /// </summary>
     public static JSONObject GetFriendInteractiveCahceList()
     {
-        if (!PlayerPrefs.HasKey(CacheKey))
+        if (!PlayerPrefs.HasKey(CacheKey) || PlayerPrefs.GetString(CacheDateKey) != Util.DateTimeHelper.GetCurrentDate())
         {
             return new JSONObject(JSONObject.Type.OBJECT);
         }
@@ -32,6 +35,11 @@ public class PetInteractivePanel : BaseUiPanel
     {
         UIAudioHelper.Play(eAudioType.Enter);
         string friendId = FriendId;
+        JSONObject done = GetFriendInteractiveCahceList()[friendId];
+        if (done != null && done.list.Exists(x => x.IntNum == inAction))
+        {
+            return;
+        }
         ManagerConnect.Friend.FriendOmiyage(friendId, (EInteractiveAction)inAction, (JSONObject inResult) =>
         {
             if (ManagerInfo.ServerCallbackCheck(MessageBox.TitleString(MessageBox.E_MessageBoxTitle.Warning), inResult) == false) return;
@@ -48,6 +56,7 @@ public class PetInteractivePanel : BaseUiPanel
         }
         cache[inFriendId].Add(new JSONObject(inAction.ToString()));
         PlayerPrefs.SetString(CacheKey, cache.ToString());
+        PlayerPrefs.SetString(CacheDateKey, Util.DateTimeHelper.GetCurrentDate());
         PlayerPrefs.Save();
     }
 }

@@ -457,6 +457,17 @@ namespace UGui
             }
         }
 
+        /// <summary>
+        /// A tap on a pet of the room: the pet says its line and its care panel (walk, feed)
+        /// opens for the visited friend.
+        /// </summary>
+        public void OnButtonPetClicked(PetInBase inPet)
+        {
+            CurChatPet = inPet;
+            ShowChat();
+            CanvasControl.Instance.ShowPanel<PetInteractivePanel>(PetInteractivePanel.Name).Refresh(VisitFriendId);
+        }
+
         public void OnButtonCloseClicked()
         {
             var loadingPanel = CanvasControl.Instance.ShowPanel<LoadingPanel>(LoadingPanel.Name);

@@ -191,6 +191,48 @@ namespace Game.Tests
             Assert.Equal(10, alice.FriendCoin);
         }
     
+        /// <summary>Opens the first friend's pet room from the dock.</summary>
+        void VisitFirstFriend(string inRoom)
+        {
+            Object.FindObjectOfType<DockPanel>().OnButtonGoFriendRoomClicked();
+            Assert.True(Run(() => Panel<FriendInteractivePanel>() != null), Why());
+            Frames(5);
+            Panel<FriendInteractivePanel>().OnButtonFriendInteractiveClicked(Object.FindObjectOfType<FriendInteractiveInfo>());
+            Shows("FriendName \"" + inRoom + "\"");
+            Frames(90);
+        }
+
+        [Fact]
+        public void Job5_CareForAFriendsPetOnceADayEachAndItsChatShowsIt()
+        {
+            GameServer.Player bob = NewPlayer("Bob");
+            GameServer.Player alice = NewPlayer("Alice");
+            BeFriends(alice, bob);
+            SignInAgain();
+            VisitFirstFriend("Bob's room");
+            FriendPetRoomPanel room = Panel<FriendPetRoomPanel>();
+            PetInBase pet = room.TeamMembers.Members[0];
+            Assert.NotEqual("", pet.PetChat.ChatText.text);
+
+            room.OnButtonPetClicked(pet);
+            Assert.True(Run(() => Panel<PetInteractivePanel>() != null), Why());
+            Panel<PetInteractivePanel>().OnButtonActionClicked((int)EInteractiveAction.Walk);
+            Assert.True(Run(() => alice.PettedToday.ContainsKey(bob.PlayerId)), Why());
+            Panel<PetInteractivePanel>().OnButtonActionClicked((int)EInteractiveAction.Feed);
+            Frames(30);
+            Panel<PetInteractivePanel>().OnButtonActionClicked((int)EInteractiveAction.Walk);
+            Frames(30);
+            Assert.Equal(new[] { 1, 2 }, alice.PettedToday[bob.PlayerId]);
+            Assert.Equal(2, Requests.Count(x => x.Contains("Friend_Omiyage")));
+
+            // Walked and fed today: on the next visit the friend's pet no longer asks for food.
+            Panel<PetInteractivePanel>().ClosePanel();
+            room.OnButtonCloseClicked();
+            Assert.True(Run(() => Panel<FriendPetRoomPanel>() == null), Why());
+            VisitFirstFriend("Bob's room");
+            Assert.Equal("", Panel<FriendPetRoomPanel>().TeamMembers.Members[0].PetChat.ChatText.text);
+        }
+
         /// <summary>The row of the open list of type T whose data is that player's.</summary>
         static FriendBoardItem BoardItem(string inPlayerId)
         {
