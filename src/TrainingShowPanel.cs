@@ -4,8 +4,8 @@ using UnityEngine.UI;
 using UGui;
 
 /// <summary>
-/// Shows what a training (character/teaching) changed: the character's maximum level before and
-/// after. Closing runs the callback.
+/// Shows what a training (character/teaching) changed: the character's maximum level, or for a
+/// skill's training the skill's level, before and after. Closing runs the callback.
 /// </summary>
 public class TrainingShowPanel : BaseUiPanel
 {
@@ -30,10 +30,12 @@ public class TrainingShowPanel : BaseUiPanel
             return;
         }
 
-        unitCharacter trained = ManagerSave.Player.FindCharacter(inOrigin.DataID);
+        unitCharacter trained = ManagerSave.Player.FindCharacter(inOrigin.DataID) ?? inOrigin;
         UIHelper.SetText(TextName, inOrigin.Name);
-        UIHelper.SetText(TextBefore, inOrigin.MaxLevel.ToString());
-        UIHelper.SetText(TextAfter, (trained != null ? trained : inOrigin).MaxLevel.ToString());
+        // Action n above the level cap trains skill n - 1.
+        int skillIndex = (int)inAction - 1;
+        UIHelper.SetText(TextBefore, (skillIndex < 0 ? inOrigin.MaxLevel : inOrigin.GetSkill(skillIndex).LevelParam.Level).ToString());
+        UIHelper.SetText(TextAfter, (skillIndex < 0 ? trained.MaxLevel : trained.GetSkill(skillIndex).LevelParam.Level).ToString());
     }
 
     public void OnButtonCloseClicked()
