@@ -16,7 +16,8 @@
 //   an argument that a handler takes as pointer event data (a drag): x,y, the pointer's move, e.g.
 //   LittleGameParkour.OnDraging 0,20
 //   Type.Method on a type that is no component (the debug menus): its static method, or the
-//   method of a new object of that type, e.g. DebugTutorialMenu.ByPassAll
+//   method of a new object of that type, e.g. DebugTutorialMenu.ByPassAll; a component type with
+//   no active component is refused
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -72,6 +73,8 @@ public static class Program
             }
             object target = InPrintOrder().Where(c => c.GetType().Name == path[0]).ElementAtOrDefault(index);
             Type type = target != null ? target.GetType() : NamedType(path[0]);
+            if (target == null && typeof(Component).IsAssignableFrom(type))
+                throw new InvalidOperationException("no active " + words[0].Split('.')[0]);
             for (int i = 1; i < path.Length - 1; i++)
                 target = Get(target, path[i]);
             string last = path[path.Length - 1];
