@@ -30,6 +30,13 @@ namespace UGui
         bool _scrollbarSkipChange;
         bool _allowToggleRefresh;
         int _currentLevel = 1;
+
+        void Awake()
+        {
+            // The level slider's moves come here, as the prefab wires them.
+            ScrollbarLevel.onValueChanged.AddListener(OnScrollBarCountChanged);
+        }
+
         public void Refresh(int inCharacterId)
         {
             Character = new unitCharacter();

@@ -159,12 +159,23 @@ namespace UnityEngine.UI
 
     public class Scrollbar : Selectable
     {
-        float _value;
+        [Serializable]
+        public class ScrollEvent : UnityEvent<float> { }
 
+        float _value;
+        public ScrollEvent onValueChanged { get; set; } = new ScrollEvent();
+
+        // As in Unity: a new value runs onValueChanged; the same value does nothing.
         public float value
         {
             get { return _value; }
-            set { _value = Mathf.Clamp01(value); }
+            set
+            {
+                float clamped = Mathf.Clamp01(value);
+                if (clamped == _value) return;
+                _value = clamped;
+                onValueChanged.Invoke(_value);
+            }
         }
     }
 
