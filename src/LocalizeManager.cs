@@ -38,9 +38,11 @@ public class LocalizeManager : Util.Framework
     private void Awake()
     {
         _instance = this;
-        // After a reload of the game the table is read already: it is looked up from the start.
-        if (ManagerData.dMessageList != null)
-            _messages = ManagerData.dMessageList;
+        // The sign-in screens show messages before ManagerData reads the tables: the Message
+        // table is read here at the start, unless a reload of the game has it read already.
+        if (ManagerData.dMessageList == null || ManagerData.dMessageList.Count == 0)
+            ManagerData.dMessageList = new LocalizeDataReader(Resources.Load<TextAsset>(E_Datas.Message.ToString())).Datas;
+        _messages = ManagerData.dMessageList;
     }
 
     /// <summary>The name of the current language, written in that language.</summary>

@@ -54,8 +54,10 @@ namespace Game.Tests
         public ManagerSignIn Boot(string inDataPath = null)
         {
             EngineHost.Reset();
-            // A new start of the program: the game data is read again before sign-in goes on.
+            // A new start of the program: the game data is read again before sign-in goes on, and
+            // no message is read yet.
             ManagerData.IsReady = false;
+            ManagerData.dMessageList = new System.Collections.Generic.Dictionary<string, baseLocalMessage>();
             DataPath = inDataPath ?? Path.Combine(Path.GetTempPath(), "game-session-" + Guid.NewGuid().ToString("N"));
             EngineHost.PersistentDataPath = DataPath;
             EngineHost.ResourcesPath = null;
