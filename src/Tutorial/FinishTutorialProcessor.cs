@@ -22,6 +22,8 @@ namespace Tutorial {
 				// The chaining below runs whether or not the save succeeded. EditTeam and
 				// EditTeam2 start only in the main game scene.
 				if (Flag == E_TutorialFlag.Main) {
+					// The first tutorial ran over the black loading panel of MainGameEntry.InitTutorial.
+					UGui.CanvasControl.Instance.HidePanel<UGui.LoadingPanel>();
 					tutoralManager.StartTutorial(E_TutorialFlag.MainPart2);
 				} else if (Flag == E_TutorialFlag.MainPart2 && Util.SceneHelper.CheckScene(E_Scene.MainGame)) {
 					tutoralManager.StartTutorial(E_TutorialFlag.EditTeam);

@@ -43,9 +43,11 @@ namespace Game.Tests
             NewPlayer("Momo");
             string account = SetRecoveryPassword("abc123");
 
-            // Another machine: the sign-in screen's options, then the pair finds the team.
+            // Another machine: the sign-in screen's options, then the pair finds the team; the
+            // messages are there before Tap to start.
             ManagerSignIn signIn = Boot();
             signIn.OnButtonOptionSettingClicked();
+            Assert.Equal("Standard voices", Panel<OptionPanel>().TextVoice.text);
             Panel<OptionPanel>().OnButtonClosedClicked();
             signIn.OnButtonFindMyAccountFastClicked();
             FindAccountFastPanel find = Panel<FindAccountFastPanel>();
@@ -53,6 +55,7 @@ namespace Game.Tests
             find.InputPassword.text = "abc123";
             find.OnButtonConfirmClicked();
             Assert.True(Run(() => Panel<MessageBox>() != null), Why());
+            Assert.Equal(new[] { "Information", "Your account was found.", "OK" }, new[] { Panel<MessageBox>().TextTitle.text, Panel<MessageBox>().TextMessage.text, Panel<MessageBox>().TextConfirm.text });
             Panel<MessageBox>().OnButtonConfirmClicked();
             Assert.True(Run(() => signIn.TapToStartButton.gameObject.activeSelf && signIn.ServerUI.TextTeamName.text == "Momo"), Why());
 
@@ -257,6 +260,9 @@ namespace Game.Tests
             Panel<TutorialPanel>().PanelButton.onClick.Invoke();
             Assert.True(Run(() => Panel<TutorialPanel>().TextMessage.text == "Adventure takes your team out on the story map."), Why());
             Assert.Equal(1, Me.Tutorial & 1);
+            // The first tutorial's end closes the black loading panel it ran over, so the badges are fetched.
+            Assert.Null(Panel<LoadingPanel>());
+            Assert.True(Run(() => Requests.Any(r => r.Contains("Info_NotifyTips"))), Why());
 
             // Another player on this device forgets its tutorial prefs; the server's save still says Main is done.
             PlayerPrefs.DeleteKey(TutorialManager.GetTutorialKey(E_TutorialFlag.Main));
