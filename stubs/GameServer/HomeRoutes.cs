@@ -103,11 +103,13 @@ namespace GameServer
         /// <summary>
         /// MainGameBasePanel.GetWhoComing: "visit" names today's visiting friend {id, flag, leader,
         /// name, cosplay} (one of the player's friends, by the day), an empty object when the
-        /// player has no friends.
+        /// player has no friends. flag: 0 on the visit's first answer of the day, then 1; cosplay:
+        /// the outfit the visitor's leader wears.
         /// </summary>
         JsonObject WhoComing(Request inRequest)
         {
             Player player = Me(inRequest);
+            player.ResetSocialDay(DateTime.UtcNow);
             JsonObject visit = new JsonObject();
             List<Player> friends = new List<Player>();
             foreach (string friendId in player.Friends)
@@ -120,10 +122,12 @@ namespace GameServer
             {
                 Player visitor = friends[(int)(DateTime.UtcNow.Date.Ticks / TimeSpan.TicksPerDay % friends.Count)];
                 visit["id"] = visitor.PlayerId;
-                visit["flag"] = 0;
+                visit["flag"] = player.VisitedToday.Contains(visitor.PlayerId) ? 1 : 0;
                 visit["leader"] = visitor.Leader;
                 visit["name"] = visitor.Name;
-                visit["cosplay"] = 0;
+                visit["cosplay"] = visitor.Character(visitor.Leader) == null ? 0 : visitor.Character(visitor.Leader).Cosplay;
+                if (!player.VisitedToday.Contains(visitor.PlayerId))
+                    player.VisitedToday.Add(visitor.PlayerId);
             }
             return new JsonObject { ["visit"] = visit };
         }

@@ -9,12 +9,14 @@ namespace GameServer
     {
         /// <summary>The server's state the player lives in (to find friends by id).</summary>
         public State World;
-        /// <summary>The day (UTC) that GiftedToday, ShinedToday and PettedToday count for.</summary>
+        /// <summary>The day (UTC) that GiftedToday, ShinedToday, PettedToday and VisitedToday count for.</summary>
         public DateTime SocialDay;
         /// <summary>The friends given a gift today (give_flag), whose pets were shone today (shiny), and the pet actions done today per friend.</summary>
         public readonly List<string> GiftedToday = new List<string>();
         public readonly List<string> ShinedToday = new List<string>();
         public readonly Dictionary<string, List<int>> PettedToday = new Dictionary<string, List<int>>();
+        /// <summary>The friends whose pets visited the player's base today (Friend_WhoComing's flag).</summary>
+        public readonly List<string> VisitedToday = new List<string>();
 
         /// <summary>The message board: the owner's introduction, how often others visited it, and one message per writer, newest last.</summary>
         public string Introduction = string.Empty;
@@ -40,6 +42,7 @@ namespace GameServer
             GiftedToday.Clear();
             ShinedToday.Clear();
             PettedToday.Clear();
+            VisitedToday.Clear();
         }
 
         /// <summary>The friend row as inViewer sees it: FriendJson, and for a friend whether inViewer gave a gift (give_flag) and shone the pet (shiny) today.</summary>

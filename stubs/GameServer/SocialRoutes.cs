@@ -93,12 +93,12 @@ namespace GameServer
             return friend;
         }
 
-        /// <summary>SearchFriendPage: "search" {list: up to FriendSearchCount players who are not friends yet, newest sign-in first; time: when the list may be refreshed, ms since 1970 (Parameter FriendSearchRefresh seconds)}.</summary>
+        /// <summary>SearchFriendPage: "search" {list: up to FriendSearchCount players of the request's game server who are not friends yet, newest sign-in first; time: when the list may be refreshed, ms since 1970 (Parameter FriendSearchRefresh seconds)}.</summary>
         JsonObject SearchFriends(Request inRequest)
         {
             Player player = Me(inRequest);
             List<Player> players = new List<Player>();
-            foreach (Player other in State.Players())
+            foreach (Player other in State.Players(inRequest.Server))
             {
                 if (other != player && !player.Friends.Contains(other.PlayerId))
                     players.Add(other);

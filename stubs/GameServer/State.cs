@@ -164,6 +164,14 @@ namespace GameServer
                     yield return account.Player;
         }
 
+        /// <summary>The players of game server inServer (State.ServerNames, from 1).</summary>
+        public IEnumerable<Player> Players(int inServer)
+        {
+            foreach (Account account in accounts.Values)
+                if (account.Player != null && account.Server == inServer)
+                    yield return account.Player;
+        }
+
         public Player CreatePlayer(Account inAccount, string inName, int inGender, int inAvatar, DateTime inNow)
         {
             lastPlayerNumber++;
