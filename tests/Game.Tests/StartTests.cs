@@ -39,5 +39,30 @@ namespace Game.Tests
             Assert.Null(Panel<CreateNickNamePanel>());
             Assert.Equal("Momo", ManagerSave.Player.PlayerName);
         }
+
+        [Fact]
+        public void ASecondNewAccountRefusedATakenNamePicksAnother()
+        {
+            NewPlayer("Momo");
+            ManagerSignIn signIn = Boot();
+            signIn.OnButtonZalvaliaClicked();
+            Assert.True(Run(() => signIn.TapToStartButton.gameObject.activeSelf));
+            signIn.OnButtonTapToStartClicked();
+            Assert.True(Run(() => Panel<CreateNickNamePanel>() != null));
+            Panel<CreateNickNamePanel>().OnButtonRandomPickClicked();
+            Panel<CreateNickNamePanel>().InputFieldTeam.text = "Momo";
+            Panel<CreateNickNamePanel>().OnButtonConfirmClicked();
+            Assert.True(Run(() => Panel<MessageBox>() != null), Why());
+            Assert.Equal("That team name cannot be used.", Panel<MessageBox>().TextMessage.text);
+            Panel<MessageBox>().OnButtonConfirmClicked();
+            Frames(60);
+            Assert.False(AtHome());
+
+            Panel<CreateNickNamePanel>().OnButtonRandomPickClicked();
+            Panel<CreateNickNamePanel>().InputFieldTeam.text = "Nana";
+            Panel<CreateNickNamePanel>().OnButtonConfirmClicked();
+            Assert.True(Run(AtHome), Why());
+            Assert.Equal("Nana", ManagerSave.Player.PlayerName);
+        }
     }
 }
