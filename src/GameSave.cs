@@ -158,6 +158,23 @@ public class GameSave
         Player.Cosplays = ReadList<CosplayData>(inJson, "cosplay").ConvertAll(x => x.id);
     }
 
+    /// <summary>"toy": {index (the toy place), id (the shop item's uuid), buff (its BuffData)} per toy place holding a toy.</summary>
+    public void SetToys(JSONObject inJson)
+    {
+        foreach (JSONObject node in ReadNodes(inJson, "toy"))
+        {
+            Player.InteractiveData.SetToySlot(node.GetIntValue("index"), node.GetStrValue("id"));
+            Player.Buffs.SetToyBuff(node.GetIntValue("index"), JsonHelper.JSONObjectToObject<BuffData>(node["buff"]));
+        }
+    }
+
+    /// <summary>"applydecorations": the applied decoration of each type.</summary>
+    public void SetDecorations(JSONObject inJson)
+    {
+        if (inJson.HasField("applydecorations"))
+            Player.ApplyDecorations = ReadNodes(inJson, "applydecorations").ConvertAll(x => x.IntNum);
+    }
+
     /// <summary>"friends": the friends, each as an Info_Friends list entry (FriendInfoData.SetData).</summary>
     public void SetPlayerFriends(JSONObject inJson)
     {

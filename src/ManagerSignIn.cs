@@ -296,6 +296,8 @@ public class ManagerSignIn : MonoBehaviour
         ManagerSave.GameSave.SetMail(inJson);
         ManagerSave.GameSave.SetServerDefaultMap(inJson);
         ManagerSave.GameSave.SetCosplay(inJson);
+        ManagerSave.GameSave.SetToys(inJson);
+        ManagerSave.GameSave.SetDecorations(inJson);
         ManagerSave.GameSave.SetPlayerFriends(inJson);
         ManagerSave.Flags.SetAllFlag(inJson);
 

@@ -91,6 +91,20 @@ namespace GameServer
             foreach (int id in Tickets.Keys)
                 tickets.Add(TicketJson(id));
             inSave["ticket"] = tickets;
+            JsonArray toys = new JsonArray();
+            for (int i = 0; i < Toys.Length; i++)
+            {
+                if (Toys[i] != null)
+                    toys.Add(new JsonObject { ["index"] = i, ["id"] = Toys[i].Item.Uuid, ["buff"] = Toys[i].ToJson(i) });
+            }
+            inSave["toy"] = toys;
+            inSave["applydecorations"] = AppliedDecorationsJson();
+        }
+
+        /// <summary>The decoration applied per type (0: the default), as ResponseDecorationApply.applydecorations.</summary>
+        public JsonArray AppliedDecorationsJson()
+        {
+            return new JsonArray(Array.ConvertAll(AppliedDecorations, x => (JsonNode)x));
         }
     }
 

@@ -574,7 +574,7 @@ namespace GameServer
             if (decoration == null || !player.Decorations.Contains(Tables.Int(decoration, "Id")) || type < 0 || type >= Player.DecorationTypeCount)
                 throw new ServerError(NotNow, "this decoration is not owned");
             player.AppliedDecorations[type] = Tables.Int(decoration, "Id");
-            return new JsonObject { ["applydecorations"] = new JsonArray(Array.ConvertAll(player.AppliedDecorations, x => (JsonNode)x)) };
+            return new JsonObject { ["applydecorations"] = player.AppliedDecorationsJson() };
         }
         #endregion
 

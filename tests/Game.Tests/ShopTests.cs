@@ -394,8 +394,22 @@ namespace Game.Tests
             Assert.True(Run(() => Screen.Contains("\"" + (GameServer.Player.StartCrystal - 20) + "\"")), Why());
 
             Panel<DecorationPanel>().OnButtonApplyClicked(1201);
-            Assert.True(Run(() => ManagerSave.Player.ApplyDecorations != null), Why());
+            Assert.True(Run(() => ManagerSave.Player.ApplyDecorations[0] == 1201), Why());
             Assert.Equal(new[] { 1201, 0 }, Me.AppliedDecorations);
+            Assert.Equal("Decoration_Wall_1201", MainGameBasePanel.Instance.DecorationManager.ImageDecorations[0].sprite.name);
+        }
+
+        [Fact]
+        public void ToysAndDecorationsLastToTheNextSignIn()
+        {
+            NewPlayer("Momo");
+            Me.Toys[1] = new GameServer.ToyBuff { Item = Me.AddShopItems(1201, 1)[0], Playing = true, Ends = DateTime.UtcNow.AddMinutes(5) };
+            Me.Decorations.Add(1201);
+            Me.AppliedDecorations[0] = 1201;
+            SignInAgain();
+
+            Assert.NotNull(Slot(1).ShopItem);
+            Assert.True(Woken());
             Assert.Equal("Decoration_Wall_1201", MainGameBasePanel.Instance.DecorationManager.ImageDecorations[0].sprite.name);
         }
 
