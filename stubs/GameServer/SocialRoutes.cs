@@ -251,7 +251,7 @@ namespace GameServer
 
         /// <summary>
         /// FriendInteractivePanel / FriendPetRoomPanel {id}: the friend's room, the characters of
-        /// the friend's team in use {id, cosplay}, and its toys and decorations (none kept here).
+        /// the friend's team in use {id, cosplay}, its toys {index (the slot), id (the ShopItems row)} and its applied decorations.
         /// The visit counts to the friend's popularity.
         /// </summary>
         JsonObject VisitFriend(Request inRequest)
@@ -266,11 +266,17 @@ namespace GameServer
                 if (character != null)
                     characters.Add(new JsonObject { ["id"] = id, ["cosplay"] = character.Cosplay });
             }
+            JsonArray toys = new JsonArray();
+            for (int i = 0; i < friend.Toys.Length; i++)
+            {
+                if (friend.Toys[i] != null)
+                    toys.Add(new JsonObject { ["index"] = i, ["id"] = friend.Toys[i].Item.Id });
+            }
             return new JsonObject
             {
                 ["character"] = characters,
-                ["toy"] = new JsonArray(),
-                ["applydecorations"] = new JsonArray(),
+                ["toy"] = toys,
+                ["applydecorations"] = friend.AppliedDecorationsJson(),
             };
         }
 

@@ -191,6 +191,26 @@ namespace Game.Tests
             Assert.Equal(10, alice.FriendCoin);
         }
     
+        [Fact]
+        public void AFriendsRoomShowsTheFriendsToysAndDecorations()
+        {
+            GameServer.Player bob = NewPlayer("Bob");
+            GameServer.Player alice = NewPlayer("Alice");
+            BeFriends(alice, bob);
+            bob.Toys[2] = new GameServer.ToyBuff { Item = bob.AddShopItems(1201, 1)[0] };
+            bob.Decorations.Add(1201);
+            bob.AppliedDecorations[0] = 1201;
+            SignInAgain();
+
+            Object.FindObjectOfType<DockPanel>().OnButtonGoFriendRoomClicked();
+            Assert.True(Run(() => Panel<FriendInteractivePanel>() != null), Why());
+            Frames(5);
+            Panel<FriendInteractivePanel>().OnButtonFriendInteractiveClicked(Object.FindObjectsOfType<FriendInteractiveInfo>().First(x => x.Data is FriendInfoData));
+            Shows("FriendName \"Bob's room\"");
+            Shows("ToyPlace_1201 [ToyPlace_1201]");
+            Shows("[Decoration_Wall_1201]");
+        }
+    
         /// <summary>The row of the open list of type T whose data is that player's.</summary>
         static FriendBoardItem BoardItem(string inPlayerId)
         {
