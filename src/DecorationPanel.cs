@@ -4,12 +4,15 @@ using UnityEngine.UI;
 using UGui;
 
 /// <summary>
-/// The pet room's decorations: buys a decoration (/decoration/buy) or puts it up
-/// (/decoration/setup), and shows the result in the room.
+/// The pet room's decorations: lists the Decoration rows with their prices and the owned ones
+/// marked; buys the one picked (/decoration/buy) or puts it up (/decoration/setup), and shows the
+/// result in the room.
 /// </summary>
 public class DecorationPanel : BaseUiPanel
 {
     public Text TextCount;
+    public DecorationIcon IconPrefab;
+    public GridLayoutGroup Container;
 
     public List<baseDecoration> Decorations { get; protected set; }
 
@@ -17,12 +20,17 @@ public class DecorationPanel : BaseUiPanel
     {
         Decorations = ManagerData.GameData.GetDecorations();
         UIHelper.SetText(TextCount, Decorations.Count.ToString());
+        List<DecorationIcon> icons = Container.gameObject.GetComponentsInChildren(IconPrefab, Decorations.Count);
+        for (int i = 0; i < Decorations.Count; i++)
+        {
+            icons[i].SetData(Decorations[i]);
+        }
     }
 
-    public void OnButtonBuyClicked(int inDecorationId)
+    public void OnButtonBuyClicked(DecorationIcon inIcon)
     {
         UIAudioHelper.Play(eAudioType.Enter);
-        baseDecoration decoration = ManagerData.GameData.GetDecoration(inDecorationId);
+        baseDecoration decoration = inIcon.Decoration;
         ManagerConnect.Shop.RequestDecorationBuy(decoration, (inResult, inResponse) =>
         {
             if (inResult)
@@ -33,10 +41,10 @@ public class DecorationPanel : BaseUiPanel
         });
     }
 
-    public void OnButtonApplyClicked(int inDecorationId)
+    public void OnButtonApplyClicked(DecorationIcon inIcon)
     {
         UIAudioHelper.Play(eAudioType.Enter);
-        baseDecoration decoration = ManagerData.GameData.GetDecoration(inDecorationId);
+        baseDecoration decoration = inIcon.Decoration;
         ManagerConnect.Shop.RequestDecorationApply(decoration, (inResult, inResponse) =>
         {
             if (inResult && MainGameBasePanel.Instance != null && MainGameBasePanel.Instance.DecorationManager != null)

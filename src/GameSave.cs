@@ -168,11 +168,12 @@ public class GameSave
         }
     }
 
-    /// <summary>"applydecorations": the applied decoration of each type.</summary>
+    /// <summary>"applydecorations": the applied decoration of each type; "decorations": {id} per decoration owned.</summary>
     public void SetDecorations(JSONObject inJson)
     {
         if (inJson.HasField("applydecorations"))
             Player.ApplyDecorations = ReadNodes(inJson, "applydecorations").ConvertAll(x => x.IntNum);
+        Player.Decorations = ReadList<DecorationData>(inJson, "decorations").ConvertAll(x => x.id);
     }
 
     /// <summary>"friends": the friends, each as an Info_Friends list entry (FriendInfoData.SetData).</summary>

@@ -71,6 +71,8 @@ public class unitPlayer
     public List<unitTicket> Tickets = new List<unitTicket>();
     /// <summary>The ids of the cosplays (skins) owned.</summary>
     public List<int> Cosplays = new List<int>();
+    /// <summary>The ids of the decorations owned.</summary>
+    public List<int> Decorations = new List<int>();
     public List<ShopRecord> ShopRecords = new List<ShopRecord>();
     public List<baseMail> Mails = new List<baseMail>();
     /// <summary>The highest mail id held; mails are asked for after it.</summary>
@@ -390,6 +392,14 @@ public class unitPlayer
             {
                 if (!Cosplays.Contains(data.id))
                     Cosplays.Add(data.id);
+            }
+        }
+        if (inReward.decorations != null)
+        {
+            foreach (DecorationData data in inReward.decorations)
+            {
+                if (!Decorations.Contains(data.id))
+                    Decorations.Add(data.id);
             }
         }
         foreach (PlayerValue value in inReward.GetPlayerValues())

@@ -99,6 +99,7 @@ namespace GameServer
             }
             inSave["toy"] = toys;
             inSave["applydecorations"] = AppliedDecorationsJson();
+            inSave["decorations"] = new JsonArray(Decorations.ConvertAll(x => (JsonNode)new JsonObject { ["id"] = x }).ToArray());
         }
 
         /// <summary>The decoration applied per type (0: the default), as ResponseDecorationApply.applydecorations.</summary>

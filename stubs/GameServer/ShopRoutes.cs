@@ -552,7 +552,7 @@ namespace GameServer
             return index;
         }
 
-        /// <summary>DecorationPanel -> ConnectShop.RequestDecorationBuy {id}: buys the decoration for its Price in CostKind; answers the new total. Refused when owned already (1202).</summary>
+        /// <summary>DecorationPanel -> ConnectShop.RequestDecorationBuy {id}: buys the decoration for its Price in CostKind; answers the new total and the decoration as a reward. Refused when owned already (1202).</summary>
         JsonObject DecorationBuy(Request inRequest)
         {
             Player player = Me(inRequest);
@@ -562,7 +562,8 @@ namespace GameServer
             int kind = CostOwnerKind(Tables.Int(decoration, "CostKind"));
             Pay(player, kind, 0, Tables.Int(decoration, "Price"));
             player.Decorations.Add(Tables.Int(decoration, "Id"));
-            return new JsonObject { ["cost"] = Totals(player, kind) };
+            JsonObject reward = new JsonObject { ["decorations"] = new JsonArray(new JsonObject { ["id"] = Tables.Int(decoration, "Id") }) };
+            return new JsonObject { ["cost"] = Totals(player, kind), ["reward"] = reward };
         }
 
         /// <summary>DecorationPanel -> ConnectShop.RequestDecorationApply {id}: puts the owned decoration up in place of its Type's; answers all applied. Refused when not owned (1202).</summary>

@@ -388,12 +388,12 @@ namespace Game.Tests
             NewPlayer("Momo");
             CanvasControl.Instance.FindPanel<DockPanel>().OnButtonPetRoomClicked();
             Assert.True(Run(() => Panel<DecorationPanel>() != null));
-            Panel<DecorationPanel>().OnButtonBuyClicked(1201);
+            Item<DecorationIcon>(x => x.Decoration.Id == 1201).OnButtonBuyClicked();
             Assert.True(Run(() => Me.Decorations.Contains(1201)), Why());
             Assert.Equal(GameServer.Player.StartCrystal - 20, Me.Crystal);
-            Assert.True(Run(() => Screen.Contains("\"" + (GameServer.Player.StartCrystal - 20) + "\"")), Why());
+            Assert.True(Run(() => Screen.Contains("\"" + (GameServer.Player.StartCrystal - 20) + "\"") && Screen.Contains("LabelOwned \"Owned\"")), Why());
 
-            Panel<DecorationPanel>().OnButtonApplyClicked(1201);
+            Item<DecorationIcon>(x => x.Decoration.Id == 1201).OnButtonApplyClicked();
             Assert.True(Run(() => ManagerSave.Player.ApplyDecorations[0] == 1201), Why());
             Assert.Equal(new[] { 1201, 0 }, Me.AppliedDecorations);
             Assert.Equal("Decoration_Wall_1201", MainGameBasePanel.Instance.DecorationManager.ImageDecorations[0].sprite.name);
