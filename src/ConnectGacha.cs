@@ -108,6 +108,9 @@ public class ConnectGacha : MonoBehaviour
                 logParam.Value  = 0;
                 // Rewards are applied after the cost, on both the ticket and the currency paths.
                 ManagerSave.Player.UpdateReward(resultJsonObj.reward, logParam);
+                // A single shot done uses the free first shot: the server has marked the gacha tutorial done.
+                if (inAction == 0)
+                    ManagerSave.Player.TutorialData.SetFlag(E_TutorialFlag.Gacha, true);
                 
                 // 呼び出し元処理に制御を移す。
                 if (inCallback != null)

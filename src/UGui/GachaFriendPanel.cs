@@ -77,7 +77,7 @@ public class GachaFriendPanel : BaseUiPanel
         if (costUi == null)
             return;
 
-        if (!costUi.IsEnough)
+        if (!costUi.IsEnough && !costUi.FreeOnTutorial)
         {
             SystemSwitchHelper.ShowNotEnough(costUi.FinalKind);
             return;

@@ -85,6 +85,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheFreeFirstShotNeedsNoPointsAndIsUsedOnce()
+        {
+            NewPlayer("Momo");
+            GachaFriendPanel gacha = FriendGacha();
+            gacha.OnButtonSingleShotClicked(gacha.GashaponUi);
+            Assert.True(Run(() => Panel<GachaFriendResultPanel>() != null && Panel<GachaFriendResultPanel>().AgainRoot.activeSelf), Why());
+            Panel<GachaFriendResultPanel>().OnButtonCloseClicked();
+            Assert.Equal("20", gacha.GashaponUi.SingleShotCostUi.TextCost.text);
+
+            gacha.OnButtonSingleShotClicked(gacha.GashaponUi);
+            Assert.True(Run(() => Screen.Contains("\"Not enough friend points.\"")), Why());
+            Assert.Single(Requests, x => x.StartsWith("[GameServer] gacha "));
+        }
+
+        [Fact]
         public void Job2_GachaOddsAreShownAndBoughtTicketsPayADraw()
         {
             NewPlayer("Momo");
