@@ -7,7 +7,8 @@ using UGui;
 /// <summary>
 /// The backpack: one page per kind of belonging. The equipment page also sells the equipment the
 /// player picks (ConnectRevision.RequestEquipSell). In toy-choose mode (ShowToyChoose) it opens
-/// on the toy page and hands the toy the player picks to the caller.
+/// on the toy page and hands the toy the player picks to the caller. The ticket page lists the
+/// tickets whose row shows in the backpack; a lottery ticket is used there for a draw.
 /// </summary>
 public class BackpackPanel : BaseZalviMexPanel
 {
@@ -20,6 +21,7 @@ public class BackpackPanel : BaseZalviMexPanel
         Item,
         Material,
         Toy,
+        Ticket,
     }
 
     /// <summary>
@@ -34,6 +36,7 @@ public class BackpackPanel : BaseZalviMexPanel
     public GeneralIconListUI ItemListUi;
     public GeneralIconListUI MaterialListUi;
     public GeneralIconListUI ToyListUi;
+    public GeneralIconListUI TicketListUi;
     public Button ButtonSell;
 
     /// <summary>
@@ -60,6 +63,7 @@ public class BackpackPanel : BaseZalviMexPanel
         UIHelper.SetActive(ItemListUi, page == eBackpackPage.Item);
         UIHelper.SetActive(MaterialListUi, page == eBackpackPage.Material);
         UIHelper.SetActive(ToyListUi, page == eBackpackPage.Toy);
+        UIHelper.SetActive(TicketListUi, page == eBackpackPage.Ticket);
         UIHelper.SetActive(ButtonSell, page == eBackpackPage.Equip);
         switch (page)
         {
@@ -77,6 +81,9 @@ public class BackpackPanel : BaseZalviMexPanel
             case eBackpackPage.Toy:
                 Toys = ManagerSave.Player.ShopItems.FindAll(x => !x.IsInToySlot);
                 ToyListUi.Refresh(Toys);
+                break;
+            case eBackpackPage.Ticket:
+                TicketListUi.Refresh(ManagerSave.Player.Tickets.FindAll(x => x.Info.ShowInBackpack && x.Count > 0));
                 break;
         }
     }
@@ -154,6 +161,31 @@ public class BackpackPanel : BaseZalviMexPanel
             {
                 onChosen(inToy);
             }
+        });
+    }
+
+    /// <summary>
+    /// A ticket of the ticket page was picked: a lottery ticket draws its lottery once
+    /// (ConnectShop.RequestUseTicket) and the result shows; other tickets are not used here.
+    /// </summary>
+    public void OnTicketClicked(GeneralIcon inIcon)
+    {
+        unitTicket ticket = inIcon.GetData<unitTicket>();
+        if (ticket == null || ticket.Info.LotteryId == 0)
+        {
+            return;
+        }
+        UIAudioHelper.Play(eAudioType.Enter);
+        ManagerConnect.Shop.RequestUseTicket(ticket.ID, (bool inSuccess, ZalviMex.NetworkData.ResponseUseTicket inResponse) =>
+        {
+            if (!inSuccess)
+            {
+                return;
+            }
+            OnPageShow((int)eBackpackPage.Ticket);
+            GachaResultPanel panel = CanvasControl.Instance.ShowPanel<GachaResultPanel>(GachaResultPanel.Name);
+            panel.Refresh(inResponse.reward, new GachaSourceParam { Type = GachaSourceParam.EGachaSourceType.Ticket, Id = ticket.ID });
+            panel.CloseCallback = () => OnPageShow((int)eBackpackPage.Ticket);
         });
     }
 

@@ -5,7 +5,7 @@ namespace UGui
 {
     /// <summary>
     /// Icon of one thing the player can own (an OwnerKindData, or an owned item, material,
-    /// equipment or shop item), with its count or level and its selected and focused marks. Used
+    /// equipment, shop item or ticket), with its count or level and its selected and focused marks. Used
     /// in GeneralIconListUI grids and alone.
     /// </summary>
     public class GeneralIcon : BaseChildComponent
@@ -89,6 +89,7 @@ namespace UGui
             unitItem item = Data as unitItem;
             unitMaterial material = Data as unitMaterial;
             unitShopItem shopItem = Data as unitShopItem;
+            unitTicket ticket = Data as unitTicket;
             if (ownerData != null)
             {
                 Kind = ownerData.Kind;
@@ -144,6 +145,13 @@ namespace UGui
                 Kind = E_OwnerKind.ShopItem;
                 DataId = shopItem.DataID;
                 name = shopItem.Name;
+            }
+            else if (ticket != null)
+            {
+                Kind = E_OwnerKind.Ticket;
+                DataId = ticket.ID;
+                name = ticket.Name;
+                count = ticket.Count;
             }
             else if (EquipData != null)
             {

@@ -124,6 +124,26 @@ namespace Game.Tests
             Assert.Equal(0, Me.FriendCoin);
         }
 
+        [Fact]
+        public void ALotteryTicketInTheBackpackDrawsItsLottery()
+        {
+            NewPlayer("Momo");
+            Buy(Shop(ShopPanel.EShopPage.CoinPackage), 1203);
+            Panel<ShopPanel>().Close();
+            CanvasControl.Instance.FindPanel<DockPanel>().OnButtonBackpackClicked();
+            Assert.True(Run(() => Panel<BackpackPanel>() != null));
+            Frames(5);
+            Panel<BackpackPanel>().MainBoardUi.OnPageButtonClicked(Panel<BackpackPanel>().MainBoardUi.PageButtons[(int)BackpackPanel.eBackpackPage.Ticket]);
+            Assert.True(Run(() => Screen.Contains("\"Gacha Ticket\"")), Why());
+
+            Panel<BackpackPanel>().OnTicketClicked(Item<GeneralIcon>(x => x.GetData<unitTicket>() != null && x.DataId == 1201));
+            Assert.True(Run(() => Panel<GachaResultPanel>() != null && Panel<GachaResultPanel>().AgainRoot.activeSelf), Why());
+            Assert.Equal(GachaSourceParam.EGachaSourceType.Ticket, Panel<GachaResultPanel>().Param.Type);
+            Assert.Single(Panel<GachaResultPanel>().Datas);
+            Assert.Equal(4, Me.Holds(GameServer.OwnerKind.Ticket, 1201));
+            Assert.Equal(4, ManagerSave.Player.GetTicketCount(1201));
+        }
+
         /// <summary>The capsule-toy button, then the scout picked in the list (kept in the LastPickCharacter pref).</summary>
         static HawkeyeCenterPanel Recruit()
         {
