@@ -83,9 +83,8 @@ public class ShopPresentUI : MonoBehaviour
 		PresentFriendPanel panel = CanvasControl.Instance.ShowPanel<PresentFriendPanel>("UGuiPrefabs/PresentFriendPanel");
 		if(panel != null)
 		{
-			// The friend panel is shown Data's price, while DoPresent charges PresentData's price,
-			// which can differ.
-			panel.Refresh(PresentType, Data.Price.ToString(), OnFriendSelected);
+			// The friend panel is shown the gift product's price, which DoPresent charges.
+			panel.Refresh(PresentType, PresentData.Price.ToString(), OnFriendSelected);
 		}
 	}
 
