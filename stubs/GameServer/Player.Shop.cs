@@ -21,6 +21,8 @@ namespace GameServer
         public readonly List<MonthlyCard> MonthlyCards = new List<MonthlyCard>();
         /// <summary>Store orders opened by iapb/orderid and not yet delivered: order id -> Shop id.</summary>
         public readonly Dictionary<string, int> IapOrders = new Dictionary<string, int>();
+        /// <summary>The open store orders whose payment went through; only a test's own call marks one (the store answers unpaid).</summary>
+        public readonly HashSet<string> IapPaidOrders = new HashSet<string>();
         public readonly Recruit Recruit = new Recruit();
         /// <summary>The shop items (toys) owned.</summary>
         public readonly List<OwnedShopItem> ShopItems = new List<OwnedShopItem>();

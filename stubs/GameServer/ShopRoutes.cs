@@ -361,6 +361,7 @@ namespace GameServer
         /// <summary>
         /// The store agents' BuyProduct -> ConnectIap.RequestIapOrderId {id, platform}: opens an
         /// order for a store product of the platform (can_buy 1 and its id), can_buy 0 for any other.
+        /// One purchase is under way at a time: an earlier order left unpaid failed and is closed.
         /// </summary>
         JsonObject IapOrderId(Request inRequest)
         {
@@ -368,6 +369,11 @@ namespace GameServer
             JsonObject product = Tables.Row("Shop", Int(inRequest.Body, "id"));
             if (Tables.Int(product, "ShopType") != ShopTypeCrystal || Tables.Int(product, "IapPlatform") != Int(inRequest.Body, "platform"))
                 return new JsonObject { ["id"] = string.Empty, ["can_buy"] = 0 };
+            foreach (string open in new List<string>(player.IapOrders.Keys))
+            {
+                if (!player.IapPaidOrders.Contains(open))
+                    player.IapOrders.Remove(open);
+            }
             string order = Guid.NewGuid().ToString("N");
             player.IapOrders[order] = Tables.Int(product, "Id");
             return new JsonObject { ["id"] = order, ["can_buy"] = 1 };
@@ -375,8 +381,8 @@ namespace GameServer
 
         /// <summary>
         /// After the store took the payment: ConnectIap.RequestBehind {product_id, platform}
-        /// closes the player's open order of that store product id and delivers it
-        /// (Player.DeliverIapProduct: the goods by mail, or the monthly card). Refused without an order.
+        /// closes the player's open paid order of that store product id and delivers it
+        /// (Player.DeliverIapProduct: the goods by mail, or the monthly card). Refused without a paid order.
         /// </summary>
         JsonObject IapBehind(Request inRequest)
         {
@@ -385,7 +391,7 @@ namespace GameServer
             foreach (KeyValuePair<string, int> order in player.IapOrders)
             {
                 JsonObject product = Tables.Row("Shop", order.Value);
-                if ((string)product["IapProductId"] != productId)
+                if ((string)product["IapProductId"] != productId || !player.IapPaidOrders.Remove(order.Key))
                     continue;
                 player.IapOrders.Remove(order.Key);
                 MonthlyCard card = player.DeliverIapProduct(product, ShopNow());
@@ -394,7 +400,7 @@ namespace GameServer
                     reply["vip"] = CardJson(card);
                 return reply;
             }
-            throw new ServerError(ErrorCode.BadRequest, "no open order of " + productId);
+            throw new ServerError(ErrorCode.BadRequest, "no paid order of " + productId);
         }
 
         /// <summary>
