@@ -46,26 +46,37 @@ namespace UGui
             }
         }
 
-        /// <summary>Opens box inIndex once; when every box is open the step ends.</summary>
+        /// <summary>
+        /// Opens box inIndex once (Battle_Lottery): it shows the gift the server gave; when every
+        /// box is open the step ends.
+        /// </summary>
         public void OnBoxClick(int inIndex)
         {
             if (inIndex < 0 || inIndex >= BoxGifts.Count || Opened[inIndex])
                 return;
 
             Opened[inIndex] = true;
-            OpenBoxList.Add(BoxGifts[inIndex]);
-            UIAudioHelper.Play(eAudioType.Lottery);
-
-            if (inIndex < Boxes.Count)
+            ManagerConnect.Battle.BattleLottery((reply) =>
             {
-                UIHelper.SetActive(Boxes[inIndex].PrizeGeneralIcon, true);
-                Boxes[inIndex].SetPrize(new PrizeData(BoxGifts[inIndex]));
-            }
+                if (!ManagerInfo.ServerCallbackCheck("Battle_Lottery", reply))
+                    return;
+                baseGift gift = new baseGift();
+                gift.FromJson(reply["lottery"]);
+                ManagerSave.Player.UpdateReward(reply["reward"], new LogParam() { Event = string.Empty, Action = "BattleLottery", Label = string.Empty });
+                OpenBoxList.Add(gift);
+                UIAudioHelper.Play(eAudioType.Lottery);
 
-            if (OpenBoxList.Count >= BoxGifts.Count)
-            {
-                Finish();
-            }
+                if (inIndex < Boxes.Count)
+                {
+                    UIHelper.SetActive(Boxes[inIndex].PrizeGeneralIcon, true);
+                    Boxes[inIndex].SetPrize(new PrizeData(gift));
+                }
+
+                if (OpenBoxList.Count >= BoxGifts.Count)
+                {
+                    Finish();
+                }
+            });
         }
 
         public void OnNextClick()

@@ -21,6 +21,7 @@ namespace GameServer
             Route("Battle/Battle_NewBegin", BattleBegin);
             Route("Battle/Battle_SetWave", BattleSetWave);
             Route("Battle/Battle_End", BattleEnd);
+            Route("Battle/Battle_Lottery", BattleLottery);
             Route("Battle/Battle_Lazarus", BattleRevive);
             Route("battle/sweep", BattleSweep);
             Route("battle/getNewStarReward", StarReward);
@@ -141,8 +142,9 @@ namespace GameServer
         /// the items used are spent; the stars are kept (with the ones won before) and the event is
         /// done; the drops, the coin (CoinPerBiscuit) and one crystal per star won for the first
         /// time (starreward) are given, each team member gains exp (ExpPerBiscuit), and one lottery
-        /// box per star won holds a gift drawn from the level's gifts. Answers coin, starreward,
-        /// reward, characters (BattleEndCharacterData) and lottery.
+        /// box per star won holds a gift drawn from the level's gifts, given when it is opened
+        /// (Battle_Lottery). Answers coin, starreward, reward, characters (BattleEndCharacterData)
+        /// and lottery (the boxes' gifts).
         /// </summary>
         JsonObject BattleEnd(Request inRequest)
         {
@@ -184,10 +186,11 @@ namespace GameServer
                 reward.Give(drop[0], drop[1], drop[2]);
             JsonArray lottery = new JsonArray();
             List<int[]> gifts = LevelGifts(level);
+            player.Lottery.Clear();
             for (int i = 0; i < won && gifts.Count > 0; i++)
             {
                 int[] gift = Draw(gifts);
-                reward.Give(gift[0], gift[1], gift[2]);
+                player.Lottery.Add(gift);
                 lottery.Add(new JsonObject { ["GiftKind"] = gift[0], ["GiftID"] = gift[1], ["GiftCount"] = gift[2], ["GiftChances"] = gift[3], ["GiftQuality"] = 1 });
             }
             int coin = biscuits * CoinPerBiscuit;
@@ -227,6 +230,27 @@ namespace GameServer
             reply["characters"] = characters;
             reply["lottery"] = lottery;
             return reply;
+        }
+
+        /// <summary>
+        /// DrawingGiftPage's box (ConnectBattle.BattleLottery, no fields): opens the first unopened
+        /// lottery box of the last battle won and gives its gift. 1001 when no box is left. Answers
+        /// lottery (the box's gift) and reward.
+        /// </summary>
+        JsonObject BattleLottery(Request inRequest)
+        {
+            Player player = Me(inRequest);
+            if (player.Lottery.Count == 0)
+                throw new ServerError(ErrorCode.BadRequest, "no lottery box to open");
+            int[] gift = player.Lottery[0];
+            player.Lottery.RemoveAt(0);
+            Reward reward = new Reward(player, DateTime.UtcNow);
+            reward.Give(gift[0], gift[1], gift[2]);
+            return new JsonObject
+            {
+                ["lottery"] = new JsonObject { ["GiftKind"] = gift[0], ["GiftID"] = gift[1], ["GiftCount"] = gift[2], ["GiftChances"] = gift[3], ["GiftQuality"] = 1 },
+                ["reward"] = reward.ToJson(),
+            };
         }
 
         /// <summary>One gift of the list, drawn with its chance as weight.</summary>

@@ -69,6 +69,8 @@ namespace GameServer
         public readonly List<BattleStars> BattleFlags = new List<BattleStars>();
         /// <summary>Null when no battle is under way.</summary>
         public BattleRun Battle;
+        /// <summary>The lottery boxes of the last battle won, [kind, id, count, chance] each, not opened yet (Battle_Lottery opens the first).</summary>
+        public readonly List<int[]> Lottery = new List<int[]>();
         /// <summary>Sweeps left; when none are left, SweepTime is when they come back.</summary>
         public int SweepCount = -1;
         public DateTime SweepTime;

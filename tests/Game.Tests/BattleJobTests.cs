@@ -317,7 +317,7 @@ namespace Game.Tests
             DrawingGiftPage boxes = Panel<DrawingGiftPage>();
             Assert.Equal(3, boxes.BoxContainer.transform.childCount);
             boxes.OnBoxClick(0);
-            Assert.Single(boxes.OpenBoxList);
+            Assert.True(Run(() => boxes.OpenBoxList.Count == 1), Why());
             boxes.OnNextClick();
             Assert.NotNull(Panel<RewardPage>());
             output.WriteLine(Screen);
@@ -334,6 +334,26 @@ namespace Game.Tests
             ui.OnButtonDifficultyHardCkicked(true);
             Assert.Contains("FinishedStar3", Part("StageEntryPrefab_0"));
             Assert.Equal("3", ui.StarCount.text);
+        }
+
+        [Fact]
+        public void Job6_ALotteryBoxGivesItsGiftWhenOpenedAndUnopenedBoxesGiveNothing()
+        {
+            GameServer.Player me = Veteran("Rex", 101);
+            FightToTheEnd(StartBattle(Prepare(101)));
+            Assert.True(Run(() => Panel<VictoryPage>() != null), Why());
+            Panel<VictoryPage>().OnNextClick();
+            DrawingGiftPage boxes = Panel<DrawingGiftPage>();
+            Assert.Equal(boxes.BoxContainer.transform.childCount, me.Lottery.Count);
+            int[] gift = me.Lottery[0];
+            int held = me.Holds(gift[0], gift[1]);
+            boxes.OnBoxClick(1);
+            Assert.True(Run(() => boxes.OpenBoxList.Count == 1), Why());
+            Assert.Contains(Requests, r => r.Contains("Battle/Battle_Lottery"));
+            Assert.Equal(held + gift[2], me.Holds(gift[0], gift[1]));
+            Assert.Equal(gift[1], boxes.OpenBoxList[0].GiftID);
+            boxes.OnNextClick();
+            Assert.Equal(boxes.BoxContainer.transform.childCount - 1, me.Lottery.Count);
         }
 
         [Fact]
