@@ -142,7 +142,7 @@ public class NewBattleCache
     public int RewardCount { get { return DropGift.Count; } }
     /// <summary>The lottery boxes the victory screen offers.</summary>
     public List<baseGift> LotteryCache = new List<baseGift>();
-    /// <summary>The friends who sent support items to this battle.</summary>
+    /// <summary>The friends who sent support items to this battle; kept past its end for the victory panel.</summary>
     public List<SupportItem> SupportList = new List<SupportItem>();
 
     /// <summary>Whether a battle is cached: set up, or resumed from the sign-in state.</summary>
@@ -220,6 +220,7 @@ public class NewBattleCache
         PvpData = new PvpOpponent();
         FriendCache = new FriendCacheData();
         ClearProgress();
+        SupportList = new List<SupportItem>();
     }
 
     /// <summary>Forgets the progress of a battle (a new battle starts from its first wave).</summary>
@@ -237,7 +238,6 @@ public class NewBattleCache
         ConditionData = new ConditionCacheData();
         DropGift = new List<baseGift>();
         LotteryCache = new List<baseGift>();
-        SupportList = new List<SupportItem>();
     }
 
     /// <summary>Removes the copy kept in PlayerPrefs.</summary>
@@ -317,6 +317,10 @@ public class NewBattleCache
                 DropGift.Add(gift);
             }
         }
+        // The items friends sent as support ("support": SupportItem objects).
+        SupportList = new List<SupportItem>();
+        for (int i = 0; inReply != null && inReply.HasField("support") && i < inReply["support"].Count; i++)
+            SupportList.Add(JsonUtility.FromJson<SupportItem>(inReply["support"][i].ToString()));
     }
 
     /// <summary>

@@ -80,7 +80,8 @@ namespace GameServer
         /// BattlePrepareHelper.SendNewBattleBeginToServer {event_id, battle_id, battle_type (the
         /// difficulty), team_id, friend_id}: pays the play, rolls the drops (each gift of the level
         /// by its chance) and keeps the battle as under way. Answers biscuits, ticket, the friend
-        /// helper when that player exists, and "drop".
+        /// helper when that player exists, "drop", and "support": the items friends sent the
+        /// player (Friend_Gift) since the last battle won.
         /// </summary>
         JsonObject BattleBegin(Request inRequest)
         {
@@ -105,6 +106,7 @@ namespace GameServer
             JsonObject state = run.ToJson();
             reply["friend_id"] = run.FriendId;
             reply["drop"] = state["drop"].DeepClone();
+            reply["support"] = new JsonArray(player.Supports.ConvertAll(x => (JsonNode)x.ToJson()).ToArray());
             return reply;
         }
 
@@ -155,6 +157,7 @@ namespace GameServer
             JsonObject reply = new JsonObject();
             if (Int(inRequest.Body, "win") == 0)
                 return reply;
+            player.Supports.Clear();
 
             Reward reward = new Reward(player, now);
             SortedSet<int> items = new SortedSet<int>();

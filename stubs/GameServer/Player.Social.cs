@@ -15,6 +15,8 @@ namespace GameServer
         public readonly List<string> GiftedToday = new List<string>();
         public readonly List<string> ShinedToday = new List<string>();
         public readonly Dictionary<string, List<int>> PettedToday = new Dictionary<string, List<int>>();
+        /// <summary>The items friends sent this player as support (Friend_Gift), listed at each battle's start until a battle is won.</summary>
+        public readonly List<SupportGift> Supports = new List<SupportGift>();
 
         /// <summary>The message board: the owner's introduction, how often others visited it, and one message per writer, newest last.</summary>
         public string Introduction = string.Empty;
@@ -91,6 +93,26 @@ namespace GameServer
                 ["character_id"] = From.Leader,
                 ["msg"] = Text,
                 ["time"] = new DateTimeOffset(Time).ToUnixTimeMilliseconds().ToString(),
+            };
+        }
+    }
+
+    /// <summary>An item a friend sent as support, as NewBattleCache's SupportItem reads it.</summary>
+    public class SupportGift
+    {
+        public Player From;
+        public int ItemId;
+        public int Count;
+
+        public JsonObject ToJson()
+        {
+            return new JsonObject
+            {
+                ["player_id"] = From.PlayerId,
+                ["player_name"] = From.Name,
+                ["character_id"] = From.Leader,
+                ["item_id"] = ItemId,
+                ["count"] = Count,
             };
         }
     }

@@ -357,6 +357,54 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Job11_AFriendsSupportItemIsListedAtTheBattleAndSupportedBackAfterTheVictory()
+        {
+            GameServer.Player bob = NewPlayer("Bob");
+            string bobPath = DataPath;
+            GameServer.Player me = Veteran("Rex", 101);
+            string myPath = DataPath;
+            me.Friends.Add(bob.PlayerId);
+            bob.Friends.Add(me.PlayerId);
+            bob.Items[30001] = 1;
+            me.Items[30001] = 1;
+
+            // Bob sends Rex a support item from his friend list.
+            SignInAgain(bobPath);
+            Object.FindObjectOfType<DockPanel>().OnButtonFriendsClicked();
+            Assert.True(Run(() => Panel<FriendInfoPanel>() != null), Why());
+            Frames(5);
+            MainBoardUI board = Panel<FriendInfoPanel>().MainBoardUi;
+            board.OnPageButtonClicked(board.PageButtons[(int)FriendInfoPanel.eFriendInfoPage.MyFriend]);
+            Assert.True(Run(() => Panel<FriendInfoUI>() != null && Panel<FriendInfoUI>().InfoData != null), Why());
+            Panel<FriendInfoUI>().OnButtonDetailClick();
+            Frames(5);
+            Panel<MyFriendPage>().OnSelectItem();
+            Panel<MessageBox>().OnButtonConfirmClicked();
+            Assert.True(Run(() => !bob.Items.ContainsKey(30001) || bob.Items[30001] == 0), Why());
+
+            // Rex's next battle lists it; after the victory Rex is asked to support Bob back.
+            SignInAgain(myPath);
+            GameBattleMode mode = StartBattle(Prepare(101));
+            Assert.Contains(ManagerTempInfo.Temp.NewBattleCache.SupportList, x => x.player_id == bob.PlayerId && x.item_id == 30001);
+            int bobMails = bob.Mails.Count;
+            FightToTheEnd(mode);
+            Assert.True(Run(() => Panel<VictoryPage>() != null), Why());
+            Panel<VictoryPage>().OnNextClick();
+            Panel<DrawingGiftPage>().OnNextClick();
+            // The reward page shows only when the battle dropped something.
+            Panel<RewardPage>()?.OnNextClick();
+            Assert.True(Run(() => Panel<MessageBox>() != null), Why());
+            Assert.Contains("Bob", Panel<MessageBox>().TextMessage.text);
+            Panel<MessageBox>().OnButtonConfirmClicked();
+            Assert.True(Run(() => Panel<ItemSupportPanel>() != null), Why());
+            Panel<ItemSupportPanel>().OnSelectItem(true);
+            Panel<MessageBox>().OnButtonConfirmClicked();
+            Assert.True(Run(() => bob.Mails.Count == bobMails + 1), Why());
+            Assert.Equal("Rex sent you a gift.", bob.Mails.Last().Content);
+            Assert.True(Run(AtHome), Why());
+        }
+
+        [Fact]
         public void Job7_LostBattleRevivesForCrystalsThenRetreatsToTraining()
         {
             GameServer.Player me = Veteran("Rex", 101, 2, 202);

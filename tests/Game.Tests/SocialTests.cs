@@ -125,7 +125,7 @@ namespace Game.Tests
         }
     
         [Fact]
-        public void Job4_GiftToAllFriendsAndSupportItems()
+        public void Job4_GiftToAllFriends()
         {
             GameServer.Player bob = NewPlayer("Bob");
             GameServer.Player carol = NewPlayer("Carol");
@@ -136,15 +136,6 @@ namespace Game.Tests
             int bobMails = bob.Mails.Count;
             int carolMails = carol.Mails.Count;
             SignInAgain();
-
-            // After a battle that Bob helped in, BattleVictoryPanel offers the support panel.
-            ItemSupportPanel support = CanvasControl.Instance.ShowPanel<ItemSupportPanel>(ItemSupportPanel.Name);
-            support.Refresh(new System.Collections.Generic.Dictionary<string, string> { { bob.PlayerId, "Bob" } }, null);
-            Frames(5);
-            support.OnSelectItem(true);
-            Confirm();
-            Assert.True(Run(() => bob.Mails.Count == bobMails + 1), Why());
-            Assert.Equal(2, alice.Items[30001]);
 
             OpenFriends(FriendInfoPanel.eFriendInfoPage.MyFriend);
             Shows("TextPlayerName \"Carol\"");
