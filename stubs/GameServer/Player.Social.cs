@@ -17,6 +17,8 @@ namespace GameServer
         public readonly Dictionary<string, List<int>> PettedToday = new Dictionary<string, List<int>>();
         /// <summary>The friends whose pets visited the player's base today (Friend_WhoComing's flag).</summary>
         public readonly List<string> VisitedToday = new List<string>();
+        /// <summary>The items friends sent this player as support (Friend_Gift), listed at each battle's start until a battle is won.</summary>
+        public readonly List<SupportGift> Supports = new List<SupportGift>();
 
         /// <summary>The message board: the owner's introduction, how often others visited it, and one message per writer, newest last.</summary>
         public string Introduction = string.Empty;
@@ -94,6 +96,26 @@ namespace GameServer
                 ["character_id"] = From.Leader,
                 ["msg"] = Text,
                 ["time"] = new DateTimeOffset(Time).ToUnixTimeMilliseconds().ToString(),
+            };
+        }
+    }
+
+    /// <summary>An item a friend sent as support, as NewBattleCache's SupportItem reads it.</summary>
+    public class SupportGift
+    {
+        public Player From;
+        public int ItemId;
+        public int Count;
+
+        public JsonObject ToJson()
+        {
+            return new JsonObject
+            {
+                ["player_id"] = From.PlayerId,
+                ["player_name"] = From.Name,
+                ["character_id"] = From.Leader,
+                ["item_id"] = ItemId,
+                ["count"] = Count,
             };
         }
     }

@@ -296,7 +296,7 @@ namespace Game.Tests
             DrawingGiftPage boxes = Panel<DrawingGiftPage>();
             Assert.Equal(3, boxes.BoxContainer.transform.childCount);
             boxes.OnBoxClick(0);
-            Assert.Single(boxes.OpenBoxList);
+            Assert.True(Run(() => boxes.OpenBoxList.Count == 1), Why());
             boxes.OnNextClick();
             Assert.NotNull(Panel<RewardPage>());
             output.WriteLine(Screen);
@@ -313,6 +313,74 @@ namespace Game.Tests
             ui.OnButtonDifficultyHardCkicked(true);
             Assert.Contains("FinishedStar3", Part("StageEntryPrefab_0"));
             Assert.Equal("3", ui.StarCount.text);
+        }
+
+        [Fact]
+        public void Job6_ALotteryBoxGivesItsGiftWhenOpenedAndUnopenedBoxesGiveNothing()
+        {
+            GameServer.Player me = Veteran("Rex", 101);
+            FightToTheEnd(StartBattle(Prepare(101)));
+            Assert.True(Run(() => Panel<VictoryPage>() != null), Why());
+            Panel<VictoryPage>().OnNextClick();
+            DrawingGiftPage boxes = Panel<DrawingGiftPage>();
+            Assert.Equal(boxes.BoxContainer.transform.childCount, me.Lottery.Count);
+            int[] gift = me.Lottery[0];
+            int held = me.Holds(gift[0], gift[1]);
+            boxes.OnBoxClick(1);
+            Assert.True(Run(() => boxes.OpenBoxList.Count == 1), Why());
+            Assert.Contains(Requests, r => r.Contains("Battle/Battle_Lottery"));
+            Assert.Equal(held + gift[2], me.Holds(gift[0], gift[1]));
+            Assert.Equal(gift[1], boxes.OpenBoxList[0].GiftID);
+            boxes.OnNextClick();
+            Assert.Equal(boxes.BoxContainer.transform.childCount - 1, me.Lottery.Count);
+        }
+
+        [Fact]
+        public void Job11_AFriendsSupportItemIsListedAtTheBattleAndSupportedBackAfterTheVictory()
+        {
+            GameServer.Player bob = NewPlayer("Bob");
+            string bobPath = DataPath;
+            GameServer.Player me = Veteran("Rex", 101);
+            string myPath = DataPath;
+            me.Friends.Add(bob.PlayerId);
+            bob.Friends.Add(me.PlayerId);
+            bob.Items[30001] = 1;
+            me.Items[30001] = 1;
+
+            // Bob sends Rex a support item from his friend list.
+            SignInAgain(bobPath);
+            Object.FindObjectOfType<DockPanel>().OnButtonFriendsClicked();
+            Assert.True(Run(() => Panel<FriendInfoPanel>() != null), Why());
+            Frames(5);
+            MainBoardUI board = Panel<FriendInfoPanel>().MainBoardUi;
+            board.OnPageButtonClicked(board.PageButtons[(int)FriendInfoPanel.eFriendInfoPage.MyFriend]);
+            Assert.True(Run(() => Panel<FriendInfoUI>() != null && Panel<FriendInfoUI>().InfoData != null), Why());
+            Panel<FriendInfoUI>().OnButtonDetailClick();
+            Frames(5);
+            Panel<MyFriendPage>().OnSelectItem();
+            Panel<MessageBox>().OnButtonConfirmClicked();
+            Assert.True(Run(() => !bob.Items.ContainsKey(30001) || bob.Items[30001] == 0), Why());
+
+            // Rex's next battle lists it; after the victory Rex is asked to support Bob back.
+            SignInAgain(myPath);
+            GameBattleMode mode = StartBattle(Prepare(101));
+            Assert.Contains(ManagerTempInfo.Temp.NewBattleCache.SupportList, x => x.player_id == bob.PlayerId && x.item_id == 30001);
+            int bobMails = bob.Mails.Count;
+            FightToTheEnd(mode);
+            Assert.True(Run(() => Panel<VictoryPage>() != null), Why());
+            Panel<VictoryPage>().OnNextClick();
+            Panel<DrawingGiftPage>().OnNextClick();
+            // The reward page shows only when the battle dropped something.
+            Panel<RewardPage>()?.OnNextClick();
+            Assert.True(Run(() => Panel<MessageBox>() != null), Why());
+            Assert.Contains("Bob", Panel<MessageBox>().TextMessage.text);
+            Panel<MessageBox>().OnButtonConfirmClicked();
+            Assert.True(Run(() => Panel<ItemSupportPanel>() != null), Why());
+            Panel<ItemSupportPanel>().OnSelectItem(true);
+            Panel<MessageBox>().OnButtonConfirmClicked();
+            Assert.True(Run(() => bob.Mails.Count == bobMails + 1), Why());
+            Assert.Equal("Rex sent you a gift.", bob.Mails.Last().Content);
+            Assert.True(Run(AtHome), Why());
         }
 
         [Fact]
