@@ -235,11 +235,7 @@ namespace Game.Tests
             bob.AppliedDecorations[0] = 1201;
             SignInAgain();
 
-            Object.FindObjectOfType<DockPanel>().OnButtonGoFriendRoomClicked();
-            Assert.True(Run(() => Panel<FriendInteractivePanel>() != null), Why());
-            Frames(5);
-            Panel<FriendInteractivePanel>().OnButtonFriendInteractiveClicked(Object.FindObjectsOfType<FriendInteractiveInfo>().First(x => x.Data is FriendInfoData));
-            Shows("FriendName \"Bob's room\"");
+            VisitFirstFriend("Bob's room");
             Shows("ToyPlace_1201 [ToyPlace_1201]");
             Shows("[Decoration_Wall_1201]");
         }
