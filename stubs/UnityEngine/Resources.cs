@@ -120,7 +120,7 @@ namespace UnityEngine
 
         // A prefab's description, when Resources has one: <path>.prefab, or _folder.prefab beside it for every prefab of
         // that folder. A line is one of:
-        //   Type                    a component (an engine type or the game's) added blank to the prefab's root;
+        //   Type                    a component (an engine type, a DOTween one or the game's) added blank to the prefab's root;
         //   child/path: Type ...    a child object at that path (made where missing), holding those components
         //                           (or Field[n]: a list field of its components filled, or Field=value: a value set, as below);
         //   Field[n]                the root component's array or list field Field filled with n blank children;
@@ -188,7 +188,7 @@ namespace UnityEngine
         // class holds the derived one in the prefab): every reference to the old one in root's hierarchy moves to it.
         static void Add(GameObject go, string name, GameObject root)
         {
-            Type type = name.Length == 0 ? null : typeof(Object).Assembly.GetType("UnityEngine." + name) ?? typeof(Object).Assembly.GetType("UnityEngine.UI." + name) ?? FindComponentType(name);
+            Type type = name.Length == 0 ? null : typeof(Object).Assembly.GetType("UnityEngine." + name) ?? typeof(Object).Assembly.GetType("UnityEngine.UI." + name) ?? typeof(Object).Assembly.GetType("DG.Tweening." + name) ?? FindComponentType(name);
             if (type == null) return;
             if (go.GetComponent(type) != null)
             {

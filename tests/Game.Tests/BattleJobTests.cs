@@ -214,7 +214,7 @@ namespace Game.Tests
             mode.GetViewSysmte.OnAutoClick();
             FighterCommander mochi = mode.PlayerFighters[0];
             System.Collections.Generic.List<string> seen = new System.Collections.Generic.List<string>();
-            bool paused = false, itemUsed = false, skillUsed = false;
+            bool paused = false, itemUsed = false, skillUsed = false, cutIn = false;
             for (int i = 0; i < 3000 && !mode.IsGameOver; i++)
             {
                 Frames(1);
@@ -246,6 +246,8 @@ namespace Game.Tests
                 }
                 if (!skillUsed && mochi.CanLaunchActiveSkill())
                     skillUsed = mochi.LaunchActiveSkill();
+                // The skill's cut-in opens.
+                cutIn |= Panel<ActiveSkillPanel>() != null;
             }
             output.WriteLine(string.Join("\n----\n", seen));
             Assert.True(mode.IsGameOver && mode.IsVictory, Why());
@@ -255,7 +257,7 @@ namespace Game.Tests
             Assert.Contains(seen, x => x.Contains("\"I'll be back, pups!\""));
             // The boss's AI squealed when its wave started.
             Assert.Contains("Squeal", seen);
-            Assert.True(itemUsed && skillUsed);
+            Assert.True(itemUsed && skillUsed && cutIn);
             Assert.True(Run(() => Requests.Any(r => r.Contains("Battle_End") && r.Contains("\"use_items\":[30101]") && r.Contains("\"use_skills\":[10002]"))), Why());
         }
 
