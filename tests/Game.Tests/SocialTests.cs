@@ -188,7 +188,7 @@ namespace Game.Tests
             Object.FindObjectOfType<DockPanel>().OnButtonGoFriendRoomClicked();
             Assert.True(Run(() => Panel<FriendInteractivePanel>() != null), Why());
             Frames(5);
-            Panel<FriendInteractivePanel>().OnButtonFriendInteractiveClicked(Object.FindObjectOfType<FriendInteractiveInfo>());
+            Panel<FriendInteractivePanel>().OnButtonFriendInteractiveClicked(Object.FindObjectsOfType<FriendInteractiveInfo>().First(x => x.Data != null));
             Shows("FriendName \"" + inRoom + "\"");
             Frames(90);
         }
@@ -264,11 +264,7 @@ namespace Game.Tests
             SignInAgain();
 
             // Bob writes on Alice's board from her room, takes it back, writes again.
-            Object.FindObjectOfType<DockPanel>().OnButtonGoFriendRoomClicked();
-            Assert.True(Run(() => Panel<FriendInteractivePanel>() != null), Why());
-            Frames(5);
-            Panel<FriendInteractivePanel>().OnButtonFriendInteractiveClicked(Object.FindObjectsOfType<FriendInteractiveInfo>().First(x => x.Data != null));
-            Shows("FriendName \"Alice's room\"");
+            VisitFirstFriend("Alice's room");
             OpenRoomBoard();
             FriendBoardPanel board = Panel<FriendBoardPanel>();
             Assert.NotNull(board);
@@ -352,11 +348,7 @@ namespace Game.Tests
             Say("");
             Assert.Empty(Server.State.WorldChat);
 
-            Object.FindObjectOfType<DockPanel>().OnButtonGoFriendRoomClicked();
-            Assert.True(Run(() => Panel<FriendInteractivePanel>() != null), Why());
-            Frames(5);
-            Panel<FriendInteractivePanel>().OnButtonFriendInteractiveClicked(Object.FindObjectsOfType<FriendInteractiveInfo>().First(x => x.Data != null));
-            Shows("FriendName \"Bob's room\"");
+            VisitFirstFriend("Bob's room");
             OpenRoomBoard();
             FriendBoardPanel board = Panel<FriendBoardPanel>();
             board.BoardEdit.text = "";
