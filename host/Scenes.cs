@@ -91,7 +91,14 @@ public static class Scenes
             camera.position = ZalviMex.TeleportSingleton.Instance.CameraDefaultPos;
             // The panels' canvas is drawn through the map's camera.
             UGui.CanvasControl.Instance.Canvas.worldCamera = camera.GetComponent<Camera>();
-            Create<ManagerUI>();
+            // The map's title board holds its texts and starts hidden; BoardOpen shows it on entering the map.
+            Create<ManagerUI>(ui =>
+            {
+                ChapterTitlePanel title = ui.ChapterTitlePanel;
+                title.TextLocation.transform.SetParent(title.Board.transform, false);
+                title.TextMap.transform.SetParent(title.Board.transform, false);
+                title.Board.SetActive(false);
+            });
             Create<EventCharacter>("EventCharacter", velnefen =>
             {
                 Follow(velnefen, camera, 0f);

@@ -137,7 +137,7 @@ public class NewBattleCache
     public List<FighterCacheData> EnemyCache = new List<FighterCacheData>();
     public ConditionCacheData ConditionData = new ConditionCacheData();
 
-    /// <summary>The gifts the battle drops on the way (its rewards), and how many.</summary>
+    /// <summary>The gifts the battle drops on the way (its rewards), and how many; kept past its end for the victory panel.</summary>
     public List<baseGift> DropGift = new List<baseGift>();
     public int RewardCount { get { return DropGift.Count; } }
     /// <summary>The lottery boxes the victory screen offers.</summary>
@@ -220,6 +220,7 @@ public class NewBattleCache
         PvpData = new PvpOpponent();
         FriendCache = new FriendCacheData();
         ClearProgress();
+        DropGift = new List<baseGift>();
         SupportList = new List<SupportItem>();
     }
 
@@ -236,7 +237,6 @@ public class NewBattleCache
         PlayerCache = new List<FighterCacheData>();
         EnemyCache = new List<FighterCacheData>();
         ConditionData = new ConditionCacheData();
-        DropGift = new List<baseGift>();
         LotteryCache = new List<baseGift>();
     }
 

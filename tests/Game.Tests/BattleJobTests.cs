@@ -338,6 +338,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Job6_AWinWithNoBoxOpenedStillShowsTheDrops()
+        {
+            Veteran("Rex", 101);
+            FightToTheEnd(StartBattle(Prepare(101)));
+            Assert.True(Run(() => Panel<VictoryPage>() != null), Why());
+            Panel<VictoryPage>().OnNextClick();
+            Panel<DrawingGiftPage>().OnNextClick();
+            Assert.True(Run(() => Panel<RewardPage>() != null), Why());
+            Assert.NotEmpty(Panel<RewardPage>().PrizeList);
+        }
+
+        [Fact]
         public void Job11_AFriendsSupportItemIsListedAtTheBattleAndSupportedBackAfterTheVictory()
         {
             GameServer.Player bob = NewPlayer("Bob");

@@ -208,7 +208,7 @@ namespace Game.Tests
                 Assert.Contains("\n  " + npc + "\n", screen);
             Assert.Null(Npc("Basket"));
             Assert.Equal(GameServer.Player.LotteryChancePerMap, Object.FindObjectsOfType<EventObj>().Count(x => x.name.StartsWith("ExpoleEventObject")));
-            Assert.Contains("TextMap \"Main Street\"", screen);
+            Assert.Equal("Main Street", ManagerUI.GameUI.ChapterTitlePanel.TextMap.text);
             Assert.Equal("20001", me.DefaultMap);
 
             Transform velnefen = GameObject.Find("EventCharacter").transform;
