@@ -112,6 +112,9 @@ namespace ZalviMex
 
         private Tweener TransitionTween;
 
+        /// <summary>The friend's support item in the item bar's support slot (SetItemInfo).</summary>
+        private SupportItem MySupport;
+
         #endregion Field
 
         #region Game Framework
@@ -242,6 +245,12 @@ namespace ZalviMex
 
             MyItemController.SetItem(inData);
             MyItemController.ClickItemEvent = OnClickItem;
+
+            // A friend's support item not used yet flies into the support slot (SupportUI).
+            MySupport = ManagerTempInfo.Temp.NewBattleCache.BattleType == eBattleType.PVE ? ManagerTempInfo.Temp.NewBattleCache.SupportList.Find(x => !x.IsUsed) : null;
+            SupportUI support = MySupport != null ? CanvasControl.Instance.ShowPanel<SupportUI>(SupportUI.Name) : null;
+            if (support != null)
+                support.Refresh(MySupport);
         }
 
         /// <summary>
@@ -274,6 +283,8 @@ namespace ZalviMex
                 && leaderSkill.Parameter != null && leaderSkill.Parameter.Length > 0
                 && BattleHelper.RandomRange100((int)leaderSkill.Parameter[0]);
             MyItemController.RemoveCount(inIndex, bingo);
+            if (inIndex == UIItemController.SupportIdx && MySupport != null)
+                MySupport.IsUsed = true;
             BattleMode.AddUseItemList(inItem.DataID, toBoss);
         }
 

@@ -25,7 +25,8 @@ namespace ZalviMex
 
         /// <summary>
         /// The end-of-battle report (Battle_End): which battle, won or not, the stars earned, the
-        /// rounds fought, the gifts dropped, the items and skills used and the friend who helped.
+        /// rounds fought, the gifts dropped, the items and skills used (use_support: the friends'
+        /// support items among them) and the friend who helped.
         /// </summary>
         public JSONObject BuildEndReport(bool bWin, bool[] inStars)
         {
@@ -44,6 +45,9 @@ namespace ZalviMex
             JSONObject items = new JSONObject(JSONObject.Type.ARRAY);
             MyGameMode.UseItemList.ForEach(x => items.Add(x));
             json.AddField("use_items", items);
+            JSONObject supports = new JSONObject(JSONObject.Type.ARRAY);
+            Cache.SupportList.FindAll(x => x.IsUsed).ForEach(x => supports.Add(x.item_id));
+            json.AddField("use_support", supports);
             JSONObject skills = new JSONObject(JSONObject.Type.ARRAY);
             MyGameMode.UseSkillList.ForEach(x => skills.Add(x));
             json.AddField("use_skills", skills);

@@ -15,8 +15,8 @@ namespace ZalviMex
 	public class UIItemController : MonoBehaviour
 	{
 		/// <summary>
-		/// The support item always uses slot 5. SetSupportItem appends it only when the lists hold
-		/// five or fewer entries, so it lands at index 5 only if exactly five items were set first.
+		/// The support item always uses slot 5. SetSupportItem first fills the slots that no item
+		/// took with empty entries, so it lands at index 5 however many items were set.
 		/// </summary>
 		public const int SupportIdx = 5;
 		public List<UIItemUnit> UIItemList;
@@ -135,6 +135,16 @@ namespace ZalviMex
 			count = inCount;
 
 			item.OwnerCount = inCount;
+			// Slots before it that no item took stay empty (no item, no count).
+			while (this.ItemCountList.Count < UIItemController.SupportIdx)
+			{
+				this.ItemCountList.Add(0);
+				this.ItemTotalCount.Add(0);
+				this.ItemInfoList.Add(new unitItem());
+				this.ItemCD.Add(0);
+				this.ItemCdTimeData.Add(0);
+				this.SkillInfoList.Add(new baseSkill[0]);
+			}
 			// If the support slot already exists it is overwritten in place. Otherwise it is
 			// appended.
 			if (this.ItemCountList.Count <= UIItemController.SupportIdx)

@@ -140,8 +140,9 @@ namespace GameServer
 
         /// <summary>
         /// PveBattleState's end report {event_id, battle_id, difficulty, win, stars [3], round,
-        /// drop_count, use_items, use_skills, friend_id}. Lost: the battle ends with nothing. Won:
-        /// the items used are spent; the stars are kept (with the ones won before) and the event is
+        /// drop_count, use_items, use_skills, friend_id, use_support}. Lost: the battle ends with
+        /// nothing. Won: the items used are spent (those of use_support from the friend's support
+        /// gift, not the player's own); the stars are kept (with the ones won before) and the event is
         /// done; the drops, the coin (CoinPerBiscuit) and one crystal per star won for the first
         /// time (starreward) are given, each team member gains exp (ExpPerBiscuit), and one lottery
         /// box per star won holds a gift drawn from the level's gifts, given when it is opened
@@ -157,16 +158,20 @@ namespace GameServer
             JsonObject reply = new JsonObject();
             if (Int(inRequest.Body, "win") == 0)
                 return reply;
-            player.Supports.Clear();
 
             Reward reward = new Reward(player, now);
             SortedSet<int> items = new SortedSet<int>();
+            List<int> supports = Tables.Ints(inRequest.Body, "use_support");
             foreach (int item in Tables.Ints(inRequest.Body, "use_items"))
             {
-                if (player.Holds(OwnerKind.Item, item) > 0)
+                SupportGift gift = supports.Contains(item) ? player.Supports.Find(x => x.ItemId == item && x.Count > 0) : null;
+                if (gift != null)
+                    gift.Count--;
+                else if (player.Holds(OwnerKind.Item, item) > 0)
                     player.Change(OwnerKind.Item, item, -1);
                 items.Add(item);
             }
+            player.Supports.Clear();
 
             BattleStars flag = player.Stars(run.BattleId, run.Difficulty);
             if (flag == null)

@@ -338,7 +338,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Job11_AFriendsSupportItemIsListedAtTheBattleAndSupportedBackAfterTheVictory()
+        public void Job11_AFriendsSupportItemIsUsedFromTheSupportSlotAndSupportedBackAfterTheVictory()
         {
             GameServer.Player bob = NewPlayer("Bob");
             string bobPath = DataPath;
@@ -346,7 +346,7 @@ namespace Game.Tests
             string myPath = DataPath;
             me.Friends.Add(bob.PlayerId);
             bob.Friends.Add(me.PlayerId);
-            bob.Items[30001] = 1;
+            bob.Items[30101] = 1;
             me.Items[30001] = 1;
 
             // Bob sends Rex a support item from his friend list.
@@ -361,14 +361,22 @@ namespace Game.Tests
             Frames(5);
             Panel<MyFriendPage>().OnSelectItem();
             Panel<MessageBox>().OnButtonConfirmClicked();
-            Assert.True(Run(() => !bob.Items.ContainsKey(30001) || bob.Items[30001] == 0), Why());
+            Assert.True(Run(() => !bob.Items.ContainsKey(30101) || bob.Items[30101] == 0), Why());
 
-            // Rex's next battle lists it; after the victory Rex is asked to support Bob back.
+            // Rex's next battle (no item of his own picked) lands it in the support slot; Rex uses
+            // it, and the server takes it from Bob's gift, not from Rex's own three.
             SignInAgain(myPath);
             GameBattleMode mode = StartBattle(Prepare(101));
-            Assert.Contains(ManagerTempInfo.Temp.NewBattleCache.SupportList, x => x.player_id == bob.PlayerId && x.item_id == 30001);
+            SupportItem support = ManagerTempInfo.Temp.NewBattleCache.SupportList.Single(x => x.player_id == bob.PlayerId && x.item_id == 30101);
+            UIItemController bar = Panel<UIItemController>();
+            Assert.True(Run(() => mode.IsStartFight && bar.ItemInfoList.Count > UIItemController.SupportIdx && bar.ItemInfoList[UIItemController.SupportIdx].DataID == 30101), Why());
+            Assert.Contains("CountText \"1\"", Part("ItemUnit (5)"));
+            bar.ProcessItemClick(UIItemController.SupportIdx);
+            Assert.True(support.IsUsed && bar.GetItemCount(UIItemController.SupportIdx) == 0);
             int bobMails = bob.Mails.Count;
             FightToTheEnd(mode);
+            Assert.True(Run(() => Requests.Any(r => r.Contains("\"use_support\":[30101]"))), Why());
+            Assert.Equal(3, me.Items[30101]);
             Assert.True(Run(() => Panel<VictoryPage>() != null), Why());
             Panel<VictoryPage>().OnNextClick();
             Panel<DrawingGiftPage>().OnNextClick();
