@@ -34,6 +34,10 @@ namespace UGui
         public Text TextCount;
         public Text TextLevel;
         public Image ImageBar;
+        /// <summary>
+        /// The picture of what the icon shows: its row's icon, for kinds that have a row.
+        /// </summary>
+        public Image ImageIcon;
         public EUseCase UseCase;
 
         /// <summary>
@@ -159,6 +163,37 @@ namespace UGui
                 DataId = EquipData.DataID;
                 Star = EquipData.Star;
                 name = EquipData.Name;
+            }
+
+            // The picture is picked by kind as the star reward of MainBattleStageUI picks it; a kind
+            // with no row (coins, crystals...) shows its kind on EnumKindBg instead.
+            UIHelper.SetActive(ImageIcon, true);
+            switch (Kind)
+            {
+                case E_OwnerKind.Character:
+                case E_OwnerKind.CharacterFragment:
+                    ManagerBundle.GameBundle.GetSpriteAsync(ManagerData.GameData.GetCharacter(DataId).IconID, E_BundleKind.Icon_Characters, ImageIcon, true);
+                    break;
+                case E_OwnerKind.Equip:
+                    ManagerBundle.GameBundle.GetSpriteAsync(ManagerData.GameData.GetEquip(DataId).IconID, E_BundleKind.Icon_Equips, ImageIcon, true);
+                    break;
+                case E_OwnerKind.Item:
+                case E_OwnerKind.MixList:
+                    ManagerBundle.GameBundle.GetSpriteAsync(ManagerData.GameData.GetItem(DataId).IconID, E_BundleKind.Icon_Items, ImageIcon, true);
+                    break;
+                case E_OwnerKind.Material:
+                    ManagerBundle.GameBundle.GetSpriteAsync(ManagerData.GameData.GetMaterial(DataId).IconID, E_BundleKind.Icon_Materials, ImageIcon, true);
+                    break;
+                case E_OwnerKind.ShopItem:
+                    ManagerBundle.GameBundle.GetSpriteAsync(ManagerData.GameData.GetShopItem(DataId).IconID, E_BundleKind.Icon_ShopItem, ImageIcon, true);
+                    break;
+                case E_OwnerKind.Ticket:
+                    ManagerBundle.GameBundle.GetSpriteAsync(ManagerData.GameData.GetTicket(DataId).IconId, E_BundleKind.Icon_Tickets, ImageIcon, true);
+                    break;
+                default:
+                    UIHelper.SetActive(ImageIcon, false);
+                    UIHelper.SetEnum(EnumKindBg, (int)Kind);
+                    break;
             }
 
             UIHelper.SetText(TextName, name);
