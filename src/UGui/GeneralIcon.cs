@@ -34,10 +34,6 @@ namespace UGui
         public Text TextCount;
         public Text TextLevel;
         public Image ImageBar;
-        /// <summary>
-        /// The picture of what the icon shows: its row's icon, for kinds that have a row.
-        /// </summary>
-        public Image ImageIcon;
         public EUseCase UseCase;
 
         /// <summary>
@@ -165,33 +161,33 @@ namespace UGui
                 name = EquipData.Name;
             }
 
-            // The picture is picked by kind as the star reward of MainBattleStageUI picks it; a kind
-            // with no row (coins, crystals...) shows its kind on EnumKindBg instead.
-            UIHelper.SetActive(ImageIcon, true);
+            // The picture is picked by kind as the star reward of MainBattleStageUI picks it: the
+            // row's icon in its kind's bundle on EnumKindBg, else (coins, crystals...) the kind's own.
+            Image picture = EnumKindBg != null ? EnumKindBg.MyImage : null;
+            UIHelper.SetScale(EnumKindBg, Kind == E_OwnerKind.MixList ? KindBgRecipeScale : KindBgOrigiScale);
             switch (Kind)
             {
                 case E_OwnerKind.Character:
                 case E_OwnerKind.CharacterFragment:
-                    ManagerBundle.GameBundle.GetSpriteAsync(ManagerData.GameData.GetCharacter(DataId).IconID, E_BundleKind.Icon_Characters, ImageIcon, true);
+                    ManagerBundle.GameBundle.GetSpriteAsync(ManagerData.GameData.GetCharacter(DataId).IconID, E_BundleKind.Icon_Characters, picture, true);
                     break;
                 case E_OwnerKind.Equip:
-                    ManagerBundle.GameBundle.GetSpriteAsync(ManagerData.GameData.GetEquip(DataId).IconID, E_BundleKind.Icon_Equips, ImageIcon, true);
+                    ManagerBundle.GameBundle.GetSpriteAsync(ManagerData.GameData.GetEquip(DataId).IconID, E_BundleKind.Icon_Equips, picture, true);
                     break;
                 case E_OwnerKind.Item:
                 case E_OwnerKind.MixList:
-                    ManagerBundle.GameBundle.GetSpriteAsync(ManagerData.GameData.GetItem(DataId).IconID, E_BundleKind.Icon_Items, ImageIcon, true);
+                    ManagerBundle.GameBundle.GetSpriteAsync(ManagerData.GameData.GetItem(DataId).IconID, E_BundleKind.Icon_Items, picture, true);
                     break;
                 case E_OwnerKind.Material:
-                    ManagerBundle.GameBundle.GetSpriteAsync(ManagerData.GameData.GetMaterial(DataId).IconID, E_BundleKind.Icon_Materials, ImageIcon, true);
+                    ManagerBundle.GameBundle.GetSpriteAsync(ManagerData.GameData.GetMaterial(DataId).IconID, E_BundleKind.Icon_Materials, picture, true);
                     break;
                 case E_OwnerKind.ShopItem:
-                    ManagerBundle.GameBundle.GetSpriteAsync(ManagerData.GameData.GetShopItem(DataId).IconID, E_BundleKind.Icon_ShopItem, ImageIcon, true);
+                    ManagerBundle.GameBundle.GetSpriteAsync(ManagerData.GameData.GetShopItem(DataId).IconID, E_BundleKind.Icon_ShopItem, picture, true);
                     break;
                 case E_OwnerKind.Ticket:
-                    ManagerBundle.GameBundle.GetSpriteAsync(ManagerData.GameData.GetTicket(DataId).IconId, E_BundleKind.Icon_Tickets, ImageIcon, true);
+                    ManagerBundle.GameBundle.GetSpriteAsync(ManagerData.GameData.GetTicket(DataId).IconId, E_BundleKind.Icon_Tickets, picture, true);
                     break;
                 default:
-                    UIHelper.SetActive(ImageIcon, false);
                     UIHelper.SetEnum(EnumKindBg, (int)Kind);
                     break;
             }

@@ -132,7 +132,7 @@ namespace UnityEngine
         //                           (or on a property, such as the Transform's localPosition): a number, text, enum name,
         //                           "x,y,z" vector, a list of these separated by commas, JSON for a serializable class or
         //                           a list of them; for a list of objects or components, their paths separated by commas;
-        //                           for an asset (a ScriptableObject, a sprite), its Resources path;
+        //                           for an asset (a ScriptableObject, a sprite), its Resources path (a list of them: paths, commas);
         //   -child/path             the child is inactive in the prefab (a template that copies are made from);
         //   Field[i].Member = value a value (number, text, enum name) of the i-th object of the root's list Field.
         // A component that a line names again gets its still empty fields filled a few levels deeper.
@@ -284,7 +284,7 @@ namespace UnityEngine
                 {
                     string part = parts[i].Trim();
                     if (!typeof(Object).IsAssignableFrom(element)) items.SetValue(Value(go, part, element), i);
-                    else if (part != "none") items.SetValue(element == typeof(GameObject) ? Child(go, part) : element == typeof(Transform) ? Child(go, part).transform : (object)Child(go, part).GetComponent(element), i);
+                    else if (part != "none") items.SetValue(element == typeof(GameObject) ? Child(go, part) : element == typeof(Transform) ? Child(go, part).transform : typeof(Component).IsAssignableFrom(element) ? Child(go, part).GetComponent(element) : Load(part, element), i);
                 }
                 return type.IsArray ? items : Activator.CreateInstance(type, items);
             }
