@@ -156,7 +156,7 @@ namespace UGui
             {
                 kindName = Util.OwnerKindHelper.GetCostKindName(Param.OriginCostKind);
             }
-            info += "<color=#FF0000>" + (UseTicket ? Param.TicketCount : Param.Price) + kindName + "</color>"
+            info += "<color=#FF0000>" + (UseTicket ? Param.TicketCount : Param.Price) + " " + kindName + "</color>"
                 + string.Format(LocalizeManager.Instance.GetMessage("GachaPanel_DoShot"), inTradeCount); ;
             return true;
         }
