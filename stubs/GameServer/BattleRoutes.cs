@@ -164,10 +164,9 @@ namespace GameServer
             List<int> supports = Tables.Ints(inRequest.Body, "use_support");
             foreach (int item in Tables.Ints(inRequest.Body, "use_items"))
             {
-                SupportGift gift = supports.Contains(item) ? player.Supports.Find(x => x.ItemId == item && x.Count > 0) : null;
-                if (gift != null)
-                    gift.Count--;
-                else if (player.Holds(OwnerKind.Item, item) > 0)
+                // A use from a friend's gift costs the player nothing; the gifts end with the battle below.
+                bool fromGift = supports.Contains(item) && player.Supports.Exists(x => x.ItemId == item && x.Count > 0);
+                if (!fromGift && player.Holds(OwnerKind.Item, item) > 0)
                     player.Change(OwnerKind.Item, item, -1);
                 items.Add(item);
             }
