@@ -97,7 +97,7 @@ namespace GameServer
 
         /// <summary>
         /// GeneralMailInfo / MailBoxPanel -> ConnectMail.DoGetGift {action, id}: action 0 takes the
-        /// gift of mail id, 1 the gifts of every mail up to id; those mails go. Answers the
+        /// gift of mail id, 1 the gifts of every mail up to id; those mails go (a friend's gift in one is no longer support). Answers the
         /// "reward" and the "list" of mails taken. Refused (1001): no such mail with a gift.
         /// </summary>
         JsonObject TakeMailGift(Request inRequest)
@@ -115,6 +115,7 @@ namespace GameServer
             {
                 reward.GiveAll(mail.Gift);
                 player.Mails.Remove(mail);
+                player.Supports.RemoveAll(x => x.Mail == mail);
                 list.Add(mail.Id);
             }
             player.CountAchievement(AchievementKind.MailGifts, taken.Count, now);

@@ -106,6 +106,8 @@ namespace GameServer
         public Player From;
         public int ItemId;
         public int Count;
+        /// <summary>The mail that brings the same item: one gift gives one item, by the mail or in a battle.</summary>
+        public Mail Mail;
 
         public JsonObject ToJson()
         {

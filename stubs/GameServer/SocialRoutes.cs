@@ -205,7 +205,7 @@ namespace GameServer
         /// MyFriendPage and ItemSupportPanel {action, list, item_id}: one of the item to each friend
         /// named (action 0) or to every friend (action 1) not given one today, while the player
         /// holds the item; each friend gets it by mail, and as support listed at its next battles
-        /// (Battle_NewBegin "support"). Answers "list" the friends given to,
+        /// (Battle_NewBegin "support") while the mail is not taken. Answers "list" the friends given to,
         /// "item" {id, surplusNum} what is left, and "reward": Parameter FriendGiftPoint friend
         /// coins per gift. Refused when the player holds none of the item (1404).
         /// </summary>
@@ -236,8 +236,8 @@ namespace GameServer
                     continue;
                 player.Change(OwnerKind.Item, itemId, -1);
                 player.GiftedToday.Add(id);
-                friend.Supports.Add(new SupportGift { From = player, ItemId = itemId, Count = 1 });
-                friend.SendMail(Text("Mail_FriendGiftTitle"), string.Format(Text("Mail_FriendGiftContent"), player.Name), player.Name, new[] { new[] { OwnerKind.Item, itemId, 1 } }, now);
+                Mail mail = friend.SendMail(Text("Mail_FriendGiftTitle"), string.Format(Text("Mail_FriendGiftContent"), player.Name), player.Name, new[] { new[] { OwnerKind.Item, itemId, 1 } }, now);
+                friend.Supports.Add(new SupportGift { From = player, ItemId = itemId, Count = 1, Mail = mail });
                 reward.Give(OwnerKind.FriendCoin, 0, Tables.Parameter("FriendGiftPoint", 5));
                 list.Add(id);
             }

@@ -83,7 +83,16 @@ namespace UnityEngine
             // those its RequireComponent brought along.
             if (depth > 0)
                 foreach (Component each in go.components.ToArray()) Fill(each, go, depth);
+            Part(go, type);
             return go;
+        }
+
+        // A component's description, when Resources has one (UGuiPrefabs/Parts/<class>.prefab, in the format of
+        // Described, paths from the component's object): applied to every object the loader gives that component.
+        static void Part(GameObject go, Type type)
+        {
+            if (File.Exists(Path.Combine(EngineHost.ResourcesPath, "UGuiPrefabs/Parts/" + type.Name + ".prefab")))
+                Described("UGuiPrefabs/Parts/" + type.Name, go);
         }
 
         static void Fill(Component c, GameObject go, int depth)
@@ -202,6 +211,7 @@ namespace UnityEngine
                 foreach (FieldInfo f in Serialization.Fields(replaced.GetType(), false))
                     if (!Serialization.IsEngineType(f.DeclaringType)) f.SetValue(c, f.GetValue(replaced));
             Fill(c, go, PlaceholderDepth);
+            Part(go, type);
             if (replaced == null) return;
             go.components.Remove(replaced);
             foreach (MonoBehaviour each in root.GetComponentsInChildren<MonoBehaviour>(true))

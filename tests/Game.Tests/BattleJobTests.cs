@@ -347,6 +347,10 @@ namespace Game.Tests
             Panel<DrawingGiftPage>().OnNextClick();
             Assert.True(Run(() => Panel<RewardPage>() != null), Why());
             Assert.NotEmpty(Panel<RewardPage>().PrizeList);
+            // Each drop shows what it is: an item its picture, the coins their kind.
+            Assert.Contains("EnumKindBg [Icon_", Part("PrizeContainer"));
+            Assert.Contains("EnumTypeText \"coins\"", Part("PrizeContainer"));
+            Assert.Contains("EnumTypeIcon [Kind_Coin]", Part("PrizeContainer"));
         }
 
         [Fact]
