@@ -97,8 +97,9 @@ namespace GameServer
 
         /// <summary>
         /// GeneralMailInfo / MailBoxPanel -> ConnectMail.DoGetGift {action, id}: action 0 takes the
-        /// gift of mail id, 1 the gifts of every mail up to id; those mails go (a friend's gift in one is no longer support). Answers the
-        /// "reward" and the "list" of mails taken. Refused (1001): no such mail with a gift.
+        /// gift of mail id, 1 the gifts of every mail up to id; those mails go (a friend's gift in
+        /// one is no longer support). Answers the "reward" and the "list" of mails taken. Refused
+        /// (1001): no such mail with a gift.
         /// </summary>
         JsonObject TakeMailGift(Request inRequest)
         {

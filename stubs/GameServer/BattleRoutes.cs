@@ -142,8 +142,8 @@ namespace GameServer
         /// PveBattleState's end report {event_id, battle_id, difficulty, win, stars [3], round,
         /// drop_count, use_items, use_skills, friend_id, use_support}. Lost: the battle ends with
         /// nothing. Won: the items used are spent (those of use_support from the friend's support
-        /// gift, not the player's own, and that gift's mail goes); the stars are kept (with the ones won before) and the event is
-        /// done; the drops, the coin (CoinPerBiscuit) and one crystal per star won for the first
+        /// gift, not the player's own, and that gift's mail goes); the stars are kept (with the ones
+        /// won before) and the event is done; the drops, the coin (CoinPerBiscuit) and one crystal per star won for the first
         /// time (starreward) are given, each team member gains exp (ExpPerBiscuit), and one lottery
         /// box per star won holds a gift drawn from the level's gifts, given when it is opened
         /// (Battle_Lottery). Answers coin, starreward, reward, characters (BattleEndCharacterData)
@@ -164,7 +164,8 @@ namespace GameServer
             List<int> supports = Tables.Ints(inRequest.Body, "use_support");
             foreach (int item in Tables.Ints(inRequest.Body, "use_items"))
             {
-                // A use from a friend's gift costs the player nothing and takes the gift's mail; the gifts end with the battle below.
+                // A use from a friend's gift costs the player nothing and takes the gift's mail; the
+                // gifts end with the battle below.
                 SupportGift gift = supports.Contains(item) ? player.Supports.Find(x => x.ItemId == item && x.Count > 0) : null;
                 if (gift != null)
                     player.Mails.Remove(gift.Mail);

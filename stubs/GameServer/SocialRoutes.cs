@@ -205,9 +205,9 @@ namespace GameServer
         /// MyFriendPage and ItemSupportPanel {action, list, item_id}: one of the item to each friend
         /// named (action 0) or to every friend (action 1) not given one today, while the player
         /// holds the item; each friend gets it by mail, and as support listed at its next battles
-        /// (Battle_NewBegin "support") while the mail is not taken. Answers "list" the friends given to,
-        /// "item" {id, surplusNum} what is left, and "reward": Parameter FriendGiftPoint friend
-        /// coins per gift. Refused when the player holds none of the item (1404).
+        /// (Battle_NewBegin "support") while the mail is not taken. Answers "list" the friends
+        /// given to, "item" {id, surplusNum} what is left, and "reward": Parameter FriendGiftPoint
+        /// friend coins per gift. Refused when the player holds none of the item (1404).
         /// </summary>
         JsonObject GiftFriends(Request inRequest)
         {
