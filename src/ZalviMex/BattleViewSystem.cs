@@ -189,9 +189,9 @@ namespace ZalviMex
             BattleUIGroup.blocksRaycasts = bShow;
             BattleUITween = BattleUIGroup.DOFade(bShow ? 1f : 0f, BattleUIFadeTime / BattleHelper.GetNowSpeed);
 
-            if (!bShow && MyItemController != null && MyItemController.UIItemList != null)
+            if (MyItemController != null && MyItemController.UIItemList != null)
             {
-                MyItemController.DeselectItem(false);
+                MyItemController.DeselectItem(bShow);
             }
         }
 

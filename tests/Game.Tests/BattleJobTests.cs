@@ -240,6 +240,9 @@ namespace Game.Tests
                 }
                 if (!itemUsed && mochi.Hp < mochi.TempTotalHP)
                 {
+                    // The filled slot shows the item's picture and holds its hint.
+                    Assert.Contains("ItemImage [Picture_30101]", Part("ItemUnit (0)"));
+                    Assert.Contains("SimpleHintObject", Part("ItemUnit (0)"));
                     Panel<UIItemController>().ProcessItemClick(0);
                     Assert.Equal(mochi.TempTotalHP, mochi.Hp);
                     itemUsed = true;
