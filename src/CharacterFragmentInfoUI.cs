@@ -48,7 +48,7 @@ public class CharacterFragmentInfoUI : MonoBehaviour
     {
         // Read before Data is overwritten. A different character, or the first refresh, resets
         // focus to the first upgrade tab; refreshing the same character keeps the current tab.
-        bool bChange = Data == null || Data.character_id != inData.character_id;
+        bool bChange = Data == null || inData == null || Data.character_id != inData.character_id;
         
         Data = inData;
         bool bExist = Data != null;
