@@ -63,7 +63,7 @@ public class CharacterInfoUI : MonoBehaviour
     {
         Data = inData;
 
-        if( inReset )
+        if( inReset && Data != null )
         {
             _oldHp = Data.HpPlusBuff;
             _oldAtk = Data.AtkPlusBuff;
@@ -195,6 +195,7 @@ public class CharacterInfoUI : MonoBehaviour
 
             UGui.UIHelper.SetActive( MoodIcon, true );
             UGui.UIHelper.SetActive( GenderIcon, true );
+            UGui.UIHelper.SetActive( PropertyBg, true );
             UGui.UIHelper.SetActive( FeatureIcon, true );
             UGui.UIHelper.SetActive( ImageIcon, true );
             UGui.UIHelper.SetActive( ButtonLeader, true );
