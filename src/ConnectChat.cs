@@ -181,8 +181,8 @@ public class ConnectChat : MonoBehaviour
                                                                 ResponseChatData resultData = UnityEngine.JsonUtility.FromJson<ResponseChatData>(inResultJson.ToString());
                                                                 // Any network error is copied into the result so
                                                                 // callers can read it. If parsing returned null,
-                                                                // this line throws before the null check below.
-                                                                if (inError != null)
+                                                                // there is no result to copy it into.
+                                                                if (inError != null && resultData != null)
                                                                     resultData.error = inError;
 
                                                                 if (resultData == null || inError.IsError)
@@ -205,7 +205,7 @@ public class ConnectChat : MonoBehaviour
                                                         (NetworkError inError, JsonObject inResultJson) =>
                                                         {
                                                             ResponseChatData resultData = UnityEngine.JsonUtility.FromJson<ResponseChatData>(inResultJson.ToString());
-                                                            if (inError != null)
+                                                            if (inError != null && resultData != null)
                                                                 resultData.error = inError;
 
                                                             if (resultData == null || inError.IsError)
@@ -229,7 +229,7 @@ public class ConnectChat : MonoBehaviour
                                                 (NetworkError inError, JsonObject inResultJson) =>
                                                 {
                                                     ResponseFriendChatData resultData = UnityEngine.JsonUtility.FromJson<ResponseFriendChatData>(inResultJson.ToString());
-                                                    if (inError != null)
+                                                    if (inError != null && resultData != null)
                                                         resultData.error = inError;
 
                                                     if (resultData == null || inError.IsError)
@@ -256,7 +256,7 @@ public class ConnectChat : MonoBehaviour
                                                 {
                                                     {
                                                         ResponseNewFriendChat resultData = UnityEngine.JsonUtility.FromJson<ResponseNewFriendChat>(inResultJson.ToString());
-                                                        if (inError != null)
+                                                        if (inError != null && resultData != null)
                                                             resultData.error = inError;
 
                                                         if (resultData == null || inError.IsError)
