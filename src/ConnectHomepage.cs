@@ -30,7 +30,7 @@ public class ConnectHomepage : MonoBehaviour {
 
             ResponseBoardInfo response = JsonUtility.FromJson<ResponseBoardInfo>(resultJson.ToString());
 
-            if (error != null) {
+            if (error != null && response != null) {
                 response.error = error;
             }
 
@@ -54,7 +54,7 @@ public class ConnectHomepage : MonoBehaviour {
 
             ResponseBoardInfo response = JsonUtility.FromJson<ResponseBoardInfo>(resultJson.ToString());
 
-            if (error != null) {
+            if (error != null && response != null) {
                 response.error = error;
             }
 
@@ -103,7 +103,7 @@ public class ConnectHomepage : MonoBehaviour {
             Debug.Log(resultJson.ToString());
             ResponseBoardInfo response = JsonUtility.FromJson<ResponseBoardInfo>(resultJson.ToString());
 
-            if (error != null) {
+            if (error != null && response != null) {
                 response.error = error;
             }
 
