@@ -329,9 +329,10 @@ public class ConnectInfo : MonoBehaviour {
 			case 1:
 				lResponseData.AmountDiff = lResponseData.amount - ManagerSave.Player.PlayerCoin;
 				ManagerSave.Player.PlayerCoin = lResponseData.amount;
-				// The inspect and dock panels are used here without null checks, unlike in
-				// RequestToyActive.
-				lInspectPanel.FocusEffectCoin.Play(lSrc, lInspectPanel.UpdateCount);
+				// The panels are checked for null as in RequestToyActive.
+				if(lInspectPanel != null) {
+					lInspectPanel.FocusEffectCoin.Play(lSrc, lInspectPanel.UpdateCount);
+				}
 
 				Singleton<Obrivel.GoogleAnalyticsSingleton>.Instance.LogEvent(eTrackerEvent.Pet.ToString(), ePetAction.GetToyCoin.ToString(), inPlaceHolder.ShopItem.Name, lResponseData.AmountDiff);
 				break;
@@ -339,9 +340,11 @@ public class ConnectInfo : MonoBehaviour {
 			case 2:
 				lResponseData.AmountDiff = lResponseData.amount - ManagerSave.Player.InteractiveData.FeedCount;
 				ManagerSave.Player.InteractiveData.FeedCount = lResponseData.amount;
-				lDockPanel.FocusEffectFeed.Play(lSrc, () => {
-					lDockPanel.RefreshInteractive(true);
-				});
+				if(lDockPanel != null) {
+					lDockPanel.FocusEffectFeed.Play(lSrc, () => {
+						lDockPanel.RefreshInteractive(true);
+					});
+				}
 
 				Singleton<Obrivel.GoogleAnalyticsSingleton>.Instance.LogEvent(eTrackerEvent.Pet.ToString(), ePetAction.GetToyFeed.ToString(), inPlaceHolder.ShopItem.Name, lResponseData.AmountDiff);
 				break;
@@ -349,9 +352,11 @@ public class ConnectInfo : MonoBehaviour {
 			case 3:
 				lResponseData.AmountDiff = lResponseData.amount - ManagerSave.Player.InteractiveData.AwardCount;
 				ManagerSave.Player.InteractiveData.AwardCount = lResponseData.amount;
-				lDockPanel.FocusEffectAward.Play(lSrc, () => {
-					lDockPanel.RefreshInteractive(true);
-				});
+				if(lDockPanel != null) {
+					lDockPanel.FocusEffectAward.Play(lSrc, () => {
+						lDockPanel.RefreshInteractive(true);
+					});
+				}
 
 				Singleton<Obrivel.GoogleAnalyticsSingleton>.Instance.LogEvent(eTrackerEvent.Pet.ToString(), ePetAction.GetToyAward.ToString(), inPlaceHolder.ShopItem.Name, lResponseData.AmountDiff);
 				break;
