@@ -131,6 +131,8 @@ public class DropUtilityByNGUI : UIDragDropItem
     /// </summary>
     private Vector3 GetChange(Vector3 aPoint)
     {
+        if (Cam == null)
+            Cam = Camera.main;
         if (TestNum == 0)
             TestNum = UIRoot.transform.localScale.x * Cam.orthographicSize;
         return new Vector3(aPoint.x * (TestNum), aPoint.y * (TestNum));
