@@ -741,7 +741,7 @@ public class EventObj : MonoBehaviour
         // the opening talk, but only when it is non-zero.
         if (_event.Kind == E_EventKind.MixMission)
         {
-            var _pass = EManager.HasFlag(E_PrerequisitesKind.Mission, _event.MixMissionID);
+            var _pass = EManager != null ? EManager.HasFlag(E_PrerequisitesKind.Mission, _event.MixMissionID) : EventHelper.HasFlag(E_PrerequisitesKind.Mission, _event.MixMissionID);
             if (_pass && _event.ConversationID[2] != 0)
             {
                 _talk = ManagerData.GameData.GetConversation(_event.ConversationID[2]);
@@ -970,10 +970,14 @@ public class EventObj : MonoBehaviour
         }
 
         // A mix mission is signed only when its mission flag is not yet set. When the flag is
-        // already set, nothing further runs here and _processingAction is not cleared.
+        // already set, nothing further runs here and the action ends.
         if (_pass == false)
         {
             SimplySignFlag(_event);
+        }
+        else
+        {
+            _processingAction = false;
         }
     }
 
@@ -988,6 +992,7 @@ public class EventObj : MonoBehaviour
             if (ManagerInfo.ServerCallbackCheck(LocalizeManager.Instance.GetMessage("EventObj_Error"), _callback) == false)
             {
                 _processingAction = false;
+                enabled = true;
                 return;
             }
 
@@ -1200,6 +1205,7 @@ public class EventObj : MonoBehaviour
 			if ( ManagerInfo.ServerCallbackCheck ( LocalizeManager.Instance.GetMessage ("EventObj_Error") , _callback ) == false )
 			{
                 _processingAction = false;
+                enabled = true;
                 return;
 			}
 
@@ -1268,6 +1274,7 @@ public class EventObj : MonoBehaviour
             if (ManagerInfo.ServerCallbackCheck(LocalizeManager.Instance.GetMessage("EventObj_Error"), _callback) == false)
             {
                 _processingAction = false;
+                enabled = true;
                 return;
             }
             int _eventid;
@@ -1325,6 +1332,7 @@ public class EventObj : MonoBehaviour
             if (ManagerInfo.ServerCallbackCheck(LocalizeManager.Instance.GetMessage("EventObj_Error"), _callback) == false)
             {
                 _processingAction = false;
+                enabled = true;
                 return;
             }
 

@@ -274,6 +274,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Job3_TheFloristsRequestWithItsMissionTakenAlreadyCanBeAskedAgain()
+        {
+            GameServer.Player me = Start("Momo");
+            me.EventsDone.Add(1003);
+            me.TakeMission(5001);
+            SignInAgain();
+            OpenMap();
+            Assert.True(EnterMap("20001"), Why());
+
+            for (int i = 0; i < 2; i++)
+            {
+                Talk("Florist");
+                Frames(30);
+                Assert.False(EventManager.Manager.CheckHasEventObjectActioning());
+            }
+        }
+
+        [Fact]
         public void Job3_RecipeLotteryAndBattleEvents()
         {
             GameServer.Player me = Start("Momo");
