@@ -66,7 +66,7 @@ public class GeneralUtility : MonoBehaviour
         foreach (T _tr in _t)
         {
             string str = _tr.ToString();
-            str = str.Substring(0, str.IndexOf(" ("));
+            str = str.Substring(0, str.LastIndexOf(" ("));
             if (str.Equals(_name))
             {
                 _type = _tr;
@@ -101,10 +101,10 @@ public class GeneralUtility : MonoBehaviour
             _add = Mathf.Abs(_add);
             for (int i = 0; i < _add; i++)
             {
-                DelGridChild(_targetGrid, i);
+                DelGridChild(_targetGrid, 0);
             }
         }
-        else
+        else if (_targetGrid.GetChildList().Count > 0)
         {
             _targetGrid.GetChildList()[0].gameObject.SetActive(true);
         }
