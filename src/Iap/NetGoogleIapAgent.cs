@@ -75,8 +75,8 @@ namespace Iap
 
             if (IsInitialized)
             {
-                // Pending covers the order id request and the store call. Only
-                // ReceiveStoreCallback resets it.
+                // Pending covers the order id request and the store call. A rejected
+                // order or ReceiveStoreCallback resets it.
                 bPending = true;
                 ManagerConnect.Iap.RequestIapOrderId(Platform, inProduct, delegate(bool inResult, ResponseIapOrderId inResponse)
                 {
@@ -84,6 +84,7 @@ namespace Iap
                     // set selects the order-id failure text.
                     if (!inResult || inResponse.can_buy == 0)
                     {
+                        bPending = false;
                         MessageBox.ShowMessage(MessageBox.E_MessageBoxTitle.Notice
                             , LocalizeManager.Instance.GetMessage(inResponse.can_buy == 0 ? "IAP_PRODUCT_NOT_AVAILABLE" : "IAP_MOL_ORDERID_FAILE")
                             , null);
