@@ -185,7 +185,8 @@ public class LittleGameGiftAttack : LittleGameBase
         string lAnim =
             MyResult == eLittleGameResult.Perfect ? E_Anim.Win.ToString() :
             E_Anim.Weak.ToString(); ;
-        CharacterSkeletion.PlayAnim(lAnim);
+        if (CharacterSkeletion != null)
+            CharacterSkeletion.PlayAnim(lAnim);
 
         // Good and Great count as a win for the sound; only Bad plays the lose sound.
         bool lVictory = MyResult != eLittleGameResult.Bad;
