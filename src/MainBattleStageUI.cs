@@ -256,7 +256,7 @@ public class MainBattleStageUI : MonoBehaviour
 	
 	private void RefreshBisuit()
 	{
-		if (CurrentChapter!= null)
+		if (CurrentChapter!= null && FocusStage != null)
 		{
 			unitBattleInfo openEventInfo = ManagerData.GameData.GetNewBattleInfo(FocusStage.EventData.BattleID,CurrentChapter.DifficultyType);
 			if (openEventInfo.ID != 0)
