@@ -14,6 +14,7 @@ namespace Obrivel
         private AudioClip myClip;
         private float myDelay;
         private bool IsDestroyMe, IsPoolObj, IsAutoKill = true;
+        private bool IsStarted;
         private float StartVolume, TargetVolume, StartTime, TargetTime;
 
         private void OnDestroy()
@@ -50,6 +51,7 @@ namespace Obrivel
         /// </summary>
         private IEnumerator Start()
         {
+            IsStarted = true;
             if (myDelay > 0f)
             {
                 yield return new WaitForSeconds(myDelay);
@@ -80,6 +82,10 @@ namespace Obrivel
             IsPoolObj = inPoolObj;
             mySource.mute = inMute;
             mySource.pitch = inPitch;
+            if (IsStarted)
+            {
+                StartCoroutine(Start());
+            }
         }
 
         /// <summary>
