@@ -24,7 +24,13 @@ namespace Obrivel
         }
 
 
-        IEnumerator Start()
+        void OnEnable()
+        {
+            StartCoroutine(PlayRoutine());
+        }
+
+
+        IEnumerator PlayRoutine()
         {
             if(MyParticle != null)
             {
@@ -33,6 +39,7 @@ namespace Obrivel
 
             // SetLifeTime only takes effect if it is called before this wait starts, which means
             // on the same frame the object is spawned.
+            yield return null;
             yield return new WaitForSeconds(duration);
 
             DestroyMe();
