@@ -43,9 +43,9 @@ namespace Obrivel
             int result = 0;
 
             string other = value.Replace(symbol, String.Empty); // 如果不刪除特定文字，就無法判斷對方發言內容有沒有TAG
-            // This is the number of characters removed, not matches; with a two-character symbol
-            // found 3 times it returns 6.
-            result = value.Length - other.Length; // 先取得標記的長度 
+            // The number of characters removed divided by the symbol length gives the number of
+            // matches; with a two-character symbol found 3 times it returns 3.
+            result = (value.Length - other.Length) / symbol.Length; // 先取得標記的長度 
 
             return result;
         }
