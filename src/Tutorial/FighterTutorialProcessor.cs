@@ -31,8 +31,10 @@ namespace Tutorial {
 		}
 
 		protected override void Finished() {
-			// _fighter is only set when a battle was found in Execute; without one this throws.
-			_fighter.LaunchActiveSkill();
+			// _fighter is only set when a battle was found in Execute; without one the launch is skipped.
+			if (_fighter != null) {
+				_fighter.LaunchActiveSkill();
+			}
 			base.Finished();
 		}
 	}
