@@ -58,13 +58,14 @@ namespace UGui
 
                 // Empty slots get property 0.
                 UIHelper.SetEnum(TeamAttribute[index], property);
-                // Visibility checks only for null, so a character with DataID 0 still shows its
-                // image, feature and mood.
-                UIHelper.SetActive(this.TeamImage[index], character != null);
+                // Visibility treats a missing character or DataID 0 as an empty slot, matching the
+                // check above.
+                bool hasCharacter = character != null && character.DataID != 0;
+                UIHelper.SetActive(this.TeamImage[index], hasCharacter);
                 UIHelper.SetActive(this.LeaderImage[index], teamData.leader == index);
-                UIHelper.SetActive(TeamFeature[index], character != null);
-                UIHelper.SetActive(TeamMood[index], character != null);
-                UIHelper.SetActive(TeamTween[index], character == null);
+                UIHelper.SetActive(TeamFeature[index], hasCharacter);
+                UIHelper.SetActive(TeamMood[index], hasCharacter);
+                UIHelper.SetActive(TeamTween[index], !hasCharacter);
 
                 if (teamData.leader == index)
                 {
