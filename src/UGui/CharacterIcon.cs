@@ -134,10 +134,12 @@ namespace UGui
             TextBreed.SetText(Character.Breed);
             TextDesc.SetText(Character.Description);
             TextName.SetText(Character.Name);
-            // With no custom name the text is left as it was, so a reused icon can keep the
-            // previous character's nickname.
+            // With no custom name the text is cleared, so a reused icon drops the previous
+            // character's nickname.
             if (!string.IsNullOrEmpty(Character.CustomName))
                 TextCustomName.SetText(Character.CustomName);
+            else
+                TextCustomName.SetText(string.Empty);
             RefreshLevel();
 
             // Stops any coroutines this component still has running once the refresh is done.
