@@ -547,6 +547,10 @@ namespace UGui
 		public void OnMemberIconButtonClicked(DespatchMemberIcon inIcon)
 		{
 			CharacterIcon icon = CharacterListUi.Icons.Find(x => x.Character.DataID == inIcon.CharID);
+			if(icon == null)
+			{
+				return;
+			}
 			OnSelectCharactorClick(icon);
 		}
 

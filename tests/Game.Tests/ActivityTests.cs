@@ -106,6 +106,8 @@ namespace Game.Tests
             // Send the pets on the first mission with a doubled reward, then bring them back now for crystals.
             int crystal = Me.Crystal;
             panel.OnSelectUnitClick(panel.GeneralDespatchInfos.Find(x => x.DespatchData.DataID == first.Id));
+            panel.OnMemberIconButtonClicked(panel.FocusInfoData.Container.GetComponentsInChildren<DespatchMemberIcon>().First(x => x.CharID == 0));
+            Assert.All(panel.FocusInfoData.DespatchData.Pets, x => Assert.Equal(0, x));
             panel.OnOneButtonStartButtonClicked();
             panel.OnDoubleRewardButtonClicked();
             panel.OnButtonStartDespatchClicked();
