@@ -108,9 +108,9 @@ namespace UGui
         {
             EquipInfo.Refresh(FocusIcon == null ? null : FocusIcon.EquipData);
 
-            // Reads EquipInfo.EquipData without a null check, so it depends on the refreshed
-            // EquipInfo holding data.
-            UIHelper.SetActive(QualityValueInfo, EquipInfo.EquipData.RandomQuality > 0);
+            // Quality info is shown only when the refreshed EquipInfo holds data with a random
+            // quality.
+            UIHelper.SetActive(QualityValueInfo, EquipInfo.EquipData != null && EquipInfo.EquipData.RandomQuality > 0);
             if (FocusIcon != null && FocusIcon.EquipData.RandomQuality > 0)
                 UIHelper.SetEnum(EquipRandomQualityIcon, FocusIcon.EquipData.RandomQuality);
             

@@ -113,6 +113,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void Job9_TheReformPanelOfAPlayerWithNoEquipmentOffersNoReinforceOrEvolve()
+        {
+            Start("Momo").Equips.Clear();
+            SignInAgain();
+            ZalviMex.DebugTutorialMenu.ByPassAll();
+            MainGameBasePanel.Instance.OnButtonEquipReformClicked();
+            Frames(5);
+            EquipReformPanel reform = Panel<EquipReformPanel>();
+            Assert.False(reform.ButtonReinforce.interactable);
+            Assert.False(reform.ButtonEvolutions.interactable);
+            Assert.False(reform.QualityValueInfo.activeSelf);
+        }
+
+        [Fact]
         public void Job10_SellEquipmentFromTheBackpackForCoin()
         {
             GameServer.Player me = Start("Momo");
