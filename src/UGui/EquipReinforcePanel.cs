@@ -386,6 +386,7 @@ namespace UGui
                 icon.Selected = false;
             }
             MaterialEquips.Clear();
+            ExpBar.SetAllExp(Equip.AllExp);
 
             SortOption option = new SortOption();
             option.FieldNames = new string[] { "SortEquipMatType", "SortStar" };
