@@ -42,7 +42,7 @@ namespace UGui
             UIHelper.SetActive(TextDesc, active);
             // Hiding the selection image also makes Selected read false, since Selected is the
             // image's active state.
-            UIHelper.SetActive(ImageSelected, active);
+            UIHelper.SetActive(ImageSelected, active && Selected);
             UIHelper.SetActive(StarUi, active);
 
 
