@@ -103,7 +103,7 @@ namespace UGui
         /// </summary>
         public void OnButtonConfirmClicked()
         {
-            if (OldEquipUUID == TempCharacter.EquipUUID)
+            if (TempCharacter == null || OldEquipUUID == TempCharacter.EquipUUID)
             {
                 UIAudioHelper.Play(eAudioType.Enter);
                 OnClosePanel();
@@ -233,7 +233,7 @@ namespace UGui
         {
             UIAudioHelper.Play(eAudioType.Select);
 
-            if (!TempCharacter.IsEquiped)
+            if (TempCharacter == null || !TempCharacter.IsEquiped)
                 return;
 
             var oldEquip = FindTempEquip(TempCharacter.EquipUUID);
