@@ -121,9 +121,9 @@ namespace UGui
 
                 if (focusIcon == null)
                 {
-                    // With no remembered friend, child 1 is focused: the first icon after the
-                    // remove entry at index 0.
-                    this.SetFocus(this.Container.transform.GetChild(1).GetComponent<FriendIcon>());
+                    // With no remembered friend, the first icon is focused: child 1 after the
+                    // remove entry at index 0, or child 0 when there is no remove entry.
+                    this.SetFocus(this.Container.transform.GetChild(this.ObjectRemove != null ? 1 : 0).GetComponent<FriendIcon>());
                     this.ScrollToIcon(null);
                 }
                 else
