@@ -13,6 +13,10 @@ namespace UGui
         public override void OnRefresh()
         {
             base.OnRefresh();
+            if(base.InfoData == null)
+            {
+                return;
+            }
             this.RefreshSupperStatus();
         }
         
