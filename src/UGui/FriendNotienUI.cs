@@ -19,6 +19,7 @@ namespace UGui
     /// </summary>
     public override void OnRefresh() {
       base.OnRefresh();
+      if (InfoData == null) return;
       ButtonDelete.SetInteractable(InfoData.IsFriend == 0);
       ButtonAccept.SetInteractable(InfoData.IsFriend == 0);
 
