@@ -248,7 +248,7 @@ namespace UGui
                 var particle = buttonEvent.GetComponentInChildren<ParticleSystem>();
                 var renderer = particle.GetComponent<Renderer>();
                 CanvasControl.ParticleRendererResort(renderer.gameObject, CanvasControl.Instance.gameObject.layer,
-                    CanvasControl.Instance.Canvas.sortingLayerName, FriendMessageBoardIcon.gameObject.GetComponent<Canvas>().sortingOrder);
+                    CanvasControl.Instance.Canvas.sortingLayerName, FriendMessageBoardIcon != null ? FriendMessageBoardIcon.gameObject.GetComponent<Canvas>().sortingOrder : PanelCanvas.sortingOrder + 1);
                 buttonEvent.transform.localPosition = new Vector2(UnityEngine.Random.Range(0, RandomPosX), UnityEngine.Random.Range(346, RandomPosY));
             }
         }
