@@ -67,7 +67,7 @@ namespace UGui
         public void Play(Action inFinished)
         {
             StopPlay();
-            StartCoroutine(ProcessPlay(inFinished));
+            _coroutine = StartCoroutine(ProcessPlay(inFinished));
         }
 
         public void StopPlay()
