@@ -141,9 +141,9 @@ namespace UGui
 			UIHelper.SetActive(DoubleRewardImage, DespatchData.DoubleReward == 1);
 
 			int nStatus = DespatchData.Status;
-			// Status 0 stays as is. Any other status gets one added once FinshTime has passed, so
+			// Statuses 0 and 2 stay as they are. Status 1 gets one added once FinshTime has passed, so
 			// an elapsed mission shows as state 2 before the server reports it.
-			if(nStatus != 0 && DateTimeHelper.DateTimeNow.Subtract(DespatchData.FinshTime).TotalSeconds > 0)
+			if(nStatus == 1 && DateTimeHelper.DateTimeNow.Subtract(DespatchData.FinshTime).TotalSeconds > 0)
 				nStatus += 1;
 			SetDespatchType(nStatus);
 			// Icons are resized to the member count first, because RefreshIconList only walks the
