@@ -58,13 +58,14 @@ namespace UGui
 
         public void Sort<T>(SortOption inOption, ESortDirection inDir)
         {
-            // After sorting, Icons follows the new child order; IconIndex is not updated here,
-            // only the names are.
+            // After sorting, Icons follows the new child order; the names and IconIndex are
+            // updated to match it.
             Icons = Container.gameObject.SortChilds<GeneralIcon, T>(inOption, inDir, false);
             for (int i = 0; i < Icons.Count; i++)
             {
                 var tmpIcon = Icons[i];
                 tmpIcon.name = $"{_prefabName}_{i}";
+                tmpIcon.IconIndex = i;
             }
 
             //曝音符放在第一排
@@ -119,7 +120,7 @@ namespace UGui
 
         public void ScrollToHead()
         {
-            ScrollRect.horizontalNormalizedPosition = 1;
+            ScrollRect.horizontalNormalizedPosition = 0;
             ScrollRect.verticalNormalizedPosition = 1;
         }
 
@@ -141,7 +142,7 @@ namespace UGui
                         Container.constraintCount, 1, int.MaxValue);
                     //總行數
                     tmpRow = Mathf.Clamp(
-                        Mathf.FloorToInt((float)tmpCount / (float)tmpTeam) - 1, 1, int.MaxValue);
+                        Mathf.CeilToInt((float)tmpCount / (float)tmpTeam) - 1, 1, int.MaxValue);
                     break;
                 case GridLayoutGroup.Constraint.FixedRowCount:
                     //總行數
@@ -149,7 +150,7 @@ namespace UGui
                         Container.constraintCount - 1, 1, int.MaxValue);
                     //每行ICON數量
                     tmpTeam = Mathf.Clamp(
-                        Mathf.FloorToInt((float)tmpCount / (float)tmpRow), 1, int.MaxValue);
+                        Mathf.CeilToInt((float)tmpCount / (float)Mathf.Max(Container.constraintCount, 1)), 1, int.MaxValue);
                     break;
                 default:
                     return;
