@@ -42,8 +42,8 @@ namespace UGui
             GameObject obj = base.CreateDropdownList(template);
 
             // With two or fewer options and a top pivot, the list is moved up by one item height.
-            // OptionItem is not null-checked on this path.
-            if(options.Count <= 2)
+            // This is skipped when no OptionItem is assigned.
+            if(options.Count <= 2 && OptionItem != null)
             {
                 var tran = obj.transform.GetComponent<RectTransform>();
                 if(tran != null)
