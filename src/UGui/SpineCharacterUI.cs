@@ -76,6 +76,7 @@ namespace UGui
 
                     if (tmpData == null)
                     {                        
+                        UIHelper.SetInteractable(InteractiveButton, false);
                         return;
                     }
                     else
@@ -105,7 +106,7 @@ namespace UGui
         /// <summary>
         /// Moves to the next animation in the list and skips any the skeleton lacks. Each finished
         /// animation calls this method again, so playback keeps looping. If none of the listed
-        /// animations exist, the recursion never ends.
+        /// animations exist, nothing is played.
         /// </summary>
         private void CharacterAutoPaly()
         {
@@ -114,16 +115,16 @@ namespace UGui
                 return;
             }
 
-            // The index wraps; e.g. with 12 entries, 11 goes to 0.
-            loopIdx = ++loopIdx % CosplayAnimList.Length;
-            var animationStr = ManagerInfo.Animation(CosplayAnimList[loopIdx]);
-            if (!SkeleAnim.IsAnimationExist(animationStr))
+            for (int i = 0; i < CosplayAnimList.Length; i++)
             {
-                CharacterAutoPaly();
-            }
-            else
-            {
-                SkeleAnim.PlayAnim(animationStr, 1f, CharacterAutoPaly);
+                // The index wraps; e.g. with 12 entries, 11 goes to 0.
+                loopIdx = ++loopIdx % CosplayAnimList.Length;
+                var animationStr = ManagerInfo.Animation(CosplayAnimList[loopIdx]);
+                if (SkeleAnim.IsAnimationExist(animationStr))
+                {
+                    SkeleAnim.PlayAnim(animationStr, 1f, CharacterAutoPaly);
+                    return;
+                }
             }
         }
     }
