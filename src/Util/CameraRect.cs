@@ -33,9 +33,9 @@ namespace Util
         {
             _camera = gameObject.GetComponent<Camera>();
             float deviceRate = (float)Screen.width/Screen.height;
-            // True means bars above and below; in landscape this happens when the device is
-            // narrower than or equal to the reference aspect.
-            UpdownBalck = Orientaion == EOrientaion.Landscape ? deviceRate <= StandardRate : deviceRate > StandardRate;
+            // True means bars above and below; in either orientation this happens when the device
+            // is narrower than or equal to the reference aspect.
+            UpdownBalck = deviceRate <= StandardRate;
             // Four extra reference pixels are added to the width only when side bars are used,
             // slightly narrowing the viewport.
             float currentWidth = Screen.width/((Resolution.x + (UpdownBalck ? 0 : 4)));
