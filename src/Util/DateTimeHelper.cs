@@ -48,7 +48,7 @@ namespace Util
             {
                 _serverTime = value;
                 // Offset is measured against local clock time, so every consumer adds it to
-                // DateTime.Now or DateTime.UtcNow.
+                // DateTime.Now.
                 _serverDiff = _serverTime - DateTime.Now;
             }
         }
@@ -113,7 +113,7 @@ namespace Util
         /// <returns></returns>
         public static string GetUtcDate()
         {
-            return (DateTime.UtcNow + ServerDiff).ToString(DateFormate);
+            return DateTimeNow.ToString(DateFormate);
         }
 
         /// <summary>
@@ -122,7 +122,7 @@ namespace Util
         /// <returns></returns>
         public static string GetUtcTime()
         {
-            return (DateTime.UtcNow + ServerDiff).ToString(TimeFormate);
+            return DateTimeNow.ToString(TimeFormate);
         }
 
         /// <summary>
@@ -131,7 +131,7 @@ namespace Util
         /// <returns></returns>
         public static string GetUtcDateTime()
         {
-            return (DateTime.UtcNow + ServerDiff).ToString(DateTimeFormate);
+            return DateTimeNow.ToString(DateTimeFormate);
         }
 
 
@@ -172,7 +172,7 @@ namespace Util
         {
             // Local time here is fixed at server time plus eight hours, not the device's time
             // zone.
-            return (DateTime.UtcNow + ServerDiff).AddHours(8);
+            return DateTimeNow.AddHours(8);
         }
 
         /// <summary>
