@@ -213,7 +213,7 @@ namespace Util
             while (_messageQueue.Count > 0)
             {
                 var message = _messageQueue.Dequeue();
-                foreach (var callback in message.Callbacks)
+                foreach (var callback in new List<KeyValuePair<MonoBehaviour, EventCallback>>(message.Callbacks))
                 {
                     if (callback.Key == null)
                     {
