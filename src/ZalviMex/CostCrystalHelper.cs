@@ -23,8 +23,8 @@ namespace ZalviMex
 				if (_value.HasField("crystal"))
 				{
 					ManagerSave.Player.PlayerCrystal = _value["crystal"].IntNum;
-					// This log line reads price without checking that the field exists.
-					UnityEngine.Debug.Log("Cost: " + _value["price"].IntNum + "\tNow: " + ManagerSave.Player.PlayerCrystal);
+					// This log line reads price only when the field exists.
+					UnityEngine.Debug.Log("Cost: " + (_value.HasField("price") ? _value["price"].IntNum : 0) + "\tNow: " + ManagerSave.Player.PlayerCrystal);
 				}
 				if (_value.HasField("list"))
 				{
