@@ -308,15 +308,16 @@ namespace ZalviMex
             {
                 unitCharacter friendChar = ManagerTempInfo.Temp.NewBattleCache.FriendCache.HelperCharacter;
                 unitEquip friendEquip = ManagerTempInfo.Temp.NewBattleCache.FriendCache.HelperEquip;
-                // A missing friend character returns from the whole method, not just this block.
-                // Helpers, enemies and all event registration are then skipped.
-                if (friendChar == null)
-                    return;
-                // 設定好感度
-                friendChar.MoodValue = ManagerTempInfo.Temp.NewBattleCache.FriendCache.FriendShip;
-                FighterCommander _fighter = AddPlayerFighter(friendChar, friendEquip, false, true);
-                if (_fighter != null)
-                    _fighter.name = string.Format("P_Fighter_friend");
+                // A missing friend character skips only the friend. Helpers, enemies and all
+                // event registration are still set up.
+                if (friendChar != null)
+                {
+                    // 設定好感度
+                    friendChar.MoodValue = ManagerTempInfo.Temp.NewBattleCache.FriendCache.FriendShip;
+                    FighterCommander _fighter = AddPlayerFighter(friendChar, friendEquip, false, true);
+                    if (_fighter != null)
+                        _fighter.name = string.Format("P_Fighter_friend");
+                }
             }
             // 載入援助戰鬥員
             if (MyLevelInfo.Helpers.Count > 0)
@@ -324,10 +325,10 @@ namespace ZalviMex
                 for (int i = 0; i < MyLevelInfo.Helpers.Count; i++)
                 {
                     unitCharacter _char = MyLevelInfo.Helpers[i].Character;
-                    // A null helper character also returns from the whole method, not just the
-                    // loop, so nothing after it is set up.
+                    // A null helper character skips only that helper, so the rest is still set
+                    // up.
                     if (_char == null)
-                        return;
+                        continue;
 
                     unitEquip _Equip = MyLevelInfo.Helpers[i].NewEquip;
 
