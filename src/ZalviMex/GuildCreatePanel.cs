@@ -151,9 +151,8 @@ namespace ZalviMex
 
             ManagerConnect.Guild.RequestCreateGuild(PlayerEnterText.text, TempFlagType, TempFlagColor, (createRet, response) =>
             {
-                // Only a failure that comes with a response stops here; a failure with a null
-                // response falls through and runs the success steps.
-                if (!createRet && response != null)
+                // Any failure stops here, whether or not it comes with a response.
+                if (!createRet)
                 {
                     return;
                 }
