@@ -307,7 +307,7 @@ namespace ZalviMex
                 // Cleared on both match and miss, so the next click starts a new pair.
                 LastPickCard = null;
                 // The last pair ends the game at once, without waiting for the timer.
-                if (NowMatch >= MatchCount)
+                if (IsPlaying && NowMatch >= MatchCount)
                 {
                     GameEnd();
                 }
