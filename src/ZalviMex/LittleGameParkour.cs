@@ -435,9 +435,9 @@ namespace ZalviMex
                 return;
             
             eParkourTrack TrackA = (eParkourTrack)UnityEngine.Random.Range(0, (int)eParkourTrack.Down + 1);
-            // Type 1 when a roll in [0, good+bad) is above the smaller remaining count, otherwise
-            // type 2. With 6 good and 2 bad, rolls 3..7 give type 1 (5 of 8).
-            eParkourToyType ToyType = (eParkourToyType)(UnityEngine.Random.Range(0, mRemainGood + mRemainBad) > (mRemainGood > mRemainBad ? mRemainBad : mRemainGood) ? 1 : 2);
+            // Good when a roll in [0, good+bad) is below the remaining good count, otherwise bad.
+            // With 6 good and 2 bad, rolls 0..5 give good (6 of 8).
+            eParkourToyType ToyType = UnityEngine.Random.Range(0, mRemainGood + mRemainBad) < mRemainGood ? eParkourToyType.Goal : eParkourToyType.BadStuff;
             SpawnToy(TrackA, ToyType);
 
             if (ToyType == eParkourToyType.Goal)
@@ -556,6 +556,7 @@ namespace ZalviMex
         private void SetStatusToMiddle()
         {
             SetStatus(eParkourStatus.Middle);
+            Invoke("SetStatusToFinal", Duration * SpeedSetting[(int)eParkourStatus.Middle].StatusRate);
         }
 
         private void SetStatusToFinal()
