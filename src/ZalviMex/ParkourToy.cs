@@ -41,9 +41,8 @@ namespace ZalviMex
 
         void Update()
         {
-            // The toy despawns once it comes within 0.5 units of its destination. A speed high
-            // enough to move more than about 1 unit per frame can step past that radius and swing
-            // back and forth around the target.
+            // The toy despawns once it comes within 0.5 units of its destination. Each step is
+            // capped at the remaining distance, so a high speed lands on the target.
             float distance = Vector3.Distance(MyTransform.position, mVecDestination);
 
             if (distance <= 0.5f)
@@ -56,7 +55,7 @@ namespace ZalviMex
             // takes effect on the next frame.
             Vector3 direction = (mVecDestination - MyTransform.position).normalized;
             
-            Vector3 move = MyTransform.position + direction * MySpeed * Time.deltaTime;
+            Vector3 move = MyTransform.position + direction * Mathf.Min(MySpeed * Time.deltaTime, distance);
 
             MyTransform.position = move;
         }
