@@ -225,12 +225,12 @@ namespace ZalviMex
             {
                 Vector3 pos = inTeleport.AvatarTran != null ? inTeleport.AvatarTran.transform.position : inTeleport.transform.position;
                 pos.z = velnefen.transform.position.z;
-                // When the avatar faces left, the spawn x is mirrored. For example, x = 4 becomes
-                // -4.
-                pos.x *= inTeleport.AvatarLookRight ? 1f : -1f;
+                // When the avatar faces left, the scale x is flipped so the character turns left.
+                Vector3 scale = inTeleport.AvatarScale * Vector3.one;
+                scale.x *= inTeleport.AvatarLookRight ? 1f : -1f;
 
                 velnefen.transform.position = pos;
-                velnefen.transform.localScale = inTeleport.AvatarScale * Vector3.one;
+                velnefen.transform.localScale = scale;
                 var ec = velnefen.GetComponent<EventCharacter>();
                 if (ec != null)
                 {
