@@ -477,9 +477,8 @@ namespace ZalviMex
 				// 클릭 보정
 				this.PlayClick(false, this.NowSelectidx);
 				// A click fires only if the hint is not yet mostly visible. A long hold only shows
-				// the description. The check uses the slot under the release, while the click uses
-				// the last entered slot.
-				if (!this.IsSimpleHintActive(idx)) this.ProcessItemClick(this.NowSelectidx);
+				// the description. The check and the click both use the last entered slot.
+				if (!this.IsSimpleHintActive(this.NowSelectidx)) this.ProcessItemClick(this.NowSelectidx);
 			}
 			this.ShowItemSimpleHint(false, this.NowSelectidx, 0);
 			this.IsPointDown = false;

@@ -201,7 +201,9 @@ namespace Game.Tests
         [Fact]
         public void Job5_FightRunsWavesTalkBossItemsSkillPauseAndSavesEachWave()
         {
-            Veteran("Rex", 101, 2);
+            // The pebbles stay in the second slot from an earlier battle.
+            Veteran("Rex", 101, 2).UsingItems[1] = "30102";
+            SignInAgain();
             MainBattleStageUI ui = StageSelect();
             ui.OnButtonPrevClicked();
             ui.OnButtonDifficultyHardCkicked(true);
@@ -214,7 +216,7 @@ namespace Game.Tests
             mode.GetViewSysmte.OnAutoClick();
             FighterCommander mochi = mode.PlayerFighters[0];
             System.Collections.Generic.List<string> seen = new System.Collections.Generic.List<string>();
-            bool paused = false, itemUsed = false, skillUsed = false, cutIn = false;
+            bool paused = false, held = false, itemUsed = false, skillUsed = false, cutIn = false;
             for (int i = 0; i < 3000 && !mode.IsGameOver; i++)
             {
                 Frames(1);
@@ -237,6 +239,18 @@ namespace Game.Tests
                     Panel<BattlePausePanel>().OnFightClick();
                     Assert.False(mode.IsPause);
                     paused = true;
+                }
+                if (!held)
+                {
+                    // Pressed on one slot, held on the next until its hint shows: nothing is used.
+                    Assert.Contains("CountText \"2\"", Part("ItemUnit (1)"));
+                    Panel<UIItemController>().OnTriggerPointDown(0);
+                    Panel<UIItemController>().OnTriggerPointExit(0);
+                    Panel<UIItemController>().OnTriggerPointEnter(1);
+                    Frames(11);
+                    Panel<UIItemController>().OnTriggerPointUp(0);
+                    Assert.Contains("CountText \"2\"", Part("ItemUnit (1)"));
+                    held = true;
                 }
                 if (!itemUsed && mochi.Hp < mochi.TempTotalHP)
                 {
