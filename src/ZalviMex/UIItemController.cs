@@ -364,14 +364,13 @@ namespace ZalviMex
 		}
 
 		/// <summary>
-		/// With zero items the mask gets a zero total, which UIItemUnit.SetCD shows as fully
-		/// filled.
+		/// With zero items the mask is shown fully filled.
 		/// </summary>
 		public void SetCoolDown(int idx)
 		{
 			if (idx >= UIItemList.Count) return;
 			if (this.ItemCountList[idx] == 0)
-				this.UIItemList[idx].SetCD(0, 0);
+				this.UIItemList[idx].SetMaskFillAmount(1, 1);
 			else
 				this.UIItemList[idx].SetCD(this.ItemCD[idx], ItemCdTimeData[idx]);
 		}

@@ -70,7 +70,7 @@ namespace ZalviMex
 			if (inTotal == 0)
 			{
 				// 쿨도 없으면 사용쿨도 없다
-				this.MaskImage.fillAmount = 1;
+				this.MaskImage.fillAmount = 0;
 				return;
 			}
 			// Fill is the remaining share of the cooldown. Example: 3 of 12 seconds elapsed gives
