@@ -47,6 +47,7 @@ namespace ZalviMex
 		public Color OutlineColor;
 		private Outline MyOutline;
 		private bool InitOutline = false;
+		private int lifeId = 0;
 
 		void OnDestroy()
 		{
@@ -71,12 +72,18 @@ namespace ZalviMex
 		}
 		
 		/// <summary>
-		/// The lifetime timer runs only from Start, once per instance. Play does not restart it.
+		/// The lifetime timer from Start applies only if Play was never called. Play restarts it.
 		/// </summary>
 		IEnumerator Start()
 		{
 			yield return new WaitForSeconds(this.LifeTime);
-			this.DestroyMe();
+			if (this.lifeId == 0) this.DestroyMe();
+		}
+
+		private IEnumerator LifeTimer(int id)
+		{
+			yield return new WaitForSeconds(this.LifeTime);
+			if (id == this.lifeId) this.DestroyMe();
 		}
 
 		public void Play(Vector3 inPos
@@ -90,6 +97,9 @@ namespace ZalviMex
 			if (this.outlineTween != null) this.outlineTween.Complete();
 			if (this.critiTween != null) DOTween.Kill(this.critiTween);
 			if (this.healTween != null) DOTween.Kill(this.healTween);
+
+			this.lifeId++;
+			StartCoroutine(this.LifeTimer(this.lifeId));
 
 			float timeData = BattleHelper.GetNowSpeed;
 			// Durations shrink with game speed. Example: LifeTime 1.5 at speed 2 gives 0.75 s.
