@@ -203,7 +203,7 @@ public class ZalvaLiaFramework : Framework {
 			return;
 		if(!IsFacebookLogin())
 			return;
-		GdAgent.FacebookInviteWithApp(inDes, inImgUrl, inCode, inCode);
+		GdAgent.FacebookInviteWithApp(inDes, inImgUrl, inLinkUrl, inCode);
 	}
 	public bool IsFacebookLogin() {
 		return !string.IsNullOrEmpty(mTempFacebookId);
