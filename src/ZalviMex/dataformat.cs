@@ -648,8 +648,8 @@ public class WanderScript : MonoBehaviour
 
 		string strAnim = ManagerInfo.Animation(inAnim);
 
-		// Nothing plays when the same animation is already running or the current name is empty.
-		if (SKAnim.AnimationName == strAnim || string.IsNullOrEmpty(SKAnim.AnimationName)) {
+		// Nothing plays when the same animation is already running.
+		if (SKAnim.AnimationName == strAnim) {
 			return;	
 		}
 
