@@ -28,7 +28,7 @@ public class ConnectGuild : MonoBehaviour {
 
             ResponseMyGuild response = JsonUtility.FromJson<ResponseMyGuild>(resultJson.ToString());
 
-            if (error != null) {
+            if (error != null && response != null) {
                 response.error = error;
             }
 
@@ -79,7 +79,7 @@ public class ConnectGuild : MonoBehaviour {
 
             ResponseSearchGuild response = JsonUtility.FromJson<ResponseSearchGuild>(resultJson.ToString());
 
-            if (error != null) {
+            if (error != null && response != null) {
                 response.error = error;
             }
 
@@ -106,7 +106,7 @@ public class ConnectGuild : MonoBehaviour {
 
             ResponseSearchGuild response = JsonUtility.FromJson<ResponseSearchGuild>(resultJson.ToString());
 
-            if (error != null) {
+            if (error != null && response != null) {
                 response.error = error;
             }
 
@@ -134,7 +134,7 @@ public class ConnectGuild : MonoBehaviour {
 
             ResponseGuildCommon response = JsonUtility.FromJson<ResponseGuildCommon>(resultJson.ToString());
 
-            if (error != null) {
+            if (error != null && response != null) {
                 response.error = error;
             }
 
@@ -168,7 +168,7 @@ public class ConnectGuild : MonoBehaviour {
 
             ResponseMyGuild response = JsonUtility.FromJson<ResponseMyGuild>(resultJson.ToString());
 
-            if(error != null) {
+            if(error != null && response != null) {
                 response.error = error;
             }
 
@@ -203,7 +203,7 @@ public class ConnectGuild : MonoBehaviour {
 
             ResponseGetGuildMember response = JsonUtility.FromJson<ResponseGetGuildMember>(resultJson.ToString());
 
-            if (error != null) {
+            if (error != null && response != null) {
                 response.error = error;
             }
 
@@ -231,7 +231,7 @@ public class ConnectGuild : MonoBehaviour {
 
             ResponseGetGuildMember response = JsonUtility.FromJson<ResponseGetGuildMember>(resultJson.ToString());
 
-            if (error != null) {
+            if (error != null && response != null) {
                 response.error = error;
             }
 
@@ -279,7 +279,7 @@ public class ConnectGuild : MonoBehaviour {
 
             ResponseGuildCommon response = JsonUtility.FromJson<ResponseGuildCommon>(resultJson.ToString());
 
-            if (error != null) {
+            if (error != null && response != null) {
                 response.error = error;
             }
 
@@ -310,7 +310,7 @@ public class ConnectGuild : MonoBehaviour {
 
             ResponseGuildCommon response = JsonUtility.FromJson<ResponseGuildCommon>(resultJson.ToString());
 
-            if (error != null) {
+            if (error != null && response != null) {
                 response.error = error;
             }
 
@@ -356,7 +356,7 @@ public class ConnectGuild : MonoBehaviour {
 
             ResponseGuildCommon response = JsonUtility.FromJson<ResponseGuildCommon>(resultJson.ToString());
 
-            if (error != null) {
+            if (error != null && response != null) {
                 response.error = error;
             }
 
@@ -389,7 +389,7 @@ public class ConnectGuild : MonoBehaviour {
 
             ResponseGuildCommon response = JsonUtility.FromJson<ResponseGuildCommon>(resultJson.ToString());
 
-            if (error != null) {
+            if (error != null && response != null) {
                 response.error = error;
             }
 
@@ -414,7 +414,7 @@ public class ConnectGuild : MonoBehaviour {
 
             ResponseGuildNews response = JsonUtility.FromJson<ResponseGuildNews>(resultJson.ToString());
 
-            if (error != null) {
+            if (error != null && response != null) {
                 response.error = error;
             }
 
@@ -442,7 +442,7 @@ public class ConnectGuild : MonoBehaviour {
 
             ResponseGuildCommon response = JsonUtility.FromJson<ResponseGuildCommon>(resultJson.ToString());
 
-            if (error != null) {
+            if (error != null && response != null) {
                 response.error = error;
             }
 
@@ -469,7 +469,7 @@ public class ConnectGuild : MonoBehaviour {
 
             ResponseGetProduct response = JsonUtility.FromJson<ResponseGetProduct>(resultJson.ToString());
 
-            if (error != null) {
+            if (error != null && response != null) {
                 response.error = error;
             }
 
@@ -511,7 +511,7 @@ public class ConnectGuild : MonoBehaviour {
 
             ResponseGetProduct response = JsonUtility.FromJson<ResponseGetProduct>(resultJson.ToString());
 
-            if (error != null) {
+            if (error != null && response != null) {
                 response.error = error;
             }
 
@@ -583,7 +583,7 @@ public class ConnectGuild : MonoBehaviour {
 
             ResponseGuildNews response = JsonUtility.FromJson<ResponseGuildNews>(resultJson.ToString());
 
-            if (error != null) {
+            if (error != null && response != null) {
                 response.error = error;
             }
 
@@ -613,7 +613,7 @@ public class ConnectGuild : MonoBehaviour {
 
             ResponseGuildChat response = JsonUtility.FromJson<ResponseGuildChat>(resultJson.ToString());
 
-            if (error != null) {
+            if (error != null && response != null) {
                 response.error = error;
             }
 
