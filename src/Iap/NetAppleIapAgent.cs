@@ -78,7 +78,7 @@ namespace Iap
             if (IsInitialized)
             {
                 // Set before the order id request so IsPending stays true for the whole round
-                // trip. Only ReceiveStoreCallback clears it.
+                // trip. A rejected order or ReceiveStoreCallback clears it.
                 bPending = true;
                 ManagerConnect.Iap.RequestIapOrderId(Platform, inProduct, delegate(bool inResult, ResponseIapOrderId inResponse)
                 {
@@ -86,6 +86,7 @@ namespace Iap
                     // available" text. Any other failure shows the order-id failure text.
                     if (!inResult || inResponse.can_buy == 0)
                     {
+                        bPending = false;
                         MessageBox.ShowMessage(MessageBox.E_MessageBoxTitle.Notice
                             , LocalizeManager.Instance.GetMessage(inResponse.can_buy == 0 ? "IAP_PRODUCT_NOT_AVAILABLE" : "IAP_MOL_ORDERID_FAILE")
                             , null);
