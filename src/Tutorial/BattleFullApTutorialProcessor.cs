@@ -13,10 +13,11 @@ namespace Tutorial {
 		public override void Execute(System.Action<E_TutorialFlag> inFinishedCallback) {
 			base.Execute(inFinishedCallback);
 			GameBattleMode gameBattleMode = Object.FindObjectOfType<GameBattleMode>();
-			// Outside a battle scene nothing is added, but the step still finishes.
+			// Outside a battle scene or without a team leader nothing is added, but the step still finishes.
 			if (gameBattleMode != null) {
 				FighterCommander teamLeader = BattleHelper.GetTeamLeader(gameBattleMode.PlayerFighters);
-				teamLeader.AddAngryValue(100, false);
+				if (teamLeader != null)
+					teamLeader.AddAngryValue(100, false);
 			}
 			Finished();
 		}
