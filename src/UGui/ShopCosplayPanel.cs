@@ -334,6 +334,7 @@ namespace UGui
             var data = artSources.Module.SData;
             if (null == data)
             {
+                UIHelper.SetInteractable(InteractiveButton, false);
                 return;
             }
 
@@ -353,19 +354,21 @@ namespace UGui
         private void CharacterAutoPaly()
         {
             if (null == SkeleAnim) return;
-            // Wraps round the list; with 12 entries, index 11 goes back to 0.
-            loopIdx = (loopIdx + 1) % CosplayAnimList.Length;
-            var anim = ManagerInfo.Animation(CosplayAnimList[loopIdx]);
             // Skips to the next entry when the skeleton has no such animation; if none of the
-            // entries exists this recursion never ends.
-            if (!SkeleAnim.IsAnimationExist(anim))
+            // entries exists nothing is played.
+            for (int i = 0; i < CosplayAnimList.Length; i++)
             {
-                CharacterAutoPaly();
-                return;
+                // Wraps round the list; with 12 entries, index 11 goes back to 0.
+                loopIdx = (loopIdx + 1) % CosplayAnimList.Length;
+                var anim = ManagerInfo.Animation(CosplayAnimList[loopIdx]);
+                if (SkeleAnim.IsAnimationExist(anim))
+                {
+                    // Plays once, then the completion callback advances to the next animation,
+                    // making a continuous loop.
+                    SkeleAnim.PlayAnim(anim, 1, CharacterAutoPaly);
+                    return;
+                }
             }
-            // Plays once, then the completion callback advances to the next animation, making a
-            // continuous loop.
-            SkeleAnim.PlayAnim(anim, 1, CharacterAutoPaly);
         }
 
         #region Present
