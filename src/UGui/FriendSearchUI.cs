@@ -19,6 +19,7 @@ namespace UGui
     /// </summary>
     public override void OnRefresh() {
       base.OnRefresh();
+      if (InfoData == null) return;
       ButtonInvite.SetInteractable(InfoData.IsInvite == 0);
       TextInvite.SetText(InfoData.IsInvite == 0 ? LocalizeManager.Instance.GetMessage("Button_SendInviteFriend") : LocalizeManager.Instance.GetMessage("Button_SendInvitedFriend"));
     }
