@@ -177,7 +177,7 @@ namespace UGui
             }
             RestartTween();
 
-            StartCoroutine(ProcessPlay());
+            _coroutine = StartCoroutine(ProcessPlay());
         }
 
         public void Refresh(JSONObject inRewardJson, GachaSourceParam inParam = null)
