@@ -139,7 +139,7 @@ namespace UGui
             }
 
             // Estimates the grid size from the cell count. For example, with 10 cells and 3
-            // columns, 10/3 floors to 3, minus 1 gives 2 rows.
+            // columns, 10/3 rounds up to 4, minus 1 gives 3 rows.
             int nCount = Icons.Count;
             int nCol = 1;
             int nRow = 1;
@@ -147,11 +147,11 @@ namespace UGui
             {
                 case GridLayoutGroup.Constraint.FixedColumnCount:
                     nCol = Mathf.Clamp(layout.constraintCount, 1, int.MaxValue);
-                    nRow = Mathf.Clamp(Mathf.FloorToInt((float)nCount / (float)nCol) - 1, 1, int.MaxValue);
+                    nRow = Mathf.Clamp(Mathf.CeilToInt((float)nCount / (float)nCol) - 1, 1, int.MaxValue);
                     break;
                 case GridLayoutGroup.Constraint.FixedRowCount:
                     nRow = Mathf.Clamp(layout.constraintCount - 1, 1, int.MaxValue);
-                    nCol = Mathf.Clamp(Mathf.FloorToInt((float)nCount / (float)nRow), 1, int.MaxValue);
+                    nCol = Mathf.Clamp(Mathf.CeilToInt((float)nCount / (float)Mathf.Max(layout.constraintCount, 1)), 1, int.MaxValue);
                     break;
                 default:
                     return;
