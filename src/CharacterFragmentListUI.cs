@@ -149,13 +149,13 @@ public class CharacterFragmentListUI : MonoBehaviour
             case GridLayoutGroup.Constraint.FixedColumnCount:
                 column = Mathf.Clamp(layoutGroup.constraintCount, 1, int.MaxValue);
                 // Rows are estimated from total/column minus one and clamped to at least 1. For
-                // example, 10 icons in 3 columns gives 3 - 1 = 2. The result is only used to scale
+                // example, 10 icons in 3 columns gives 4 - 1 = 3. The result is only used to scale
                 // the normalized scroll position.
-                row = Mathf.Clamp(Mathf.FloorToInt((float)total / column) - 1, 1, int.MaxValue);
+                row = Mathf.Clamp(Mathf.CeilToInt((float)total / column) - 1, 1, int.MaxValue);
                 break;
             case GridLayoutGroup.Constraint.FixedRowCount:
                 row = Mathf.Clamp(layoutGroup.constraintCount - 1, 1, int.MaxValue);
-                column = Mathf.Clamp(Mathf.FloorToInt((float)total / row), 1, int.MaxValue);
+                column = Mathf.Clamp(Mathf.CeilToInt((float)total / Mathf.Max(layoutGroup.constraintCount, 1)), 1, int.MaxValue);
                 break;
             case GridLayoutGroup.Constraint.Flexible:
             default:
