@@ -293,16 +293,16 @@ namespace UGui
                     {
                         // 直的列表 固定欄位數量
                         lvHorizontalSplit = Mathf.Clamp( lvGridLayoutGroup.constraintCount, 1, int.MaxValue );
-                        // Rows are icon count divided by columns, minus one, and at least 1, e.g.
-                        // 20 icons in 4 columns gives 4 steps for the vertical position.
-                        lvVerticalSplit = Mathf.Clamp( Mathf.FloorToInt( lvChildCount / (float)lvHorizontalSplit ) - 1, 1, int.MaxValue );
+                        // Rows are icon count divided by columns rounded up, minus one, and at least 1,
+                        // e.g. 18 icons in 4 columns gives 4 steps for the vertical position.
+                        lvVerticalSplit = Mathf.Clamp( Mathf.CeilToInt( lvChildCount / (float)lvHorizontalSplit ) - 1, 1, int.MaxValue );
                         break;
                     }
                 case GridLayoutGroup.Constraint.FixedRowCount:
                     {
                         // 水平列表 固定列數量
                         lvVerticalSplit = Mathf.Clamp( lvGridLayoutGroup.constraintCount - 1, 1, int.MaxValue );
-                        lvHorizontalSplit = Mathf.Clamp( Mathf.FloorToInt( lvChildCount / (float)lvVerticalSplit ), 1, int.MaxValue );
+                        lvHorizontalSplit = Mathf.Clamp( Mathf.CeilToInt( lvChildCount / (float)Mathf.Max( lvGridLayoutGroup.constraintCount, 1 ) ), 1, int.MaxValue );
                         break;
                     }
                 default:
