@@ -877,7 +877,7 @@ namespace ZalviMex
 
             MyCTB.ExitSystem();
 
-            // 1280 fix an issue about fighter missing from normals
+            // fix fighters missing from normals
             BattleHelper.SetFighterSuperMan(EnemyFighters, true);
             BattleHelper.SetFighterSuperMan(PlayerFighters, true);
 

@@ -9,7 +9,7 @@ using ZalviMex;
 namespace Game.Tests
 {
     /// <summary>
-    /// The jobs of the battle and of PvP (issue 10), numbered as in the issue, each from the home
+    /// The jobs of the battle and of PvP, each from the home
     /// screen through the game's own handlers against the server stand-in.
     /// </summary>
     public class BattleJobTests : StorySession
@@ -536,7 +536,7 @@ namespace Game.Tests
             Assert.Null(Me.Battle);
         }
 
-        /// <summary>Issue 8, job 1: the unfinished battle offered at sign-in is given up.</summary>
+        /// <summary>The unfinished battle offered at sign-in is given up.</summary>
         [Fact]
         public void SignIn_AnUnfinishedBattleOfferedAtSignInIsGivenUp()
         {

@@ -6,7 +6,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The jobs of equipment, items and mixing (issue 11: 7 to 12) and the reinforce the player
+    /// The jobs of equipment, items and mixing and the reinforce the player
     /// cannot pay for, against the server stand-in.
     /// </summary>
     public class EquipItemTests : TeamSession

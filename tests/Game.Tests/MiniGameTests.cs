@@ -7,7 +7,7 @@ using ZalviMex;
 namespace Game.Tests
 {
     /// <summary>
-    /// The six mini-games of the playground (issue 9, job 7): each NPC's event opens its game in
+    /// The six mini-games of the playground: each NPC's event opens its game in
     /// the little-game panel; the game is played through its own handlers, and a perfect result
     /// goes back to the event, which counts a step of the playground mission (Event_Trigger).
     /// </summary>

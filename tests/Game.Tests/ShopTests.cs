@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// <summary>The jobs of gacha and recruit, the shop, cosplay and the pet room (issue 12), each driven from the home screen through the game's own handlers.</summary>
+    /// <summary>The jobs of gacha and recruit, the shop, cosplay and the pet room, each driven from the home screen through the game's own handlers.</summary>
     public class ShopTests : Session
     {
         /// <summary>The active list item of this type that inIs picks (not the list's template).</summary>

@@ -6,7 +6,7 @@ using ZalviMex;
 
 namespace Game.Tests
 {
-    /// <summary>The jobs of friends, chat and the guild (issue 13), played by several accounts on one server stand-in.</summary>
+    /// <summary>The jobs of friends, chat and the guild, played by several accounts on one server stand-in.</summary>
     public class SocialTests : Session
     {
         /// <summary>Makes the two players friends on the server (for jobs that start from friends).</summary>

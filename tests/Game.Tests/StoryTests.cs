@@ -158,7 +158,7 @@ namespace Game.Tests
     }
 
     /// <summary>
-    /// The story map's jobs (issue 9), driven through the map's own handlers against the server
+    /// The story map's jobs, driven through the map's own handlers against the server
     /// stand-in: the world map, entering a map, the NPCs' talks and events, missions, moving,
     /// event locks and notices.
     /// </summary>

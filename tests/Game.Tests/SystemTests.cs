@@ -9,7 +9,7 @@ using ZalviMex;
 
 namespace Game.Tests
 {
-    /// <summary>The jobs of issue 8: sign-in, home screen, system menu, profile, analytics and notifications, tutorial.</summary>
+    /// <summary>The jobs of sign-in, home screen, system menu, profile, analytics and notifications, tutorial.</summary>
     public class SystemTests : Session
     {
         /// <summary>The active component of T that inWhich picks (a list's item).</summary>

@@ -42,7 +42,7 @@ namespace Game.Tests
     }
 
     /// <summary>
-    /// The jobs of the team and characters (issue 11: 1 to 6), from the home screen's head button
+    /// The jobs of the team and characters, from the home screen's head button
     /// through CharacterInfoPanel's pages, against the server stand-in.
     /// </summary>
     public class TeamTests : TeamSession
