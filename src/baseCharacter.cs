@@ -16,7 +16,7 @@ public struct baseCharacter
     /// <summary>
     /// 3 moods x 2 appetites x 3 random lines gives 18 chat slots.
     /// </summary>
-    public const int ChatCount = 3 * 2 * 3;
+    public const int ChatCount = ChatMoodCount * ChatAppetiteCount * ChatRandomCount;
 
     public const int ConversationCount = 3;
     public const int LeaderSkillParaCount = 3;
@@ -134,8 +134,8 @@ public struct baseCharacter
         // The modulo keeps the index in range only for non-negative inputs; a negative mood or
         // appetite yields a negative slot.
         inMood = inMood % ChatMoodCount;
-        inAppetite = inAppetite % 2;
-        return ((inMood * 2) + inAppetite) * ChatRandomCount;
+        inAppetite = inAppetite % ChatAppetiteCount;
+        return ((inMood * ChatAppetiteCount) + inAppetite) * ChatRandomCount;
     }
 
     static public int GetChatId(int inMood, int inAppetite, int inId)

@@ -33,7 +33,7 @@ public class baseConnect : MonoBehaviour
 	/// Error codes after which the game goes back to sign-in: 2010 the app must be updated,
 	/// 2031 the client is out of sync with the server, 2047 the token expired.
 	/// </summary>
-	public static List<int> ReloadCodeList = new List<int> { 2010, 2031, 2047 };
+	public static List<int> ReloadCodeList = new List<int> { ManagerSignIn.NeedUpdateAppErrorCode, 2031, ManagerSignIn.TokenExpireErrorCode };
 
 	public const string TokenHeader = "token";
 	public const string PlayerIdHeader = "playerid";

@@ -160,7 +160,7 @@ namespace UGui
         {
             UGui.UIAudioHelper.Play(eAudioType.Enter, 0f, 1f);
             UGui.GameQuestHintPanel questHintPanel = UGui.CanvasControl.Instance.ShowPanel< UGui.GameQuestHintPanel >("UGuiPrefabs/GameQuestHintPanel", null);
-            questHintPanel.SetDefaultPage(3);
+            questHintPanel.SetDefaultPage(GameQuestHintPanel.eGameQuestHintPage.MissionTracker);
         }
         
         public void OnButtonHintClicked()

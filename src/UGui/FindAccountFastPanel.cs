@@ -13,8 +13,7 @@ namespace UGui
     {
         public const string Name = "UGuiPrefabs/FindAccountFastPanel";
         /// <summary>
-        /// Passwords of 6 to 12 characters enable the confirm button; the 6 in OnInputTextChanged
-        /// must match PasswordSizeMin.
+        /// Passwords of PasswordSizeMin to PasswordSizeMax characters enable the confirm button.
         /// </summary>
         public const int PasswordSizeMax = 12;
         public const int PasswordSizeMin = 6;
@@ -69,7 +68,7 @@ namespace UGui
         {
             string text = UGui.UIHelper.GetText(this.InputAccount);
             string text2 = UGui.UIHelper.GetText(this.InputPassword);
-            bool inInteractable = string.IsNullOrEmpty(text) == false && text2.Length >= 6 && text2.Length <= PasswordSizeMax;
+            bool inInteractable = string.IsNullOrEmpty(text) == false && text2.Length >= PasswordSizeMin && text2.Length <= PasswordSizeMax;
             UGui.UIHelper.SetInteractable(this.ButtonConfirm, inInteractable);
         }
         

@@ -481,7 +481,7 @@ namespace UGui
             UIAudioHelper.Play(eAudioType.Enter);
 
             var pnlFriend = CanvasControl.Instance.ShowPanel<FriendInfoPanel>(FriendInfoPanel.Name);
-            pnlFriend.SetDefaultPage(2);
+            pnlFriend.SetDefaultPage((int)FriendInfoPanel.eFriendInfoPage.MyFriend);
             pnlFriend.AddSortOrder(TeamMembers.SortOrderStart + 5);
         }
 

@@ -169,7 +169,7 @@ namespace UGui
 
             var editTeam = CanvasControl.Instance.ShowPanel<CharacterInfoPanel>("UGuiPrefabs/CharacterInfoPanel", null);
             editTeam.Refresh(ZalviMex.eEditorTeamMode.Normal);
-            editTeam.SetDefaultPage(0);
+            editTeam.SetDefaultPage((int)ZalviMex.ECharacterInfoPage.Character);
         }
 
         public void OnButtonCoinClicked()

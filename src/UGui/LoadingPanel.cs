@@ -346,11 +346,11 @@ namespace UGui
             //If it is huge then MB
             if (inValue >= LoadingPanel.FileSizeMb)
             {
-                return string.Format(LoadingPanel.StringMbs, mFileSize / 1000000);
+                return string.Format(LoadingPanel.StringMbs, mFileSize / FileSizeMb);
             }
             else if (inValue >= LoadingPanel.FileSizeKb)
             {
-                return string.Format(LoadingPanel.StringKbs, mFileSize / 1000);
+                return string.Format(LoadingPanel.StringKbs, mFileSize / FileSizeKb);
             }
             else
                 return string.Format(LoadingPanel.StringBytes, inValue);

@@ -460,7 +460,7 @@ namespace UGui
 			}
 			AlbumPanel Panel = CanvasControl.Instance.ShowPanel<AlbumPanel> ( "UGuiPrefabs/AlbumPanel", null);
 			if( Panel != null)
-				Panel.SetDefaultPage(3);
+				Panel.SetDefaultPage((int)AlbumPanel.eAlbumPage.Character);
 		}
 
 

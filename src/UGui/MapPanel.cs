@@ -197,7 +197,7 @@ namespace UGui
 
             // With no EventManager, Velnefen stands on the base. A library scene places him on the
             // school icon, which also carries the library's events.
-            string mapName = EventManager == null ? BaseName : (EventManager._SceneryName != 20010.ToString() ? EventManager._SceneryName : 20006.ToString());
+            string mapName = EventManager == null ? BaseName : (EventManager._SceneryName != MapObject.LibraryMapId.ToString() ? EventManager._SceneryName : MapObject.SchoolMapId.ToString());
             MapObject mapObject = FindMapObject(mapName);
             if (mapObject != null)
             {
