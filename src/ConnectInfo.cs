@@ -178,7 +178,7 @@ public class ConnectInfo : MonoBehaviour {
 	/// </summary>
 	public void ReqeustBuffReward(E_BuffReceive inReceive, BuffData inBuff, unitCharacter inCharacter, bool inFinishNow, Action<bool, ResponseBuffReward> inCallback) {
 		RequestBuffReward lData = new RequestBuffReward() {
-			flag = inFinishNow ? (int)1 : 0,
+			flag = inFinishNow ? 1 : 0,
 			action = (int)inReceive,
 			character_id = (inCharacter != null) ? inCharacter.DataID : 0,
 			buff_type = (int)inBuff.Info.EffectKind
@@ -295,7 +295,7 @@ public class ConnectInfo : MonoBehaviour {
 	public void RequestToyCollect(ToyPlaceHolder inPlaceHolder, bool inPayCollect, Action<bool, ResponseToyCollect> inCallback) {
 		RequestToyCollect lData = new RequestToyCollect() {
 			index = inPlaceHolder.Index,
-			flag = inPayCollect ? (int)1 : (int)0
+			flag = inPayCollect ? 1 : 0
 		};
 
 		var iJsonSrc = JsonSerializer.s_JsonSerializer.SerializeToJson(lData);

@@ -52,7 +52,7 @@ public class EnumText : MonoBehaviour, ILocalizeListener
 
             // Uses the Text on this object, adding one if none is there; the result is cached
             // after the first call.
-            _text = GetComponent<Text>() ?? (Text)gameObject.AddComponent<Text>();
+            _text = GetComponent<Text>() ?? gameObject.AddComponent<Text>();
 
             return _text;
         }

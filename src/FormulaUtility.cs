@@ -10,10 +10,7 @@ public class FormulaUtility
     /// </summary>
     public static int AttackPoint(int _orinAtk)
     {
-        int RandomAtkPoint=0;
-
-        RandomAtkPoint = Mathf.FloorToInt(_orinAtk * Random.Range(0.85f, 1.15f));
-        return RandomAtkPoint;
+        return Mathf.FloorToInt(_orinAtk * Random.Range(0.85f, 1.15f));
     }
 
     /// <summary>

@@ -656,7 +656,7 @@ public class ManagerData : MonoBehaviour
     }
     public List<baseMission> GetMissionByKind(int _missionkind)
     {
-        return dMissions.FindAll(x => (int)x.Specialty == _missionkind);
+        return dMissions.FindAll(x => x.Specialty == _missionkind);
     }
     public baseMix GetMix(int _dataID)
     {

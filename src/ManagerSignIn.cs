@@ -377,7 +377,7 @@ public class ManagerSignIn : MonoBehaviour
         {
             UGui.MessageBox.ShowConfirmMessage(LocalizeManager.Instance.GetMessage("MessageBox_Title_Question"), LocalizeManager.Instance.GetMessage("Battle_LoginContinue"), delegate(bool ret)
             {
-                if ((bool)ret)
+                if (ret)
                 {
                     ToBattle();
                 }

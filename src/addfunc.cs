@@ -43,9 +43,7 @@ public class _baseAddFunc
 	{
 		get
 		{
-			int tmp = 0;
-			tmp = _base ["baseValue"].IntNum;
-			return tmp;
+			return _base ["baseValue"].IntNum;
 		}
 	}
 
@@ -53,18 +51,14 @@ public class _baseAddFunc
 	{
 		get
 		{
-			int tmp = 0;
-			tmp = _base ["chances"].IntNum;
-			return tmp;
+			return _base ["chances"].IntNum;
 		}
 	}
 	public float Buff
 	{
 		get
 		{
-			float tmp = 0;
-			tmp = (float)_base ["buff"].n;
-			return tmp;
+			return _base ["buff"].n;
 		}
 	}
 

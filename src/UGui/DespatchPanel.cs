@@ -98,7 +98,7 @@ namespace UGui
 			SortOption so = new SortOption() { FieldNames = new string[] { "SortIndex" } };
 			// Entries are sorted by SortIndex because Report removes the finished entry and
 			// appends its replacement at the end.
-			DespatchDataList = (List<unitDespatch>)SortHelper.Sort(DespatchDataList, so, ESortDirection.Asc);
+			DespatchDataList = SortHelper.Sort(DespatchDataList, so, ESortDirection.Asc);
 
 			// 刷新派遣顯示
 			GeneralDespatchInfos = GeneralDespatchContainer.gameObject.GetComponentsInChildren<GeneralDespatchInfo>(GeneralDespatchPrefab, DespatchDataList.Count);

@@ -58,7 +58,7 @@ namespace UGui
         public void OnOpenMapButtonClicked()
         {
             UGui.UIAudioHelper.Play(eAudioType.Enter, 0f, 1f);
-            if((UnityEngine.Object)this.EManager != (UnityEngine.Object)null)
+            if(this.EManager != null)
             {
                 this.EManager._bEventManagerIsBusy = true;
             }
@@ -71,7 +71,7 @@ namespace UGui
         /// </summary>
         public void OnGotoMainStoryButtonClicked()
         {
-            if((UnityEngine.Object)this.EManager == (UnityEngine.Object)null)
+            if(this.EManager == null)
             {
                 return;
             }
@@ -120,7 +120,7 @@ namespace UGui
         
         public void OnReturnToBaseButtonClicked()
         {
-            if((UnityEngine.Object)this.EManager != (UnityEngine.Object)null)
+            if(this.EManager != null)
             {
                 this.EManager._bEventManagerIsBusy = true;
             }
@@ -136,7 +136,7 @@ namespace UGui
                     {
                         this.DoGoHome();
                     }
-                    else if((UnityEngine.Object)this.EManager != (UnityEngine.Object)null)
+                    else if(this.EManager != null)
                     {
                         this.EManager._bEventManagerIsBusy = false;
                     }
@@ -165,7 +165,7 @@ namespace UGui
         
         public void OnButtonHintClicked()
         {
-            if((UnityEngine.Object)this.HintImage != (UnityEngine.Object)null)
+            if(this.HintImage != null)
             {
                 this.HintImage.Show();
             }
@@ -288,12 +288,12 @@ namespace UGui
         
         public void OnGotoEventHint(UGui.GeneralEventHintInfo hintinfo)
         {
-            if((UnityEngine.Object)this.EManager == (UnityEngine.Object)null)
+            if(this.EManager == null)
             {
                 return;
             }
             // Hint navigation is ignored while the player stands in a teleport area.
-            if(((UnityEngine.Object)ZalviMex.TeleportSingleton.Instance != (UnityEngine.Object)null) && (ZalviMex.TeleportSingleton.Instance.InTeleportArea != false))
+            if((ZalviMex.TeleportSingleton.Instance != null) && (ZalviMex.TeleportSingleton.Instance.InTeleportArea != false))
             {
                 return;
             }
@@ -314,11 +314,11 @@ namespace UGui
         
         private void PlayExploreEffect(UnityEngine.Vector2 inFrom)
         {
-            if((UnityEngine.Object)this.EffectUI != (UnityEngine.Object)null)
+            if(this.EffectUI != null)
             {
                 this.EffectUI.Play(inFrom, () =>
                 {
-                    if((UnityEngine.Object)this.ExpoleTween != (UnityEngine.Object)null)
+                    if(this.ExpoleTween != null)
                     {
                         // Scales to 1.2 over 0.2 s and yoyos back once (two loops), a 0.4 s pulse
                         // ending at the starting scale.
@@ -333,7 +333,7 @@ namespace UGui
         
         private void UpdateExploreGift()
         {
-            if((UnityEngine.Object)this.EManager == (UnityEngine.Object)null)
+            if(this.EManager == null)
             {
                 return;
             }
@@ -353,7 +353,7 @@ namespace UGui
         public void OnButtonChatClicked()
         {
             UGui.ChatPanel chatPanel = UGui.CanvasControl.Instance.FindPanel< UGui.ChatPanel >();
-            if(((UnityEngine.Object)chatPanel != (UnityEngine.Object)null) && (chatPanel.isActiveAndEnabled != false))
+            if((chatPanel != null) && (chatPanel.isActiveAndEnabled != false))
             {
                 UGui.UIAudioHelper.Play(eAudioType.Cancel, 0f, 1f);
                 UGui.CanvasControl.Instance.HidePanel< UGui.ChatPanel >(null);

@@ -28,13 +28,13 @@ namespace UGui
             this.mTeleport = ZalviMex.TeleportSingleton.Instance.GetEventTeleport();
             // Uses DefaultExitText as the localisation key when there is no teleport or it has no
             // message of its own.
-            UGui.UIHelper.SetText(this.ExitText, (UnityEngine.Object)this.mTeleport == (UnityEngine.Object)null || string.IsNullOrEmpty(this.mTeleport.TeleportMessage) != false ? LocalizeManager.Instance.GetMessage(this.DefaultExitText) : LocalizeManager.Instance.GetMessage(this.mTeleport.TeleportMessage));
+            UGui.UIHelper.SetText(this.ExitText, this.mTeleport == null || string.IsNullOrEmpty(this.mTeleport.TeleportMessage) != false ? LocalizeManager.Instance.GetMessage(this.DefaultExitText) : LocalizeManager.Instance.GetMessage(this.mTeleport.TeleportMessage));
         }
         
         public override void AfterOpen()
         {
             // The panel closes itself after opening if BeforeOpen found no teleport.
-            if((UnityEngine.Object)this.mTeleport == (UnityEngine.Object)null)
+            if(this.mTeleport == null)
             {
                 UnityEngine.Debug.LogWarning("EventTeleportPanel open failed, teleport not found.");
                 this.ClosePanel(null);
@@ -44,7 +44,7 @@ namespace UGui
         public void OnExitClick()
         {
             UGui.UIAudioHelper.Play(eAudioType.Enter, 0f, 1f);
-            if((UnityEngine.Object)this.mTeleport == (UnityEngine.Object)null)
+            if(this.mTeleport == null)
             {
                 UnityEngine.Debug.LogWarning("OnExitClick failed because teleport info not found.");
                 return;
@@ -71,7 +71,7 @@ namespace UGui
         private void ProcessTeleport()
         {
             UGui.FullScreenPanel inPanel = UGui.CanvasControl.Instance.ShowPanel< UGui.FullScreenPanel >("UGuiPrefabs/FullScreenPanel", null);
-            if((UnityEngine.Object)inPanel != (UnityEngine.Object)null)
+            if(inPanel != null)
             {
                 // Entry info loads while the screen is covered, and control returns once the fade
                 // completes.

@@ -180,7 +180,7 @@ namespace UGui
 
                 if (ev.Kind == E_EventKind.Battle || ev.LockEventStatus.Equals("1"))
                 {
-                    nHint = (int)EnumIcon.Warning;
+                    nHint = EnumIcon.Warning;
                     
                     break;
                 }
@@ -188,13 +188,13 @@ namespace UGui
                 {
                     if (ev.Kind == E_EventKind.Reciprocation)
                     {
-                        nHint = (int)EnumIcon.Reciprocation;
+                        nHint = EnumIcon.Reciprocation;
                     }
                     else if (nHint == -1)
                     {
                         if (ev.Kind == E_EventKind.MixMission || (ev.Kind == E_EventKind.Activity && ev.bDailyEvent == false) || ev.Kind == E_EventKind.UpdateMissionStep)
                         {
-                            nHint = (int)EnumIcon.MissionIntroduction;
+                            nHint = EnumIcon.MissionIntroduction;
                         }
                     }
                 }

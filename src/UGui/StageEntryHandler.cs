@@ -132,7 +132,7 @@ namespace UGui
         private void LockMainBattleCallBack()
         {
             string tGoToTaggerMapID;
-            BattleMenuNewPanel npanel = CanvasControl.Instance.ShowPanel<BattleMenuNewPanel>("UGuiPrefabs/BattleMenuNewPanel") as BattleMenuNewPanel;
+            BattleMenuNewPanel npanel = CanvasControl.Instance.ShowPanel<BattleMenuNewPanel>("UGuiPrefabs/BattleMenuNewPanel");
             npanel.Refresh();
             baseMission tBaseMission = ManagerData.GameData.GetMission(BossStageEntry.StageEvent.MarkFinishedMissionID);
             unitMission tUnitMission = ManagerSave.Flags.MissionFlags.Find(x => x.ID == BossStageEntry.StageEvent.MarkFinishedMissionID);
