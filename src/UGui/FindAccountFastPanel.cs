@@ -66,9 +66,9 @@ namespace UGui
         
         public void OnInputTextChanged()
         {
-            string text = UGui.UIHelper.GetText(this.InputAccount);
-            string text2 = UGui.UIHelper.GetText(this.InputPassword);
-            bool inInteractable = string.IsNullOrEmpty(text) == false && text2.Length >= PasswordSizeMin && text2.Length <= PasswordSizeMax;
+            string account = UGui.UIHelper.GetText(this.InputAccount);
+            string password = UGui.UIHelper.GetText(this.InputPassword);
+            bool inInteractable = string.IsNullOrEmpty(account) == false && password.Length >= PasswordSizeMin && password.Length <= PasswordSizeMax;
             UGui.UIHelper.SetInteractable(this.ButtonConfirm, inInteractable);
         }
         
