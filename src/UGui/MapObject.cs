@@ -106,8 +106,9 @@ namespace UGui
                 var oDatas = (oMapEventGroupData != null) ? oMapEventGroupData.EventGroupDatas : EventGroupCache.GetData(LibraryMapId.ToString());
                 if (oDatas != null)
                 {
-                    // This adds to the list obtained above. If that list came from the cache, the
-                    // cached entry for the school grows too.
+                    // A copy takes the library's groups, so the shared list of the school's map
+                    // data or cache entry does not grow with each rebuild.
+                    EventGroup = new List<EventGroupData>(EventGroup);
                     EventGroup.AddRange(oDatas);
                 }
             }
