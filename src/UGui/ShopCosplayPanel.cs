@@ -113,8 +113,7 @@ namespace UGui
         }
 
         /// <summary>
-        /// CosplayData is read without a null check when IconList is present, so inCosplayId must
-        /// resolve to an outfit in that case.
+        /// An id that resolves to no outfit leaves IconList hidden and unfilled.
         /// </summary>
         public void Refresh(int inCosplayId, Action<bool> inCloseCallback)
         {
@@ -126,7 +125,7 @@ namespace UGui
             _closeCallback = inCloseCallback;
             Reward = null;
             UIHelper.SetActive(IconList, null != CosplayData);
-            if (null != IconList)
+            if (null != IconList && null != CosplayData)
             {
                 IconList.SetFocusTemp(inCosplayId);
                 IconList.Refresh(CosplayData.CharacterId);
