@@ -1530,9 +1530,7 @@ namespace ZalviMex
             UseItemToBossList = new List<int>(ManagerTempInfo.Temp.NewBattleCache.ConditionData.UseItemToBossList);
             UseSkillList = new List<int>(ManagerTempInfo.Temp.NewBattleCache.ConditionData.UseSkillList);
             UseSkillToBossList = new List<int>(ManagerTempInfo.Temp.NewBattleCache.ConditionData.UseSkillToBossList);
-            // UseItemCount is filled from the saved UseSkillCount field, the same source as
-            // UseSkillCount on the next line.
-            UseItemCount = ManagerTempInfo.Temp.NewBattleCache.ConditionData.UseSkillCount;
+            UseItemCount = ManagerTempInfo.Temp.NewBattleCache.ConditionData.UseItemCount;
             UseSkillCount = ManagerTempInfo.Temp.NewBattleCache.ConditionData.UseSkillCount;
         }
 
