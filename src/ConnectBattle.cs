@@ -202,8 +202,7 @@ public class ConnectBattle : MonoBehaviour
                                 ManagerSave.Player.BattleSweepTime = resultData.battle_sweep_time;
                                 ManagerSave.Player.BattleSweepCount = resultData.battle_sweep_count;
                                 // Coin is added to PlayerCoin here and also goes into the reward
-                                // list passed to UpdateReward. With no coin the reward is not
-                                // applied here at all.
+                                // list passed to UpdateReward.
                                 if (resultData.coin > 0)
                                 {
                                     ManagerSave.Player.PlayerCoin += resultData.coin;
@@ -219,8 +218,8 @@ public class ConnectBattle : MonoBehaviour
                                         resultData.reward.info = new List<List<int>>();
                                     }
                                     resultData.reward.info.Add(coindata);
-                                    ManagerSave.Player.UpdateReward(resultData.reward, new LogParam() { Event = string.Empty, Action = "BattleSweep", Label = string.Empty, Value = 0 });
                                 }
+                                ManagerSave.Player.UpdateReward(resultData.reward, new LogParam() { Event = string.Empty, Action = "BattleSweep", Label = string.Empty, Value = 0 });
                                 if (inCallback != null)
                                     inCallback(true, resultData);
                             }, true);
